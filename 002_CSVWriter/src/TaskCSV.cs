@@ -1,0 +1,246 @@
+using System;
+using System.Collections.Generic;
+using TORTEZA.Writer;
+using TORTEZA.Writer.SysWriterCommon;
+using TORTEZA.SysMessagingItems;
+using System.ComponentModel;
+using MailBee;
+using Logger;
+using CSVExport;
+using Utility;
+
+namespace CSVWriter
+{
+    /// <summary>
+    /// Writes one CSV row per task into the TASK export, with columns from the TASK entry of the
+    /// configured headers.
+    /// </summary>
+    class TaskCSV : CSVBaseClass
+    {
+        private const string CLASS_NAME = "TaskToCSV";
+        private CreateWriterParams _object_WriterParams = null;
+        Dictionary<string, CSVParams> m_header_content = null;
+
+        Dictionary<string, CSVExport.CSVExport> exportInstance = new Dictionary<string, CSVExport.CSVExport>();
+
+        CSVExport.CSVExport m_add_item_csv_export = null;//For Entering items in CSV
+
+        private Dictionary<string, string> f_DicMailProperties = new Dictionary<string, string>();
+
+        public static ExceptionLogger m_objLogFile;
+      
+        private bool m_item_bool = false;
+        private long m_CSV_Size = 0;
+        private string DestinationFolderPath = string.Empty;
+        private string AttachmentFolder = String.Empty;
+        private string Body = string.Empty;
+        private string Subject = string.Empty;
+
+        string PlainTextBody1 = string.Empty;
+        string PlainTextBody2 = string.Empty;
+        string PlainTextBody3 = string.Empty;
+
+        public TaskCSV(CreateWriterParams p_objCreateParam)
+        {
+          
+            _object_WriterParams = p_objCreateParam;
+            m_header_content = p_objCreateParam.csv_headers;
+        }
+
+        //-------------SAVE TASK ITEMS
+        #region SaveTaskItems
+        internal bool SaveTask(CreateParams p_objParams, out string SavedFilePath, bool p_diskFullInfo, Folder p_objFolder, ref ItemInfo f_InfoObj)
+        {
+            bool blnSuccess = true;
+            string strMethodName = "SaveMail";
+
+            SavedFilePath = null;
+
+            f_DicMailProperties = new Dictionary<string, string>();
+
+
+             object objTemp;
+            Type t = p_objParams.objGenericMsgItem.GetType();
+            TaskItem _object_Task = (TaskItem)p_objParams.objGenericMsgItem;
+
+            Subject = _object_Task.Subject;
+            if (string.IsNullOrEmpty(Subject))
+                Subject = "No Subject";
+
+            DestinationFolderPath = p_objParams.DestinationFolderPath;
+            if (p_objParams.DestinationFolderPath.Contains(@"\\"))
+                DestinationFolderPath = p_objParams.DestinationFolderPath.Replace(@"\\", @"\");
+
+            AttachmentFolder = p_objParams.DestinationFileNameWithoutExtension;
+
+
+            TaskItem _tempTask = (TaskItem)p_objParams.objGenericMsgItem;
+            Body = _tempTask.Body;
+            // Must run before the TASK lookup below, since createCSVFiles fills exportInstance.
+            createCSVFiles("TASK", p_objFolder, _object_WriterParams, exportInstance);
+
+          
+            exportInstance.TryGetValue(IPMClassType.TASK.ToString(), out m_add_item_csv_export);
+
+
+            
+            // Throws KeyNotFoundException if the headers lack a TASK entry; the order of the keys
+            // sets the column order.
+            foreach (string str in m_header_content[IPMClassType.TASK.ToString()].properties.Keys)
+            {
+
+                objTemp = new object();
+                objTemp = "";
+
+                try
+                {
+                    if (str == "AttachmentPath")
+                    {
+                        if (p_objParams.objGenericMsgItem.Attachments != null)
+                        {
+                            
+                            for (int jj = 0; jj < p_objParams.objGenericMsgItem.Attachments.Count; jj++)
+                            {
+                                Attachment _TaskAttachment = (Attachment)p_objParams.objGenericMsgItem.Attachments[jj];
+
+                                 // The last attachment gets no trailing " , " separator. An
+                                 // attachment with neither FileName nor DisplayName adds nothing.
+                                 if (jj == p_objParams.objGenericMsgItem.Attachments.Count - 1)
+                                 {
+                                     if (!string.IsNullOrEmpty(_TaskAttachment.FileName))
+                                     {
+                                         // The cleaned Subject is kept for later columns too,
+                                         // because Subject is a field.
+                                         Subject = RemoveInvalidCharsFromFileName(Subject);
+                                         objTemp = objTemp + DestinationFolderPath + @"\" + Subject + @"\" + System.Convert.ToString(_TaskAttachment.FileName);
+                                     }
+                                     else if (!string.IsNullOrEmpty(_TaskAttachment.DisplayName))
+                                     {
+                                         Subject = RemoveInvalidCharsFromFileName(Subject);
+                                         objTemp = objTemp + DestinationFolderPath + @"\" + Subject + @"\" + System.Convert.ToString(_TaskAttachment.DisplayName);
+                                     }
+                                 }
+                                 else
+                                 {
+                                     if (!string.IsNullOrEmpty(_TaskAttachment.FileName))
+                                     {
+                                         Subject = RemoveInvalidCharsFromFileName(Subject);
+                                         objTemp = objTemp + DestinationFolderPath + @"\" + Subject + @"\" + System.Convert.ToString(_TaskAttachment.FileName) + " , ";
+                                     }
+                                     else if (!string.IsNullOrEmpty(_TaskAttachment.DisplayName))
+                                     {
+                                         Subject = RemoveInvalidCharsFromFileName(Subject);
+                                         objTemp = objTemp + DestinationFolderPath + @"\" + Subject + @"\" + _TaskAttachment.DisplayName + " , ";
+                                     }
+                                 }
+                            }
+
+                            if (objTemp.ToString().Contains(@"\\"))
+                                objTemp = objTemp.ToString().Replace(@"\\", @"\");
+
+                            // Runs only when this column is configured, so attachments are saved
+                            // only if AttachmentPath is a header.
+                            SaveAllAttachmentsToDestFolder(p_objParams, true);
+                        }
+                    }
+                    else if (str == "Importance")
+                    {
+                        // Only the value 2 maps to "High"; every other value, normal included, is
+                        // written as "Low".
+                        if(_tempTask.Importance==2)
+                          objTemp = "High";
+                        else
+                          objTemp = "Low";
+                    }
+
+                    else if (str == "IsRecurring")
+                    {
+                          objTemp = _tempTask.IsRecurring;
+                    }
+
+                    else if (str == "Reminder Set")
+                    {
+                        objTemp = _tempTask.ReminderSet;
+                       
+                    }
+                    else if (str == "Unread")
+                    {
+                        objTemp = _tempTask.UnRead;
+                    }
+                    else if (str == "MailNotificationRecipients")
+                    {
+                        objTemp = _tempTask.AlarmSendTo;
+                    }
+                    else if (str == "Subject")
+                    {
+                        objTemp = _tempTask.Subject;
+                    }
+                    else if (str == "FolderPath ")
+                    {
+                        if (!string.IsNullOrEmpty(p_objParams.DestinationFolderPath))
+                            objTemp = p_objParams.DestinationFolderPath;
+                    }
+                    else if (str == "AbsoluteFilePath")
+                    {
+                        if (!string.IsNullOrEmpty(p_objParams.DestinationFolderPath))
+                            objTemp = p_objParams.DestinationFolderPath + @"\" + p_objFolder.m_folderPath + "_Task.csv";
+                        if (objTemp.ToString().Contains(@"\\"))
+                            objTemp = objTemp.ToString().Replace(@"\\", @"\");
+                    }
+
+                    else if (str == "Categories")
+                    {
+                        // Strips line breaks and leading and trailing commas. For example,
+                        // "a,b,\r\n" becomes "a,b".
+                        objTemp =_tempTask.Categories.Replace("\r\n", "").Replace("\r", "").Trim(',');
+                    }
+                    else
+                        objTemp = t.GetProperty(str).GetValue(p_objParams.objGenericMsgItem, null);
+
+                    if (objTemp == null)
+                    {
+                        objTemp = "";
+                    }
+
+                    f_DicMailProperties.Add(str, System.Convert.ToString(objTemp.ToString()));
+
+                }
+                catch (Exception e)
+                {
+                    blnSuccess = false;
+                    m_objLogFile.LogError(CLASS_NAME, "->" + strMethodName + " :: ", e);
+                    m_objLogFile.LogError(CLASS_NAME, "->" + strMethodName, " StackTrace:: " + e.StackTrace);
+
+                    if (objTemp == null)
+                    {
+                        objTemp = "";
+                    }
+                }
+            }
+
+            // This is an assignment, so the block always runs, and blnSuccess is set to true even
+            // when some columns failed.
+            if (p_diskFullInfo = true)
+            {
+                blnSuccess = true;
+                m_add_item_csv_export.split_csv_ifMaxSize_exceed(m_CSV_Size);
+                m_item_bool = m_add_item_csv_export.AddEntry(f_DicMailProperties);
+                f_InfoObj.SavedFilePath = m_add_item_csv_export.m_DestinationFilePath;
+                f_InfoObj.OriginalFilePath = m_add_item_csv_export.m_DestinationFilePath;
+
+                if (f_DicMailProperties != null) { f_DicMailProperties = null; }
+            }
+            return blnSuccess;
+        }
+
+        //-------------END SAVE TASK ITEMS
+        #endregion
+
+        static TaskCSV()
+        {
+            m_objLogFile = new ExceptionLogger("TaskToCSV");
+
+        }
+
+    }
+}

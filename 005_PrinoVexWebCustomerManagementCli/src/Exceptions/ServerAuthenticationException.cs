@@ -1,0 +1,12 @@
+using System;
+
+namespace PrinoVex.Web.CustomerManagement.Client.Exceptions
+{
+    public class ServerAuthenticationException:Exception
+    {
+        public ServerAuthenticationException(string Message):base(Message)
+        {
+
+        }
+    }
+}

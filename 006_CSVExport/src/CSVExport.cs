@@ -1,0 +1,373 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using Logger;
+using System.Linq;
+
+namespace CSVExport
+{
+    public class CSVExportParams
+    {
+        public string sDestinationPath ;
+        public string sFileName;
+
+        public CSVExportParams()
+        {
+            sDestinationPath = string.Empty;
+            sFileName = string.Empty;
+        }
+    }
+    public class CSVExport
+    {
+
+        #region GLOBAL VARIABLE DECLARATION
+
+        public string m_DestinationFilePath = null;
+        string m_DestinationFolderPath = null;
+        bool m_CSVFileCreated = false;
+        StreamWriter m_StreamWriter = null;
+
+        StringBuilder m_StrBuildr_header_data = null;
+        StringBuilder m_StrBuilder_data = null;
+        
+        StreamWriter m_common_stream_writer = null;
+        FileStream m_file_stream = null;
+
+        Dictionary<string, string> m_list_of_header_data = new Dictionary<string, string>();
+        public static ExceptionLogger m_objLogFile = new ExceptionLogger("CSVExport");
+        string m_csvFilePath = string.Empty;
+        int m_splitcsvtCount = 1;
+
+        #endregion GLOBAL VARIABLE DECLARATION
+
+        #region METHODS, CONSTRUCTOR
+
+        public CSVExport(CSVExportParams p_Parmas)
+        {
+            m_DestinationFolderPath = p_Parmas.sDestinationPath;
+            m_DestinationFilePath = p_Parmas.sFileName;
+            // The folder and file name are joined with a backslash. The file name is expected to
+            // include its extension.
+            m_csvFilePath = m_DestinationFolderPath + "\\" + m_DestinationFilePath;
+            
+        }
+
+        void createCSVFile()
+        {
+            const string strFormFuncName = "createCSVFile";
+            m_objLogFile.LogDebug(" In createCSVFile ");
+            try
+            {
+                string fileExtension = Path.GetExtension(m_csvFilePath);
+                string fileName = Path.GetFileNameWithoutExtension(m_csvFilePath);
+                if (File.Exists(m_csvFilePath))
+                {
+                    int i = 1;
+                    // The post-increment runs on every test, including the last one that fails, so
+                    // i ends one past the free number. For example, if name.csv and name(1).csv
+                    // exist, (1) is tested and found, (2) is tested and not found, and i ends at
+                    // 3.
+                    while (File.Exists(m_DestinationFolderPath + "\\" + fileName + "(" + i++ + ")" + fileExtension))
+                    {
+                        ;
+                    }
+                    // The pre-decrement steps i back to the first unused number, which is 2 in the
+                    // example above.
+                    m_csvFilePath = m_DestinationFolderPath + "\\" + fileName + "(" + --i + ")" + fileExtension;
+
+
+                }
+                m_DestinationFilePath = m_csvFilePath;
+                {
+                    
+                        m_file_stream = File.Create(m_DestinationFilePath);
+                        m_CSVFileCreated = true;
+                        // The create handle is closed so that the file can be reopened below in
+                        // append mode for the writer.
+                        m_file_stream.Close();
+
+                        m_objLogFile.LogError("CSVExport", strFormFuncName, "CSV File Created sucessfully");
+                        // The writer opened here stays open until AddEntry or saveCSVFile closes
+                        // it.
+                        m_file_stream = new FileStream(m_DestinationFilePath, FileMode.Append, FileAccess.Write);
+                        m_common_stream_writer = new StreamWriter(m_file_stream);
+
+                }
+
+            }
+            catch (Exception ex)
+            { 
+                m_objLogFile.LogError("CSVExport", strFormFuncName, "Exception : " + ex.ToString());
+            }
+
+            m_objLogFile.LogDebug(" Out createCSVFile ");
+            
+        }
+
+        /// <summary>
+        /// Reopens the current file for appending and points m_DestinationFilePath at it.
+        /// </summary>
+        public void appendCSVFile()
+        {
+            const string strFormFuncName = "appendCSVFile";
+            m_objLogFile.LogDebug(" In appendCSVFile ");
+            try
+            {
+                string fileExtension = Path.GetExtension(m_csvFilePath);
+                string fileName = Path.GetFileNameWithoutExtension(m_csvFilePath);
+                m_DestinationFilePath = m_csvFilePath;
+
+                m_file_stream = new FileStream(m_DestinationFilePath, FileMode.Append, FileAccess.Write);
+                m_common_stream_writer = new StreamWriter(m_file_stream);
+                
+            }
+            catch (Exception ex)
+            {
+                m_objLogFile.LogError("CSVExport", strFormFuncName, "Exception : " + ex.ToString());
+            }
+            m_objLogFile.LogDebug(" Out appendCSVFile ");
+            
+        }
+
+        public void AddCSVHeader(Dictionary<string, string> p_listCSVHeaderObject)
+        {
+            const string strFormFuncName = "AddCSVHeader";
+            
+            
+                try
+                {
+                    // AddCSVHeader creates the file and opens the writer, so it must be called
+                    // before the first AddEntry.
+                    createCSVFile();
+                    m_list_of_header_data = p_listCSVHeaderObject;
+                    if(File.Exists(m_DestinationFilePath))
+                    {
+                        m_StrBuildr_header_data = new StringBuilder();
+
+                        // Header cells come from the dictionary values, in enumeration order. Each
+                        // cell ends with a comma, so every line ends with a trailing comma.
+                        foreach (string x in p_listCSVHeaderObject.Values)
+                        {
+                            string temp = x;
+                            temp = validate(temp);
+
+                            m_StrBuildr_header_data.Append(temp + ",");
+
+                        }
+                    }
+                   // If the file was not created, the builder is null and an empty line is
+                   // written.
+                   m_common_stream_writer.WriteLine(m_StrBuildr_header_data);
+                    
+                    m_objLogFile.LogDebug("CSV Header Data added sucessfully");
+                }
+                catch (Exception ex)
+                {
+                    m_objLogFile.LogError("CSVExport", strFormFuncName, "Exception : " + ex.ToString());
+                }
+            finally
+            {
+                m_StrBuildr_header_data = null;
+            }
+            
+        }
+
+        /// <summary>
+        /// Returns true only if the line was written without an exception.
+        /// </summary>
+        public bool AddEntry(Dictionary<string, string> p_dict_of_mail)
+        {
+            const string strFormFuncName = "AddEntry";
+            StringBuilder m_common_StrBuildr_data = new StringBuilder();
+            bool isentryAdd = false;
+            string temp = string.Empty;
+            try
+            {
+                // If the file is missing, no values are added and an empty line is still written.
+                if(File.Exists(m_DestinationFilePath))
+                {
+                    // Columns follow the key order of this dictionary. The key order must match
+                    // the header dictionary for cells to line up.
+                    foreach (string x in p_dict_of_mail.Keys)
+                    {
+                        p_dict_of_mail.TryGetValue(x, out temp);
+                        // Entry values are trimmed before escaping. Header values are not trimmed.
+                        temp = temp.Trim();
+                        temp = validate(temp);
+                        m_common_StrBuildr_data.Append(temp + ",");
+                    }
+                    
+                }
+                
+                m_common_stream_writer.WriteLine(m_common_StrBuildr_data);
+                isentryAdd = true;
+            }
+                catch (Exception ex)
+            {
+                m_objLogFile.LogError("CSVExport", strFormFuncName, "Exception : " + ex.ToString());
+            }
+            finally
+            {
+                // The writer and stream are closed after every entry, whether it succeeded or not.
+                // appendCSVFile must reopen them before the next AddEntry.
+                m_common_StrBuildr_data = null;
+                m_common_stream_writer.Flush();
+                m_common_stream_writer.Close();
+                m_file_stream.Close();
+                m_common_stream_writer = null;
+                m_file_stream = null;
+                
+            }
+
+            return isentryAdd;
+
+        }
+
+        public void saveCSVFile()
+        {
+            m_common_stream_writer.Close();
+            m_file_stream.Close();
+           
+        }
+
+        private string validate(string p_temp)
+        { 
+                string temp = p_temp.ToString();
+                temp = Regex.Replace(temp, @"\s+", " ");
+                temp = Regex.Replace(temp, @"\n+", " ");
+                // When a value has both a quote and a comma, its quotes are doubled and it is
+                // wrapped in quotes with a space inside each quote.
+                if (temp.Contains("\"") && temp.Contains(","))
+                {
+                    temp = temp.Replace("\"", "\"\"");
+                    temp = "\" " + temp + " \" ";
+                }
+                else
+                {
+                    // Otherwise quotes are doubled, and the value is wrapped in quotes only when
+                    // it contains a comma.
+                    if (temp.Contains("\""))
+                        temp = temp.Replace("\"", "\"\"");
+                    if (temp.Contains(","))
+                        temp = "\"" + temp + "\"";
+                }
+                // Percent sequences are turned back into characters after quoting. %25 is decoded
+                // after %2F, so "%252F" becomes "%2F" rather than "/".
+                temp = temp.Replace("%2F", "/");
+                temp = temp.Replace("%25", "%");
+                temp = temp.Replace("%5C", "\\");
+            
+            return temp;
+        }
+
+        /// <summary>
+        /// Returns true only when the current file has reached the limit and a new numbered file
+        /// with a header was started.
+        /// </summary>
+        public bool split_csv_ifMaxSize_exceed(long size)
+        {
+            long maxSize = size;
+            long currentSize = 0;
+            bool isCSVfileSplit = false;
+            try
+            {
+                // A size of zero means the default limit of 10 megabytes is used.
+                if(maxSize == 0)
+                {
+                    maxSize = 10;
+                }
+                FileInfo file_ = null;
+                if (!string.IsNullOrEmpty(m_csvFilePath) && File.Exists(m_csvFilePath))
+                {
+                    file_ = new FileInfo(m_csvFilePath);
+                    file_.Refresh();
+                    currentSize = file_.Length;
+                }
+                // The limit is in megabytes. The default of 10 gives 10 * 1048576 = 10485760
+                // bytes.
+                if (currentSize >= maxSize * 1048576)
+                {
+                    FileInfo fileO = new FileInfo(m_csvFilePath);
+                    DirectoryInfo parentDirectory = fileO.Directory;
+                    string requiredPath = parentDirectory.FullName;
+                    // The "(n)" suffix is removed so that splitting name(2).csv produces
+                    // name(n).csv and not name(2)(n).csv.
+                    string filename = getFileNameWithoutExtension(m_csvFilePath);
+                    
+                    // The counter is kept across splits. Numbers whose files already exist are
+                    // skipped.
+                    while (File.Exists(Path.Combine(requiredPath, filename+"(" + m_splitcsvtCount + ")" + ".csv")))
+                    {
+                        m_splitcsvtCount++;
+                    }
+                    m_csvFilePath = Path.Combine(requiredPath, filename + "(" + m_splitcsvtCount + ")" + ".csv");
+                    // The counter is advanced past the number just taken, so the next split starts
+                    // after it.
+                    m_splitcsvtCount++;
+                    // The header is written again with the same columns. AddCSVHeader calls
+                    // createCSVFile, which also renumbers the file if the name is taken.
+                    AddCSVHeader(m_list_of_header_data);
+                    isCSVfileSplit = true;
+                }
+                else
+                {
+                    isCSVfileSplit = false;
+                }
+            }
+            catch(Exception ex)
+            {
+                m_objLogFile.LogError("CSVExport", "csv_file_split_ifMaxSize_exceed", "Exception : " + ex.ToString());
+            }
+            return isCSVfileSplit;
+        }
+
+        private string getFileNameWithoutExtension(string m_csvFilePath)
+        {
+            string filePath1 = string.Empty;
+            
+            string fileNameWithoutExtension = string.Empty;
+            try
+            {
+                if (m_csvFilePath != null && m_csvFilePath != "")
+                {
+                    // The path must contain ".csv". Without it the index is -1, Substring throws,
+                    // and the catch below returns an empty string.
+                    int index1 = m_csvFilePath.LastIndexOf(".csv");
+                    
+                    filePath1 = m_csvFilePath.Substring(0, index1);
+                    
+                    string [] splitFilePath = filePath1.Split('\\');
+                    if (splitFilePath[splitFilePath.Length-1].Contains("(") && splitFilePath[splitFilePath.Length-1].Contains(")"))
+                    {
+                        for (int i = 0; i < splitFilePath.Length;i++)
+                        {
+                            if (i == splitFilePath.Length-1)
+                            {
+                                // Only the last path part is cut at its first "(". The other parts
+                                // are not used.
+                                if (splitFilePath[i].Contains("(") && splitFilePath[i].Contains(")"))
+                                {
+                                    int index = splitFilePath[i].IndexOf('(');
+                                    string filename = splitFilePath[i].Substring(0, index);
+                                    fileNameWithoutExtension = filename;
+                                }
+                            }
+                        }
+                    }
+                    else
+                    fileNameWithoutExtension = Path.GetFileNameWithoutExtension(m_csvFilePath);
+                }
+                
+            }
+            catch(Exception ex)
+            {
+                m_objLogFile.LogError("CSVExport", "getFileNameWithoutExtension", "Exception : " + ex.ToString());
+            }
+            return fileNameWithoutExtension;
+        }
+        
+        #endregion METHODS, CONSTRUCTOR   
+    }
+}

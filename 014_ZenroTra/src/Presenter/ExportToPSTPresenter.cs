@@ -1,0 +1,631 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Forms;
+using log4net;
+using ZenroTra.View;
+
+namespace ZenroTra.Presenter
+{
+	internal class ExportToPSTPresenter
+	{
+		private string CLASS_NAME;
+
+		private ExportToPST m_objExportToPST;
+
+		public static ILog m_objLogFile = LogManager.GetLogger("ExportToPSTPresenter");
+
+		public ExportToPSTPresenter(ExportToPST p_objView)
+		{
+			CLASS_NAME = "ExportToPSTPresenter";
+			m_objExportToPST = null;
+			m_objExportToPST = p_objView;
+		}
+
+		public void AdvSettings()
+		{
+			AdvanceSettings advanceSettings = new AdvanceSettings();
+			try
+			{
+				// Remove-encryption is disabled for a Domino mailbox, but a value restored for it
+				// by ResetAdvSettingOptions is still read back below.
+				if (m_objExportToPST.m_IsDominoMailBoxSelected)
+				{
+					advanceSettings.chkBoxRemoveEncryption.Enabled = false;
+					advanceSettings.lblRemoveEncryption.Enabled = false;
+				}
+				// Restore the saved choices before showing the dialog, so cancelling and reopening
+				// shows the last applied state.
+				ResetAdvSettingOptions(advanceSettings);
+				advanceSettings.ShowDialog();
+				if (advanceSettings.ISAdvSettingsSelected)
+				{
+					m_objExportToPST.m_ISAdvSettings = true;
+					m_objExportToPST.m_ISHTMLFormatting = advanceSettings.chkBoxHTMLFormatting.Checked;
+					m_objExportToPST.m_ISInetHeader = advanceSettings.chkBoxInetHeader.Checked;
+					m_objExportToPST.m_ISAllDocs = advanceSettings.chkBoxAllDocuments.Checked;
+					m_objExportToPST.m_ISRemoveEncryption = advanceSettings.chkBoxRemoveEncryption.Checked;
+					m_objExportToPST.m_ISDockLink = advanceSettings.chkBoxDocklink.Checked;
+					if (advanceSettings.chkBoxSetSMTP.Checked)
+					{
+						m_objExportToPST.m_ISSetSMTP = advanceSettings.chkBoxSetSMTP.Checked;
+						// This throws if SMTP is checked with no format selected. The empty catch
+						// below then swallows it, leaving later settings unapplied and the earlier
+						// ones already saved.
+						m_objExportToPST.m_StrSMTPFormat = advanceSettings.cmbBoxSMTPFormat.SelectedItem.ToString();
+						m_objExportToPST.m_StrDomainName = advanceSettings.txtBoxDomainName.Text;
+					}
+					else
+					{
+						m_objExportToPST.m_ISSetSMTP = false;
+						m_objExportToPST.m_StrSMTPFormat = "";
+						m_objExportToPST.m_StrDomainName = "";
+					}
+					if (!string.IsNullOrEmpty(advanceSettings.txtBoxCSVFilePath.Text))
+					{
+						m_objExportToPST.m_StrCSVFilePath = advanceSettings.txtBoxCSVFilePath.Text;
+						m_objExportToPST.m_ISAddCSV = true;
+						ReadCSVFile(m_objExportToPST.m_StrCSVFilePath);
+					}
+					else
+					{
+						m_objExportToPST.m_ISAddCSV = false;
+						m_objExportToPST.m_StrCSVFilePath = null;
+						m_objExportToPST.CSVDictionary.Clear();
+					}
+					if (advanceSettings.chkBoxFolderMapping.Checked)
+					{
+						m_objExportToPST.m_ISFolderMapping = true;
+						// This stores the dialog's dictionary by reference. Because
+						// ResetAdvSettingOptions hands the same dictionary to the next dialog,
+						// edits there change the saved mapping even if that dialog is cancelled.
+						m_objExportToPST.objMapFoldDictionary = advanceSettings.objMapFoldDictionary;
+					}
+					else
+					{
+						m_objExportToPST.m_ISFolderMapping = false;
+						m_objExportToPST.objMapFoldDictionary.Clear();
+					}
+					if (advanceSettings.chkBoxIncldFold.Checked)
+					{
+						m_objExportToPST.m_ISIncludeFoldList = true;
+						m_objExportToPST.m_IncludeFoldList.Clear();
+						// Blank and null cells, including the grid's new-row placeholder, are
+						// skipped, and the values are trimmed.
+						foreach (DataGridViewRow row in (IEnumerable)advanceSettings.dtGridVwIncdFold.Rows)
+						{
+							if (row.Cells["IncludeFolders"].Value != null && !string.IsNullOrEmpty(row.Cells["IncludeFolders"].Value.ToString()))
+							{
+								m_objExportToPST.m_IncludeFoldList.Add(row.Cells["IncludeFolders"].Value.ToString().Trim());
+							}
+						}
+					}
+					else
+					{
+						m_objExportToPST.m_ISIncludeFoldList = false;
+						m_objExportToPST.m_IncludeFoldList.Clear();
+					}
+				}
+				else
+				{
+					m_objExportToPST.m_ISAdvSettings = false;
+				}
+				// Untick the export screen's checkbox whenever no advanced settings are in effect,
+				// so the UI matches the flag.
+				if (!m_objExportToPST.m_ISAdvSettings)
+				{
+					m_objExportToPST.chkAdvSettings.Checked = false;
+				}
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		/// <summary>
+		/// Entries are merged into the view's CSVDictionary without clearing it, so reloading a
+		/// file keeps keys from earlier loads. Parse errors are logged and never surfaced to the
+		/// user.
+		/// </summary>
+		private void ReadCSVFile(string p_StrCSVPath)
+		{
+			string text = p_StrCSVPath;
+			string text2 = string.Empty;
+			string text3 = string.Empty;
+			// The reader is never disposed here, so the file handle stays open until finalization.
+			// An unreadable path throws before the try and propagates to the caller's empty catch.
+			StreamReader streamReader = new StreamReader(text);
+			string value = streamReader.ReadLine();
+			int num = 0;
+			int num2 = 0;
+			int num3 = 0;
+			int num4 = 0;
+			// The first ReadLine result is discarded, so the first line of the file is always
+			// treated as a header and never mapped. Reading stops at the first empty line, not
+			// only at end of file.
+			value = streamReader.ReadLine();
+			try
+			{
+				while (!string.IsNullOrEmpty(value))
+				{
+					string[] array = value.Split(',');
+					// A line with no comma holding "CN=" starts a multi-line entry. Following
+					// lines without a comma are gathered as further keys (only those with "CN="),
+					// until a line with a comma supplies the mapped value in its second field.
+					if (array.Length == 1 && !string.IsNullOrEmpty(array[0]) && array[0].Contains("CN="))
+					{
+						List<string> list = new List<string>();
+						array[0] = array[0].TrimStart('"');
+						array[0] = array[0].TrimEnd('"');
+						list.Add(array[0]);
+						for (value = streamReader.ReadLine(); !string.IsNullOrEmpty(value) && !value.Contains(','); value = streamReader.ReadLine())
+						{
+							if (value.Contains("CN="))
+							{
+								list.Add(value);
+							}
+						}
+						// If the file ends or an empty line follows the gathered "CN=" lines, none
+						// of them is added and the outer loop ends.
+						if (!string.IsNullOrEmpty(value))
+						{
+							string[] array2 = value.Split(',');
+							if (array2.Length > 1)
+							{
+								try
+								{
+									if (array2[0].Contains("CN="))
+									{
+										list.Add(array2[0]);
+									}
+									// Every gathered key maps to the same value. Existing keys are
+									// kept and only counted as duplicates, so the first occurrence
+									// in the file wins.
+									foreach (string item in list)
+									{
+										if (!m_objExportToPST.CSVDictionary.ContainsKey(item))
+										{
+											m_objExportToPST.CSVDictionary.Add(item, array2[1]);
+											num++;
+										}
+										else
+										{
+											num2++;
+										}
+									}
+								}
+								catch (Exception ex)
+								{
+									MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex.Message);
+								}
+								MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + array[0] + "<>" + array2[1]);
+								text2 = array[0];
+								// When the first key contains "@", the part before the first "@"
+								// (quotes trimmed) is added as an extra key with the same value.
+								// For example, "jdoe@corp" also adds "jdoe".
+								if (text2.Contains("@"))
+								{
+									array = text2.Split('@');
+									if (array.Length > 1)
+									{
+										try
+										{
+											array[0] = array[0].TrimStart('"');
+											array[0] = array[0].TrimEnd('"');
+											if (!m_objExportToPST.CSVDictionary.ContainsKey(array[0]))
+											{
+												m_objExportToPST.CSVDictionary.Add(array[0], array2[1]);
+												num3++;
+											}
+											else
+											{
+												num4++;
+											}
+										}
+										catch (Exception ex2)
+										{
+											MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex2.Message);
+										}
+										MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + array[0] + "<>" + array2[1]);
+									}
+								}
+							}
+							else if (array2 != null && array2.Length == 1)
+							{
+								try
+								{
+									array[0] = array[0].TrimStart('"');
+									array[0] = array[0].TrimEnd('"');
+									if (!m_objExportToPST.CSVDictionary.ContainsKey(array[0]))
+									{
+										m_objExportToPST.CSVDictionary.Add(array[0], array2[0]);
+										num++;
+									}
+									else
+									{
+										num2++;
+									}
+									MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + array[0] + "<>" + text3);
+								}
+								catch (Exception ex3)
+								{
+									MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex3.Message);
+								}
+							}
+						}
+					}
+					else if (!string.IsNullOrEmpty(array[0]) && !string.IsNullOrEmpty(array[1]) && !m_objExportToPST.CSVDictionary.ContainsKey(array[0]))
+					{
+						try
+						{
+							// Only leading and trailing double quotes are removed. Commas inside
+							// quoted fields are not handled, because the split is on every comma.
+							array[0] = array[0].TrimStart('"');
+							array[0] = array[0].TrimEnd('"');
+							if (!m_objExportToPST.CSVDictionary.ContainsKey(array[0]))
+							{
+								m_objExportToPST.CSVDictionary.Add(array[0], array[1]);
+								num++;
+							}
+							else
+							{
+								num2++;
+							}
+						}
+						catch (Exception ex4)
+						{
+							MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex4.Message);
+						}
+						MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + array[0] + "<>" + array[1]);
+						text2 = array[0];
+						text3 = array[1];
+						if (text2.Contains("@"))
+						{
+							array = text2.Split('@');
+							if (array.Length > 1)
+							{
+								try
+								{
+									array[0] = array[0].TrimStart('"');
+									array[0] = array[0].TrimEnd('"');
+									if (!m_objExportToPST.CSVDictionary.ContainsKey(array[0]))
+									{
+										m_objExportToPST.CSVDictionary.Add(array[0], text3);
+										num3++;
+									}
+									else
+									{
+										num4++;
+									}
+								}
+								catch (Exception ex5)
+								{
+									MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex5.Message);
+								}
+								MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + array[0] + "<>" + text3);
+							}
+						}
+					}
+					value = streamReader.ReadLine();
+				}
+				// This summary is logged at Error level even on success. num and num2 count keys
+				// added or skipped directly; num3 and num4 count the derived part-before-"@" keys.
+				MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + "Total Cnt = " + num + ", Duplicate Count = " + num2 + ", At Count = " + num3 + "At Duplicate count = " + num4);
+			}
+			catch (Exception ex6)
+			{
+				MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex6.Message);
+			}
+		}
+
+		private void ResetAdvSettingOptions(AdvanceSettings p_objAdvSetting)
+		{
+			try
+			{
+				if (m_objExportToPST.m_ISAdvSettings)
+				{
+					p_objAdvSetting.chkBoxHTMLFormatting.Checked = m_objExportToPST.m_ISHTMLFormatting;
+					p_objAdvSetting.chkBoxInetHeader.Checked = m_objExportToPST.m_ISInetHeader;
+					p_objAdvSetting.chkBoxRemoveEncryption.Checked = m_objExportToPST.m_ISRemoveEncryption;
+					p_objAdvSetting.chkBoxAllDocuments.Checked = m_objExportToPST.m_ISAllDocs;
+					p_objAdvSetting.chkBoxDocklink.Checked = m_objExportToPST.m_ISDockLink;
+					p_objAdvSetting.chkBoxSetSMTP.Checked = m_objExportToPST.m_ISSetSMTP;
+					// The SMTP format and domain are restored only when SMTP was enabled;
+					// otherwise the dialog's defaults stay.
+					if (p_objAdvSetting.chkBoxSetSMTP.Checked)
+					{
+						p_objAdvSetting.cmbBoxSMTPFormat.SelectedItem = m_objExportToPST.m_StrSMTPFormat;
+						p_objAdvSetting.txtBoxDomainName.Text = m_objExportToPST.m_StrDomainName;
+					}
+					p_objAdvSetting.chkBoxFolderMapping.Checked = m_objExportToPST.m_ISFolderMapping;
+					if (p_objAdvSetting.chkBoxFolderMapping.Checked)
+					{
+						p_objAdvSetting.objMapFoldDictionary = m_objExportToPST.objMapFoldDictionary;
+						p_objAdvSetting.dtGridViewFoldMapping.Enabled = true;
+						foreach (KeyValuePair<string, string> item in m_objExportToPST.objMapFoldDictionary)
+						{
+							// Rows are appended without clearing the grid first, unlike the
+							// include-folder grid below. This relies on each dialog being newly
+							// created.
+							p_objAdvSetting.dtGridViewFoldMapping.Rows.Add(item.Key, item.Value);
+						}
+					}
+					p_objAdvSetting.txtBoxCSVFilePath.Text = m_objExportToPST.m_StrCSVFilePath;
+					p_objAdvSetting.chkBoxIncldFold.Checked = m_objExportToPST.m_ISIncludeFoldList;
+					if (p_objAdvSetting.chkBoxIncldFold.Checked)
+					{
+						p_objAdvSetting.dtGridVwIncdFold.Rows.Clear();
+						foreach (string includeFold in m_objExportToPST.m_IncludeFoldList)
+						{
+							p_objAdvSetting.dtGridVwIncdFold.Rows.Add(includeFold);
+						}
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				m_objLogFile.Error(CLASS_NAME + "->ResetAdvSettingOptions(): ", ex);
+			}
+		}
+
+		public void SetMailFilter()
+		{
+			try
+			{
+				MailFilters mailFilters = new MailFilters();
+				if (m_objExportToPST.m_ISEmailFilter)
+				{
+					mailFilters.chkBoxIncldDate.Checked = true;
+					mailFilters.dtEmailFrom.Value = m_objExportToPST.EmailFrom;
+					mailFilters.dtEmailTo.Value = m_objExportToPST.EmailTo;
+				}
+				mailFilters.ShowDialog();
+				if (mailFilters.ISFilterApplied)
+				{
+					if (mailFilters.chkBoxIncldDate.Checked)
+					{
+						m_objExportToPST.m_ISEmailFilter = true;
+						// The mail dates are read from the dialog's EmailFrom and EmailTo
+						// properties, while the other filters read the date pickers directly.
+						m_objExportToPST.EmailFrom = mailFilters.EmailFrom;
+						m_objExportToPST.EmailTo = mailFilters.EmailTo;
+					}
+					else
+					{
+						m_objExportToPST.m_ISEmailFilter = false;
+					}
+				}
+				else
+				{
+					m_objExportToPST.m_ISEmailFilter = false;
+					m_objExportToPST.EmailFrom = DateTime.MinValue;
+					m_objExportToPST.EmailTo = DateTime.MinValue;
+				}
+				if (!m_objExportToPST.m_ISEmailFilter)
+				{
+					m_objExportToPST.rdBtnMailFilters.Checked = false;
+				}
+			}
+			catch (Exception ex)
+			{
+				m_objLogFile.Error(CLASS_NAME + "->btnMailFilter_Click(): ", ex);
+			}
+		}
+
+		public void SetCalFilter()
+		{
+			CalendarFilters calendarFilters = null;
+			try
+			{
+				calendarFilters = new CalendarFilters();
+				if (m_objExportToPST.m_ISCalFilter)
+				{
+					calendarFilters.chkBoxIncldDate.Checked = true;
+					calendarFilters.dtFrom.Value = m_objExportToPST.CalFrom;
+					calendarFilters.dtTo.Value = m_objExportToPST.CalTo;
+				}
+				calendarFilters.ShowDialog();
+				if (calendarFilters.ISFilterApplied)
+				{
+					if (calendarFilters.chkBoxIncldDate.Checked)
+					{
+						m_objExportToPST.m_ISCalFilter = true;
+						m_objExportToPST.CalFrom = calendarFilters.dtFrom.Value;
+						m_objExportToPST.CalTo = calendarFilters.dtTo.Value;
+					}
+					else
+					{
+						m_objExportToPST.m_ISCalFilter = false;
+					}
+				}
+				else
+				{
+					m_objExportToPST.m_ISCalFilter = false;
+					m_objExportToPST.CalFrom = DateTime.MinValue;
+					m_objExportToPST.CalTo = DateTime.MinValue;
+				}
+				if (!m_objExportToPST.m_ISCalFilter)
+				{
+					m_objExportToPST.rdBtnCalFilters.Checked = false;
+				}
+			}
+			catch (Exception ex)
+			{
+				m_objLogFile.Error(CLASS_NAME + "->btnCalFilter_Click(): ", ex);
+			}
+		}
+
+		public void SetTaskFilter()
+		{
+			try
+			{
+				TaskFilter taskFilter = new TaskFilter();
+				if (m_objExportToPST.m_ISTaskFilter)
+				{
+					taskFilter.chkIncldDate.Checked = true;
+					taskFilter.dtFrom.Value = m_objExportToPST.TaskFrom;
+					taskFilter.dtTo.Value = m_objExportToPST.TaskTo;
+				}
+				taskFilter.ShowDialog();
+				if (taskFilter.ISFilterApplied)
+				{
+					if (taskFilter.chkIncldDate.Checked)
+					{
+						m_objExportToPST.m_ISTaskFilter = true;
+						m_objExportToPST.TaskFrom = taskFilter.dtFrom.Value;
+						m_objExportToPST.TaskTo = taskFilter.dtTo.Value;
+					}
+					else
+					{
+						m_objExportToPST.m_ISTaskFilter = false;
+					}
+				}
+				else
+				{
+					m_objExportToPST.m_ISTaskFilter = false;
+					m_objExportToPST.TaskFrom = DateTime.MinValue;
+					m_objExportToPST.TaskTo = DateTime.MinValue;
+				}
+				if (!m_objExportToPST.m_ISTaskFilter)
+				{
+					m_objExportToPST.rdBtnTaskFilters.Checked = false;
+				}
+			}
+			catch (Exception ex)
+			{
+				m_objLogFile.Error(CLASS_NAME + "->btnTaskFilter_Click(): ", ex);
+			}
+		}
+
+		public void SetJournalFilter()
+		{
+			try
+			{
+				JournalFilters journalFilters = new JournalFilters();
+				if (m_objExportToPST.m_ISJournalFilter)
+				{
+					journalFilters.chkIncldDate.Checked = true;
+					journalFilters.dtFrom.Value = m_objExportToPST.JournalFrom;
+					journalFilters.dtTo.Value = m_objExportToPST.JournalTo;
+				}
+				journalFilters.ShowDialog();
+				if (journalFilters.ISFilterApplied)
+				{
+					if (journalFilters.chkIncldDate.Checked)
+					{
+						m_objExportToPST.m_ISJournalFilter = true;
+						m_objExportToPST.JournalFrom = journalFilters.dtFrom.Value;
+						m_objExportToPST.JournalTo = journalFilters.dtTo.Value;
+					}
+					else
+					{
+						m_objExportToPST.m_ISJournalFilter = false;
+					}
+				}
+				else
+				{
+					m_objExportToPST.m_ISJournalFilter = false;
+					m_objExportToPST.JournalFrom = DateTime.MinValue;
+					m_objExportToPST.JournalTo = DateTime.MinValue;
+				}
+				if (!m_objExportToPST.m_ISJournalFilter)
+				{
+					m_objExportToPST.rdBtnJournalFilters.Checked = false;
+				}
+			}
+			catch (Exception ex)
+			{
+				m_objLogFile.Error(CLASS_NAME + "->btnJournalFilter_Click()", ex);
+			}
+		}
+
+		public void SetContFilter()
+		{
+			DupContactsFields dupContactsFields = new DupContactsFields();
+			try
+			{
+				if (m_objExportToPST.m_ISDupContFields)
+				{
+					// Only three boxes are reset before restoring. The rest rely on the new
+					// dialog's defaults.
+					dupContactsFields.chkBoxFullName.Checked = false;
+					dupContactsFields.chkBoxMailAddr.Checked = false;
+					dupContactsFields.chkBoxMobileNo.Checked = false;
+					foreach (string objDupContField in m_objExportToPST.m_objDupContFields)
+					{
+						if (objDupContField == "FullName")
+						{
+							dupContactsFields.chkBoxFullName.Checked = true;
+						}
+						if (objDupContField == "Email1Address")
+						{
+							dupContactsFields.chkBoxMailAddr.Checked = true;
+						}
+						if (objDupContField == "MobileTelephoneNumber")
+						{
+							dupContactsFields.chkBoxMobileNo.Checked = true;
+						}
+						if (objDupContField == "JobTitle")
+						{
+							dupContactsFields.chkBoxJobTitle.Checked = true;
+						}
+						if (objDupContField == "BusinessAddress")
+						{
+							dupContactsFields.chkBusinessAddr.Checked = true;
+						}
+						if (objDupContField == "HomeTelephoneNumber")
+						{
+							dupContactsFields.chkBoxHomePhNo.Checked = true;
+						}
+						if (objDupContField == "Location")
+						{
+							dupContactsFields.chkBoxLocation.Checked = true;
+						}
+						if (objDupContField == "Categories")
+						{
+							dupContactsFields.chkBoxCategories.Checked = true;
+						}
+						if (objDupContField == "CompanyName")
+						{
+							dupContactsFields.chkBoxCompany.Checked = true;
+						}
+						if (objDupContField == "Birthday")
+						{
+							dupContactsFields.chkBoxBirthDay.Checked = true;
+						}
+						if (objDupContField == "BusinessFaxNumber")
+						{
+							dupContactsFields.chkBoxBussinessFaxNo.Checked = true;
+						}
+						if (objDupContField == "BusinessTelephoneNumber")
+						{
+							dupContactsFields.chkBoxBussinessPhNo.Checked = true;
+						}
+					}
+				}
+				dupContactsFields.ShowDialog();
+				// When the dialog is not applied, the earlier field list stays, but it is still
+				// checked for emptiness below.
+				if (dupContactsFields.ISFilterApplied)
+				{
+					m_objExportToPST.m_ISDupContFields = true;
+					m_objExportToPST.m_objDupContFields = dupContactsFields.m_objArrList;
+				}
+				// An empty field list turns duplicate-contact exclusion off and unticks its
+				// checkbox. This assumes the list is never null.
+				if (m_objExportToPST.m_objDupContFields.Count == 0)
+				{
+					m_objExportToPST.m_ISDupContFields = false;
+					m_objExportToPST.chkBoxExcldDupContacts.Checked = false;
+				}
+			}
+			catch (Exception ex)
+			{
+				m_objLogFile.Error(CLASS_NAME + "->btnContFilter_Click(): ", ex);
+			}
+		}
+	}
+}

@@ -1,0 +1,1828 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Collections;
+using System.Runtime.CompilerServices;
+
+namespace TORTEZA.SysMessagingItems
+{
+    /// <summary>
+    /// Binary serialization writes every field, including the public m_TagList. That means
+    /// AppointmentID, Recurrence and AppoinmentType must also be serializable for an instance to be
+    /// written.
+    /// </summary>
+    [Serializable]
+    public class AppointmentItem : GenericMessageItem
+    {
+        private AppointmentID m_Appointment = null;
+        private int m__Reserved4;
+        private int m__Reserved5;
+        private bool m_AllDayEvent = false;
+        /// <summary>
+        /// Defaults to true, unlike the other boolean flags, which start false.
+        /// </summary>
+        private bool m_AlternateRecipientAllowed = true;
+        private bool m_AutoForwarded = false;
+        private string m_BCC = null;
+        private string m_BillingInformation = null;
+        private string m_Body = null;
+        private int m_BodyFormat = 0; // Body Format: 1 = Text; 3 = HTML
+        private int m_BusyStatus = 0; // Free = 0; Tentative = 1; Busy = 2; OutOfOffice = 3;
+        private string m_Categories = null;
+        private string m_CC = null;
+        private string m_Companies = null;
+        private bool m_ConferenceServerAllowExternal = false;
+        private string m_ConferenceServerPassword = null;
+        private string m_Contacts = null;
+        private string m_ConversationIndex = null;
+        private string m_ConversationTopic = null;
+        /// <summary>
+        /// DateTime fields with no initializer start as DateTime.MinValue with Kind Unspecified.
+        /// Callers can only tell "not set" by comparing against that value.
+        /// </summary>
+        private DateTime m_CreationTime;
+        private DateTime m_DeferredDeliveryTime;
+        private bool m_DeleteAfterSubmit = false;
+        private bool m_DownloadPictures = false;
+        /// <summary>
+        /// No unit or link to Start and End is enforced here. Setting Start or End leaves this
+        /// value unchanged.
+        /// </summary>
+        private int m_Duration = 0;
+        /// <summary>
+        /// End, EndInEndTimeZone and EndUTC are stored separately in the same way as the start
+        /// values.
+        /// </summary>
+        private DateTime m_End;
+        private DateTime m_EndInEndTimeZone;
+        private DateTime m_EndUTC;
+
+        private string m_EntryID = null;
+        private DateTime m_ExpiryTime;
+
+        private int m_Flags = 0;
+        private DateTime m_FlagDueBy;
+        private int m_FlagIcon = 0; // enum OlFlagIcon { olNoFlagIcon = 0, olRedFlagIcon = 6 }
+        private string m_FlagRequest = null;
+        private int m_FlagStatus = 0; // enum OlFlagStatus { olNoFlag = 0, olFlagComplete = 1, olFlagMarked = 2 }
+        private string m_strFolderPath = null;
+        private bool m_ForceUpdateToAllAttendees = false;
+        private string m_GlobalAppointmentID = null;
+        private bool m_HidePaperClip = false;
+        private string m_HTMLBody = null;
+        private int m_Importance = 1; // Normal
+        private int m_InternetCodepage = 0; // Encoding used by the message body
+        private bool m_IsOnlineMeeting = false;
+        /// <summary>
+        /// Independent of RecurrenceObject. This flag can be true while the recurrence is null, and
+        /// the other way round, unless the caller keeps them in step.
+        /// </summary>
+        private bool m_IsRecurring = false;
+        private bool m_IsPrivate = false;
+        /// <summary>
+        /// Owned by this item for disposal purposes: Dispose calls Dispose on it. After Clone it is
+        /// shared with the source item.
+        /// </summary>
+        private Recurrence m_objRecurrence = null;
+        private DateTime m_LastModificationTime;
+        private string m_Location = null;
+        private int m_MeetingStatus = 0;
+        private string m_MeetingWorkspaceURL = null;
+        private string m_Mileage = null;
+        private bool m_Modified = false;
+        private bool m_NetMeetingAutoStart = false;
+        private string m_NetMeetingDocPathName = null;
+        private string m_NetMeetingOrganizerAlias = null;
+        private string m_NetMeetingServer = null;
+        private int m_NetMeetingType = 0;
+        private string m_NetShowURL = null;
+        private bool m_NoAging = false;
+        private string m_OptionalAttendees = null;
+        private string m_Organizer = null;
+        private bool m_OriginatorDeliveryReportRequested = false;
+        private int m_OutlookInternalVersion = 0; // Table: index\OutlookInternalVersion
+        private string m_OutlookVersion = null; // Table: index\OutlookVersion
+        private string m_strPath = null;
+        private string m_EndTimeZone = null;
+        private bool m_ReadReceiptRequested = false;
+        private string m_ReceivedByEntryID = null;
+        private string m_ReceivedByName = null;
+        private string m_ReceivedOnBehalfOfEntryID = null;
+        private string m_ReceivedOnBehalfOfName = null;
+        private DateTime m_ReceivedDateTime;
+        private bool m_RecipientReassignmentProhibited = false;
+        private string m_RecurrenceState = null;
+        private string m_RecurrenceString = null;
+        /// <summary>
+        /// Default reminder lead time in minutes for a new item. Nothing here turns it into
+        /// ReminderTime. For a Start of 10:00 the reminder would fall at 9:45 only if the caller
+        /// computes and stores that.
+        /// </summary>
+        private int m_ReminderMinutesBeforeStart = 15;
+        private bool m_ReminderOverrideDefault = false;
+        private bool m_ReminderPlaySound = false;
+        private bool m_ReminderSet = false;
+        private string m_ReminderSoundFile = null;
+        private DateTime m_ReminderTime;
+        private string m_ReplyRecipientNames = null;
+        private DateTime m_ReplyTime;
+        private string m_RequiredAttendees = null;
+        private string m_Resources = null;
+        private bool m_ResponseRequested = false;
+        private int m_ResponseStatus = 0; // Table: index\ResponseStatus
+        private string m_ResponseType = null;
+        private string m_RTFBody = null;
+        private string m_MarkAvailable = null; // MEETINGWORKSPACEURL
+        private string m_BookFreeTime = null; // NETMEETINGSERVER
+        private string m_RoomToReserve = null; // NETMEETINGINFORMATION
+        private string m_ReturnReceipt = null; // NETMEETINGBROWSERURL
+        private string m_MeetingRoomName = null; // NETMEETINGDOCPATHNAME
+        private string m_MeetingPassword = null; // NETMEETINGLOCATIONIDFORROOMREQUEST
+        private string m_CallInInformation = null; // NETMEETINGORGANIZERALIAS
+        private string m_ConferenceURL = null; // NETSHOWURL
+        private string m_Sign = null; // SMIME PR_MSG_SIGNED information
+        private string m_Encrypt = null; // SMIME PR_MSG_ENCRYPT information
+        private string m_DeliveryReport = null; // MAPI
+        private string m_DeliveryPriority = null; // MAPI
+        private string m_PreventCounter = null;  // QUESTIONALLOWATTENDEECONTROLPROPERTYFIELDS
+        private string m_PreventDelegate = null; // ANONYMOUSEMAIL
+        private string m_NotifyMe = null;
+        private bool m_SendAsICal = false;  // SENDASICAL
+        private string m_SenderEmailAddress = null;
+        private string m_SenderEmailType = null; // SMTP, EX, MAPIPDL
+        private string m_SenderEntryID = null; // Sender EntryID
+        private string m_SenderName = null; // Sender Name
+        private int m_Sensitivity = 0;       // Table: index\Sensitivity
+        private bool m_Sent = false;
+        private DateTime m_SentOn;
+        private string m_SentOnBehalfOfEmailAddress = null;
+        private string m_SentOnBehalfOfEmailType = null; // SMTP, EX, MAPIPDL
+        private string m_SentOnBehalfOfEntryID = null; // Sent on behalf of EntryID
+        private string m_SentOnBehalfOfName = null; // Sent on behalf of Name
+        private int m_Size = 0;
+        /// <summary>
+        /// Start, StartInStartTimeZone and StartUTC are three separate stored values. Changing one
+        /// never updates the others.
+        /// </summary>
+        private DateTime m_Start;
+        private DateTime m_StartInStartTimeZone;
+        /// <summary>
+        /// The time-zone offsets are kept as text exactly as supplied. No parsing or validation
+        /// happens in this class.
+        /// </summary>
+        private string m_StartTimeZoneOffset = null;
+        private string m_EndTimeZoneOffset = null;
+        private DateTime m_StartUTC;
+        private string m_Subject = null;
+        private bool m_Submitted = false;
+        private string m_To = null;
+        private bool m_UnRead = false;
+        private string m_VotingOptions = null;
+        private string m_VotingResponse = null;
+        private bool m_MeetingRequestWasSent = false;
+        private int m_ApptColor = 0;        // IMAPI_Type_FolderNotifications.doc
+        private int m_IntendedBusyStatus = 0;   // IMAPI_Type_FolderNotifications.doc
+        private int m_ApptCounterProposalDuration = 0;   // IMAPI_Type_FolderNotifications.doc
+        private int m_ApptAuxFlags = 0;     // IMAPI_Type_FolderNotifications.doc
+        private bool m_ApptCounterProposal = false;     // IMAPI_Type_FolderNotifications.doc
+        private int m_ApptProposalNum = 0;      // IMAPI_Type_FolderNotifications.doc
+        private bool m_AllowNewTimeProposal = false;    // IMAPI_Type_FolderNotifications.doc
+        private int m_RecurrenceType = 0;
+        private string m_TimeZone = null;
+        private string m_StartTimeZone = null;
+
+        // IMAPI_Type_Messages.doc|2.2.1.53	PidLidApptUnsendableRecips Property ID
+        private int m_ApptUnsendableRecips = 0; // Bit Field
+
+        // IMAPI_Type_Messages.doc|2.2.1.40	PidLidAutoStartCheck Property ID
+        private int m_AutoStartWhen = 0;
+
+        // IMAPI_Type_Messages.doc|2.2.1.43	PidLidAppointmentSequenceNumber Property ID
+        private int m_AppointmentSequenceNumber = 0;
+
+        // IMAPI_Type_Messages.doc|2.2.1.54	PidLidApptCommonStart Property ID
+        private DateTime m_CommonStart;
+
+        // IMAPI_Type_Messages.doc|2.2.1.55	PidLidApptCommonEnd Property ID
+        private DateTime m_CommonEnd;
+
+        // IMAPI_Type_Messages.doc|2.2.5	Appointment Item Properties Summary section Table
+        // TASKMODE
+        private int m_TaskMode = 0;
+
+        private bool m_ReplyRequested = false;
+
+        // Type
+        private AppoinmentType m_objAppoinmentType;
+
+        /// <summary>
+        /// DateTime.MinValue has Kind Unspecified, so ToUniversalTime treats it as local time. The
+        /// resulting value depends on the machine's time zone and is marked Utc. In zones ahead of
+        /// UTC the result would fall below the minimum, and the framework then returns
+        /// DateTime.MinValue itself. Code that compares against this default should not assume a
+        /// fixed tick value.
+        /// </summary>
+        private DateTime m_ClipStart = DateTime.MinValue.ToUniversalTime();
+        /// <summary>
+        /// Same default as ClipStart, so both bounds start at the same machine-dependent "unset"
+        /// value.
+        /// </summary>
+        private DateTime m_ClipEnd = DateTime.MinValue.ToUniversalTime();
+
+        // MD5 integrity controll
+        private string m_MD5 = null;
+        // SHA1 integrity controll
+        private string m_SHA1 = null;
+        // SHA256 integrity controll
+        private string m_SHA256 = null;
+
+        // ICS list of tags
+        public List<string> m_TagList = new List<string>();
+
+        private bool m_IsMarkAsPrivilage = false;
+
+        /// <summary>
+        /// Importance is set again here from the logger enum, overriding the field initializer of
+        /// 1. Any change to that enum's Normal value takes effect through this line, not the
+        /// initializer.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public AppointmentItem()
+        {
+            // The enum is cast to int because the field and property store Importance as a raw
+            // integer.
+            this.m_Importance = (int)TORTEZA.Logger.MailImportance.Normal;
+            // Starts every new item unmarked. Clone does not copy this flag, so a copied item
+            // keeps whatever this item already had.
+            m_IsMarkAsPrivilage = false;
+        }
+
+        ///
+        /// Appointment Barametrs
+
+        // Type
+        public AppointmentID Appointment_ID
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Appointment; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Appointment = value;}
+        }
+
+        public int _Reserved4
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m__Reserved4; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m__Reserved4 = value; }
+        }
+
+        public int _Reserved5
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m__Reserved5; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m__Reserved5 = value; }
+        }
+
+        public bool AllDayEvent
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_AllDayEvent; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_AllDayEvent = value;}
+        }
+
+        public bool AlternateRecipientAllowed
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_AlternateRecipientAllowed; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_AlternateRecipientAllowed = value;}
+        }
+
+        public bool AutoForwarded
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_AutoForwarded; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_AutoForwarded = value;}
+        }
+
+        public string BCC
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_BCC; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_BCC = value;}
+        }
+
+        public string BillingInformation
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_BillingInformation; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_BillingInformation = value;}
+        }
+
+        public string Body
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Body; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Body = value;}
+        }
+
+        public int BodyFormat
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_BodyFormat; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_BodyFormat = value;}
+        }
+
+        public string Categories
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Categories; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Categories = value;}
+        }
+
+        public string CC
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_CC; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_CC = value;}
+        }
+
+        public string Companies
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Companies; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Companies = value;}
+        }
+
+        public bool ConferenceServerAllowExternal
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ConferenceServerAllowExternal; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ConferenceServerAllowExternal = value;}
+        }
+
+        public string ConferenceServerPassword
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ConferenceServerPassword; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ConferenceServerPassword = value;}
+        }
+
+        public string Contacts
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Contacts; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Contacts = value;}
+        }
+
+        public string ConversationIndex
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ConversationIndex; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ConversationIndex = value;}
+        }
+
+        public string ConversationTopic
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ConversationTopic; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ConversationTopic = value;}
+        }
+
+        public DateTime CreationTime
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_CreationTime; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_CreationTime = value;}
+        }
+
+        public DateTime DeferredDeliveryTime
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_DeferredDeliveryTime; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_DeferredDeliveryTime = value;}
+        }
+
+        public bool DeleteAfterSubmit
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_DeleteAfterSubmit; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_DeleteAfterSubmit = value;}
+        }
+
+        public bool DownloadPictures
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_DownloadPictures; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_DownloadPictures = value;}
+        }
+
+        public int Duration
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Duration; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Duration = value;}
+        }
+
+        public DateTime End
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_End; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_End = value;}
+        }
+
+        public DateTime EndInEndTimeZone
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_EndInEndTimeZone; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_EndInEndTimeZone = value;}
+        }
+
+        public DateTime EndUTC
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_EndUTC; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_EndUTC = value; }
+        }
+
+        public string EntryID
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_EntryID; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_EntryID = value;}
+        }
+
+        public DateTime ExpiryTime
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ExpiryTime; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ExpiryTime = value;}
+        }
+
+        public int Flags
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Flags; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Flags = value;}
+        }
+
+        public DateTime FlagDueBy
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_FlagDueBy; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_FlagDueBy = value;}
+        }
+
+        public int FlagIcon
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_FlagIcon; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_FlagIcon = value;}
+        }
+
+        public string FlagRequest
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {return this.m_FlagRequest; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set {this.m_FlagRequest = value;}
+        }
+
+        public int FlagStatus
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_FlagStatus; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_FlagStatus = value;}
+        }
+
+        public string FolderPath
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_strFolderPath; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_strFolderPath = value; }
+        }
+
+
+        public bool ForceUpdateToAllAttendees
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ForceUpdateToAllAttendees; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ForceUpdateToAllAttendees = value;}
+        }
+
+        public string GlobalAppointmentID
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_GlobalAppointmentID; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_GlobalAppointmentID = value;}
+        }
+
+        public bool HidePaperClip
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_HidePaperClip; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_HidePaperClip = value;}
+        }
+
+        public string HTMLBody
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_HTMLBody; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_HTMLBody = value;}
+        }
+
+        public int Importance
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Importance; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Importance = value;}
+        }
+
+        public int InternetCodepage
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_InternetCodepage; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_InternetCodepage = value;}
+        }
+
+        public bool IsOnlineMeeting
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_IsOnlineMeeting; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_IsOnlineMeeting = value;}
+        }
+
+        public bool IsRecurring
+        {
+            // Reading this flag says nothing about whether RecurrenceObject is set.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_IsRecurring; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_IsRecurring = value;}
+        }
+
+        public bool IsPrivate
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_IsPrivate; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_IsPrivate = value;}
+        }
+
+        // Type	Recurrence fields
+        public Recurrence RecurrenceObject
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_objRecurrence; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_objRecurrence = value; }
+        }
+
+        public DateTime LastModificationTime
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_LastModificationTime; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_LastModificationTime = value;}
+        }
+
+        public string Location
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Location; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Location = value;}
+        }
+
+        public string MeetingWorkspaceURL
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_MeetingWorkspaceURL; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_MeetingWorkspaceURL = value;}
+        }
+
+        /// <summary>
+        /// Reads and writes the base-class IPM class string, so this property and the base class
+        /// always see the same value.
+        /// </summary>
+        public string MessageClass
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_IPMClass; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_IPMClass = value; }
+        }
+
+        public string Mileage
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Mileage; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Mileage = value;}
+        }
+
+        public bool Modified
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_Modified; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_Modified = value; }
+        }
+
+        public bool NetMeetingAutoStart
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_NetMeetingAutoStart; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_NetMeetingAutoStart = value;}
+        }
+
+        public string NetMeetingDocPathName
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_NetMeetingDocPathName; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_NetMeetingDocPathName = value;}
+        }
+
+        public string NetMeetingOrganizerAlias
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_NetMeetingOrganizerAlias; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_NetMeetingOrganizerAlias = value;}
+        }
+
+        public string NetMeetingServer
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_NetMeetingServer; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_NetMeetingServer = value;}
+        }
+
+        public string NetShowURL
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_NetShowURL; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_NetShowURL = value;}
+        }
+
+        public bool NoAging
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_NoAging; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_NoAging = value;}
+        }
+
+        public string OptionalAttendees
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_OptionalAttendees; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_OptionalAttendees = value;}
+        }
+
+        public string Organizer
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Organizer; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Organizer = value;}
+        }
+
+        public bool OriginatorDeliveryReportRequested
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_OriginatorDeliveryReportRequested; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_OriginatorDeliveryReportRequested = value;}
+        }
+
+        public int OutlookInternalVersion
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_OutlookInternalVersion; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_OutlookInternalVersion = value;}
+        }
+
+        public string OutlookVersion
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_OutlookVersion; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_OutlookVersion = value;}
+        }
+
+        public string ICSPath
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_strPath; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_strPath = value; }
+        }
+
+        public string RecurrenceString
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_RecurrenceString; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_RecurrenceString = value;}
+        }
+
+        public bool ReadReceiptRequested
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ReadReceiptRequested; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ReadReceiptRequested = value;}
+        }
+
+        public string ReceivedByEntryID
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ReceivedByEntryID; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ReceivedByEntryID = value;}
+        }
+
+        public string ReceivedByName
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ReceivedByName; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ReceivedByName = value;}
+        }
+
+        public string ReceivedOnBehalfOfEntryID
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ReceivedOnBehalfOfEntryID; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ReceivedOnBehalfOfEntryID = value;}
+        }
+
+        public string ReceivedOnBehalfOfName
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ReceivedOnBehalfOfName; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ReceivedOnBehalfOfName = value;}
+        }
+
+        public DateTime ReceivedTime
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ReceivedDateTime; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ReceivedDateTime = value;}
+        }
+
+        // Type
+        public ArrayList Recipients
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Recipients; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Recipients = value;}
+        }
+
+        public bool RecipientReassignmentProhibited
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_RecipientReassignmentProhibited; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_RecipientReassignmentProhibited = value;}
+        }
+
+        public int ReminderMinutesBeforeStart
+        {
+            // No range check is applied, so zero or negative values are stored as given.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ReminderMinutesBeforeStart; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ReminderMinutesBeforeStart = value;}
+        }
+
+        public bool ReminderOverrideDefault
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ReminderOverrideDefault; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ReminderOverrideDefault = value;}
+        }
+
+        public bool ReminderPlaySound
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ReminderPlaySound; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ReminderPlaySound = value;}
+        }
+
+        public bool ReminderSet
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ReminderSet; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ReminderSet = value;}
+        }
+
+        public string ReminderSoundFile
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ReminderSoundFile; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ReminderSoundFile = value;}
+        }
+
+        public DateTime ReminderTime
+        {
+            // A stored value only. It is not recomputed when Start or ReminderMinutesBeforeStart
+            // changes.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ReminderTime; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ReminderTime = value;}
+        }
+
+        public string ReplyRecipientNames
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ReplyRecipientNames; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ReplyRecipientNames = value;}
+        }
+
+        public DateTime ReplyTime
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ReplyTime; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ReplyTime = value;}
+        }
+
+        public string RequiredAttendees
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_RequiredAttendees; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_RequiredAttendees = value;}
+        }
+
+        public string Resources
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Resources; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Resources = value;}
+        }
+
+        public bool ResponseRequested
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_ResponseRequested; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_ResponseRequested = value;}
+        }
+
+        public string RTFBody
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_RTFBody; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_RTFBody = value;}
+        }
+
+        public bool SendAsICal
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_SendAsICal; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_SendAsICal = value; }
+        }
+
+        public string SenderEmailAddress
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_SenderEmailAddress; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_SenderEmailAddress = value;}
+        }
+
+        public string SenderEmailType
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_SenderEmailType; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_SenderEmailType = value;}
+        }
+
+        public string SenderEntryID
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_SenderEntryID; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_SenderEntryID = value;}
+        }
+
+        public string SenderName
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_SenderName; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_SenderName = value;}
+        }
+
+        public int Sensitivity
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Sensitivity; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Sensitivity = value;}
+        }
+
+        public bool Sent
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Sent; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Sent = value;}
+        }
+
+        public DateTime SentOn
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_SentOn; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_SentOn = value;}
+        }
+
+        public string SentOnBehalfOfEmailAddress
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_SentOnBehalfOfEmailAddress; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_SentOnBehalfOfEmailAddress = value;}
+        }
+
+        public string SentOnBehalfOfEmailType
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_SentOnBehalfOfEmailType; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_SentOnBehalfOfEmailType = value;}
+        }
+
+        public string SentOnBehalfOfEntryID
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_SentOnBehalfOfEntryID; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_SentOnBehalfOfEntryID = value;}
+        }
+
+        public string SentOnBehalfOfName
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_SentOnBehalfOfName; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_SentOnBehalfOfName = value;}
+        }
+
+        public int Size
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Size; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Size = value;}
+        }
+
+        public DateTime Start
+        {
+            // Setting Start does not touch StartUTC, StartInStartTimeZone, End or Duration.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Start; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Start = value;}
+        }
+
+        public DateTime StartInStartTimeZone
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_StartInStartTimeZone; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_StartInStartTimeZone = value;}
+        }
+
+        public DateTime StartUTC
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_StartUTC; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_StartUTC = value; }
+        }
+
+        public string Subject
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Subject; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Subject = value;}
+        }
+
+        public bool Submitted
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_Submitted; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_Submitted = value;}
+        }
+
+        public string To
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_To; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_To = value;}
+        }
+
+        public bool UnRead
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_UnRead; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_UnRead = value;}
+        }
+
+        public string VotingOptions
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_VotingOptions; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_VotingOptions = value;}
+        }
+
+        public string VotingResponse
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get{ return this.m_VotingResponse; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set{ this.m_VotingResponse = value;}
+        }
+
+        public string MarkAvailable
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_MarkAvailable; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_MarkAvailable = value; }
+        }
+
+        public int BusyStatus
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_BusyStatus; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_BusyStatus = value; }
+        }
+
+        public int MeetingStatus
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_MeetingStatus; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_MeetingStatus = value; }
+        }
+
+        public int NetMeetingType
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_NetMeetingType; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_NetMeetingType = value; }
+        }
+
+        public int ResponseStatus
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_ResponseStatus; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_ResponseStatus = value; }
+        }
+
+        public string ResponseType
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_ResponseType; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_ResponseType = value; }
+        }
+
+        public string BookFreeTime
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_BookFreeTime; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_BookFreeTime = value; }
+        }
+
+        public string RoomToReserve
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_RoomToReserve; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_RoomToReserve = value; }
+        }
+
+        public string ReturnReceipt
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_ReturnReceipt; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_ReturnReceipt = value; }
+        }
+
+        public string MeetingRoomName
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_MeetingRoomName; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_MeetingRoomName = value; }
+        }
+
+        public string MeetingPassword
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_MeetingPassword; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_MeetingPassword = value; }
+        }
+
+        public string CallInInformation
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_CallInInformation; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_CallInInformation = value; }
+        }
+
+        public string ConferenceURL
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_ConferenceURL; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_ConferenceURL = value; }
+        }
+
+        public string Sign
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_Sign; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_Sign = value; }
+        }
+
+        public string Encrypt
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_Encrypt; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_Encrypt = value; }
+        }
+
+        public string DeliveryReport
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_DeliveryReport; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_DeliveryReport = value; }
+        }
+
+        public string DeliveryPriority
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_DeliveryPriority; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_DeliveryPriority = value; }
+        }
+
+        public string PreventCounter
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_PreventCounter; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_PreventCounter = value; }
+        }
+
+        public string PreventDelegate
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_PreventDelegate; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_PreventDelegate = value; }
+        }
+
+        public string NotifyMe
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_NotifyMe; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_NotifyMe = value; }
+        }
+
+        public bool MeetingRequestWasSent
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_MeetingRequestWasSent; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_MeetingRequestWasSent = value; }
+        }
+
+        public int ApptColor
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_ApptColor; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_ApptColor = value; }
+        }
+
+        public int IntendedBusyStatus
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_IntendedBusyStatus; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_IntendedBusyStatus = value; }
+        }
+
+        public int ApptCounterProposalDuration
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_ApptCounterProposalDuration; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_ApptCounterProposalDuration = value; }
+        }
+
+        public int ApptAuxFlags
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_ApptAuxFlags; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_ApptAuxFlags = value; }
+        }
+
+        public bool ApptCounterProposal
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_ApptCounterProposal; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_ApptCounterProposal = value; }
+        }
+
+        public int ApptProposalNum
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_ApptProposalNum; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_ApptProposalNum = value; }
+        }
+
+        public bool AllowNewTimeProposal
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_AllowNewTimeProposal; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_AllowNewTimeProposal = value; }
+        }
+
+        public int RecurrenceType
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_RecurrenceType; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_RecurrenceType = value; }
+        }
+
+        public string RecurrenceState
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_RecurrenceState; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_RecurrenceState = value; }
+        }
+
+        public string TimeZone
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_TimeZone; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_TimeZone = value; }
+        }
+
+        public string StartTimeZone
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_StartTimeZone; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_StartTimeZone = value; }
+        }
+
+        public string EndTimeZone
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_EndTimeZone; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_EndTimeZone = value; }
+        }
+
+        public string StartTimeZoneOffset
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_StartTimeZoneOffset; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_StartTimeZoneOffset = value; }
+        }
+
+        public string EndTimeZoneOffset
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_EndTimeZoneOffset; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_EndTimeZoneOffset = value; }
+        }
+
+        // Type
+        // 2.2.1.53	PidLidApptUnsendableRecips Property ID
+        // Route recipients that will receive the meeting in its current state. 
+        // Bit 0: The routing recipient list included attendees with an associated email address type of SMTP. 
+        // Routing recipients are not Contact Folders and having a PidTagObjectType (section 2.2.1.5) property value of MAPI_MAILUSER. 
+        // Bit 1: The routing recipient list included attendees with an associated email address type of "EX".
+        public int ApptUnsendableRecips
+        {
+            // Held as a raw bit field. Bit 0 has the value 1 and bit 1 has the value 2, so an item
+            // with both SMTP and EX routing attendees holds 3.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_ApptUnsendableRecips; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_ApptUnsendableRecips = value; }
+        }
+
+        // 2.2.1.40	PidLidAutoStartCheck Property ID 
+        public int AutoStartWhen
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_AutoStartWhen; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_AutoStartWhen = value; }
+        }
+
+        // 2.2.1.43	PidLidAppointmentSequenceNumber Property ID 
+        public int AppointmentSequenceNumber
+        {
+            // Stored as a plain integer. Nothing here increments it when the appointment changes.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_AppointmentSequenceNumber; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_AppointmentSequenceNumber = value; }
+        }
+
+        // 2.2.1.54	PidLidApptCommonStart Property ID 
+        public DateTime CommonStart
+        {
+            // The common start and end are stored independently of Start, End and their UTC forms.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_CommonStart; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_CommonStart = value; }
+        }
+
+        // 2.2.1.55	PidLidApptCommonEnd Property ID 
+        public DateTime CommonEnd
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_CommonEnd; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_CommonEnd = value; }
+        }
+
+        public int TaskMode
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_TaskMode; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_TaskMode = value; }
+        }
+
+        public bool ReplyRequested
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_ReplyRequested; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_ReplyRequested = value; }
+        }
+        
+        #region Type Appoinment Param
+        /// <summary>
+        /// Shared by reference after Clone, like the recurrence object.
+        /// </summary>
+        public AppoinmentType AppoinmentType
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_objAppoinmentType; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_objAppoinmentType = value; }
+        }
+
+        /// <summary>
+        /// Until set, this returns the machine-dependent default described at the field.
+        /// </summary>
+        public DateTime ClipStart
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_ClipStart; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_ClipStart = value; }
+        }
+
+        public DateTime ClipEnd
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_ClipEnd; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_ClipEnd = value; }
+        }
+        #endregion
+
+        #region MD5 hash key
+        /// <summary>
+        /// Assigned through this property in Clone, so any logic added to the setter will also run
+        /// when an item is copied.
+        /// </summary>
+        public string MD5
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_MD5; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_MD5 = value; }
+        }
+        #endregion
+
+        #region SHA1 hash key
+        public string SHA1
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_SHA1; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_SHA1 = value; }
+        }
+        #endregion
+
+        #region SHA256 hash key
+
+        public string SHA256
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_SHA256; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_SHA256 = value; }
+        }
+        #endregion
+
+        /// <summary>
+        /// Not included in Clone. Its value is set only by the constructor or by this setter.
+        /// </summary>
+        public bool IsMarkAsPrivilage
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_IsMarkAsPrivilage; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_IsMarkAsPrivilage = value; }
+        }
+        #region Clone
+        /// <summary>
+        /// Copies the appointment state of another AppointmentItem into this one and returns true.
+        /// Strings, DateTimes and value fields are taken over as they are. Reference-type members
+        /// (the appointment ID, the recurrence object and the appointment type) end up shared
+        /// between the two items, while the attachment list gets its own ArrayList. Recipients,
+        /// m_TagList and IsMarkAsPrivilage are not assigned here, so they keep whatever this item
+        /// already held.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override bool Clone(object source)
+        {
+            // The exception caught below is thrown again, so any failure during the copy reaches
+            // the caller. The fields assigned before the failure keep their new values, and the
+            // rest keep their old ones.
+            try
+            {
+                // A source of any other type makes this cast throw InvalidCastException rather
+                // than return false. A null source passes the cast as null, so the next line
+                // returns false and leaves every field of this item untouched.
+                AppointmentItem objClone = (AppointmentItem)source;
+                if (objClone == null) return false;
+
+                // The IPM class type lives in the base class. It is read from the source's field
+                // directly because this method copies fields rather than going through properties.
+                this.m_objIPMClassType = objClone.m_objIPMClassType;
+
+                // Type
+                this.m_Appointment = objClone.Appointment_ID;
+
+                this.m__Reserved4 = objClone.m__Reserved4;
+                this.m__Reserved5 = objClone.m__Reserved5;
+                this.m_AllDayEvent = objClone.AllDayEvent;
+                this.m_AlternateRecipientAllowed = objClone.AlternateRecipientAllowed;
+                // ArrayList.Clone is a shallow copy. The new list is separate, but it holds the
+                // same attachment objects as the source. When the source has no list, this item
+                // keeps its existing attachments rather than clearing them.
+                if (objClone.m_Attachments != null)
+                    this.Attachments = (System.Collections.ArrayList)objClone.m_Attachments.Clone();
+                this.m_AutoForwarded = objClone.AutoForwarded;
+                this.m_BCC = objClone.BCC;
+                this.m_BillingInformation = objClone.BillingInformation;
+                this.m_Body = objClone.Body;
+                this.m_BodyFormat = objClone.BodyFormat;
+                this.m_BusyStatus = objClone.BusyStatus;
+                this.m_Categories = objClone.Categories;
+                this.m_CC = objClone.CC;
+                this.m_Companies = objClone.Companies;
+                this.m_ConferenceServerAllowExternal = objClone.ConferenceServerAllowExternal;
+                this.m_ConferenceServerPassword = objClone.ConferenceServerPassword;
+                this.m_Contacts = objClone.Contacts;
+                this.m_ConversationIndex = objClone.ConversationIndex;
+                this.m_ConversationTopic = objClone.ConversationTopic;
+                this.m_CreationTime = objClone.CreationTime;
+                this.m_DeferredDeliveryTime = objClone.DeferredDeliveryTime;
+                this.m_DeleteAfterSubmit = objClone.DeleteAfterSubmit;
+                this.m_DownloadPictures = objClone.DownloadPictures;
+                this.m_Duration = objClone.Duration;
+                this.m_End = objClone.End;
+                this.m_EndInEndTimeZone = objClone.EndInEndTimeZone;
+                this.m_EndUTC = objClone.EndUTC;
+                this.m_EntryID = objClone.EntryID;
+                this.m_ExpiryTime = objClone.ExpiryTime;
+                this.m_Flags = objClone.Flags;
+                this.m_FlagDueBy = objClone.FlagDueBy;
+                this.m_FlagIcon = objClone.FlagIcon;
+                this.m_FlagRequest = objClone.FlagRequest;
+                this.m_FlagStatus = objClone.FlagStatus;
+                this.m_strFolderPath = objClone.FolderPath;
+                this.m_ForceUpdateToAllAttendees = objClone.ForceUpdateToAllAttendees;
+                this.m_GlobalAppointmentID = objClone.GlobalAppointmentID;
+                this.m_HidePaperClip = objClone.HidePaperClip;
+                this.m_HTMLBody = objClone.HTMLBody;
+                this.m_Importance = objClone.Importance;
+                this.m_InternetCodepage = objClone.InternetCodepage;
+                this.m_IsOnlineMeeting = objClone.IsOnlineMeeting;
+                this.m_IsPrivate = objClone.IsPrivate;
+                this.m_IsRecurring = objClone.IsRecurring;
+                // Only the reference is copied, so both items point to the same Recurrence
+                // instance afterwards. Dispose on either item calls Dispose on that shared object,
+                // and the other item is then left holding a disposed recurrence.
+                this.m_objRecurrence = objClone.m_objRecurrence;
+                this.m_LastModificationTime = objClone.LastModificationTime;
+                this.m_Location = objClone.Location;
+                this.m_MeetingStatus = objClone.MeetingStatus;
+                this.m_MeetingWorkspaceURL = objClone.MeetingWorkspaceURL;
+                this.m_Mileage = objClone.Mileage;
+                this.m_Modified = objClone.Modified;
+                this.m_NetMeetingAutoStart = objClone.NetMeetingAutoStart;
+                this.m_NetMeetingDocPathName = objClone.NetMeetingDocPathName;
+                this.m_NetMeetingOrganizerAlias = objClone.NetMeetingOrganizerAlias;
+                this.m_NetMeetingServer = objClone.NetMeetingServer;
+                this.m_NetMeetingType = objClone.NetMeetingType;
+                this.m_NetShowURL = objClone.NetShowURL;
+                this.m_NoAging = objClone.NoAging;
+                this.m_OptionalAttendees = objClone.OptionalAttendees;
+                this.m_Organizer = objClone.Organizer;
+                this.m_OriginatorDeliveryReportRequested = objClone.OriginatorDeliveryReportRequested;
+                this.m_OutlookInternalVersion = objClone.OutlookInternalVersion;
+                this.m_OutlookVersion = objClone.OutlookVersion;
+                // Read from the source's field directly. This is the same value the ICSPath
+                // property exposes.
+                this.m_strPath = objClone.m_strPath;
+                this.m_EndTimeZone = objClone.EndTimeZone;
+                this.m_ReadReceiptRequested = objClone.ReadReceiptRequested;
+                this.m_ReceivedByEntryID = objClone.ReceivedByEntryID;
+                this.m_ReceivedByName = objClone.ReceivedByName;
+                this.m_ReceivedOnBehalfOfEntryID = objClone.ReceivedOnBehalfOfEntryID;
+                // Received-on-behalf-of values are copied together with the received-by values so
+                // that both sides of the delegation stay paired.
+                this.m_ReceivedOnBehalfOfName = objClone.ReceivedOnBehalfOfName;
+                this.m_ReceivedDateTime = objClone.ReceivedTime;
+                this.m_RecipientReassignmentProhibited = objClone.RecipientReassignmentProhibited;
+                this.m_RecurrenceState = objClone.RecurrenceState;
+                this.m_RecurrenceString = objClone.RecurrenceString;
+                this.m_ReminderMinutesBeforeStart = objClone.ReminderMinutesBeforeStart;
+                this.m_ReminderOverrideDefault = objClone.ReminderOverrideDefault;
+                this.m_ReminderPlaySound = objClone.ReminderPlaySound;
+                this.m_ReminderSet = objClone.ReminderSet;
+                this.m_ReminderSoundFile = objClone.ReminderSoundFile;
+                this.m_ReminderTime = objClone.ReminderTime;
+                this.m_ReplyRecipientNames = objClone.ReplyRecipientNames;
+                this.m_ReplyTime = objClone.ReplyTime;
+                this.m_RequiredAttendees = objClone.RequiredAttendees;
+                this.m_Resources = objClone.Resources;
+                this.m_ResponseRequested = objClone.ResponseRequested;
+                this.m_ResponseStatus = objClone.ResponseStatus;
+                this.m_ResponseType = objClone.ResponseType;
+                this.m_RTFBody = objClone.RTFBody;
+                this.m_SendAsICal = objClone.SendAsICal;
+                this.m_SenderEmailAddress = objClone.SenderEmailAddress;
+                this.m_SenderEmailType = objClone.SenderEmailType;
+                this.m_SenderEntryID = objClone.SenderEntryID;
+                this.m_SenderName = objClone.SenderName;
+                this.m_Sensitivity = objClone.Sensitivity;
+                this.m_Sent = objClone.Sent;
+                this.m_SentOn = objClone.SentOn;
+                this.m_SentOnBehalfOfEmailAddress = objClone.SentOnBehalfOfEmailAddress;
+                this.m_SentOnBehalfOfEmailType = objClone.SentOnBehalfOfEmailType;
+                this.m_SentOnBehalfOfEntryID = objClone.SentOnBehalfOfEntryID;
+                this.m_SentOnBehalfOfName = objClone.SentOnBehalfOfName;
+                this.m_Size = objClone.Size;
+                this.m_Start = objClone.Start;
+                this.m_StartInStartTimeZone = objClone.StartInStartTimeZone;
+                this.m_StartTimeZoneOffset = objClone.StartTimeZoneOffset;
+                this.m_EndTimeZoneOffset = objClone.EndTimeZoneOffset;
+                this.m_StartUTC = objClone.StartUTC;
+                this.m_Subject = objClone.Subject;
+                this.m_Submitted = objClone.Submitted;
+                this.m_To = objClone.To;
+                this.m_UnRead = objClone.UnRead;
+                this.m_VotingOptions = objClone.VotingOptions;
+                this.m_VotingResponse = objClone.VotingResponse;
+                // These meeting-option strings come across as they are, with no translation
+                // between their names and the property tags noted at the fields.
+                this.m_MarkAvailable = objClone.MarkAvailable;
+                this.m_BookFreeTime = objClone.BookFreeTime;
+                this.m_RoomToReserve = objClone.RoomToReserve;
+                this.m_ReturnReceipt = objClone.ReturnReceipt;
+                this.m_MeetingRoomName = objClone.MeetingRoomName;
+                this.m_MeetingPassword = objClone.MeetingPassword;
+                this.m_CallInInformation = objClone.CallInInformation;
+                this.m_ConferenceURL = objClone.ConferenceURL;
+                this.m_Sign = objClone.Sign;
+                this.m_Encrypt = objClone.Encrypt;
+                this.m_DeliveryReport = objClone.DeliveryReport;
+                this.m_DeliveryPriority = objClone.DeliveryPriority;
+                this.m_PreventCounter = objClone.PreventCounter;
+                this.m_PreventDelegate = objClone.PreventDelegate;
+                this.m_NotifyMe = objClone.NotifyMe;
+                this.m_MeetingRequestWasSent = objClone.MeetingRequestWasSent;
+                this.m_ApptColor = objClone.ApptColor;
+                this.m_IntendedBusyStatus = objClone.IntendedBusyStatus;
+                this.m_ApptCounterProposalDuration = objClone.ApptCounterProposalDuration;
+                this.m_ApptAuxFlags = objClone.ApptAuxFlags;
+                this.m_ApptCounterProposal = objClone.ApptCounterProposal;
+                this.m_ApptProposalNum = objClone.ApptProposalNum;
+                this.m_AllowNewTimeProposal = objClone.AllowNewTimeProposal;
+                this.m_RecurrenceType = objClone.RecurrenceType;
+                this.m_TimeZone = objClone.TimeZone;
+                this.m_StartTimeZone = objClone.StartTimeZone;
+                this.m_ApptUnsendableRecips = objClone.ApptUnsendableRecips;
+                this.m_AutoStartWhen = objClone.AutoStartWhen;
+                this.m_AppointmentSequenceNumber = objClone.AppointmentSequenceNumber;
+                this.m_CommonStart = objClone.CommonStart;
+                this.m_CommonEnd = objClone.CommonEnd;
+                this.m_TaskMode = objClone.TaskMode;
+                this.m_ReplyRequested = objClone.ReplyRequested;
+                // The appointment type object is shared by reference, like the recurrence and the
+                // appointment ID.
+                this.m_objAppoinmentType = objClone.AppoinmentType;
+                this.m_ClipStart = objClone.ClipStart;
+                this.m_ClipEnd = objClone.ClipEnd;
+                // The hash values are copied as stored strings. Nothing here recomputes them from
+                // the copied content, so they describe whatever the source item held.
+                this.MD5 = objClone.MD5;
+                this.SHA1 = objClone.SHA1;
+                this.SHA256 = objClone.SHA256;
+
+                // The deleted state comes from the base-class field, so a copy made from a deleted
+                // item is marked deleted as well.
+                this.m_IsDeleted = objClone.IsDeleted;
+
+                return true;
+            }
+            catch (System.Exception error)
+            {
+                throw error;
+            }
+        }
+        #endregion
+
+        // 
+        // Обнуление объекта
+        //
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void Dispose()
+        {
+            // Base resources are released before the appointment fields are cleared, so the base
+            // disposal still sees this item's fields intact.
+            base.Dispose();
+
+            if (this != null)
+            {
+                ///
+                /// Appointment Barametrs
+                ///
+                if(m_objRecurrence != null) m_objRecurrence.Dispose();
+                m_Appointment = null;
+                m_BCC = null;
+                m_BillingInformation = null;
+                m_Body = null;
+                m_Categories = null;
+                m_CC = null;
+                m_Companies = null;
+                m_ConferenceServerPassword = null;
+                m_Contacts = null;
+                m_ConversationIndex = null;
+                m_ConversationTopic = null;
+                m_EntryID = null;
+                m_FlagRequest = null;
+                m_strFolderPath = null;
+                m_GlobalAppointmentID = null;
+                m_HTMLBody = null;
+                m_Location = null;
+                m_MeetingWorkspaceURL = null;
+                m_Mileage = null;
+                m_NetMeetingDocPathName = null;
+                m_NetMeetingOrganizerAlias = null;
+                m_NetMeetingServer = null;
+                m_NetShowURL = null;
+                m_OptionalAttendees = null;
+                m_Organizer = null;
+                m_OutlookVersion = null;
+                m_strPath = null;
+                m_EndTimeZone = null;
+                m_ReceivedByEntryID = null;
+                m_ReceivedByName = null;
+                m_ReceivedOnBehalfOfEntryID = null;
+                m_ReceivedOnBehalfOfName = null;
+                m_RecurrenceState = null;
+                m_ReminderSoundFile = null;
+                m_ReplyRecipientNames = null;
+                m_RequiredAttendees = null;
+                m_Resources = null;
+                m_RTFBody = null;
+                m_SenderEmailAddress = null;
+                m_SenderEmailType = null;
+                m_SenderEntryID = null;
+                m_SenderName = null;
+                m_SentOnBehalfOfEmailAddress = null;
+                m_SentOnBehalfOfEmailType = null;
+                m_SentOnBehalfOfEntryID = null;
+                m_SentOnBehalfOfName = null;
+                m_StartTimeZoneOffset = null;
+                m_EndTimeZoneOffset = null;
+                m_Subject = null;
+                m_To = null;
+                m_VotingOptions = null;
+                m_VotingResponse = null;
+                m_TimeZone = null;
+                m_StartTimeZone = null;
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.Runtime.CompilerServices;
+using log4net;
+
+namespace TORTEZA.VcardWriter
+{
+    internal class MessageClass
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+		public MessageClass()
+        {
+        }
+
+        /// <summary>
+        /// Runs once before the class is first used, so the shared logger is assigned before any
+        /// access.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+		static MessageClass()
+        {
+            MessageClass.m_ObjLogger = LogManager.GetLogger("");
+        }
+
+        internal static ILog m_ObjLogger;
+    }
+}
