@@ -8,7 +8,7 @@ using System.Text;
 using System.Threading.Tasks;
 using PrinoVex.Web.CustomerManagement.Client.Exceptions;
 using PrinoVex.Web.CustomerManagement.Client.Models;
-using PrinoVex.Web.CustomerManagement.Client.Enums;
+using static PrinoVex.Web.CustomerManagement.Client.Enums;
 using PrinoVex.Web.CustomerManagement.Client.Helpers;
 using System.IO;
 

@@ -3,7 +3,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using PrinoVex.Web.CustomerManagement.Client.Models;
 using Newtonsoft.Json.Linq;
-using PrinoVex.Web.CustomerManagement.Client.Enums;
+using static PrinoVex.Web.CustomerManagement.Client.Enums;
 
 namespace PrinoVex.Web.CustomerManagement.Client
 {
