@@ -12,7 +12,8 @@ using TORTEZA.MailExaminerCommon;
 using TORTEZA.Writer;
 using TORTEZA.Writer.SysWriterCommon;
 using TORTEZA.SysMessagingItems;
-using MessagingHelper;
+using TORTEZA.MessagingHelper;
+using Mode = TORTEZA.Writer.SysWriterCommon.Mode;
 using CSVExport;
 
 namespace CSVWriter
@@ -153,7 +154,7 @@ namespace CSVWriter
                         mailCSVParams.properties.Add(node.Attributes["Name"].Value, node.Attributes["DisplayName"].Value);
                 }
 
-                p_objCreateParam.csv_headers.Add(ItemType.Mail.ToString(), mailCSVParams);
+                p_objCreateParam.csv_headers.Add("NOTE", mailCSVParams);
                 #endregion
 
                 #region write calender values to dictionary
@@ -169,7 +170,7 @@ namespace CSVWriter
                     if (Convert.ToBoolean(node.Attributes["ShowInPDF"].Value))
                         calendarCSVParams.properties.Add(node.Attributes["Name"].Value, node.Attributes["DisplayName"].Value);
                 }
-                p_objCreateParam.csv_headers.Add(ItemType.Calendar.ToString(), calendarCSVParams);
+                p_objCreateParam.csv_headers.Add("APPOINTMENT", calendarCSVParams);
                 #endregion
 
                 #region write contact values to dictionary
@@ -185,7 +186,7 @@ namespace CSVWriter
                     if (Convert.ToBoolean(node.Attributes["ShowInPDF"].Value))
                         contactCSVParams.properties.Add(node.Attributes["Name"].Value, node.Attributes["DisplayName"].Value);
                 }
-                p_objCreateParam.csv_headers.Add(ItemType.Contact.ToString(), contactCSVParams);
+                p_objCreateParam.csv_headers.Add("CONTACT", contactCSVParams);
 
                 xmlPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\XML\ContactPropertiesForGoogleCSV.xml";
                 xmlContent = file_protection.DecryptXMLFile(xmlPath);
@@ -198,8 +199,9 @@ namespace CSVWriter
                     if (Convert.ToBoolean(node.Attributes["ShowInPDF"].Value))
                         ContactCSVParamsForGoogle.properties.Add(node.Attributes["Name"].Value, node.Attributes["DisplayName"].Value);
                 }
-                // The Google contact columns are stored under the literal key "GoogleCSV", not
-                // under an ItemType name.
+                // The Google contact columns are stored under the literal key "GoogleCSV"; the
+                // other lists under the keys the typed CSV classes read ("NOTE", "APPOINTMENT",
+                // "CONTACT", "TASK").
                 p_objCreateParam.csv_headers.Add("GoogleCSV", ContactCSVParamsForGoogle);
 
                 #endregion
@@ -216,7 +218,7 @@ namespace CSVWriter
                     if (Convert.ToBoolean(node.Attributes["ShowInPDF"].Value))
                         taskCSVParams.properties.Add(node.Attributes["Name"].Value, node.Attributes["DisplayName"].Value);
                 }
-                p_objCreateParam.csv_headers.Add(ItemType.Task.ToString(), taskCSVParams);
+                p_objCreateParam.csv_headers.Add("TASK", taskCSVParams);
                 #endregion
 
                 // The typed CSV objects are built again here, after all header lists have been
@@ -330,8 +332,7 @@ namespace CSVWriter
             }
             finally
             {
-                // Only the IPM switch in Add sets itemCreated. The generic-entity path stores its
-                // result in m_item_bool, so here it leaves itemCreated false.
+                // Add sets itemCreated from the typed save or from the generic-entity export.
                 if (itemCreated)
                 {
                     RaiseOnExportSuccess(p_objInfo);
@@ -441,6 +442,7 @@ namespace CSVWriter
                         // Both contact class types use the same ContactsCSV and cast to
                         // ContactItem.
                         case IPMClassType.EXCHANGECONTACT:
+                        case IPMClassType.GoogleCsvContact:
 
                             if (p_objParams != null
                                 && !string.IsNullOrEmpty(p_objParams.DestinationFolderPath)
@@ -518,7 +520,7 @@ namespace CSVWriter
                 {
                     // Generic entities (chat, call, SMS records) are exported by reflection rather
                     // than through a typed CSV object.
-                    m_item_bool = ExportGenericEntities(p_objParams, ref f_InfoObj);
+                    itemCreated = m_item_bool = ExportGenericEntities(p_objParams, ref f_InfoObj);
                 }
             }
             catch (Exception ex)
@@ -896,6 +898,42 @@ namespace CSVWriter
         }
 
         public event ExportFileNameChanged onExportFileNameChanged;
+
+        public void RaiseOnExportDriveFull()
+        {
+            if (OnExportDriveFull != null)
+            {
+                OnExportDriveFull();
+            }
+        }
+
+        public void RaiseOnFileNameChanged(ExportFileInfo p_objEptFileInfo)
+        {
+            if (onExportFileNameChanged != null)
+            {
+                onExportFileNameChanged(p_objEptFileInfo);
+            }
+        }
+
+        public Boolean AddFolderItems(Folder p_objFolder, GenericMessageItem[] p_objItems)
+        {
+            throw new NotSupportedException();
+        }
+
+        public Boolean AddFolderItems(Folder p_objFolder, CreateParams[] p_objParams)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A fresh ID per writer instance.
+        /// </summary>
+        public Guid GetWriterID()
+        {
+            return m_guid;
+        }
+
+        private Guid m_guid = Guid.NewGuid();
 
         /// <summary>
         /// Order matters. Office is disposed and the temp tree deleted first. Any exception there

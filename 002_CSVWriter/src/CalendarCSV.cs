@@ -60,8 +60,8 @@ namespace CSVWriter
          
 
             Subject = objAppointment.Subject;
-            // DestinationFolderPath is only assigned here, and only when the source path holds a
-            // double backslash. The attachment paths built below use this field.
+            // The attachment paths built below use this field, with doubled backslashes collapsed.
+            DestinationFolderPath = p_objParams.DestinationFolderPath;
             if (p_objParams.DestinationFolderPath.Contains(@"\\")) DestinationFolderPath = p_objParams.DestinationFolderPath.Replace("\\\\", "\\");
             if (string.IsNullOrEmpty(Subject)) Subject = "No Subject";
             AppointmentItem objAppt = (AppointmentItem)p_objParams.objGenericMsgItem;
@@ -71,10 +71,9 @@ namespace CSVWriter
             createCSVFiles("APPOINTMENT", p_objFolder, _object_WriterParams, exportInstance);
             exportInstance.TryGetValue("APPOINTMENT", out m_add_item_csv_export);
 
-            // The columns come from the IPM_Appointment header set, while the writer above was
-            // looked up with the "APPOINTMENT" key. Each column name that has no special case
-            // below is read by reflection from the item as a property of that name.
-            foreach (String header_column in m_header_content[IPMClassType.IPM_Appointment.ToString()].properties.Keys)
+            // The columns come from the "APPOINTMENT" header set. Each column name that has no
+            // special case below is read by reflection from the item as a property of that name.
+            foreach (String header_column in m_header_content["APPOINTMENT"].properties.Keys)
             {
                 objValue = new object();
                 objValue = "";
@@ -252,6 +251,8 @@ namespace CSVWriter
                     {
                         objValue = "";
                     }
+                    // The column is still added so later cells stay under their headers.
+                    f_DicMailProperties.Add(header_column, Convert.ToString(objValue.ToString()));
                 }
                 finally
                 {
@@ -349,7 +350,7 @@ namespace CSVWriter
                     }
                     else
                     {
-                        item_csv_export.appendCSVFile();
+                        item_csv_export.appendCSVFile(_object_WriterParams.csv_headers[pString_key].properties);
                     }
                     // Remove and then Add replaces the writer for this key without Add throwing on
                     // a duplicate key.

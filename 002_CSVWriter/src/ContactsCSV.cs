@@ -6,9 +6,7 @@ namespace CSVWriter
     using TORTEZA.Writer;
     using TORTEZA.SysMessagingItems;
     using TORTEZA.Writer.SysWriterCommon;
-    using IWriter;
-    using MessagingHelper;
-    using CSVWriter;
+    using TORTEZA.MessagingHelper;
 
     /// <summary>
     /// Class is responsible to export Contacts items to CSV Files
@@ -33,7 +31,7 @@ namespace CSVWriter
 
         static ContactsCSV()
         {
-            CLASS_NAME = "CalendarToCSV";
+            CLASS_NAME = "ContactsToCSV";
             m_objLogFile = new Logger.ExceptionLogger(CLASS_NAME);
         }
 
@@ -69,14 +67,14 @@ namespace CSVWriter
             ContactItem objContactItem = (ContactItem)p_objParams.objGenericMsgItem;
             Body = objContactItem.Body;
 
-            createCSVFiles(p_objParams.objGenericMsgItem.m_objIPMClassType.ToString(), p_objFolder, _object_WriterParams, exportInstance);
-            // The writer is looked up under the Contact key only. If createCSVFiles registered
-            // none under that key, m_add_item_csv_export is null.
-            exportInstance.TryGetValue(TORTEZA.SysMessagingItems.IPMClassType.Contact.ToString(), out m_add_item_csv_export);
+            // Google CSV contacts take the "GoogleCSV" columns, every other contact the "CONTACT" ones.
+            string strHeaderKey = p_objParams.objGenericMsgItem.m_objIPMClassType == TORTEZA.SysMessagingItems.IPMClassType.GoogleCsvContact ? "GoogleCSV" : "CONTACT";
+            createCSVFiles(strHeaderKey, p_objFolder, _object_WriterParams, exportInstance);
+            exportInstance.TryGetValue(strHeaderKey, out m_add_item_csv_export);
 
             // Columns follow the configured header properties for this item's class, so each key
             // is added only once.
-            foreach (string f_stContactProperty in m_header_content[p_objParams.objGenericMsgItem.m_objIPMClassType.ToString()].properties.Keys)
+            foreach (string f_stContactProperty in m_header_content[strHeaderKey].properties.Keys)
             {
                 // Each property starts from "", so a branch that assigns nothing still writes an
                 // empty cell.

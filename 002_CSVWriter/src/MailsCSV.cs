@@ -9,7 +9,6 @@ using System.ComponentModel;
 using MailBee;
 using Logger;
 using CSVExport;
-using Utility;
 using Chilkat;
 using System.Text;
 using Aspose.Email;
@@ -143,7 +142,7 @@ namespace CSVWriter
 
             // Throws KeyNotFoundException if the headers lack a NOTE entry; the column order
             // follows the order of these keys.
-            foreach (string str in m_header_content[IPMClassType.NOTE.ToString()].properties.Keys)
+            foreach (string str in m_header_content["NOTE"].properties.Keys)
             {
 
                 // Reset per column so a value never carries over; an empty string is written when

@@ -7,7 +7,6 @@ using System.ComponentModel;
 using MailBee;
 using Logger;
 using CSVExport;
-using Utility;
 
 namespace CSVWriter
 {
@@ -80,13 +79,13 @@ namespace CSVWriter
             createCSVFiles("TASK", p_objFolder, _object_WriterParams, exportInstance);
 
           
-            exportInstance.TryGetValue(IPMClassType.TASK.ToString(), out m_add_item_csv_export);
+            exportInstance.TryGetValue("TASK", out m_add_item_csv_export);
 
 
             
             // Throws KeyNotFoundException if the headers lack a TASK entry; the order of the keys
             // sets the column order.
-            foreach (string str in m_header_content[IPMClassType.TASK.ToString()].properties.Keys)
+            foreach (string str in m_header_content["TASK"].properties.Keys)
             {
 
                 objTemp = new object();
@@ -183,7 +182,7 @@ namespace CSVWriter
                     else if (str == "AbsoluteFilePath")
                     {
                         if (!string.IsNullOrEmpty(p_objParams.DestinationFolderPath))
-                            objTemp = p_objParams.DestinationFolderPath + @"\" + p_objFolder.m_folderPath + "_Task.csv";
+                            objTemp = p_objParams.DestinationFolderPath + @"\" + p_objFolder.m_folderPath + "_Tasks.csv";
                         if (objTemp.ToString().Contains(@"\\"))
                             objTemp = objTemp.ToString().Replace(@"\\", @"\");
                     }
@@ -215,6 +214,8 @@ namespace CSVWriter
                     {
                         objTemp = "";
                     }
+                    // The column is still added so later cells stay under their headers.
+                    f_DicMailProperties.Add(str, System.Convert.ToString(objTemp.ToString()));
                 }
             }
 

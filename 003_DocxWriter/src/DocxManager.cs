@@ -496,7 +496,7 @@ namespace DocxWriter
                 l_iteminfo.EmlPath = l_objMail.m_strEMLFilePath;
                 l_iteminfo.SavedFilePath = l_strSavedMailPath;
                 l_iteminfo.OriginalFilePath = l_strActualFilePath;
-                l_iteminfo.ReaderID = l_objMail.m_objMail_ID.m_objFolderID.m_objMailboxId.m_strReaderID;
+                l_iteminfo.ReaderID = l_objMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strReaderID;
                 l_iteminfo.MD5 = l_objMail.MD5;
                 l_iteminfo.SHA1 = l_objMail.SHA1;
                 l_iteminfo.FolderPath = l_objMail.FolderPath;

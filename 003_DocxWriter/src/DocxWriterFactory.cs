@@ -1,6 +1,5 @@
 using TORTEZA;
 using TORTEZA.Writer;
-using TORTEZA.Writer.ExportedItemInfo;
 using TORTEZA.Writer.SysWriterCommon;
 using Logger;
 using System;
@@ -14,7 +13,7 @@ namespace DocxWriter
     public class DocxWriterFactory: IWriterFactory
     {
         public static ExceptionLogger m_objLogFile;
-        public override IWriter CreateInstance(SysWriterCommon.CreateWriterParams p_objCreateParam)
+        public override IWriter CreateInstance(CreateWriterParams p_objCreateParam)
         {
             string FunctionName = "CreateInstance";
             DocxWriter documWriter = null;

@@ -18,7 +18,8 @@ namespace DocxWriter
     using System.ComponentModel;
     using TORTEZA.Writer;
     using System.Linq;
-    using DocxWriter.common;
+    using global::DocxWriter.common;
+    using CreateParams = TORTEZA.Writer.CreateParams;
     #endregion
 
     internal class Methods
@@ -650,12 +651,13 @@ hr {
                     objwriter.AddItem(objMsgFolder, objParam);
                     if (objParam.HtmlContent != null)
                     {
-                        // With an invalid license the conversion is skipped, yet chkConvertdoc is
-                        // still set to true, so the caller then saves the attachments anyway.
+                        // With an invalid license the conversion is skipped and false is returned.
                         if (new DocxManager().isValidateLicense())
+                        {
                            Aspose.Html.Converters.Converter.ConvertHTML(objParam.HtmlContent, ".", new Aspose.Html.Saving.DocSaveOptions(), DestPath);
+                           chkConvertdoc = true;
+                        }
                         objParam.HtmlContent = null;
-                        chkConvertdoc = true;
                     }
                     if (Directory.Exists(FullPathname_temp1))
                     {

@@ -107,14 +107,17 @@ namespace CSVExport
         }
 
         /// <summary>
-        /// Reopens the current file for appending and points m_DestinationFilePath at it.
+        /// Reopens the current file for appending and points m_DestinationFilePath at it. The
+        /// header list, when given, is kept for the file a later split starts.
         /// </summary>
-        public void appendCSVFile()
+        public void appendCSVFile(Dictionary<string, string> p_listCSVHeaderObject = null)
         {
             const string strFormFuncName = "appendCSVFile";
             m_objLogFile.LogDebug(" In appendCSVFile ");
             try
             {
+                if (p_listCSVHeaderObject != null)
+                    m_list_of_header_data = p_listCSVHeaderObject;
                 string fileExtension = Path.GetExtension(m_csvFilePath);
                 string fileName = Path.GetFileNameWithoutExtension(m_csvFilePath);
                 m_DestinationFilePath = m_csvFilePath;
@@ -185,6 +188,9 @@ namespace CSVExport
             string temp = string.Empty;
             try
             {
+                // The stream is closed after each entry, so a reused export reopens its file.
+                if (m_common_stream_writer == null)
+                    appendCSVFile();
                 // If the file is missing, no values are added and an empty line is still written.
                 if(File.Exists(m_DestinationFilePath))
                 {
@@ -211,7 +217,7 @@ namespace CSVExport
             finally
             {
                 // The writer and stream are closed after every entry, whether it succeeded or not.
-                // appendCSVFile must reopen them before the next AddEntry.
+                // The next AddEntry reopens them through appendCSVFile.
                 m_common_StrBuildr_data = null;
                 m_common_stream_writer.Flush();
                 m_common_stream_writer.Close();
@@ -227,8 +233,8 @@ namespace CSVExport
 
         public void saveCSVFile()
         {
-            m_common_stream_writer.Close();
-            m_file_stream.Close();
+            m_common_stream_writer?.Close();
+            m_file_stream?.Close();
            
         }
 
@@ -263,8 +269,8 @@ namespace CSVExport
         }
 
         /// <summary>
-        /// Returns true only when the current file has reached the limit and a new numbered file
-        /// with a header was started.
+        /// Returns true only when the current file has reached the limit and the export moved on
+        /// to a numbered file (a new one with a header, or an earlier one with room left).
         /// </summary>
         public bool split_csv_ifMaxSize_exceed(long size)
         {
@@ -296,9 +302,10 @@ namespace CSVExport
                     // name(n).csv and not name(2)(n).csv.
                     string filename = getFileNameWithoutExtension(m_csvFilePath);
                     
-                    // The counter is kept across splits. Numbers whose files already exist are
-                    // skipped.
-                    while (File.Exists(Path.Combine(requiredPath, filename+"(" + m_splitcsvtCount + ")" + ".csv")))
+                    // The counter is kept across splits. Numbers whose files already exist and
+                    // are full are skipped; one that still has room is appended to.
+                    while (File.Exists(Path.Combine(requiredPath, filename+"(" + m_splitcsvtCount + ")" + ".csv"))
+                        && new FileInfo(Path.Combine(requiredPath, filename + "(" + m_splitcsvtCount + ")" + ".csv")).Length >= maxSize * 1048576)
                     {
                         m_splitcsvtCount++;
                     }
@@ -306,9 +313,13 @@ namespace CSVExport
                     // The counter is advanced past the number just taken, so the next split starts
                     // after it.
                     m_splitcsvtCount++;
-                    // The header is written again with the same columns. AddCSVHeader calls
-                    // createCSVFile, which also renumbers the file if the name is taken.
-                    AddCSVHeader(m_list_of_header_data);
+                    // The stream on the full file is closed before the writer moves on.
+                    saveCSVFile();
+                    // A new file gets the header again with the same columns.
+                    if (File.Exists(m_csvFilePath))
+                        appendCSVFile();
+                    else
+                        AddCSVHeader(m_list_of_header_data);
                     isCSVfileSplit = true;
                 }
                 else

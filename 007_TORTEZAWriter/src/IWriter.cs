@@ -76,7 +76,14 @@ namespace TORTEZA.Writer
 		DOCUMENT,
 		CHAT,
 		CALL,
-		SMS
+		SMS,
+		// Other spellings the writers use; ToString() of an aliased value may give either name.
+		Mail = NOTE,
+		Calendar = APPOINTMENT,
+		Contact = CONTACT,
+		Task = TASK,
+		Chat = CHAT,
+		Call = CALL
 	}
 	#endregion
 }

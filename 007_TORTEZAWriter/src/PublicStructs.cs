@@ -211,7 +211,7 @@ namespace TORTEZA.Writer
 		/// <summary> Sets or Retrieves the Watermark Image Path </summary>
 		public string ImagePath;
 		/// <summary> Sets or Retrieves the Position of the Watermark </summary>
-		public Position position = Position.Center;
+		public Position position = Position.CENTER;
 		/// <summary> Sets or Retrieves the level of Transparece of the watermark image </summary>
 		public float imageOpacity;
 		/// <summary> Sets or Retrieves the value for forcing that the image should fit to the screen </summary>

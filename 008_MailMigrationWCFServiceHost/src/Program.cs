@@ -36,8 +36,9 @@ namespace MailMigrationWCFServiceHost
 
                         m_ExceptionLogger.LogError("MailMigrationWCFServiceHost-Program", "Main", "Hosted");
 
-                        // The service stays open only until any key is pressed.
-                        Console.ReadKey();
+                        // The service stays open until any key is pressed, or, when started by
+                        // WCFSeviceManager (input redirected), until that input is closed.
+                        if (Console.IsInputRedirected) Console.ReadLine(); else Console.ReadKey();
                         serviceHost.Close();
                         Console.WriteLine("Closed");
 

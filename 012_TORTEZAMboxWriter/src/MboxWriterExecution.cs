@@ -600,7 +600,7 @@ namespace TORTEZA.MboxWriter
                 string Sender = this.formatSenderEmailAddress(mail_t.FromAddress);
                 try
                 {
-                    strSender = strSender.Append(mail_t.FromAddress).Append(" ").Append(mail_t.LocalDate.DayOfWeek.ToString().Substring(0, 3)).Append(" ");
+                    strSender = strSender.Append(Sender).Append(" ").Append(mail_t.LocalDate.DayOfWeek.ToString().Substring(0, 3)).Append(" ");
                     strSender = strSender.Append(mail_t.LocalDate.ToString("MMMM").Substring(0, 3)).Append(" ").Append(mail_t.LocalDate.Day).Append(" ").Append(mail_t.LocalDate.TimeOfDay.ToString()).Append(" ").Append(mail_t.LocalDate.Year);
               
                 }
@@ -735,12 +735,14 @@ namespace TORTEZA.MboxWriter
                     catch (Exception exp)
                     {
                         m_LogFileObj.LogError("SysFolderHierarchyView", "addEMLFromPath", exp.Message);
+                        return false;
                     }
                 }
             }
             catch (Exception exp)
             {
                 m_LogFileObj.LogError("SysFolderHierarchyView", "addEMLFromPath", exp.Message);
+                return false;
             }
             finally
             {
@@ -788,6 +790,7 @@ namespace TORTEZA.MboxWriter
             catch (Exception exp)
             {
                 m_LogFileObj.LogError("SysFolderHierarchyView", "WriteBinary", exp.Message);
+                throw;
 
             }
             finally
@@ -830,7 +833,7 @@ namespace TORTEZA.MboxWriter
                 myEmail.FromAddress = formatSenderEmailAddress(p_objMail.SenderEmailAddress);
 
                 StringBuilder strSender = new StringBuilder("From ");
-                strSender = strSender.Append(p_objMail.SenderEmailAddress).Append(" ").Append(myEmail.LocalDate.DayOfWeek.ToString().Substring(0, 3)).Append(" ");
+                strSender = strSender.Append(p_objMail.SenderEmailAddress).Append(" ").Append(p_objMail.ReceivedDateTime.DayOfWeek.ToString().Substring(0, 3)).Append(" ");
                 strSender = strSender.Append(p_objMail.ReceivedDateTime.ToString("MMMM").Substring(0, 3)).Append(" ").Append(p_objMail.ReceivedDateTime.Day).Append(" ").Append(p_objMail.ReceivedDateTime.TimeOfDay.ToString()).Append(" ").Append(p_objMail.ReceivedDateTime.Year);
                 if (!string.IsNullOrEmpty(p_objMail.HTMLBody))
                 {

@@ -119,12 +119,12 @@ namespace DominoReader
              // this method opens its own session and leaves none behind for other methods.
              if (m_lotesNotesSession != null)
                 {
-                Marshal.ReleaseComObject(m_lotesNotesSession);
+                if (Marshal.IsComObject(m_lotesNotesSession)) Marshal.ReleaseComObject(m_lotesNotesSession);
                 m_lotesNotesSession = null;
                  }
                 if (m_dir != null)
                 {
-                     Marshal.ReleaseComObject(m_dir);
+                     if (Marshal.IsComObject(m_dir)) Marshal.ReleaseComObject(m_dir);
                      m_dir = null;
                  }
                 if (l_Mbox != null)

@@ -5,6 +5,7 @@ namespace ZenroTra
     using ZenroTra.Classes;
     using ZenroTra.View;
     using TORTEZA.Writer.SysWriterCommon;
+    using NamingConvention = ZenroTra.Classes.NamingConvention;
 
     internal static class MigrationSettings
     {

@@ -17,6 +17,7 @@ namespace ZenroTra
         [STAThread]
         static void Main(string[] args)
         {
+            log4net.Config.XmlConfigurator.Configure();
             ResourceFile.ResourceStrManager = new ClassResourceManager("ZenroTra.MailMigrationWizard", Assembly.GetExecutingAssembly());
             try
             {

@@ -91,6 +91,7 @@ namespace TxtWriter
                 foreach (string strPropertyItem in m_objHelper.m_ObjAppointmentList)
                 {
                     strItem = strPropertyItem;
+                    strItemValue = null;
                     try
                     {
                         // A property missing from the item throws here, and the field is skipped
@@ -100,6 +101,27 @@ namespace TxtWriter
                     catch (Exception)
                     {
                     }
+                    // Fields read straight from the item; "MarkPrivate" has no property of that name.
+                    if (strItem == "Importance") { strItemValue = objAppointment.Importance; }
+                    if (strItem == "AppointmentType") { strItemValue = objAppointment.NetMeetingType; }
+                    if (strItem == "LastModificationTime") { strItemValue = objAppointment.LastModificationTime; }
+                    if (strItem == "OptionalAttendees") { strItemValue = objAppointment.OptionalAttendees; }
+                    if (strItem == "MarkAvailable") { strItemValue = objAppointment.MarkAvailable; }
+                    if (strItem == "NotifyMe") { strItemValue = objAppointment.NotifyMe; }
+                    if (strItem == "MarkPrivate") { strItemValue = objAppointment.IsPrivate; }
+                    if (strItem == "Sign") { strItemValue = objAppointment.Sign; }
+                    if (strItem == "ReturnReceipt") { strItemValue = objAppointment.ReturnReceipt; }
+                    if (strItem == "Encrypt") { strItemValue = objAppointment.Encrypt; }
+                    if (strItem == "DeliveryReport") { strItemValue = objAppointment.DeliveryReport; }
+                    if (strItem == "DeliveryPriority") { strItemValue = objAppointment.DeliveryPriority; }
+                    if (strItem == "PreventCounter") { strItemValue = objAppointment.PreventCounter; }
+                    if (strItem == "PreventDelegate") { strItemValue = objAppointment.PreventDelegate; }
+                    if (strItem == "MeetingRoomName") { strItemValue = objAppointment.MeetingRoomName; }
+                    if (strItem == "MeetingPassword") { strItemValue = objAppointment.MeetingPassword; }
+                    if (strItem == "ConferenceURL") { strItemValue = objAppointment.ConferenceURL; }
+                    if (strItem == "CallInInformation") { strItemValue = objAppointment.CallInInformation; }
+                    if (strItem == "RoomToReserve") { strItemValue = objAppointment.RoomToReserve; }
+                    if (strItem == "Resources") { strItemValue = objAppointment.Resources; }
 
                     // Recurrence is turned into a word only when the item has a recurrence string;
                     // any value outside 0 to 3 gives an empty text.
@@ -214,26 +236,6 @@ namespace TxtWriter
                     }
                 }
 
-                if (strItem == "Importance") { strItemValue = objAppointment.Importance; }
-                if (strItem == "AppointmentType") { strItemValue = objAppointment.NetMeetingType; }
-                if (strItem == "LastModificationTime") { strItemValue = objAppointment.LastModificationTime; }
-                if (strItem == "OptionalAttendees") { strItemValue = objAppointment.OptionalAttendees; }
-                if (strItem == "MarkAvailable") { strItemValue = objAppointment.MarkAvailable; }
-                if (strItem == "NotifyMe") { strItemValue = objAppointment.NotifyMe; }
-                if (strItem == "MarkPrivate") { strItemValue = objAppointment.IsPrivate; }
-                if (strItem == "Sign") { strItemValue = objAppointment.Sign; }
-                if (strItem == "ReturnReceipt") { strItemValue = objAppointment.ReturnReceipt; }
-                if (strItem == "Encrypt") { strItemValue = objAppointment.Encrypt; }
-                if (strItem == "DeliveryReport") { strItemValue = objAppointment.DeliveryReport; }
-                if (strItem == "DeliveryPriority") { strItemValue = objAppointment.DeliveryPriority; }
-                if (strItem == "PreventCounter") { strItemValue = objAppointment.PreventCounter; }
-                if (strItem == "PreventDelegate") { strItemValue = objAppointment.PreventDelegate; }
-                if (strItem == "MeetingRoomName") { strItemValue = objAppointment.MeetingRoomName; }
-                if (strItem == "MeetingPassword") { strItemValue = objAppointment.MeetingPassword; }
-                if (strItem == "ConferenceURL") { strItemValue = objAppointment.ConferenceURL; }
-                if (strItem == "CallInInformation") { strItemValue = objAppointment.CallInInformation; }
-                if (strItem == "RoomToReserve") { strItemValue = objAppointment.RoomToReserve; }
-                if (strItem == "Resources") { strItemValue = objAppointment.Resources; }
             }
             catch (Exception exp)
             {

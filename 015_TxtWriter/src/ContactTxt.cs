@@ -414,13 +414,12 @@ namespace TxtWriter
                     }
                     if ((strColumnValue == "Body" && typValue != null) && isFirstEntyForMail)
                     {
-                        // This partly decodes quoted-printable soft breaks to CRLF. "=3D" is
-                        // turned into "-", not "=".
+                        // This partly decodes quoted-printable soft breaks to CRLF and "=3D" to "=".
                         if (typValue.ToString().Contains("=0D=0A=") || typValue.ToString().Contains("=3D") || typValue.ToString().Contains("=0D=0A=\n"))
                         {
                             typValue = typValue.ToString().Replace("=0D=0A=\n", "\r\n");
                             typValue = typValue.ToString().Replace("=0D=0A=", "\r\n");
-                            typValue = typValue.ToString().Replace("=3D", "-");
+                            typValue = typValue.ToString().Replace("=3D", "=");
                         }
                         sbf.AppendLine();
                         sbf.AppendFormat("{0,-12}", typValue.ToString()).AppendLine();

@@ -7,7 +7,7 @@ using System.Collections;
 using TORTEZA.Writer;
 using System.Runtime.InteropServices;
 using TORTEZA.SysMessagingItems;
-using Message = TORTEZA.SysMessagingItems.Message;
+using Message = TxtWriter.Message;
 using Chilkat;
 namespace TxtWriter
 {
@@ -772,7 +772,7 @@ namespace TxtWriter
 
                 // The RTF body is used only when the message has no HTML body.
                 if (string.IsNullOrEmpty(objAsposeMessage.HtmlBody) && !string.IsNullOrEmpty(mailObject.RTFBody))
-                    EmailData.AppendFormat("{0,-12}", m_objHelper.getHtmlBodyToTxtFormat(mailObject.Body, p_CreateParam.TempStorageFolderPath, Message.RtfFileExtension)).AppendLine().AppendLine().AppendLine();
+                    EmailData.AppendFormat("{0,-12}", m_objHelper.getHtmlBodyToTxtFormat(mailObject.RTFBody, p_CreateParam.TempStorageFolderPath, Message.RtfFileExtension)).AppendLine().AppendLine().AppendLine();
 
 
                 if (string.IsNullOrEmpty(objAsposeMessage.HtmlBody) && string.IsNullOrEmpty(mailObject.RTFBody) && string.IsNullOrEmpty(objChilkatMessage.Body))

@@ -458,6 +458,15 @@ namespace TORTEZA.SysMessagingItems
                 m_TaskDeadOccur = B.TaskDeadOccur;
                 m_TaskResetReminder = B.TaskResetReminder;
                 m_TaskAccepted = B.TaskAccepted;
+                m_Organizer = B.Organizer;
+                m_AssignedTo = B.AssignedTo;
+                m_DelegationState = B.m_DelegationState;
+                m_DeliveryReport = B.DeliveryReport;
+                m_AlarmDays = B.AlarmDays;
+                m_AlarmSendTo = B.AlarmSendTo;
+                m_RepeatUnit = B.RepeatUnit;
+                m_RecurrenceType = B.RecurrenceType;
+                m_RecurrenceState = B.RecurrenceState;
                 return true;
             }
             catch (Exception ex)

@@ -6,7 +6,13 @@ namespace TORTEZA.Writer.SysWriterCommon
     public enum Mode
     {
         CREATE,
-        APPEND
+        APPEND,
+        // Other spellings the writers and the engine use; the values are the ones above.
+        NEW = CREATE,
+        Overwrite = CREATE,
+        Append = APPEND,
+        // The HTML writer's mode when the document writer asks it for a mail's HTML.
+        FullMode
     };
 
     public enum Version

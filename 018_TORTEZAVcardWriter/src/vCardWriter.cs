@@ -369,19 +369,19 @@ namespace TORTEZA.VcardWriter
                                                 p_objFolder.m_strMailboxName = p_objFolder.m_strMailboxName.Replace(".nsf", "");
                                                 m_DestinationFolderPath = CreateFolder(ShortFilePath, p_objFolder.m_strMailboxName, out FolderCreated);
                                             }
-                                            else if (p_objParams.vcardDetails.vcardVersion == VcardSetting.VcardVersion.VCARD_21)
+                                            else if (p_objParams.vcardDetails.vcardVersion == VcardSetting.VcardVersion.TwoDotOne)
                                             {
                                                 /*EXPORT VCF FILE INTO FOLDERWISE*/
                                                 m_DestinationFolderPath = CreateNewFolder(p_objFolder, ref FolderCreated, ref Folders, ref FolderPath,p_objParams.ShortFolderPath);
 
                                             }
-                                            else if (p_objParams.vcardDetails.vcardVersion == VcardSetting.VcardVersion.VCARD_30)
+                                            else if (p_objParams.vcardDetails.vcardVersion == VcardSetting.VcardVersion.Three)
                                             {
                                                 /*EXPORT VCF FILE INTO FOLDERWISE*/
                                                 m_DestinationFolderPath = CreateNewFolder(p_objFolder, ref FolderCreated, ref Folders, ref FolderPath,p_objParams.ShortFolderPath);
                                             }
 
-                                            else if (p_objParams.vcardDetails.vcardVersion == VcardSetting.VcardVersion.VCARD_40)
+                                            else if (p_objParams.vcardDetails.vcardVersion == VcardSetting.VcardVersion.Four)
                                             {
                                                 /*EXPORT VCF FILE INTO FOLDERWISE*/
                                                 m_DestinationFolderPath = CreateNewFolder(p_objFolder, ref FolderCreated, ref Folders, ref FolderPath,p_objParams.ShortFolderPath);
@@ -416,15 +416,15 @@ namespace TORTEZA.VcardWriter
                             }
                             else
                             {
-                                if (p_objParams.vcardDetails?.vcardVersion == VcardSetting.VcardVersion.VCARD_21)
+                                if (p_objParams.vcardDetails?.vcardVersion == VcardSetting.VcardVersion.TwoDotOne)
                                 {
                                     vCardMessage += Environment.NewLine + "VERSION:2.1";
                                 }
-                                else if (p_objParams.vcardDetails?.vcardVersion == VcardSetting.VcardVersion.VCARD_30)
+                                else if (p_objParams.vcardDetails?.vcardVersion == VcardSetting.VcardVersion.Three)
                                 {
                                     vCardMessage += Environment.NewLine + "VERSION:3.0";
                                 }
-                                else if (p_objParams.vcardDetails?.vcardVersion == VcardSetting.VcardVersion.VCARD_40)
+                                else if (p_objParams.vcardDetails?.vcardVersion == VcardSetting.VcardVersion.Four)
                                 {
                                     vCardMessage += Environment.NewLine + "VERSION:4.0";
                                 }
@@ -550,9 +550,7 @@ namespace TORTEZA.VcardWriter
                             }
                             else if (!string.IsNullOrEmpty(objMsgItem.Department))
                             {
-                                // This appends to whatever vCardCompName still holds from the
-                                // earlier PN step, not to an empty string.
-                                vCardCompName += objMsgItem.Department.ToString().TrimEnd(new char[] { }).Replace(";", "\\;");
+                                vCardCompName = objMsgItem.Department.ToString().TrimEnd(new char[] { }).Replace(";", "\\;");
                                 vCardMessage = vCardMessage + Environment.NewLine + "ORG:  ;" + vCardCompName;
                             }
 
@@ -743,8 +741,10 @@ namespace TORTEZA.VcardWriter
                             {
                                 vCardCompName = objMsgItem.GaduGadu.ToString().TrimEnd(new char[] { }).Replace(";", "\\;");
                                 if (objMsgItem.m_enumContactType.Equals(ContactItem.ContactType.VCARD_30))
+                                {
                                   nameArr = vCardCompName.Split(':');
                                 vCardMessage = vCardMessage + Environment.NewLine + "IMPP;X-SERVICE-TYPE=gadugadu: "+ nameArr[1]+":"+nameArr[2];
+                                }
                             }
                             if (!string.IsNullOrEmpty(objMsgItem.XROLE))
                             {
@@ -1229,7 +1229,7 @@ namespace TORTEZA.VcardWriter
                             if (!string.IsNullOrEmpty(objMsgItem.Custom2label))
                             {
                                 vCardCompName = objMsgItem.Custom2label.ToString() + ":" + objMsgItem.Custom2.ToString().TrimEnd(new char[] { }).Replace(";", "\\;");
-                                vCardMessage = vCardMessage + Environment.NewLine + "X-MS-TEXT;CUSTOM2;CHARSET=utf-8::" + vCardCompName;
+                                vCardMessage = vCardMessage + Environment.NewLine + "X-MS-TEXT;CUSTOM2;CHARSET=utf-8:" + vCardCompName;
                             }
                             else
                             {
@@ -1239,7 +1239,7 @@ namespace TORTEZA.VcardWriter
                             if (!string.IsNullOrEmpty(objMsgItem.Custom3label))
                             {
                                 vCardCompName = objMsgItem.Custom3label.ToString() + ":" + objMsgItem.Custom3.ToString().TrimEnd(new char[] { }).Replace(";", "\\;");
-                                vCardMessage = vCardMessage + Environment.NewLine + "X-MS-TEXT;CUSTOM3;CHARSET=utf-8::" + vCardCompName;
+                                vCardMessage = vCardMessage + Environment.NewLine + "X-MS-TEXT;CUSTOM3;CHARSET=utf-8:" + vCardCompName;
                             }
                             else
                             {
@@ -1249,7 +1249,7 @@ namespace TORTEZA.VcardWriter
                             if (!string.IsNullOrEmpty(objMsgItem.User4))
                             {
                                 vCardCompName = objMsgItem.User4.ToString().TrimEnd(new char[] { }).Replace(";", "\\;");
-                                vCardMessage = vCardMessage + Environment.NewLine + "X-MS-TEXT;CUSTOM4;CHARSET=utf-8::" + vCardCompName;
+                                vCardMessage = vCardMessage + Environment.NewLine + "X-MS-TEXT;CUSTOM4;CHARSET=utf-8:" + vCardCompName;
                             }
                             if (objMsgItem.Attachments != null && objMsgItem.Attachments.Count > 0)
                             {
@@ -1356,13 +1356,6 @@ namespace TORTEZA.VcardWriter
                                 vCardCompName = objMsgItem.XSKYPE_PROFILE.ToString().TrimEnd(new char[] { }).Replace(";", "\\;");
                                 vCardMessage = vCardMessage + Environment.NewLine + "X-SKYPE-PROFILE:" + vCardCompName;
                             }
-                            // This is guarded by AIM but reads XSKYPE_PROFILE, so a contact with
-                            // AIM but no Skype profile throws and is dropped.
-                            if (!string.IsNullOrEmpty(objMsgItem.AIM))
-                            {
-                                vCardCompName = objMsgItem.XSKYPE_PROFILE.ToString().TrimEnd(new char[] { }).Replace(";", "\\;");
-                                vCardMessage = vCardMessage + Environment.NewLine + "X-SKYPE-PROFILE:" + vCardCompName;
-                            }
                             if ((objMsgItem.XSOCIALPROFILE != null) && (objMsgItem.XSOCIALPROFILE.Count != 0))
                             {
                                 for (int i = 0; i < objMsgItem.XSOCIALPROFILE.Count; i++)
@@ -1400,17 +1393,17 @@ namespace TORTEZA.VcardWriter
                                     // mailbox directory, appended through SavevCard.
                                     SavevCard(m_DestinationFolderPath + "\\" + p_objFolder.m_strMailboxName + ".vcf", vCardMessage, true);
                                 }
-                                else if (p_objParams.vcardDetails.vcardVersion == VcardSetting.VcardVersion.VCARD_21)
+                                else if (p_objParams.vcardDetails.vcardVersion == VcardSetting.VcardVersion.TwoDotOne)
                                 {
                                     p_objParams.DestinationFileNameWithoutExtension = RemoveInvalidCharsFromFileName(p_objParams.DestinationFileNameWithoutExtension);
                                     SavevCard(m_DestinationFolderPath + "\\" + p_objParams.DestinationFileNameWithoutExtension + ".vcf", vCardMessage, false);
                                 }
-                                else if (p_objParams.vcardDetails.vcardVersion == VcardSetting.VcardVersion.VCARD_30)
+                                else if (p_objParams.vcardDetails.vcardVersion == VcardSetting.VcardVersion.Three)
                                 {
                                     p_objParams.DestinationFileNameWithoutExtension = RemoveInvalidCharsFromFileName(p_objParams.DestinationFileNameWithoutExtension);
                                     SavevCard(m_DestinationFolderPath + "\\" + p_objParams.DestinationFileNameWithoutExtension + ".vcf", vCardMessage, false);
                                 }
-                                else if (p_objParams.vcardDetails.vcardVersion == VcardSetting.VcardVersion.VCARD_40)
+                                else if (p_objParams.vcardDetails.vcardVersion == VcardSetting.VcardVersion.Four)
                                 {
                                     p_objParams.DestinationFileNameWithoutExtension = RemoveInvalidCharsFromFileName(p_objParams.DestinationFileNameWithoutExtension);
                                     SavevCard(m_DestinationFolderPath + "\\" + p_objParams.DestinationFileNameWithoutExtension + ".vcf", vCardMessage, false);
@@ -1514,13 +1507,12 @@ namespace TORTEZA.VcardWriter
                             }
                             else
                             {
-                                // With FileAs set, a second group of the same name gets a numbered
-                                // file. With only DLName, groups of the same name are appended to
-                                // one file.
+                                // A second group of the same name gets a numbered file; appending
+                                // would go into the first .vcf of the folder, a contact's file.
                                 if (!string.IsNullOrEmpty(objDistList.FileAs))
                                     SavevCard(m_DestinationFolderPath + "\\" + RemoveInvalidCharsFromFileName(objDistList.FileAs) + ".vcf", vCardMessage, false);
                                 else
-                                    SavevCard(m_DestinationFolderPath + "\\" + RemoveInvalidCharsFromFileName(objDistList.DLName) + ".vcf", vCardMessage, true);
+                                    SavevCard(m_DestinationFolderPath + "\\" + RemoveInvalidCharsFromFileName(objDistList.DLName) + ".vcf", vCardMessage, false);
                             }
                             f_blStatus = true;
                         }

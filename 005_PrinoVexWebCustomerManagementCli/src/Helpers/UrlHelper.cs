@@ -6,6 +6,11 @@ namespace PrinoVex.Web.CustomerManagement.Client.Helpers
     {
         public static string GetBaseUrl(Enums.Environment environment)
         {
+            // The environment variable CRM_BASE_URL or the appSettings key CRMBaseUrl, where set,
+            // points the client at another server.
+            string strBaseUrl = Environment.GetEnvironmentVariable("CRM_BASE_URL") ?? System.Configuration.ConfigurationManager.AppSettings["CRMBaseUrl"];
+            if (!string.IsNullOrEmpty(strBaseUrl))
+                return strBaseUrl;
             switch (environment)
             {
                 case Enums.Environment.Development:

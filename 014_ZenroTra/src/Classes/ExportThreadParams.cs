@@ -1,6 +1,6 @@
 using TORTEZA.Writer;
 using TORTEZA.WriterManager.Schema;
-using static TORTEZA.Writer.SysWriterCommon;
+using TORTEZA.Writer.SysWriterCommon;
 
 namespace ZenroTra.Classes
 {

@@ -88,7 +88,6 @@ namespace ZenroTra.Model
 
                 GetClassNameFromWriterXMLFile(p_TargetType, out strFactoryClass, out strDllPath, p_Version);
                 strDllPathStart = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + strDllPath;
-                // Release never touches this writer, so the caller owns its cleanup.
                 m_WriterObjCalendar = CreateWriter(strFactoryClass, strDllPathStart, p_objParams);
 
                 if (m_WriterObjCalendar != null)
@@ -121,7 +120,6 @@ namespace ZenroTra.Model
 
                 GetClassNameFromWriterXMLFile(p_TargetType, out strFactoryClass, out strDllPath, p_Version);
                 strDllPathStart = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + strDllPath;
-                // Release never touches this writer, so the caller owns its cleanup.
                 m_WriterObjContact = CreateWriter(strFactoryClass, strDllPathStart, p_objParams);
 
                 if (m_WriterObjContact != null)
@@ -194,7 +192,7 @@ namespace ZenroTra.Model
         }
 
         /// <summary>
-        /// Only the mail writer is released here.
+        /// Releases the mail, calendar and contact writers.
         /// </summary>
         public void Release()
         {
@@ -205,6 +203,16 @@ namespace ZenroTra.Model
                 {
                     m_WriterObj.Release();
                     m_WriterObj = null;
+                }
+                if (m_WriterObjCalendar != null)
+                {
+                    m_WriterObjCalendar.Release();
+                    m_WriterObjCalendar = null;
+                }
+                if (m_WriterObjContact != null)
+                {
+                    m_WriterObjContact.Release();
+                    m_WriterObjContact = null;
                 }
             }
             catch (Exception ex)

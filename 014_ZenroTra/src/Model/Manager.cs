@@ -27,10 +27,11 @@ using TORTEZA.Writer;
 using TORTEZA.Writer.SysWriterCommon;
 using Newtonsoft.Json;
 using ZenroTra.Classes;
-using DralaDor;
+using DralaDorUI;
 using System.Diagnostics;
 using TORTEZA.VersionHelper;
 using CreateParams = TORTEZA.Writer.CreateParams;
+using NamingConvention = ZenroTra.Classes.NamingConvention;
 
 namespace ZenroTra.Model
 {
@@ -379,6 +380,7 @@ namespace ZenroTra.Model
                 m_iFoldFailCount++;
                 if (!string.IsNullOrEmpty(p_objItemInfo.FolderPath) && p_objItemInfo.Subject != null)
                 {
+                    AddFailCount(p_objItemInfo.FolderPath, p_objItemInfo.Subject, p_objItemInfo.ErrorMsg);
                 }
                 
                 // Sends the running failure total to the UI under the "FinalFailCount" column,
@@ -467,6 +469,7 @@ namespace ZenroTra.Model
                     {
                         objFolder.m_folderPath = objFolder.m_folderPath.TrimStart('\\');
                         hierarchy = objFolder.m_folderPath.Split('\\');
+                        objFolder.m_folderPath = null;
                         for (int i = 1; i < hierarchy.Length; i++)
                         {
                             if (hierarchy[i].Length == 0)
@@ -534,6 +537,10 @@ namespace ZenroTra.Model
                         }
                     }
                 }
+                if (m_objWriterMgr.m_WriterObjCalendar != null)
+                    m_objWriterMgr.m_WriterObjCalendar.AddFolder(objFolder);
+                if (m_objWriterMgr.m_WriterObjContact != null)
+                    m_objWriterMgr.m_WriterObjContact.AddFolder(objFolder);
           
             }
             catch (Exception ex)
@@ -1139,11 +1146,11 @@ namespace ZenroTra.Model
                                 (Assembly.GetExecutingAssembly().Location);
 
                             // Contact file names use FullName when it is non-empty, otherwise
-                            // Email1Address, and "No_Name" when both are empty or null.
+                            // Email1Address, then FileAs, and "No_Name" when all are empty or null.
                             objCreateParam.DestinationFileNameWithoutExtension = objContact.FullName;
                             if (objCreateParam.DestinationFileNameWithoutExtension == "")
                                 objCreateParam.DestinationFileNameWithoutExtension = objContact.Email1Address;
-                            else if (objCreateParam.DestinationFileNameWithoutExtension == "")
+                            if (objCreateParam.DestinationFileNameWithoutExtension == "")
                                 objCreateParam.DestinationFileNameWithoutExtension = objContact.FileAs;
 
                             if (string.IsNullOrEmpty(objCreateParam.DestinationFileNameWithoutExtension))
@@ -1176,7 +1183,7 @@ namespace ZenroTra.Model
 							objCreateParam.DestinationFileNameWithoutExtension = objContact.FullName;
 							if (objCreateParam.DestinationFileNameWithoutExtension == "")
 								objCreateParam.DestinationFileNameWithoutExtension = objContact.Email1Address;
-							else if (objCreateParam.DestinationFileNameWithoutExtension == "")
+							if (objCreateParam.DestinationFileNameWithoutExtension == "")
 								objCreateParam.DestinationFileNameWithoutExtension = objContact.FileAs;
 
 							if (objCreateParam.DestinationFileNameWithoutExtension == "")
@@ -1203,7 +1210,7 @@ namespace ZenroTra.Model
 							objCreateParam.DestinationFileNameWithoutExtension = objContact.FullName;
 							if (objCreateParam.DestinationFileNameWithoutExtension == "")
 								objCreateParam.DestinationFileNameWithoutExtension = objContact.Email1Address;
-							else if (objCreateParam.DestinationFileNameWithoutExtension == "")
+							if (objCreateParam.DestinationFileNameWithoutExtension == "")
 								objCreateParam.DestinationFileNameWithoutExtension = objContact.FileAs;
 
 							if (objCreateParam.DestinationFileNameWithoutExtension == "")
@@ -1227,9 +1234,9 @@ namespace ZenroTra.Model
 							objCreateParam.DestinationFileNameWithoutExtension = objContact.FullName;
 							if (objCreateParam.DestinationFileNameWithoutExtension == "")
 								objCreateParam.DestinationFileNameWithoutExtension = objContact.Email1Address;
-							else if (objCreateParam.DestinationFileNameWithoutExtension == "")
+							if (objCreateParam.DestinationFileNameWithoutExtension == "")
 								objCreateParam.DestinationFileNameWithoutExtension = objContact.FileAs;
-							else if (objCreateParam.DestinationFileNameWithoutExtension == "")
+							if (objCreateParam.DestinationFileNameWithoutExtension == "")
 								objCreateParam.DestinationFileNameWithoutExtension = "No_Name";
 							// For the Google CSV target, the item's class is switched so the CSV
 							// writer uses its Google contact layout. This changes the item object
@@ -1548,7 +1555,7 @@ namespace ZenroTra.Model
                 subject = replaceInvalidCharachter(objApptItem.Subject);
 
                 if (subject.EndsWith("\\"))
-                    subject = subject.Remove(subject.Length - 2, 2);
+                    subject = subject.Remove(subject.Length - 1, 1);
                 return subject;
             }
             else if (f_type == "TORTEZA.SYSMESSAGINGITEMS.TASKITEM")
@@ -1557,14 +1564,14 @@ namespace ZenroTra.Model
                 subject = replaceInvalidCharachter(objTaskItem.Subject);
 
                 if (subject.EndsWith("\\"))
-                    subject = subject.Remove(subject.Length - 2, 2);
+                    subject = subject.Remove(subject.Length - 1, 1);
                 return subject;
             }
 
 
 
             if (subject.EndsWith("\\"))
-                subject = subject.Remove(subject.Length - 2, 2);
+                subject = subject.Remove(subject.Length - 1, 1);
 
             // Subjects longer than 200 characters are cut to their first 100. Subjects of 101 to
             // 200 characters pass through here unchanged and are limited later by the
@@ -2137,9 +2144,9 @@ namespace ZenroTra.Model
                         = Convert.ToInt64(ConfigurationManager.AppSettings["SizeLimit"]);
 
                     if (m_TargetType == Target.DOCX)
-                        objWriterParams.objWriterSubTypes = TORTEZA.Writer.SysWriterCommon.WriterSubTypes.DOCX;
+                        objWriterParams.objWriterSubTypes = TORTEZA.Writer.SysWriterCommon.WriterSubTypes.DOCUMNET_DOCX_Type;
                     else
-                        objWriterParams.objWriterSubTypes = TORTEZA.Writer.SysWriterCommon.WriterSubTypes.DOC;
+                        objWriterParams.objWriterSubTypes = TORTEZA.Writer.SysWriterCommon.WriterSubTypes.DOCUMNET_DOC_Type;
 
                     objWriterParam[0] = objWriterParams;
                 }
@@ -2419,7 +2426,7 @@ namespace ZenroTra.Model
 
                     if (!m_objWriterMgr.GetWriterForCalendar(objCalWriterParam, "ICS", ""))
                     {
-                        return retVal;
+                        return false;
                     }
                     retVal = true;
                 }
@@ -2439,7 +2446,7 @@ namespace ZenroTra.Model
 
                     if (!m_objWriterMgr.GetWriterForContact(objContactWriterParam, "VCARD", ""))
                     {
-                        return retVal;
+                        return false;
                     }
 
                     retVal = true;

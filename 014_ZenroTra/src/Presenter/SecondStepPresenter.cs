@@ -10,7 +10,6 @@ using ZenroTra.Model;
 using ZenroTra.Classes;
 using TORTEZA.Reader2;
 using TORTEZA.ADExchangeManager;
-using TORTEZA.ExchangeUtilities.AdminManagement;
 using TORTEZA.Writer.SysWriterCommon;
 
 namespace ZenroTra.Presenter
@@ -80,6 +79,10 @@ namespace ZenroTra.Presenter
                     
                     foreach (DataRow dr in objSelectedRowTable.Rows)
                     {
+                        // A row that fails is logged and reported as failed; the next rows still run.
+                        bool bRowAdded = false;
+                        try
+                        {
                         objCurExportParams = new ZenroTra.Classes.ExportThreadParams();
                         if (m_objScndStepView.m_objMainForm.SourceType == Source.NSF)
                         {
@@ -150,7 +153,15 @@ namespace ZenroTra.Presenter
                         // The report row must exist before migration starts, because the event
                         // handlers find their row by matching the file path.
                         m_objScndStepView.addInitialRow(m_strCurFilePath);
+                        bRowAdded = true;
                         m_objManager.StartMigration(objCurExportParams);
+                        }
+                        catch (Exception RowEx)
+                        {
+                            m_objLogFile.Error(CLASS_NAME + "->" + FUNCTION_NAME + ": " + dr[0] + ": " + RowEx.Message);
+                            if (!bRowAdded)
+                                m_objScndStepView.addInitialRow(dr[0].ToString());
+                        }
 
                         if (m_ISStopExportProcess)
                         {
@@ -207,7 +218,7 @@ namespace ZenroTra.Presenter
             {
                 if (string.IsNullOrEmpty(p_strMessgae) == false)
                 {
-                    SysUtil.ShowAlert(ResourceFile.APP_NAME, p_strMessgae, Choice.OK, IconType.ERROR);
+                    SysUtil.ShowAlert(ResourceFile.APP_NAME, p_strMessgae, Choice.OK, p_strMessgae == ResourceFile.UNABLE_TO_EXPORT_NSF_FILES ? IconType.ERROR : IconType.Information);
                 }
 
             }
@@ -285,6 +296,11 @@ namespace ZenroTra.Presenter
             String FUNCTION_NAME = "f_objManager_eUpdateFileRecord";
             Single f_count = 0;
             Int32 percentage = 0;
+            if (m_objScndStepView.m_objExpReport.InvokeRequired)
+            {
+                m_objScndStepView.m_objExpReport.Invoke(new Manager.UpdateFileRecord(f_objManager_eUpdateFileRecord), p_strFilePath, p_TimeInSeconds, p_SizeInMB, IsExported);
+                return;
+            }
             try
             {
                 // Matches the row by path, with exact string equality, and updates only the first
@@ -360,6 +376,11 @@ namespace ZenroTra.Presenter
         void f_objManager_eUpdateCount(int p_MailCount, String p_ItemColName, String p_SourceFilePath, Int64 p_TimeInSeconds)
         {
             String FUNCTION_NAME = "objManager_eUpdateCount";
+            if (m_objScndStepView.m_objExpReport.InvokeRequired)
+            {
+                m_objScndStepView.m_objExpReport.Invoke(new Manager.UpdateCountDelegate(f_objManager_eUpdateCount), p_MailCount, p_ItemColName, p_SourceFilePath, p_TimeInSeconds);
+                return;
+            }
             try
             {
                 foreach (DataGridViewRow dr in m_objScndStepView.m_objExpReport.dtGrdVwFinalReport.Rows)
@@ -380,7 +401,7 @@ namespace ZenroTra.Presenter
             }
         }
 
-        private void CreateExportReport()
+        internal void CreateExportReport()
         {
             String FUNCTION_NAME = "CreateExportReport";
             String strExportFileName = "";

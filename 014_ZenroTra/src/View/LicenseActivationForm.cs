@@ -21,7 +21,6 @@ using System.Security.Claims;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
-using System.Windows.Threading;
 
 namespace ZenroTra.View
 {
@@ -61,7 +60,7 @@ namespace ZenroTra.View
                 case Keys.A:
                 case Keys.C:
                 case Keys.V:
-                    if ((System.Windows.Input.Keyboard.Modifiers & System.Windows.Input.ModifierKeys.Control) == System.Windows.Input.ModifierKeys.Control)
+                    if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
                     {
                         e.SuppressKeyPress = false;
                         return;
@@ -134,7 +133,7 @@ namespace ZenroTra.View
                             {
                                 DralaDorUI.CustomerSettings.ActivationCode = p_ActivationCode;
                                 DralaDorUI.CustomerSettings.DomainName = DomainName;
-                                System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Normal, (System.Action)delegate ()
+                                this.BeginInvoke((System.Action)delegate ()
                                 {
                                     DialogResult result = SysUtil.ShowAlert(
                                       MessageClass.strAppName,
@@ -148,7 +147,7 @@ namespace ZenroTra.View
                             }
                             else
                             {
-                                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Normal,
+                                this.BeginInvoke(
                                        (Action)delegate ()
                                        {
                                            DialogResult result = SysUtil.ShowAlert(
@@ -290,7 +289,7 @@ namespace ZenroTra.View
                     DralaDorUI.CustomerSettings.SaveChanges();
                     return true;
                 }
-                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Normal,
+                this.BeginInvoke(
                                         (Action)delegate ()
                                         {
                                             DialogResult result = SysUtil.ShowAlert(

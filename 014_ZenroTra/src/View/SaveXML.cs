@@ -75,22 +75,22 @@ namespace ZenroTra.View
                 switch (ss)
                 {
                     case "1":
-                        MigrationSettings.pdfPageDetails.PdfBatesNum._BatesNumberPosition = TORTEZA.Writer.SysWriterCommon.Position.TopLeft;
+                        MigrationSettings.pdfPageDetails.PdfBatesNum._BatesNumberPosition = TORTEZA.Writer.SysWriterCommon.Position.TOP_LEFT;
                         break;
                     case "2":
-                        MigrationSettings.pdfPageDetails.PdfBatesNum._BatesNumberPosition = TORTEZA.Writer.SysWriterCommon.Position.TopRight;
+                        MigrationSettings.pdfPageDetails.PdfBatesNum._BatesNumberPosition = TORTEZA.Writer.SysWriterCommon.Position.TOP_MIDDLE;
                         break;
                     case "3":
-                        MigrationSettings.pdfPageDetails.PdfBatesNum._BatesNumberPosition = TORTEZA.Writer.SysWriterCommon.Position.TopCenter;
+                        MigrationSettings.pdfPageDetails.PdfBatesNum._BatesNumberPosition = TORTEZA.Writer.SysWriterCommon.Position.TOP_RIGHT;
                         break;
                     case "7":
-                        MigrationSettings.pdfPageDetails.PdfBatesNum._BatesNumberPosition = TORTEZA.Writer.SysWriterCommon.Position.BottomLeft;
+                        MigrationSettings.pdfPageDetails.PdfBatesNum._BatesNumberPosition = TORTEZA.Writer.SysWriterCommon.Position.BOTTOM_LEFT;
                         break;
                     case "8":
-                        MigrationSettings.pdfPageDetails.PdfBatesNum._BatesNumberPosition = TORTEZA.Writer.SysWriterCommon.Position.BottomRight;
+                        MigrationSettings.pdfPageDetails.PdfBatesNum._BatesNumberPosition = TORTEZA.Writer.SysWriterCommon.Position.BOTTOM_MIDDLE;
                         break;
                     case "9":
-                        MigrationSettings.pdfPageDetails.PdfBatesNum._BatesNumberPosition = TORTEZA.Writer.SysWriterCommon.Position.BottomCenter;
+                        MigrationSettings.pdfPageDetails.PdfBatesNum._BatesNumberPosition = TORTEZA.Writer.SysWriterCommon.Position.BOTTOM_RIGHT;
                         break;
                 }
                 // The date stamp uses the same code-to-position table as the Bates number, so the
@@ -98,22 +98,22 @@ namespace ZenroTra.View
                 switch (sss)
                 {
                     case "1":
-                        MigrationSettings.pdfPageDetails.PdfBatesNum._DateStampPosition = TORTEZA.Writer.SysWriterCommon.Position.TopLeft;
+                        MigrationSettings.pdfPageDetails.PdfBatesNum._DateStampPosition = TORTEZA.Writer.SysWriterCommon.Position.TOP_LEFT;
                         break;
                     case "2":
-                        MigrationSettings.pdfPageDetails.PdfBatesNum._DateStampPosition = TORTEZA.Writer.SysWriterCommon.Position.TopRight;
+                        MigrationSettings.pdfPageDetails.PdfBatesNum._DateStampPosition = TORTEZA.Writer.SysWriterCommon.Position.TOP_MIDDLE;
                         break;
                     case "3":
-                        MigrationSettings.pdfPageDetails.PdfBatesNum._DateStampPosition = TORTEZA.Writer.SysWriterCommon.Position.TopCenter;
+                        MigrationSettings.pdfPageDetails.PdfBatesNum._DateStampPosition = TORTEZA.Writer.SysWriterCommon.Position.TOP_RIGHT;
                         break;
                     case "7":
-                        MigrationSettings.pdfPageDetails.PdfBatesNum._DateStampPosition = TORTEZA.Writer.SysWriterCommon.Position.BottomLeft;
+                        MigrationSettings.pdfPageDetails.PdfBatesNum._DateStampPosition = TORTEZA.Writer.SysWriterCommon.Position.BOTTOM_LEFT;
                         break;
                     case "8":
-                        MigrationSettings.pdfPageDetails.PdfBatesNum._DateStampPosition = TORTEZA.Writer.SysWriterCommon.Position.BottomRight;
+                        MigrationSettings.pdfPageDetails.PdfBatesNum._DateStampPosition = TORTEZA.Writer.SysWriterCommon.Position.BOTTOM_MIDDLE;
                         break;
                     case "9":
-                        MigrationSettings.pdfPageDetails.PdfBatesNum._DateStampPosition = TORTEZA.Writer.SysWriterCommon.Position.BottomCenter;
+                        MigrationSettings.pdfPageDetails.PdfBatesNum._DateStampPosition = TORTEZA.Writer.SysWriterCommon.Position.BOTTOM_RIGHT;
                         break;
                 }
 

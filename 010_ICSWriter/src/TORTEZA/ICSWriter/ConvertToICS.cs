@@ -125,12 +125,10 @@ namespace TORTEZA.ICSWriter
 
                         #region VTIMEZONE data
                         // The calendar header declares a single STANDARD rule from 16010101T000000
-                        // with the appointment's offsets. It has no DAYLIGHT part, and a bare "\n"
-                        // line follows VERSION.
+                        // with the appointment's offsets. It has no DAYLIGHT part.
                         String strIcsInfo = "BEGIN:VCALENDAR\r\n" +
                             "PRODID:-//Microsoft Corporation//Outlook 12.0 MIMEDIR//EN\r\n" +
                             "VERSION:2.0\r\n" +
-                            "\n" +
                             "METHOD:PUBLISH\r\n" +
                             "X-MS-OLK-FORCEINSPECTOROPEN:TRUE\r\n" +
                             "BEGIN:VTIMEZONE\r\n" +
@@ -168,13 +166,11 @@ namespace TORTEZA.ICSWriter
                         #region FOR Sensitivity
                         try
                         {
-                            // A Sensitivity value whose text is "0" selects one CLASS value and
-                            // anything else selects the other. str_CreateICSText and mainitem map
-                            // these the other way round.
+                            // Sensitivity 0 (normal) is public; anything else is private.
                             if (this.m_objAppoitment.Sensitivity.ToString().Equals("0"))
-                                strIcsInfo = strIcsInfo + "CLASS:PRIVATE" + "\r\n";
-                            else
                                 strIcsInfo = strIcsInfo + "CLASS:PUBLIC" + "\r\n";
+                            else
+                                strIcsInfo = strIcsInfo + "CLASS:PRIVATE" + "\r\n";
                         }
                         catch (System.Exception objException)
                         {
@@ -198,19 +194,15 @@ namespace TORTEZA.ICSWriter
 
                         #endregion
                         strIcsInfo = strIcsInfo + getChairData();
-                        // In this method the recurrence text is always followed by ";\r\n", even
-                        // when no rule was produced.
-                        strIcsInfo = strIcsInfo + getReccurringData() + ";\r\n";
+                        strIcsInfo = strIcsInfo + getReccurringData();
                         strIcsInfo = strIcsInfo + "TRANSP:OPAQUE\r\n";
 
                         strIcsInfo = strIcsInfo + "X-MICROSOFT-CDO-IMPORTANCE:" + this.m_objAppoitment.Importance.ToString() + "\r\nX-MICROSOFT-DISALLOW-COUNTER:FALSE\r\nX-MS-OLK-ALLOWEXTERNCHECK:TRUE\r\nX-MS-OLK-AUTOFILLLOCATION:FALSE\r\nX-MS-OLK-CONFTYPE:0\r\n";
 
                         strIcsInfo = strIcsInfo + getAlarmData();
                         strIcsInfo = strIcsInfo + getStatusData();
-                        strIcsInfo = strIcsInfo + "END:VEVENT\r\nEND:VCALENDAR\r\n";
-                        // The X-ALT-DESC text is placed after END:VCALENDAR, at the very end of
-                        // the output.
                         strIcsInfo = strIcsInfo + getHTMLBodyData();
+                        strIcsInfo = strIcsInfo + "END:VEVENT\r\nEND:VCALENDAR\r\n";
                         addToFile(strFilePath, strIcsInfo);
                     }
                     else
@@ -263,7 +255,6 @@ namespace TORTEZA.ICSWriter
                         String strIcsInfo = "BEGIN:VCALENDAR\r\n" +
                             "PRODID:-//Microsoft Corporation//Outlook 12.0 MIMEDIR//EN\r\n" +
                             "VERSION:2.0\r\n" +
-                            "\n" +
                             "METHOD:PUBLISH\r\n" +
                             "X-MS-OLK-FORCEINSPECTOROPEN:TRUE\r\n" +
                             "BEGIN:VTIMEZONE\r\n" +
@@ -334,8 +325,8 @@ namespace TORTEZA.ICSWriter
 
                         strIcsInfo = strIcsInfo + getAlarmData();
                         strIcsInfo = strIcsInfo + getStatusData();
-                        strIcsInfo = strIcsInfo + "END:VEVENT\r\nEND:VCALENDAR\r\n";
                         strIcsInfo = strIcsInfo + getHTMLBodyData();
+                        strIcsInfo = strIcsInfo + "END:VEVENT\r\nEND:VCALENDAR\r\n";
 
                         addToFile(strFilePath, strIcsInfo);
 
@@ -380,7 +371,6 @@ namespace TORTEZA.ICSWriter
                         String strIcsInfo = "BEGIN:VCALENDAR\r\n" +
                             "PRODID:-//Microsoft Corporation//Outlook 12.0 MIMEDIR//EN\r\n" +
                             "VERSION:2.0\r\n" +
-                            "\n" +
                             "METHOD:PUBLISH\r\n" +
                             "X-MS-OLK-FORCEINSPECTOROPEN:TRUE\r\n" +
                             "BEGIN:VTIMEZONE\r\n" +
@@ -448,8 +438,8 @@ namespace TORTEZA.ICSWriter
 
                         strIcsInfo = strIcsInfo + getAlarmData();
                         strIcsInfo = strIcsInfo + getStatusData();
-                        strIcsInfo = strIcsInfo + "END:VEVENT\r\nEND:VCALENDAR\r\n";
                         strIcsInfo = strIcsInfo + getHTMLBodyData();
+                        strIcsInfo = strIcsInfo + "END:VEVENT\r\nEND:VCALENDAR\r\n";
                         // The whole text is UTF-8 encoded in memory and no file is touched.
                         // Non-ICS failures are logged and leave the result null.
                         File_Byte = Encoding.UTF8.GetBytes(strIcsInfo);
@@ -504,12 +494,11 @@ namespace TORTEZA.ICSWriter
             {
                 intSeed = new Random();
 
-                // A path longer than 200 characters is cut to its first 150 characters and ".ics"
-                // is added. For example, a 230-character path becomes 150 characters plus ".ics".
-                // The branch at 483 then appends ".ics" once more.
+                // A path longer than 200 characters is cut to its first 150 characters; ".ics"
+                // is added below.
                 if (p_DestinationFolder.Length > 200)
                 {
-                    p_DestinationFolder = p_DestinationFolder.Remove(150) + ".ics";
+                    p_DestinationFolder = p_DestinationFolder.Remove(150);
                 }
 
 
@@ -533,13 +522,13 @@ namespace TORTEZA.ICSWriter
 
 
                 int intCounter = 0;
-                // Each retry appends the next counter value to the current name, and that name may
-                // already carry a suffix. If "a.ics" exists the next try is "a1.ics". If that
-                // exists too, the next is "a12.ics", then "a123.ics".
+                // Each retry appends the next counter value to the first name: if "a.ics" exists
+                // the next try is "a1.ics", then "a2.ics".
+                strTempStr = strFilename.Substring(0, strFilename.Length - 4);
                 while (File.Exists(strFilename))
                 {
                     //;fix filename as it exists already
-                    strFilename = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(strFilename), System.IO.Path.GetFileNameWithoutExtension(strFilename) + Convert.ToString(++intCounter) + ".ics");
+                    strFilename = strTempStr + Convert.ToString(++intCounter) + ".ics";
                 }
 
                 // Creating and closing the file reserves the chosen name. Later writes append to
@@ -701,9 +690,9 @@ namespace TORTEZA.ICSWriter
                 // same instant as the start.
                 DateTime objDtStartUTC = this.m_objAppoitment.Start.ToUniversalTime();
                 DateTime objDtEndUTC = this.m_objAppoitment.End.ToUniversalTime();
-                strTimeData = strTimeData + "DTEND;TZID= \"" + this.m_objAppoitment.EndTimeZone + "\":" + changeDatetimeFormat(objDtEndUTC, false) + "Z\r\n";
+                strTimeData = strTimeData + "DTEND:" + changeDatetimeFormat(objDtEndUTC, false) + "Z\r\n";
                 strTimeData = strTimeData + "DTSTAMP:" + changeDatetimeFormat(objDtStartUTC, false) + "Z\r\n";
-                strTimeData = strTimeData + "DTSTART;TZID=\"" + this.m_objAppoitment.StartTimeZone + "\":" + changeDatetimeFormat(objDtStartUTC, false) + "Z\r\n";
+                strTimeData = strTimeData + "DTSTART:" + changeDatetimeFormat(objDtStartUTC, false) + "Z\r\n";
             }
             return strTimeData;
         }
@@ -833,7 +822,7 @@ namespace TORTEZA.ICSWriter
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.Resources) == false)
                     {
-                        strBody = strBody + "Return Receipt : " + (String)this.m_objAppoitment.Resources + "\\r\\n";
+                        strBody = strBody + "Resources : " + (String)this.m_objAppoitment.Resources + "\\r\\n";
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.ReturnReceipt) == false)
                     {
@@ -890,9 +879,7 @@ namespace TORTEZA.ICSWriter
                     }
 
                     #endregion
-                    // The description ends with "\n\r\n", which leaves an extra blank line after
-                    // it in the output.
-                    strTempStrData = strTempStrData + "DESCRIPTION:" + strBody + "\n\r\n";
+                    strTempStrData = strTempStrData + "DESCRIPTION:" + strBody + "\r\n";
                 }
             }
             catch (System.Exception objException)
@@ -922,9 +909,9 @@ namespace TORTEZA.ICSWriter
                         strBody = strBody.Replace("\r", "\\r");
                         strBody = strBody.Replace("\n", "\\n");
 
-                        // Nothing is emitted when the body is empty. Callers add this text after
-                        // END:VCALENDAR.
-                        strTempStrData = strTempStrData + "X-ALT-DESC;" + strBody + "\n\r\n";
+                        // Nothing is emitted when the body is empty. Callers add this line before
+                        // END:VEVENT.
+                        strTempStrData = strTempStrData + "X-ALT-DESC:" + strBody + "\r\n";
                     }
                 }
             }
@@ -947,11 +934,9 @@ namespace TORTEZA.ICSWriter
             {
                 if ((this.m_objAppoitment.IsRecurring) && (objRepeatInfo != null))
                 {
-                    // The rule starts with a line break because getChairData ends without one.
-                    // This puts RRULE on its own line after ORGANIZER. When the item is not
-                    // recurring or has no recurrence object, the result stays null and adds
-                    // nothing to the text.
-                    strRReccuringData = "\r\n";
+                    // Only a recurring item with a recurrence object gets a rule; otherwise the
+                    // result stays null and adds nothing to the text.
+                    strRReccuringData = string.Empty;
 
                     #region Daily
                     switch (objRepeatInfo.RecurrencePattern)
@@ -1091,7 +1076,7 @@ namespace TORTEZA.ICSWriter
 
                         #region Yearly
                         case RecType.Yearly:
-                            // A null yearly pattern leaves only the leading "\r\n" in the result.
+                            // A null yearly pattern leaves the result empty.
                             Yearly objYearlyRecurrence = objRepeatInfo.YearlyRecurrence;
                             if (objYearlyRecurrence != null)
                             {
@@ -1142,6 +1127,9 @@ namespace TORTEZA.ICSWriter
                 m_objLogFile.LogError(this.CLASS_NAME, this.METHOD_NAME, "ConvertToICS  -> getBodyData() : " + objException.Message);
                 m_objLogFile.LogError(this.CLASS_NAME, this.METHOD_NAME, " Stack Strace : " + objException.StackTrace);
             }
+            // Each pattern ends its rule differently; the rule becomes one line with no trailing ';'.
+            if (!string.IsNullOrEmpty(strRReccuringData))
+                strRReccuringData = strRReccuringData.Trim().TrimEnd(';') + "\r\n";
             return strRReccuringData;
         }
 
@@ -1319,9 +1307,7 @@ namespace TORTEZA.ICSWriter
                 {
                     try
                     {
-                        // No line break is added here. The recurrence text that callers append
-                        // next starts with "\r\n" when a rule exists.
-                        strtempChairDetails = strtempChairDetails + "ORGANIZER;CN=" + strAppnChair;
+                        strtempChairDetails = strtempChairDetails + "ORGANIZER;CN=" + strAppnChair + ":mailto:" + strAppnChair + "\r\n";
                     }
                     catch (Exception objEx)
                     {
@@ -1345,9 +1331,8 @@ namespace TORTEZA.ICSWriter
             String strtempRecipientData = string.Empty;
             String strAttendees = null;
 
-            // With no recipients at all the result is a single blank line. When recipients exist,
-            // each group is followed by an extra "\r\n".
-            strAttendees = "\r\n";
+            // With no recipients at all the result is empty.
+            strAttendees = string.Empty;
             //Adding to Attendees
             if (!String.IsNullOrEmpty(m_objAppoitment.To))
             {
@@ -1376,7 +1361,7 @@ namespace TORTEZA.ICSWriter
                             stratt1 = stratt1 + "ATTENDEE;CN=" + strCCRecipientname + ";RSVP=TRUE:mailto:" + strCCRecipientname + "\r\n";
                         }
                     }
-                    strAttendees = stratt1 + "\r\n";
+                    strAttendees = stratt1;
                     stratt1 = null;
                     strTo = null;
                 }
@@ -1397,7 +1382,7 @@ namespace TORTEZA.ICSWriter
                     {
                         stratt1 = stratt1 + "ATTENDEE;CN=" + strCCRecipientname + ";RSVP=TRUE:mailto:" + strCCRecipientname + "\r\n";
                     }
-                    strAttendees = stratt1 + "\r\n";
+                    strAttendees = stratt1;
                     stratt1 = null;
                     strTo = null;
                 }
@@ -1437,7 +1422,7 @@ namespace TORTEZA.ICSWriter
                                         stratt1 = stratt1 + "ATTENDEE;CN=" + strRecipientname + ";ROLE=OPT-PARTICIPANT;RSVP=TRUE:mailto:" + strRecipientname + "\r\n";
                                     }
                                 }
-                                strAttendees = strAttendees + stratt1 + "\r\n";
+                                strAttendees = strAttendees + stratt1;
                                 stratt1 = null;
                                 strTo = null;
                             }
@@ -1466,7 +1451,7 @@ namespace TORTEZA.ICSWriter
                         {
                             stratt1 = stratt1 + "ATTENDEE;CN=" + strRecipientname + ";ROLE=OPT-PARTICIPANT;RSVP=TRUE:mailto:" + strRecipientname + "\r\n";
                         }
-                        strAttendees = strAttendees + stratt1 + "\r\n";
+                        strAttendees = strAttendees + stratt1;
                         stratt1 = null;
                         strTo = null;
                     }

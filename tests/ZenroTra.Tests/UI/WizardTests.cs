@@ -1,0 +1,148 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+using ZenroTra.Classes;
+using ZenroTra.Presenter;
+using ZenroTra.View;
+
+namespace ZenroTra.Tests.UI
+{
+    [Collection("WinForms")]
+    public class WizardTests
+    {
+        private static string NewDir()
+        {
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ui_" + Guid.NewGuid().ToString("N"))).FullName;
+        }
+
+        private static string WriteNsf(string p_strDir, string p_strName)
+        {
+            string strPath = Path.Combine(p_strDir, p_strName + ".nsf");
+            File.WriteAllText(strPath, "Title: " + p_strName + "\nFolder: Inbox\n" +
+                "Document: Inbox\nForm: Memo\nSubject: First of " + p_strName + "\nFrom: a@example.com\nSendTo: b@example.com\nPostedDate: 2024-03-05 09:07:03\nBody: one\n" +
+                "Document: Inbox\nForm: Memo\nSubject: Second of " + p_strName + "\nFrom: a@example.com\nSendTo: b@example.com\nPostedDate: 2024-03-06 09:07:03\nBody: two\n");
+            return strPath;
+        }
+
+        private static MainForm ShowWizard(UiDriver p_objUi)
+        {
+            MainForm frm = new MainForm();
+            frm.Show();
+            Assert.True(UiDriver.WaitFor(() => p_objUi.LicenceDialogs == 1));
+            return frm;
+        }
+
+        private static string[] Column(DataGridView p_objGrid, string p_strColumn)
+        {
+            return p_objGrid.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[p_strColumn].Value)).ToArray();
+        }
+
+        [Fact]
+        public void Wizard_ExportsTwoNsfFilesToMbox_FillsTheReportAndSavesItAsCsv()
+        {
+            string strDir = NewDir(), strA = WriteNsf(strDir, "alpha"), strB = WriteNsf(strDir, "beta");
+            string strDest = Directory.CreateDirectory(Path.Combine(strDir, "out")).FullName;
+            using (UiDriver ui = new UiDriver())
+            using (MainForm frm = ShowWizard(ui))
+            {
+                // No activation: the licence dialog was closed, so this copy is the demo.
+                Assert.True(frm.m_IsDemoVersion);
+                ui.FilesToOpen.Enqueue(new[] { strA, strB });
+                frm.m_objFirstStepUsrCntrl.btnAddFiles.PerformClick();
+                frm.m_objFirstStepUsrCntrl.cmbBoxExportAs.SelectedItem = "MBOX";
+                frm.btnNext.PerformClick();
+
+                SecondStepUserControl objStep2 = frm.m_objSecondStepUsrCntrl;
+                FilterScreen objOptions = (FilterScreen)objStep2.m_objTargetPanel;
+                objOptions.chkMail.Checked = true;
+                objOptions.txtBoxDestPath.Text = strDest;
+                objStep2.btnStart.PerformClick();
+
+                Assert.True(UiDriver.WaitFor(() => objStep2.btnOk.Enabled && ui.Alerts.Count == 2, 180));
+                Assert.Equal(new[] { ResourceFile.DEMO_VERSION_LIMITATION, ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY }, ui.Alerts);
+                // Success is not shown with the error icon.
+                Assert.NotEqual("Error", ui.AlertIcons[1]);
+                DataGridView objGrid = objStep2.m_objExpReport.dtGrdVwFinalReport;
+                Assert.Equal(new[] { strA, strB }, Column(objGrid, "FinalRepFilePath"));
+                Assert.Equal(new[] { "Completed", "Completed" }, Column(objGrid, "FinalReportStatus"));
+                Assert.Equal(100, objStep2.m_objExpReport.FinalProgress.Value);
+                Assert.True(frm.HomeToolStripBtn.Enabled);
+
+                objStep2.btnSaveReport.PerformClick();
+                string[] strReport = File.ReadAllLines(Directory.GetFiles(strDest, "Export_Report_*.csv").Single());
+                Assert.Equal(3, strReport.Length);
+                Assert.StartsWith("\"" + strA + "\"", strReport[1]);
+            }
+        }
+
+        [Fact]
+        public void AddFiles_SameFileTwice_ShowsTheAlreadyAddedAlertAndListsItOnce()
+        {
+            string strDir = NewDir(), strA = WriteNsf(strDir, "alpha"), strB = WriteNsf(strDir, "beta");
+            using (UiDriver ui = new UiDriver())
+            using (MainForm frm = ShowWizard(ui))
+            {
+                NSFSourceView objStep1 = frm.m_objFirstStepUsrCntrl;
+                ui.FilesToOpen.Enqueue(new[] { strA });
+                ui.FilesToOpen.Enqueue(new[] { strA, strB });
+                objStep1.btnAddFiles.PerformClick();
+                objStep1.btnAddFiles.PerformClick();
+
+                Assert.Equal(new[] { ResourceFile.NSF_FILE_ALREADY_ADDED }, ui.Alerts);
+                Assert.Equal(new[] { strA, strB }, Column(objStep1.NSFGridView, "NSFFilePath"));
+            }
+        }
+
+        [Fact]
+        public void RemoveFile_LastRow_DisablesRemoveAndClearsTheDominoChoice()
+        {
+            string strDir = NewDir(), strA = WriteNsf(strDir, "alpha");
+            using (UiDriver ui = new UiDriver())
+            using (MainForm frm = ShowWizard(ui))
+            {
+                NSFSourceView objStep1 = frm.m_objFirstStepUsrCntrl;
+                ui.FilesToOpen.Enqueue(new[] { strA });
+                objStep1.btnAddFiles.PerformClick();
+                objStep1.RdBtnDominoServer.Checked = true;
+                objStep1.NSFGridView.Rows[0].Selected = true;
+                objStep1.btnRemove.PerformClick();
+
+                Assert.Equal(0, objStep1.NSFGridView.Rows.Count);
+                Assert.False(objStep1.btnRemove.Enabled);
+                Assert.False(objStep1.RdBtnDominoServer.Checked);
+            }
+        }
+
+        [Fact]
+        public void Export_RowsThatFail_AreReportedAndTheRunStillEnds()
+        {
+            string strDir = NewDir(), strA = WriteNsf(strDir, "alpha"), strB = WriteNsf(strDir, "beta");
+            using (UiDriver ui = new UiDriver())
+            using (MainForm frm = ShowWizard(ui))
+            {
+                frm.TargetType = Target.OFFICE365;
+                SerializeFirstStepUsrCntrl objStep1 = new SerializeFirstStepUsrCntrl();
+                objStep1.m_objSelNsfDataTable.Rows.Add(strA, true);
+                objStep1.m_objSelNsfDataTable.Rows.Add(strB, true);
+                SecondStepUserControl objStep2 = new SecondStepUserControl(frm, objStep1);
+                frm.pnlStepHost.Controls.Add(objStep2);
+                objStep2.m_objFilterOptions = new FilterOptions();
+                // Office 365 without impersonation and no user id: building a row's credentials throws.
+                DataTable objTable = objStep1.m_objSelNsfDataTable.Copy();
+                objTable.Columns.Add("UserId");
+                objTable.Columns.Add("Password");
+                new Thread(new SecondStepPresenter(objStep2).Export) { IsBackground = true }.Start(objTable);
+
+                Assert.True(UiDriver.WaitFor(() => objStep2.btnOk.Enabled && ui.Alerts.Count == 1));
+                Assert.Equal(new[] { strA, strB }, Column(objStep2.m_objExpReport.dtGrdVwFinalReport, "FinalRepFilePath"));
+                Assert.Equal(new[] { "Failed", "Failed" }, Column(objStep2.m_objExpReport.dtGrdVwFinalReport, "FinalReportStatus"));
+                Assert.Equal(ResourceFile.UNABLE_TO_EXPORT_NSF_FILES, ui.Alerts[0]);
+                Assert.Equal("Error", ui.AlertIcons[0]);
+            }
+        }
+    }
+}

@@ -1,0 +1,328 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using TORTEZA.SysMessagingItems;
+using TORTEZA.SysMessagingItems.Common;
+using TORTEZA.Writer;
+using TORTEZA.Writer.SysWriterCommon;
+using Xunit;
+
+namespace ZenroTra.Tests.Writers
+{
+    /// <summary>
+    /// The CSV, GoogleCSV, TXT and vCard writers, each built as the engine builds it: the writer list
+    /// names DLL and factory, WriterManager loads them from the program folder. One folder holds a
+    /// mail with an attachment, an appointment, a contact, a group and a task.
+    /// </summary>
+    public class WritersTests : IDisposable
+    {
+        private readonly string m_strDir = Path.Combine(Path.GetTempPath(), "w1_" + Guid.NewGuid().ToString("N"));
+        private readonly Folder m_objFolder;
+
+        public WritersTests()
+        {
+            Directory.CreateDirectory(m_strDir);
+            m_objFolder = new Folder
+            {
+                m_folderPath = @"\Inbox",
+                m_strFolderName = "Inbox",
+                m_parentFolderID = "ROOT",
+                m_strMailboxName = "mbox.nsf",
+                m_objFolderID = new FolderID { m_strFolderID = "F1", m_objMailboxId = new MailboxID { m_strReaderID = "R1" } }
+            };
+        }
+
+        public void Dispose() { try { Directory.Delete(m_strDir, true); } catch (Exception) { } }
+
+        /// <summary>As MMWriterManager.GetWriter*: the first entry of that name in WriterList.xml, the DLL
+        /// from the program folder.</summary>
+        private static IWriter GetWriter(string p_strName, string p_strPath)
+        {
+            string strExeDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
+            string strRoot = strExeDir;
+            while (!Directory.Exists(Path.Combine(strRoot, "014_ZenroTra")))
+                strRoot = Path.GetDirectoryName(strRoot);
+            XmlDocument objDoc = new XmlDocument();
+            objDoc.Load(Path.Combine(strRoot, "014_ZenroTra", "src", "XML", "WriterList.xml"));
+            XmlElement objNode = objDoc.GetElementsByTagName("Writer").Cast<XmlElement>()
+                .First(n => string.Equals(n.GetAttribute("Name"), p_strName, StringComparison.OrdinalIgnoreCase));
+            CreateWriterParams objParams = new CreateWriterParams { p_strPath = p_strPath, objMode = Mode.NEW };
+            IWriter objWriter = (IWriter)new TORTEZA.WriterManager.WriterManager().GetWriter(
+                strExeDir + @"\" + objNode.GetAttribute("Dll"), objNode.GetAttribute("ClassName"), new object[] { objParams });
+            Assert.NotNull(objWriter);
+            return objWriter;
+        }
+
+        /// <summary>The item as the engine hands it to a writer: destination is run folder + folder path.</summary>
+        private CreateParams Params(string p_strRun, GenericMessageItem p_objItem, string p_strName)
+        {
+            return new CreateParams
+            {
+                DestinationFolderPath = p_strRun + @"\" + m_objFolder.m_folderPath,
+                DestinationFileNameWithoutExtension = p_strName,
+                objGenericMsgItem = p_objItem
+            };
+        }
+
+        private FolderID FolderId() { return m_objFolder.m_objFolderID; }
+
+        private Mail NewMail()
+        {
+            string strEml = Path.Combine(m_strDir, "mail.eml");
+            File.WriteAllText(strEml, "From: Alice Sender <alice@example.com>\r\nTo: Bob Receiver <bob@example.com>\r\n" +
+                "Cc: carol@example.com\r\nSubject: Quarterly report\r\nDate: Mon, 07 Dec 2026 10:00:00 +0000\r\n" +
+                "MIME-Version: 1.0\r\nContent-Type: multipart/mixed; boundary=\"b1\"\r\n\r\n--b1\r\n" +
+                "Content-Type: text/plain; charset=utf-8\r\n\r\nPlease find the figures attached.\r\n--b1\r\n" +
+                "Content-Type: text/plain; name=\"figures.txt\"\r\nContent-Disposition: attachment; filename=\"figures.txt\"\r\n\r\n" +
+                "Revenue 4711\r\n--b1--\r\n");
+            return new Mail
+            {
+                m_objIPMClassType = IPMClassType.MAIL,
+                m_strEMLFilePath = strEml,
+                Subject = "Quarterly report",
+                SenderName = "Alice Sender",
+                Body = "Please find the figures attached.",
+                SentOn = new DateTime(2026, 12, 7, 10, 0, 0),
+                m_objMailID = new MailID { m_objFolderID = FolderId(), m_strEntryID = "M1" }
+            };
+        }
+
+        private AppointmentItem NewAppointment()
+        {
+            AppointmentItem objAppt = new AppointmentItem();
+            objAppt.m_objIPMClassType = IPMClassType.APPOINTMENT;
+            objAppt.Subject = "Budget meeting";
+            objAppt.Location = "Room 42";
+            objAppt.Body = "Agenda: budget";
+            objAppt.Start = new DateTime(2026, 12, 8, 9, 0, 0);
+            objAppt.End = new DateTime(2026, 12, 8, 10, 0, 0);
+            objAppt.Appointment_ID = new AppointmentID { m_objFolderID = FolderId(), m_strEntryID = "A1" };
+            return objAppt;
+        }
+
+        private ContactItem NewContact(string p_strFirst, IPMClassType p_enumType)
+        {
+            return new ContactItem
+            {
+                m_objIPMClassType = p_enumType,
+                FullName = p_strFirst + " Doe",
+                FirstName = p_strFirst,
+                LastName = "Doe",
+                Email1Address = p_strFirst.ToLower() + "@example.com",
+                Email2Address = "",
+                Email5Address = "",
+                CompanyName = "Acme",
+                Department = "Sales",
+                Body = "Met at fair",
+                Contact_ID = new ContactID { m_objFolderID = FolderId(), m_strEntryID = "C" + p_strFirst }
+            };
+        }
+
+        private TaskItem NewTask()
+        {
+            TaskItem objTask = new TaskItem();
+            objTask.m_objIPMClassType = IPMClassType.TASK;
+            objTask.Subject = "File taxes";
+            objTask.Body = "Before March";
+            objTask.Categories = "Finance";
+            objTask.Owner = "Jane Doe";
+            objTask.Task_ID = new TaskID { m_objFolderID = FolderId(), m_strEntryID = "T1" };
+            return objTask;
+        }
+
+        private DistListItem NewGroup()
+        {
+            return new DistListItem
+            {
+                m_objIPMClassType = IPMClassType.CONTACT,
+                DLName = "Team",
+                Members = new ArrayList { new DistListEntry { Name = "Jane Doe", EmailID = "jane@example.com" },
+                                          new DistListEntry { Name = "John Roe", EmailID = "john@example.com" } },
+                DistList_ID = new DistListID { m_objFolderID = FolderId(), m_strEntryID = "D1" }
+            };
+        }
+
+        private static string Read(string p_strPath) { Assert.True(File.Exists(p_strPath), p_strPath); return File.ReadAllText(p_strPath); }
+
+        [Fact]
+        public void Csv_WritesMailCalendarContactAndTaskRowsWithAttachment()
+        {
+            string strRun = Path.Combine(m_strDir, "csv");
+            IWriter objWriter = GetWriter("CSV", strRun);
+            Assert.True(objWriter.AddFolder(m_objFolder));
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewMail(), "Quarterly report")));
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewAppointment(), "Budget meeting")));
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewContact("Jane", IPMClassType.CONTACT), "Jane Doe")));
+            TaskItem objTask = NewTask();
+            objTask.Categories = null;
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, objTask, "File taxes")));
+            objWriter.Release();
+
+            string strFolder = Path.Combine(strRun, "Inbox");
+            string strMails = Read(Path.Combine(strFolder, "Inbox_Mails.csv"));
+            Assert.StartsWith("Subject,From,To,Cc,", strMails);
+            Assert.Contains("Quarterly report,Alice Sender,", strMails);
+            Assert.Contains("bob@example.com", strMails);
+            Assert.Contains("Please find the figures attached.", strMails);
+            Assert.Equal("Revenue 4711", Read(Path.Combine(strFolder, "Quarterly report", "figures.txt")).Trim());
+            string strCal = Read(Path.Combine(strFolder, "Inbox_Calendars.csv"));
+            Assert.Contains("Budget meeting,Room 42,", strCal);
+            Assert.Contains("Agenda: budget", strCal);
+            string[] arrTask = File.ReadAllLines(Path.Combine(strFolder, "Inbox_Tasks.csv"));
+            Assert.Equal(2, arrTask.Length);
+            Assert.StartsWith("File taxes,", arrTask[1]);
+            // A column that cannot be read stays as an empty cell, so later cells keep their headers.
+            Assert.Equal(arrTask[0].Split(',').Length, arrTask[1].Split(',').Length);
+            Assert.Contains("Jane Doe,,", arrTask[1]);
+            // The file path column names the file the row is in.
+            Assert.Contains("Inbox_Tasks.csv", arrTask[1]);
+            Assert.Contains("Jane Doe,Jane,,Doe,,Acme,Sales,,jane@example.com", Read(Path.Combine(strFolder, "Inbox_Contacts.csv")));
+        }
+
+        [Fact]
+        public void GoogleCsv_WritesContactUnderGoogleColumns()
+        {
+            string strRun = Path.Combine(m_strDir, "gcsv");
+            IWriter objWriter = GetWriter("GoogleCSV", strRun);
+            objWriter.AddFolder(m_objFolder);
+            // The engine marks contacts for Google CSV before handing them on.
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewContact("Jane", IPMClassType.GoogleCsvContact), "Jane Doe")));
+            objWriter.Release();
+
+            string[] arrLines = File.ReadAllLines(Path.Combine(strRun, "Inbox", "Inbox_Contacts.csv"));
+            Assert.StartsWith("Name,Given Name,Additional Name,Family Name,", arrLines[0]);
+            Assert.StartsWith("Jane Doe,Jane,,Doe,", arrLines[1]);
+            Assert.Contains("jane@example.com", arrLines[1]);
+        }
+
+        [Fact]
+        public void Txt_WritesOneTextFilePerItemWithAttachment()
+        {
+            string strRun = Path.Combine(m_strDir, "txt");
+            IWriter objWriter = GetWriter("TXT", strRun);
+            objWriter.AddFolder(m_objFolder);
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewMail(), "Quarterly report")));
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewAppointment(), "Budget meeting")));
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewContact("Jane", IPMClassType.CONTACT), "Jane Doe")));
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewTask(), "File taxes")));
+            objWriter.Release();
+
+            string strFolder = Path.Combine(strRun, "Inbox");
+            string strMail = Read(Path.Combine(strFolder, "Quarterly report.txt"));
+            Assert.Contains("Alice Sender", strMail);
+            Assert.Contains("bob@example.com", strMail);
+            Assert.Contains("Please find the figures attached.", strMail);
+            Assert.Equal("Revenue 4711", Read(Path.Combine(strFolder, "Quarterly report", "figures.txt")).Trim());
+            string strAppt = Read(Path.Combine(strFolder, "Budget meeting.txt"));
+            Assert.Contains("Room 42", strAppt);
+            Assert.Contains("Agenda: budget", strAppt);
+            string strContact = Read(Path.Combine(strFolder, "Jane Doe.txt"));
+            Assert.Contains("jane@example.com", strContact);
+            Assert.Contains("Acme", strContact);
+            string strTask = Read(Path.Combine(strFolder, "File taxes.txt"));
+            Assert.Contains("Before March", strTask);
+            Assert.Contains("Finance", strTask);
+        }
+
+        [Fact]
+        public void Vcard_WritesContactAndGroup()
+        {
+            string strRun = Path.Combine(m_strDir, "vcf");
+            IWriter objWriter = GetWriter("VCARD", strRun);
+            CreateParams objContact = Params(strRun, NewContact("Jane", IPMClassType.CONTACT), "Jane Doe");
+            objContact.vcardDetails = new VcardSetting { vcardVersion = VcardSetting.VcardVersion.Three };
+            Assert.True(objWriter.AddItem(m_objFolder, objContact));
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewGroup(), "Team")));
+
+            string strCard = Read(Path.Combine(strRun, "Inbox", "Jane Doe.vcf"));
+            Assert.Contains("VERSION:3.0", strCard);
+            Assert.Contains("N:Doe;Jane;", strCard);
+            Assert.Contains("FN:Jane Doe", strCard);
+            Assert.Contains("EMAIL;PREF;INTERNET:jane@example.com", strCard);
+            Assert.Contains("ORG:Acme;Sales", strCard);
+            Assert.DoesNotContain("john@example.com", strCard);
+            string strGroup = Read(Path.Combine(strRun, "Inbox", "Team.vcf"));
+            Assert.Contains("jane@example.com", strGroup);
+            Assert.Contains("john@example.com", strGroup);
+        }
+
+        [Fact]
+        public void Vcard_MergeModeAppendsContactsToOneFilePerMailbox()
+        {
+            string strRun = Path.Combine(m_strDir, "merge");
+            IWriter objWriter = GetWriter("VCARD", strRun);
+            foreach (string strFirst in new[] { "Jane", "John" })
+            {
+                CreateParams objParams = Params(strRun, NewContact(strFirst, IPMClassType.CONTACT), strFirst + " Doe");
+                objParams.vcardDetails = new VcardSetting { MergeVcardContacts = true };
+                Assert.True(objWriter.AddItem(m_objFolder, objParams));
+            }
+
+            string[] arrFiles = Directory.GetFiles(Path.Combine(strRun, "mbox"), "*.vcf");
+            Assert.Single(arrFiles);
+            string strText = File.ReadAllText(arrFiles[0]);
+            Assert.Contains("FN:Jane Doe", strText);
+            Assert.Contains("FN:John Doe", strText);
+        }
+
+        [Fact]
+        public void Vcard_DepartmentWithoutCompanyIsTheOnlyOrgPart()
+        {
+            string strRun = Path.Combine(m_strDir, "org");
+            IWriter objWriter = GetWriter("VCARD", strRun);
+            ContactItem objContact = NewContact("Jane", IPMClassType.CONTACT);
+            objContact.CompanyName = null;
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, objContact, "Jane Doe")));
+
+            Assert.Contains("ORG:  ;Sales" + Environment.NewLine, Read(Path.Combine(strRun, "Inbox", "Jane Doe.vcf")));
+        }
+
+        /// <summary>Mailbox targets (OFFICE365, EXCHANGE) pass CreateMailboxWriterParams: the factory
+        /// overload that takes them gets them.</summary>
+        [Fact]
+        public void WriterManager_HandsMailboxParamsToTheFactoryOverloadTakingThem()
+        {
+            CreateMailboxWriterParams objParams = new CreateMailboxWriterParams { PortNumber = 443 };
+            object objWriter = new TORTEZA.WriterManager.WriterManager().GetWriter(typeof(MailboxFactory).Assembly.Location,
+                "MailboxFactory", new object[] { objParams });
+            Assert.Same(objParams, ((MailboxFactory.Writer)objWriter).Params);
+        }
+
+        public class MailboxFactory
+        {
+            public class Writer { public CreateMailboxWriterParams Params; }
+            public IWriter CreateInstance(CreateWriterParams p_objParams) { throw new InvalidOperationException(); }
+            public object CreateInstance(CreateMailboxWriterParams p_objParams) { return new Writer { Params = p_objParams }; }
+        }
+
+        /// <summary>
+        /// The typed CSV writers open a new export on the folder's file for every row; once the file
+        /// is at the size limit, later rows go on in one numbered file that starts with the header.
+        /// </summary>
+        [Fact]
+        public void CsvExport_RowsAfterTheSizeLimitShareOneSplitFileWithHeader()
+        {
+            // The trailing separator keeps the file in this folder also where '\' is no separator.
+            string strDest = m_strDir + Path.DirectorySeparatorChar;
+            var dicHeader = new Dictionary<string, string> { { "Body", "Body" } };
+            string strRow = new string('x', 300 * 1024);
+            for (int i = 0; i < 6; i++)
+            {
+                var objExport = new CSVExport.CSVExport(new CSVExport.CSVExportParams { sDestinationPath = strDest, sFileName = "Inbox_Mails.csv" });
+                if (File.Exists(Path.Combine(m_strDir, "Inbox_Mails.csv")))
+                    objExport.appendCSVFile(dicHeader);
+                else
+                    objExport.AddCSVHeader(dicHeader);
+                objExport.split_csv_ifMaxSize_exceed(1);
+                Assert.True(objExport.AddEntry(new Dictionary<string, string> { { "Body", strRow } }));
+            }
+
+            Assert.Equal(2, Directory.GetFiles(m_strDir, "Inbox_Mails*.csv").Length);
+            string[] arrSplit = File.ReadAllLines(Path.Combine(m_strDir, "Inbox_Mails(1).csv"));
+            Assert.Equal(new[] { "Body,", strRow + ",", strRow + "," }, arrSplit);
+        }
+    }
+}
