@@ -326,8 +326,8 @@ namespace TORTEZA.VcardWriter
                                     m_Folder = p_objFolder;
                                     // If the parent folder was already exported, the child
                                     // directory goes under the parent's directory instead of
-                                    // mirroring the full folder path.
-                                    if (m_ExportFilePath.ContainsKey(p_objFolder.m_parentFolderID))
+                                    // mirroring the full folder path. A top-level folder has no parent ID.
+                                    if (m_ExportFilePath.ContainsKey(p_objFolder.m_parentFolderID ?? string.Empty))
                                     {
                                         string name1 = "";
                                         string Path = "";

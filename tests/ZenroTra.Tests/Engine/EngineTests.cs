@@ -142,12 +142,14 @@ namespace ZenroTra.Tests.Engine
             Assert.Empty(Output("*.eml"));
         }
 
-        [Fact]
-        public void EmlxEndsAtItsLicenceCheckAndReportsTheFailures()
+        [Theory]
+        [InlineData(Target.EMLX, "*.emlx")]
+        [InlineData(Target.DOCX, "*.doc*")]
+        public void UnlicensedFormatEndsAtItsLicenceCheckAndReportsTheFailures(Target p_objTarget, string p_strPattern)
         {
-            Run(Target.EMLX, false, 2);
+            Run(p_objTarget, false, 2);
 
-            Assert.Empty(Output("*.emlx"));
+            Assert.Empty(Output(p_strPattern));
             Assert.Equal(3, Count("FinalFailCount"));
             Assert.Single(Output("*_Report.csv"));
         }

@@ -71,6 +71,21 @@ namespace ZenroTra.Tests.Panels
         }
 
         [Fact]
+        public void PstTaskAndJournalFilters_ReachFilterOptions()
+        {
+            ExportToPST objPanel = Shown(new ExportToPST());
+            OnDialog<TaskFilter>(f => { f.chkIncldDate.Checked = true; f.dtFrom.Value = new DateTime(2022, 2, 1); });
+            objPanel.rdBtnTaskFilters.PerformClick();
+            OnDialog<JournalFilters>(f => { f.chkIncldDate.Checked = true; f.dtTo.Value = new DateTime(2022, 6, 30); });
+            objPanel.rdBtnJournalFilters.PerformClick();
+
+            FilterOptions objOptions = objPanel.GetFilterOptions();
+            Assert.True(objOptions.TaskDateFilter && objOptions.JournalDateFilter);
+            Assert.Equal(new DateTime(2022, 2, 1), objOptions.TaskFrom);
+            Assert.Equal(new DateTime(2022, 6, 30), objOptions.JournalTo.Date);
+        }
+
+        [Fact]
         public void EmlMailFilterCancelled_LeavesFilterOffAndUnticked()
         {
             ExportToEML objPanel = Shown(new ExportToEML());

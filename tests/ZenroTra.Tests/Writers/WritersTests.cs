@@ -29,7 +29,7 @@ namespace ZenroTra.Tests.Writers
             {
                 m_folderPath = @"\Inbox",
                 m_strFolderName = "Inbox",
-                m_parentFolderID = "ROOT",
+                m_parentFolderID = null,
                 m_strMailboxName = "mbox.nsf",
                 m_objFolderID = new FolderID { m_strFolderID = "F1", m_objMailboxId = new MailboxID { m_strReaderID = "R1" } }
             };
