@@ -65,13 +65,13 @@ namespace TORTEZA.SysMessagingItems
         public string Department { get; set; }
         public string Email1Address { get; set; }
         public string Email1LabelName { get; set; }
-        public string Email2Address { get; set; }
+        public string Email2Address { get; set; } = "";
         public string Email2LabelName { get; set; }
         public string Email3Address { get; set; }
         public string Email3LabelName { get; set; }
         public string Email4Address { get; set; }
         public string Email4LabelName { get; set; }
-        public string Email5Address { get; set; }
+        public string Email5Address { get; set; } = "";
         public string Email5LabelName { get; set; }
         public string FaceBook { get; set; }
         public string Fax1OriginalDisplayName { get; set; }

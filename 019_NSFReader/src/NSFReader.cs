@@ -361,6 +361,7 @@ namespace NSFReader
             objTask.m_objIPMClassType = IPMClassType.Task;
             objTask.Subject = Text(p_objDoc, "Subject");
             objTask.Body = Text(p_objDoc, "Body");
+            objTask.Categories = Text(p_objDoc, "Categories");
             objTask.StartDate = Date(p_objDoc, "StartDateTime");
             objTask.DueDate = Date(p_objDoc, "DueDateTime");
             objTask.DateCompleted = Date(p_objDoc, "CompletedDateTime");

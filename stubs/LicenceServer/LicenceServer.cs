@@ -58,10 +58,17 @@ namespace LicenceServer
                     strMessage = "Licence refused.";
                 }
                 byte[] arrBody = Encoding.UTF8.GetBytes("{\"Message\":\"" + strMessage + "\"}");
-                objContext.Response.StatusCode = iStatus;
-                objContext.Response.ContentType = "application/json";
-                objContext.Response.OutputStream.Write(arrBody, 0, arrBody.Length);
-                objContext.Response.Close();
+                try
+                {
+                    objContext.Response.StatusCode = iStatus;
+                    objContext.Response.ContentType = "application/json";
+                    objContext.Response.OutputStream.Write(arrBody, 0, arrBody.Length);
+                    objContext.Response.Close();
+                }
+                catch (Exception)
+                {
+                    // The listener already answered a malformed request itself (e.g. 411).
+                }
             }
         }
 

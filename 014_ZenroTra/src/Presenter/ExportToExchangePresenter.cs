@@ -78,11 +78,7 @@ namespace ZenroTra.Presenter
                     if (objAdvSetting.chkBoxSetSMTP.Checked)
                     {
                         m_objExchView.m_ISSetSMTP = objAdvSetting.chkBoxSetSMTP.Checked;
-                        // SelectedItem is read without a null check, so this relies on the dialog
-                        // keeping a format selected whenever the SMTP box is ticked. Otherwise the
-                        // exception is caught and logged below and the remaining settings are not
-                        // copied.
-                        m_objExchView.m_StrSMTPFormat = objAdvSetting.cmbBoxSMTPFormat.SelectedItem.ToString();
+                        m_objExchView.m_StrSMTPFormat = Convert.ToString(objAdvSetting.cmbBoxSMTPFormat.SelectedItem);
                         m_objExchView.m_StrDomainName = objAdvSetting.txtBoxDomainName.Text;
                     }
                     else
@@ -299,7 +295,7 @@ namespace ZenroTra.Presenter
                         }
 
                     }
-                    else if (!string.IsNullOrEmpty(values[0]) && !string.IsNullOrEmpty(values[1]) && !m_objExchView.CSVDictionary.ContainsKey(values[0]))
+                    else if (!string.IsNullOrEmpty(values[0]) && values.Length > 1 && !string.IsNullOrEmpty(values[1]) && !m_objExchView.CSVDictionary.ContainsKey(values[0]))
                     {
                         try
                         {

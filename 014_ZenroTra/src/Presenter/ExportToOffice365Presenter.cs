@@ -60,7 +60,7 @@ namespace ZenroTra.Presenter
                     if (objAdvSetting.chkBoxSetSMTP.Checked)
                     {
                         m_objExpToOffice365.m_ISSetSMTP = objAdvSetting.chkBoxSetSMTP.Checked;
-                        m_objExpToOffice365.m_StrSMTPFormat = objAdvSetting.cmbBoxSMTPFormat.SelectedItem.ToString();
+                        m_objExpToOffice365.m_StrSMTPFormat = Convert.ToString(objAdvSetting.cmbBoxSMTPFormat.SelectedItem);
                         m_objExpToOffice365.m_StrDomainName = objAdvSetting.txtBoxDomainName.Text;
                     }
                     else
@@ -152,7 +152,7 @@ namespace ZenroTra.Presenter
                     string[] values = line.Split(',');
                     // The first occurrence of a key wins; later rows with the same key are ignored
                     // without being counted.
-                    if (!string.IsNullOrEmpty(values[0]) && !string.IsNullOrEmpty(values[1]) && !m_objExpToOffice365.CSVDictionary.ContainsKey(values[0]))
+                    if (!string.IsNullOrEmpty(values[0]) && values.Length > 1 && !string.IsNullOrEmpty(values[1]) && !m_objExpToOffice365.CSVDictionary.ContainsKey(values[0]))
                     {
                         m_objExpToOffice365.CSVDictionary.Add(values[0], values[1]);
                     }

@@ -144,5 +144,44 @@ namespace ZenroTra.Tests.UI
                 Assert.Equal("Error", ui.AlertIcons[0]);
             }
         }
+
+        /// <summary>Fills in the next shown dialog of type T and presses its OK button.</summary>
+        private static void OnDialog<T>(Action<T> p_objFill) where T : Form
+        {
+            System.Windows.Forms.Timer objTimer = new System.Windows.Forms.Timer { Interval = 50 };
+            objTimer.Tick += delegate
+            {
+                T objForm = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (objForm == null) return;
+                objTimer.Stop();
+                p_objFill(objForm);
+                ((Button)objForm.AcceptButton).PerformClick();
+            };
+            objTimer.Start();
+        }
+
+        [Fact]
+        public void AdvSettings_SmtpWithoutFormatAndABadCsvLine_StillApplyTheWholeCsv()
+        {
+            string strCsv = Path.Combine(NewDir(), "names.csv");
+            File.WriteAllText(strCsv, "Name,SMTP\nJohn Smith,john@corp.example\nno comma here\nMary Lee,mary@corp.example\n");
+            using (Form frm = new Form())
+            {
+                ExportToPST objPanel = new ExportToPST();
+                frm.Controls.Add(objPanel);
+                frm.Show();
+                OnDialog<AdvanceSettings>(f =>
+                {
+                    f.chkBoxSetSMTP.Checked = true;
+                    f.cmbBoxSMTPFormat.SelectedIndex = -1;
+                    f.txtBoxCSVFilePath.Text = strCsv;
+                });
+                objPanel.chkAdvSettings.Checked = true;
+
+                Assert.True(objPanel.m_ISAddCSV);
+                Assert.Equal("john@corp.example", objPanel.CSVDictionary["John Smith"]);
+                Assert.Equal("mary@corp.example", objPanel.CSVDictionary["Mary Lee"]);
+            }
+        }
     }
 }
