@@ -55,7 +55,14 @@ namespace ZenroTra
             {
                 m_objLogFile.Error(CLASS_NAME + "->CheckLicence(): ", Ex);
             }
-            m_IsDemoVersion = !(LicenseActivationForm.IsOnlineActivated || LicenseActivationForm.IsOfflineActivated) || LicenceClass.IsDemoVersion;
+            // Online activation ends the demo in LicenceClass itself (server-verified key); an offline
+            // licence file accepted by the dialog is handed to LicenceClass here.
+            if (LicenseActivationForm.IsOfflineActivated)
+            {
+                LicenceClass.m_IsOfflineActivated = true;
+                LicenceClass.IsDemoVersion = false;
+            }
+            m_IsDemoVersion = LicenceClass.IsDemoVersion;
             Text = ResourceFile.APP_NAME + (m_IsDemoVersion ? " - Demo Version" : "");
             if (m_objSecondStepUsrCntrl != null)
                 m_objSecondStepUsrCntrl.m_IsDemoVersion = m_IsDemoVersion;

@@ -52,10 +52,7 @@ namespace ZenroTra.Presenter
 					if (advanceSettings.chkBoxSetSMTP.Checked)
 					{
 						m_objExportToPST.m_ISSetSMTP = advanceSettings.chkBoxSetSMTP.Checked;
-						// This throws if SMTP is checked with no format selected. The empty catch
-						// below then swallows it, leaving later settings unapplied and the earlier
-						// ones already saved.
-						m_objExportToPST.m_StrSMTPFormat = advanceSettings.cmbBoxSMTPFormat.SelectedItem.ToString();
+						m_objExportToPST.m_StrSMTPFormat = Convert.ToString(advanceSettings.cmbBoxSMTPFormat.SelectedItem);
 						m_objExportToPST.m_StrDomainName = advanceSettings.txtBoxDomainName.Text;
 					}
 					else
@@ -257,7 +254,7 @@ namespace ZenroTra.Presenter
 							}
 						}
 					}
-					else if (!string.IsNullOrEmpty(array[0]) && !string.IsNullOrEmpty(array[1]) && !m_objExportToPST.CSVDictionary.ContainsKey(array[0]))
+					else if (!string.IsNullOrEmpty(array[0]) && array.Length > 1 && !string.IsNullOrEmpty(array[1]) && !m_objExportToPST.CSVDictionary.ContainsKey(array[0]))
 					{
 						try
 						{

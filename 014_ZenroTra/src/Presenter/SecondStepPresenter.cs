@@ -81,6 +81,7 @@ namespace ZenroTra.Presenter
                     {
                         // A row that fails is logged and reported as failed; the next rows still run.
                         bool bRowAdded = false;
+                        try
                         {
                         objCurExportParams = new ZenroTra.Classes.ExportThreadParams();
                         if (m_objScndStepView.m_objMainForm.SourceType == Source.NSF)
@@ -155,6 +156,12 @@ namespace ZenroTra.Presenter
                         bRowAdded = true;
                         m_objManager.StartMigration(objCurExportParams);
                         }
+                        catch (Exception RowEx)
+                        {
+                            m_objLogFile.Error(CLASS_NAME + "->" + FUNCTION_NAME + ": " + dr[0] + ": " + RowEx.Message);
+                            if (!bRowAdded)
+                                m_objScndStepView.addInitialRow(dr[0].ToString());
+                        }
 
                         if (m_ISStopExportProcess)
                         {
@@ -211,7 +218,7 @@ namespace ZenroTra.Presenter
             {
                 if (string.IsNullOrEmpty(p_strMessgae) == false)
                 {
-                    SysUtil.ShowAlert(ResourceFile.APP_NAME, p_strMessgae, Choice.OK, IconType.ERROR);
+                    SysUtil.ShowAlert(ResourceFile.APP_NAME, p_strMessgae, Choice.OK, p_strMessgae == ResourceFile.UNABLE_TO_EXPORT_NSF_FILES ? IconType.ERROR : IconType.Information);
                 }
 
             }

@@ -44,6 +44,8 @@ namespace ZenroTra.View
         {
             m_Target = p_Target;
             Dock = DockStyle.Fill;
+            // The advanced screen belongs to this screen's target.
+            MigrationSettings.m_AdvanceScreen = null;
             chkMail.Checked = MigrationSettings.IsMailSelected;
             chkMailDate.Checked = MigrationSettings.IsMailDatelSelected;
             SetDate(dtMailFrom, MigrationSettings.MailFromDate);

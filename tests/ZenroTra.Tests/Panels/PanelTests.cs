@@ -52,6 +52,23 @@ namespace ZenroTra.Tests.Panels
         }
 
         [Fact]
+        public void Step2_HostsThePanelOfEachTarget()
+        {
+            SerializeFirstStepUsrCntrl objStep1 = new SerializeFirstStepUsrCntrl();
+            objStep1.m_objSelNsfDataTable.Rows.Add("/data/a.nsf", true);
+            foreach (Target objTarget in Enum.GetValues(typeof(Target)))
+            {
+                using (MainForm frm = new MainForm { TargetType = objTarget })
+                {
+                    Control objPanel = new SecondStepUserControl(frm, objStep1).m_objTargetPanel;
+                    Type objExpected = objTarget == Target.PST ? typeof(ExportToPST) : objTarget == Target.EML ? typeof(ExportToEML)
+                        : objTarget == Target.EXCHANGE ? typeof(ExportToExchange) : objTarget == Target.OFFICE365 ? typeof(ExportToOffice365) : typeof(FilterScreen);
+                    Assert.IsType(objExpected, objPanel);
+                }
+            }
+        }
+
+        [Fact]
         public void PstMailFilter_ReachesFilterOptions()
         {
             ExportToPST objPanel = Shown(new ExportToPST());
@@ -139,14 +156,17 @@ namespace ZenroTra.Tests.Panels
         {
             using (UiDriver ui = new UiDriver())
             {
-                ExportToExchange objPanel = Shown(new ExportToExchange(NsfTable("/data/a.nsf")));
+                MainForm frm = new MainForm { TargetType = Target.EXCHANGE };
+                SerializeFirstStepUsrCntrl objStep1 = new SerializeFirstStepUsrCntrl();
+                objStep1.m_objSelNsfDataTable.Rows.Add("/data/a.nsf", true);
+                SecondStepUserControl objHost = Shown(new SecondStepUserControl(frm, objStep1));
+                ExportToExchange objPanel = (ExportToExchange)objHost.m_objTargetPanel;
                 objPanel.txtAdminName.Text = "admin";
                 objPanel.txtAdminPassword.Text = "pw";
                 objPanel.txtServerIP.Text = "exch.local";
                 objPanel.txtActDirIP.Text = "dc.local";
                 Assert.True(objPanel.Connect());
                 objPanel.m_objExchUsrCntrl.MailboxGridView.Rows[0].Cells["ExchangeMailbox"].Value = "jdoe@corp.example";
-                SecondStepUserControl objHost = (SecondStepUserControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(SecondStepUserControl));
 
                 Assert.Null(objPanel.ApplyTo(objHost));
                 Assert.Single(ui.Alerts);
@@ -202,13 +222,13 @@ namespace ZenroTra.Tests.Panels
         }
 
         [Fact]
-        public void FilterScreen_ItemTypesDatesAndNamingReachFilterOptions()
+        public void FilterScreen_ItemTypesDatesNamingAndVcardReachFilterOptions()
         {
-            FilterScreen objScreen = Shown(new FilterScreen(Target.MSG));
+            FilterScreen objScreen = Shown(new FilterScreen(Target.vCard));
             objScreen.chkMail.Checked = objScreen.chkMailDate.Checked = true;
             objScreen.dtMailFrom.Value = new DateTime(2019, 5, 1);
             objScreen.chkContact.Checked = false;
-            OnDialog<AdvanceScreen>(f => { f.cmbNamingConvention.SelectedItem = "MD5"; f.chkMaintainHierarchy.Checked = false; });
+            OnDialog<AdvanceScreen>(f => { f.cmbNamingConvention.SelectedItem = "MD5"; f.chkMaintainHierarchy.Checked = false; f.chkMergeVcard.Checked = true; });
             ((Button)objScreen.Controls.Find("btnAdvance", true)[0]).PerformClick();
             FilterOptions objOptions = objScreen.GetFilterOptions();
             Assert.True(objOptions.MailSelected && objOptions.EmailDateFilter);
@@ -216,6 +236,7 @@ namespace ZenroTra.Tests.Panels
             Assert.Equal(new DateTime(2019, 5, 1), objOptions.EmailFrom);
             Assert.Equal(NamingConvention.MD5, objOptions.NamingConventionFormat);
             Assert.False(objOptions.MaintainFolderHirarchy);
+            Assert.True(objOptions.vcardDetails.MergeVcardContacts);
         }
 
         [Fact]

@@ -9,13 +9,14 @@ namespace ZenroTra.Tests.UI
 {
     /// <summary>
     /// Answers the program's modal windows under Xvfb: the licence dialog is closed unanswered (so
-    /// the copy stays a demo), an open-file dialog gets the queued file names, every alert box is
+    /// the copy stays a demo), an open-file dialog gets the queued file names, a folder dialog the folder to pick, every alert box is
     /// recorded (text and icon) and answered with its first button.
     /// </summary>
     internal sealed class UiDriver : IDisposable
     {
         private readonly Timer m_objTimer = new Timer { Interval = 100 };
         public readonly Queue<string[]> FilesToOpen = new Queue<string[]>();
+        public string FolderToPick;
         public readonly List<string> Alerts = new List<string>();
         /// <summary>Mono's alert kind of each box (e.g. "Error", "Information").</summary>
         public readonly List<string> AlertIcons = new List<string>();
@@ -44,6 +45,13 @@ namespace ZenroTra.Tests.UI
                     ComboBox cmbFileName = objForm.Controls.OfType<ComboBox>().ElementAt(1);
                     cmbFileName.Text = string.Join(" ", FilesToOpen.Dequeue().Select(f => "\"" + f + "\""));
                     objForm.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                }
+                else if (strType == "DialogForm" && objForm.Text == "Browse For Folder" && FolderToPick != null)
+                {
+                    TreeView objTree = objForm.Controls.OfType<TreeView>().First();
+                    ((FolderBrowserDialog)Field(objTree, "parentDialog")).SelectedPath = FolderToPick;
+                    FolderToPick = null;
+                    objForm.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
                 }
                 else if (strType == "MessageBoxForm")
                 {

@@ -98,6 +98,26 @@ namespace ZenroTra.Tests.UI
         }
 
         [Fact]
+        public void AddFolder_ListsTheNsfFilesBelowIt_ExceptThoseAlreadyListed()
+        {
+            string strDir = NewDir(), strA = WriteNsf(strDir, "alpha");
+            string strB = WriteNsf(Directory.CreateDirectory(Path.Combine(strDir, "sub")).FullName, "beta");
+            File.WriteAllText(Path.Combine(strDir, "notes.txt"), "");
+            using (UiDriver ui = new UiDriver())
+            using (MainForm frm = ShowWizard(ui))
+            {
+                NSFSourceView objStep1 = frm.m_objFirstStepUsrCntrl;
+                ui.FilesToOpen.Enqueue(new[] { strA });
+                objStep1.btnAddFiles.PerformClick();
+                ui.FolderToPick = strDir;
+                objStep1.btnAddFolder.PerformClick();
+
+                Assert.Equal(new[] { strA, strB }, Column(objStep1.NSFGridView, "NSFFilePath"));
+                Assert.Empty(ui.Alerts);
+            }
+        }
+
+        [Fact]
         public void RemoveFile_LastRow_DisablesRemoveAndClearsTheDominoChoice()
         {
             string strDir = NewDir(), strA = WriteNsf(strDir, "alpha");

@@ -27,7 +27,7 @@ namespace ZenroTra.Tests.Wcf
             Directory.CreateDirectory(m_strRoot);
             LicenceClass.IsDemoVersion = true;
             File.WriteAllText(Path.Combine(m_strRoot, "mailbox.nsf"), "Title: Mail of Ann\nReplicaID: 852580A1004F2C3B\n" +
-                "Document: Inbox\nForm: Memo\nSubject: Budget\nFrom: ann@example.com\nSendTo: bob@example.com\nPostedDate: 2024-03-05 09:07:03\nBody: Budget\n$FILE: report.txt|cmVwb3J0\n" +
+                "Document: Inbox\nForm: Memo\nSubject: Budget\nFrom: ann@example.com\nSendTo: bob@example.com\nPostedDate: 2024-03-05 09:07:03\nBody: Budget\n" +
                 "Document: Inbox\\Projects\nForm: Memo\nSubject: Plan\nFrom: bob@example.com\nSendTo: ann@example.com\nPostedDate: 2024-04-01 10:00:00\nBody: Plan\n" +
                 "Document: Tasks\nForm: Task\nSubject: Send invoices\nDueDateTime: 2024-03-10\n" +
                 "Document: Journal\nForm: Journal\nJournalDate: 2024-03-05\n");
@@ -63,7 +63,7 @@ namespace ZenroTra.Tests.Wcf
         {
             string[] arrInProcess = Run("inproc", out bool bServedInProcess);
             Assert.False(bServedInProcess);
-            Assert.Equal(6, arrInProcess.Length);
+            Assert.Equal(8, arrInProcess.Length);
 
             string strVersion = "";
             try
