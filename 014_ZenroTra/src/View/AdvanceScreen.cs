@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using log4net;
 using TORTEZA.Writer.SysWriterCommon;
@@ -57,7 +59,7 @@ namespace ZenroTra.View
                 try
                 {
                     if (MigrationSettings.pdfPageDetails == null)
-                        new SaveXML().GetData(Application.StartupPath + PDF_SETTINGS_FILE);
+                        new SaveXML().GetData(PdfSettingsFile());
                 }
                 catch (Exception ex)
                 {
@@ -99,6 +101,14 @@ namespace ZenroTra.View
         {
             return NewCombo(120, Position.TOP_LEFT.ToString(), Position.TOP_MIDDLE.ToString(), Position.TOP_RIGHT.ToString(),
                 Position.BOTTOM_LEFT.ToString(), Position.BOTTOM_MIDDLE.ToString(), Position.BOTTOM_RIGHT.ToString());
+        }
+
+        /// <summary>
+        /// The PDF settings file in the XML folder beside the program.
+        /// </summary>
+        private static string PdfSettingsFile()
+        {
+            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + PDF_SETTINGS_FILE;
         }
 
         private static TextBox NewText(string p_strText)
@@ -184,7 +194,7 @@ namespace ZenroTra.View
                 MigrationSettings.pdfPageDetails = objPdf;
                 try
                 {
-                    new SaveXML().SaveData(Application.StartupPath + PDF_SETTINGS_FILE);
+                    new SaveXML().SaveData(PdfSettingsFile());
                 }
                 catch (Exception ex)
                 {

@@ -242,7 +242,6 @@ namespace ZenroTra.Tests.Panels
         [Fact]
         public void PdfPositions_SavedAndLoadedBackThroughSaveXml()
         {
-            System.IO.Directory.CreateDirectory(Application.StartupPath + "/XML");
             AdvanceScreen objScreen = new AdvanceScreen(Target.PDF);
             objScreen.cmbBatesPosition.SelectedItem = Position.TOP_MIDDLE.ToString();
             objScreen.cmbDateStampPosition.SelectedItem = Position.BOTTOM_RIGHT.ToString();
