@@ -2520,9 +2520,8 @@ namespace ZenroTra.Model
 
 
 
-                    // Duplicate-contact exclusion always compares on Email1Address alone. The
-                    // field list from the options is replaced.
-                    if (objDateFilterParams.bIsExcludeDupContacts)
+                    // Duplicate-contact exclusion compares on Email1Address when no field was chosen.
+                    if (objDateFilterParams.bIsExcludeDupContacts && (objDateFilterParams.DupContactFields == null || objDateFilterParams.DupContactFields.Count == 0))
                     {
                         objDateFilterParams.DupContactFields = new ArrayList();
                         objDateFilterParams.DupContactFields.Add("Email1Address");

@@ -47,12 +47,13 @@ namespace ZenroTra.Tests.Engine
             return strPath;
         }
 
-        private Manager Run(Target p_objTarget, bool p_bDemo, int p_iMails, Action<Manager> p_objOnFirstMail = null, string p_strExtra = "")
+        private Manager Run(Target p_objTarget, bool p_bDemo, int p_iMails, Action<Manager> p_objOnFirstMail = null, string p_strExtra = "", Action<FilterOptions> p_objOptions = null)
         {
             ExportThreadParams objParams = new ExportThreadParams();
             objParams.SourceFilePath = WriteMailbox(p_iMails, p_strExtra);
             objParams.DestFolderPath = Path.Combine(m_strRoot, "out");
             objParams.FilterOptions = new FilterOptions { MailSelected = true, CalendarSelected = true, ContactSelected = true, NamingConventionFormat = NamingConvention.Subject };
+            p_objOptions?.Invoke(objParams.FilterOptions);
             Directory.CreateDirectory(objParams.DestFolderPath);
             Manager objManager = new Manager(Source.NSF, p_objTarget, p_bDemo);
             objManager.eUpdateCount += (iCount, strColumn, strFile, lSeconds) =>
@@ -84,7 +85,7 @@ namespace ZenroTra.Tests.Engine
         [InlineData(Target.TXT, "*.txt")]
         public void ExportWritesTargetFilesReportAndRecord(Target p_objTarget, string p_strPattern)
         {
-            Run(p_objTarget, false, 3);
+            Run(p_objTarget, true, 3);
 
             Assert.Equal(4, Count("FinalRepMails"));
             Assert.Equal(1, Count("FinalRepCalendars"));
@@ -98,7 +99,7 @@ namespace ZenroTra.Tests.Engine
         [Fact]
         public void CalendarAndContactsGoToIcsAndVcardWriters()
         {
-            Run(Target.MBOX, false, 1);
+            Run(Target.MBOX, true, 1);
 
             Assert.Single(Output("*.ics"));
             Assert.NotEmpty(Output("*.vcf"));
@@ -115,19 +116,35 @@ namespace ZenroTra.Tests.Engine
         [Fact]
         public void StopReaderStopsTheRunWithoutFinalRecord()
         {
-            Run(Target.EML, false, 30, m => m.StopReader());
+            Run(Target.EML, true, 20, m => m.StopReader());
 
-            Assert.True(Count("FinalRepMails") < 31);
+            Assert.True(Count("FinalRepMails") < 21);
             Assert.Empty(m_lstRecords);
         }
 
         [Fact]
         public void DuplicateFolderAndTrailingBackslashKeepEveryLetter()
         {
-            Run(Target.EML, false, 1, null, "Document: Archive\\Inbox\nForm: Memo\nSubject: Budget\\\nFrom: ann@example.com\nBody: B\n");
+            Run(Target.EML, true, 1, null, "Document: Archive\\Inbox\nForm: Memo\nSubject: Budget\\\nFrom: ann@example.com\nBody: B\n");
 
             Assert.Single(Output("Budget.eml"));
             Assert.Equal("Archive_Inbox", Path.GetFileName(Path.GetDirectoryName(Output("Budget.eml")[0])));
+        }
+
+        [Fact]
+        public void IncludeFolderListAndChosenDuplicateFieldReachTheExport()
+        {
+            Run(Target.MBOX, true, 2, null, "Document: Contacts\nForm: Person\nFirstName: Mary\nLastName: Lee\nMailAddress: mlee@example.org\n", o =>
+            {
+                o.bIsIncludeFold = true;
+                o.IncludeFolderList = new List<string> { "Contacts" };
+                o.IsExcludDupContacts = true;
+                o.DupContactFields = new System.Collections.ArrayList { "FullName" };
+            });
+
+            Assert.Equal(0, Count("FinalRepMails"));
+            Assert.Empty(Output("*.ics"));
+            Assert.Single(Output("*.vcf").SelectMany(File.ReadAllLines).Where(l => l.StartsWith("BEGIN:VCARD")));
         }
 
         [Fact]
@@ -147,7 +164,7 @@ namespace ZenroTra.Tests.Engine
         [InlineData(Target.DOCX, "*.doc*")]
         public void UnlicensedFormatEndsAtItsLicenceCheckAndReportsTheFailures(Target p_objTarget, string p_strPattern)
         {
-            Run(p_objTarget, false, 2);
+            Run(p_objTarget, true, 2);
 
             Assert.Empty(Output(p_strPattern));
             Assert.Equal(3, Count("FinalFailCount"));

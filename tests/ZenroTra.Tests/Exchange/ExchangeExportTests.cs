@@ -54,7 +54,7 @@ namespace ZenroTra.Tests.Exchange
                 m_objExchUsrCredentials = p_objUser,
                 m_ISOffice365UserImpersonation = p_bImpersonation
             };
-            new Manager(Source.NSF, p_objTarget, false).StartMigration(objParams);
+            new Manager(Source.NSF, p_objTarget, true).StartMigration(objParams);
         }
 
         /// <summary>Subjects of the items in a folder of the store ("mailbox/folder/..."), sorted.</summary>

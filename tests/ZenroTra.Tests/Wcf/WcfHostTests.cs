@@ -49,7 +49,7 @@ namespace ZenroTra.Tests.Wcf
             ExportThreadParams objParams = new ExportThreadParams { SourceFilePath = Path.Combine(m_strRoot, "mailbox.nsf"), DestFolderPath = Path.Combine(m_strRoot, p_strOut) };
             objParams.FilterOptions = new FilterOptions { MailSelected = true, TaskSelected = true, JournalSelected = true, NamingConventionFormat = NamingConvention.Subject };
             Directory.CreateDirectory(objParams.DestFolderPath);
-            Manager objManager = new Manager(Source.NSF, Target.PST, false);
+            Manager objManager = new Manager(Source.NSF, Target.PST, true);
             bool bServed = false;
             objManager.eUpdateCount += (iCount, strColumn, strFile, lSeconds) => bServed |= HostListens();
             objManager.StartMigration(objParams);

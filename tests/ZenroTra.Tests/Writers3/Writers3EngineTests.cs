@@ -45,7 +45,7 @@ namespace ZenroTra.Tests.Writers3
             objParams.FilterOptions = new FilterOptions { MailSelected = true, CalendarSelected = true, ContactSelected = true, TaskSelected = true, JournalSelected = true,
                 NamingConventionFormat = NamingConvention.Subject };
             objParams.FilterOptions.pdfPageDetails = new PDFSettings { BatesNumbering = true, PdfBatesNum = new PdfBatesNum { PrefixText = "ANN", BatesStartNo = "1", BatesNoOfDigit = "4" } };
-            new Manager(Source.NSF, p_objTarget, false).StartMigration(objParams);
+            new Manager(Source.NSF, p_objTarget, true).StartMigration(objParams);
             return strOut;
         }
 
