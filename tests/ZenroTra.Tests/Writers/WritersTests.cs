@@ -37,23 +37,9 @@ namespace ZenroTra.Tests.Writers
 
         public void Dispose() { try { Directory.Delete(m_strDir, true); } catch (Exception) { } }
 
-        /// <summary>As MMWriterManager.GetWriter*: the first entry of that name in WriterList.xml, the DLL
-        /// from the program folder.</summary>
         private static IWriter GetWriter(string p_strName, string p_strPath)
         {
-            string strExeDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
-            string strRoot = strExeDir;
-            while (!Directory.Exists(Path.Combine(strRoot, "014_ZenroTra")))
-                strRoot = Path.GetDirectoryName(strRoot);
-            XmlDocument objDoc = new XmlDocument();
-            objDoc.Load(Path.Combine(strRoot, "014_ZenroTra", "src", "XML", "WriterList.xml"));
-            XmlElement objNode = objDoc.GetElementsByTagName("Writer").Cast<XmlElement>()
-                .First(n => string.Equals(n.GetAttribute("Name"), p_strName, StringComparison.OrdinalIgnoreCase));
-            CreateWriterParams objParams = new CreateWriterParams { p_strPath = p_strPath, objMode = Mode.NEW };
-            IWriter objWriter = (IWriter)new TORTEZA.WriterManager.WriterManager().GetWriter(
-                strExeDir + @"\" + objNode.GetAttribute("Dll"), objNode.GetAttribute("ClassName"), new object[] { objParams });
-            Assert.NotNull(objWriter);
-            return objWriter;
+            return EngineWriter.Get(p_strName, new CreateWriterParams { p_strPath = p_strPath, objMode = Mode.NEW });
         }
 
         /// <summary>The item as the engine hands it to a writer: destination is run folder + folder path.</summary>

@@ -30,21 +30,9 @@ namespace ZenroTra.Tests.Writers2
         public void Dispose() { try { Directory.Delete(m_strDir, true); } catch (Exception) { } }
 
         #region Helpers
-        /// <summary>As MMWriterManager.GetWriter: the first Writer entry of that name in the shipped
-        /// WriterList.xml, its DLL taken from the program folder.</summary>
         private IWriter GetWriter(string p_strName, CreateWriterParams p_objParams)
         {
-            string strExeDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
-            string strRoot = strExeDir;
-            while (!File.Exists(Path.Combine(strRoot, "014_ZenroTra/src/XML/WriterList.xml")))
-                strRoot = Path.GetDirectoryName(strRoot);
-            XmlDocument objDoc = new XmlDocument();
-            objDoc.Load(Path.Combine(strRoot, "014_ZenroTra/src/XML/WriterList.xml"));
-            XmlElement objNode = objDoc.GetElementsByTagName("Writer").Cast<XmlElement>()
-                .First(n => string.Equals(n.GetAttribute("Name"), p_strName, StringComparison.OrdinalIgnoreCase));
-            IWriter objWriter = (IWriter)new TORTEZA.WriterManager.WriterManager().GetWriter(
-                strExeDir + @"\" + objNode.GetAttribute("Dll"), objNode.GetAttribute("ClassName"), new object[] { p_objParams });
-            Assert.NotNull(objWriter);
+            IWriter objWriter = EngineWriter.Get(p_strName, p_objParams);
             objWriter.OnExportFailure += m_lstFailed.Add;
             objWriter.OnExportSuccess += m_lstDone.Add;
             return objWriter;
