@@ -89,7 +89,7 @@ namespace CheckLDAP
                             //SMTP Common addresses => CN=FirstName LastName,OU=AAA,OU=CCC,DC=XXX,DC=local
                             if (strRecipient.ToUpper().Contains("CN="))
                             {
-                                int iSearchAddress = strRecipient.IndexOf("CN=");
+                                int iSearchAddress = strRecipient.IndexOf("CN=", StringComparison.OrdinalIgnoreCase);
                                 if (strRecipient.Contains("/"))
                                 {
                                     //CN=FirstName LastName,OU=AAA,OU=CCC,DC=XXX,DC=local

@@ -217,7 +217,7 @@ namespace Logger
 			}
 			catch(Exception Exc)
 			{
-				LogError("ExceptionLogger", "LogError-1", Exc.Message);
+				LogError("ExceptionLogger", "LogMachineDetails", Exc.Message);
 			}			
 		}
 
@@ -234,7 +234,7 @@ namespace Logger
 			}
 			catch(Exception Exc)
 			{
-				LogError("ExceptionLogger", "LogError-1", Exc.Message);
+				LogError("ExceptionLogger", "LogProductDetails", Exc.Message);
 			}			
 		}
 

@@ -67,7 +67,7 @@ namespace TORTEZA.Writer.SysWriterCommon
                 // Rejects only null and empty. The text is not parsed or validated as an IP
                 // address.
                 if (string.IsNullOrEmpty(value))
-                    throw new Exception("User SMTP Address is null");
+                    throw new Exception("Exchange server IP is null");
                 m_ExchangeServerIP = value;
             }
         }
@@ -81,7 +81,7 @@ namespace TORTEZA.Writer.SysWriterCommon
                 // The same check as ExchangeServerIP: null or empty throws, and any other text is
                 // stored as given.
                 if (string.IsNullOrEmpty(value))
-                    throw new Exception("User SMTP Address is null");
+                    throw new Exception("Active Directory IP is null");
                 m_ExchangeActDirIP = value;
             }
         }

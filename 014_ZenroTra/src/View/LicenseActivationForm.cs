@@ -222,7 +222,7 @@ namespace ZenroTra.View
                                             }
                                             break;
                                         case LicenseStatus.INVALID_LICENSE:
-                                            SysUtil.ShowAlert(MessageClass.strAppName, "License expired.");
+                                            SysUtil.ShowAlert(MessageClass.strAppName, "Invalid license file.");
                                             DeleteLicenseFile(destPath);
                                             txtBoxLicPath.Text = string.Empty;
                                             break;

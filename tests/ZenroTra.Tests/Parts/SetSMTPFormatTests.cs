@@ -32,6 +32,7 @@ namespace ZenroTra.Tests.Parts
 
             Assert.Equal("John.Smith@corp.com;Mary.Lee@corp.com", objFormat.checkLDAPAddress("John Smith/Org;Mary Lee/Org"));
             Assert.Equal("john@x.org", objFormat.checkLDAPAddress("<john@x.org>"));
+            Assert.Equal("John.Smith@corp.com", objFormat.checkLDAPAddress("cn=John Smith/o=Org"));
         }
 
         [Fact]
