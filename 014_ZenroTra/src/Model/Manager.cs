@@ -1632,19 +1632,19 @@ namespace ZenroTra.Model
             }
             if (m_objThreadData.FilterOptions.NamingConventionFormat == NamingConvention.Date_DD_MM_YYYY_HH_MM_SS_From_Subejct)
             {
-                FileName = d_date + "_" + d_month + "_" + d_year + "_" + d_hour + "_ " + d_minute + "_" + d_second + "_" + d_from + "_" + subject;
+                FileName = d_date + "_" + d_month + "_" + d_year + "_" + d_hour + "_" + d_minute + "_" + d_second + "_" + d_from + "_" + subject;
             }
             if (m_objThreadData.FilterOptions.NamingConventionFormat == NamingConvention.Date_YYYY_MM_DD_HH_MM_SS_From_Subject)
             {
-                FileName = d_year + "_" + d_month + "_" + d_date + "_" + d_hour + "_ " + d_minute + "_" + d_second + "_" + d_from + "_" + subject;
+                FileName = d_year + "_" + d_month + "_" + d_date + "_" + d_hour + "_" + d_minute + "_" + d_second + "_" + d_from + "_" + subject;
             }
             if (m_objThreadData.FilterOptions.NamingConventionFormat == NamingConvention.Date_MM_DD_YYYY_HH_MM_SS_Subject_From)
             {
-                FileName = d_month + "_" + d_date + "_" + d_year + "_" + d_hour + "_ " + d_minute + "_" + d_second + "_" + subject + "_" + d_from;
+                FileName = d_month + "_" + d_date + "_" + d_year + "_" + d_hour + "_" + d_minute + "_" + d_second + "_" + subject + "_" + d_from;
             }
             if (m_objThreadData.FilterOptions.NamingConventionFormat == NamingConvention.Date_YYYY_MM_DD_HH_MM_SS_Subject)
             {
-                FileName = d_year + "_" + d_month + "_" + d_date + "_" + d_hour + "_ " + d_minute + "_" + d_second + "_" + subject;
+                FileName = d_year + "_" + d_month + "_" + d_date + "_" + d_hour + "_" + d_minute + "_" + d_second + "_" + subject;
             }
 
             // The MD5 value comes from MailManipulator for the whole mail. It gives identical

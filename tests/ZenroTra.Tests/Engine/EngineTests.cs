@@ -148,6 +148,14 @@ namespace ZenroTra.Tests.Engine
         }
 
         [Fact]
+        public void DateNamingConventionJoinsEveryPartWithUnderscores()
+        {
+            Run(Target.EML, true, 1, null, "", o => o.NamingConventionFormat = NamingConvention.Date_YYYY_MM_DD_HH_MM_SS_Subject);
+
+            Assert.Contains(Output("*.eml"), f => Path.GetFileName(f) == "2024_3_5_9_7_3_Mail 1.eml");
+        }
+
+        [Fact]
         public void CopyWithoutVerifiedLicenceStopsTheScanAtTheMailbox()
         {
             LicenceClass.IsDemoVersion = false;
