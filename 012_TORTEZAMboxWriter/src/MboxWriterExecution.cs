@@ -407,6 +407,7 @@ namespace TORTEZA.MboxWriter
             {
                 if (mboxBinaryWriter?.BaseStream?.Length > m_Size)
                 {
+                    mboxBinaryWriter.Close();
                     NewFileCreated = false;
                     createMboxFile(f_FilePath, true);
                 }              
@@ -532,7 +533,7 @@ namespace TORTEZA.MboxWriter
                 {
                     while (File.Exists(p_FilePath))
                     {
-                        f_FilePathWithoutSubFileIndex = p_FilePath.Substring(0, p_FilePath.LastIndexOf('\\') + 1);
+                        f_FilePathWithoutSubFileIndex = p_FilePath.Substring(0, p_FilePath.LastIndexOfAny(new[] { '\\', Path.DirectorySeparatorChar }) + 1);
                         f_fileIndexGenerator++;
                         p_FilePath = f_FilePathWithoutSubFileIndex + f_SubFileName + "(" + f_fileIndexGenerator + ")";
                     }
@@ -542,7 +543,7 @@ namespace TORTEZA.MboxWriter
                 {
                     if (f_fileIndexGenerator > 0)
                     {
-                        f_FilePathWithoutSubFileIndex = p_FilePath.Substring(0, p_FilePath.LastIndexOf('\\') + 1);
+                        f_FilePathWithoutSubFileIndex = p_FilePath.Substring(0, p_FilePath.LastIndexOfAny(new[] { '\\', Path.DirectorySeparatorChar }) + 1);
                         p_FilePath = f_FilePathWithoutSubFileIndex + f_SubFileName + "(" + f_fileIndexGenerator + ")";                        
                     }
                     if (oMBoxFile == null)

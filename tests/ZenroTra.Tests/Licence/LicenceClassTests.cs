@@ -1,7 +1,11 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 using ZenroTra.Model;
+using ZenroTra.Tests.UI;
+using ZenroTra.View;
 
 namespace ZenroTra.Tests.Licence
 {
@@ -16,6 +20,75 @@ namespace ZenroTra.Tests.Licence
             Assert.False(new LicenceClass().CheckActivationKey("not-a-key"));
             Assert.True(LicenceClass.IsDemoVersion);
             Assert.Null(new LicenceClass().CheckQuotaDetails());
+        }
+
+        private static T Part<T>(LicenseActivationForm p_frm, string p_strName)
+        {
+            return (T)typeof(LicenseActivationForm).GetField(p_strName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p_frm);
+        }
+
+        /// <summary>Clicks a button of the dialog without showing it (the test driver closes a shown one).</summary>
+        private static void Click(Button p_objButton)
+        {
+            typeof(Button).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(p_objButton, new object[] { EventArgs.Empty });
+        }
+
+        [Fact]
+        public void OnlineActivationWithAnUnverifiedCode_AlertsAndLeavesADemoCopy()
+        {
+            LicenceClass.IsDemoVersion = true;
+            using (UiDriver ui = new UiDriver())
+            using (LicenseActivationForm frm = new LicenseActivationForm())
+            {
+                Part<TextBox>(frm, "txt_ActivationCode").Text = "not-a-key";
+                Click(Part<Button>(frm, "btn_ValidateCode"));
+
+                // Without internet the server is never asked; with it, the server refuses the code.
+                Assert.True(UiDriver.WaitFor(() => ui.Alerts.Count == 1, 30));
+                Assert.Contains(ui.Alerts[0], new[] { "No internet connection please connect to the internet. ", "Invalid Activation Code" });
+                Assert.False(LicenseActivationForm.IsOnlineActivated);
+                Assert.True(LicenceClass.IsDemoVersion);
+            }
+        }
+
+        [Fact]
+        public void OfflineLicenceFilePickedButNotVerified_IsRemovedAndNothingActivates()
+        {
+            string strLic = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".Lic");
+            File.WriteAllText(strLic, "Product=PrinoVex ZenroTra\n");
+            using (UiDriver ui = new UiDriver())
+            using (LicenseActivationForm frm = new LicenseActivationForm())
+            {
+                frm.rdbtnOfflineActivation.Checked = true;
+                Assert.True(ZenroTra.Classes.Common.OfflineActivation && !ZenroTra.Classes.Common.OnlineActivation);
+                ui.FilesToOpen.Enqueue(new[] { strLic });
+                Click(frm.btnBrowse);
+                Assert.Equal(strLic, frm.txtBoxLicPath.Text);
+                Click(Part<Button>(frm, "btn_ValidateCode"));
+
+                Assert.Equal(new[] { "Invalid license file." }, ui.Alerts);
+                Assert.False(File.Exists(Path.Combine(Application.StartupPath, Path.GetFileName(strLic))));
+                Assert.False(LicenseActivationForm.IsOfflineActivated);
+            }
+        }
+
+        [Fact]
+        public void ProductTypeOfAnUnactivatedCopyIsDemo()
+        {
+            Assert.Equal("DEMO", new LicenseActivationForm().OfflineActivationHelper());
+        }
+
+        [Fact]
+        public void ActivationCodeBoxTakesNoTypedCharacters()
+        {
+            TextBox txtCode = Part<TextBox>(new LicenseActivationForm(), "txt_ActivationCode");
+            MethodInfo objOnKeyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
+            KeyEventArgs objLetter = new KeyEventArgs(Keys.X), objArrow = new KeyEventArgs(Keys.Left);
+            objOnKeyDown.Invoke(txtCode, new object[] { objLetter });
+            objOnKeyDown.Invoke(txtCode, new object[] { objArrow });
+
+            Assert.True(objLetter.SuppressKeyPress);
+            Assert.False(objArrow.SuppressKeyPress);
         }
 
         [Fact]

@@ -30,5 +30,15 @@ namespace ZenroTra.Tests.Reader
                 Directory.Delete(strData, true);
             }
         }
+
+        [Fact]
+        public void ClientBuildVersionAndPasswordCheckGoThroughTheNotesSession()
+        {
+            var objReader = new DominoReader.DominoReader();
+
+            Assert.Equal(Domino.NotesSession.BUILD_VERSION, objReader.GetLNBuildVersion(""));
+            Assert.True(objReader.VaidateLNClientPass("secret"));
+            Assert.False(objReader.VaidateLNClientPass(""));
+        }
     }
 }

@@ -118,6 +118,30 @@ namespace ZenroTra.Tests.UI
         }
 
         [Fact]
+        public void BrowseNames_PickedFileIsHandedToTheRun()
+        {
+            string strNames = WriteNsf(NewDir(), "names");
+            using (UiDriver ui = new UiDriver())
+            using (MainForm frm = ShowWizard(ui))
+            {
+                try
+                {
+                    ui.FilesToOpen.Enqueue(new[] { strNames });
+                    frm.m_objFirstStepUsrCntrl.btnBrowseNames.PerformClick();
+
+                    Assert.Equal(strNames, frm.m_objFirstStepUsrCntrl.txtBoxNamesFilePath.Text);
+                    Assert.True(MessageClass.bIsNamesFilePathAdded);
+                    Assert.Equal(strNames, MessageClass.strNamesFilePath);
+                }
+                finally
+                {
+                    MessageClass.bIsNamesFilePathAdded = false;
+                    MessageClass.strNamesFilePath = "";
+                }
+            }
+        }
+
+        [Fact]
         public void RemoveFile_LastRow_DisablesRemoveAndClearsTheDominoChoice()
         {
             string strDir = NewDir(), strA = WriteNsf(strDir, "alpha");
@@ -134,6 +158,38 @@ namespace ZenroTra.Tests.UI
                 Assert.Equal(0, objStep1.NSFGridView.Rows.Count);
                 Assert.False(objStep1.btnRemove.Enabled);
                 Assert.False(objStep1.RdBtnDominoServer.Checked);
+            }
+        }
+
+        [Fact]
+        public void StopConfirmed_EndsTheRunAtTheCurrentFileWithoutTheCompletionMessage()
+        {
+            string strDir = NewDir();
+            string[] strFiles = Enumerable.Range(0, 40).Select(i => WriteNsf(strDir, "box" + i)).ToArray();
+            using (UiDriver ui = new UiDriver())
+            using (MainForm frm = ShowWizard(ui))
+            {
+                ui.FilesToOpen.Enqueue(strFiles);
+                frm.m_objFirstStepUsrCntrl.btnAddFiles.PerformClick();
+                frm.m_objFirstStepUsrCntrl.cmbBoxExportAs.SelectedItem = "MBOX";
+                frm.btnNext.PerformClick();
+                SecondStepUserControl objStep2 = frm.m_objSecondStepUsrCntrl;
+                FilterScreen objOptions = (FilterScreen)objStep2.m_objTargetPanel;
+                objOptions.chkMail.Checked = true;
+                objOptions.txtBoxDestPath.Text = Directory.CreateDirectory(Path.Combine(strDir, "out")).FullName;
+                objStep2.btnStart.PerformClick();
+                Assert.True(UiDriver.WaitFor(() => ui.Alerts.Count == 1));
+                objStep2.btnStop.PerformClick();
+
+                Assert.True(UiDriver.WaitFor(() => objStep2.btnOk.Enabled));
+                Thread.Sleep(500);
+                Application.DoEvents();
+                Assert.Equal(new[] { ResourceFile.DEMO_VERSION_LIMITATION, ResourceFile.STOP_EXPORTING_PROCESS }, ui.Alerts);
+                string[] strStatus = Column(objStep2.m_objExpReport.dtGrdVwFinalReport, "FinalReportStatus");
+                Assert.True(strStatus.Length < strFiles.Length);
+                // A stop confirmed between a file's Manager and its first row misses the mark (the row stays "In Progress").
+                Assert.Contains(strStatus.Last(), new[] { "Stopped", "In Progress" });
+                Assert.True(frm.HomeToolStripBtn.Enabled);
             }
         }
 

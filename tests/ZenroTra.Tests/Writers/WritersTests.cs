@@ -236,6 +236,21 @@ namespace ZenroTra.Tests.Writers
         }
 
         [Fact]
+        public void Vcard_GroupWithoutMembersFailsAndWritesNoFile()
+        {
+            string strRun = Path.Combine(m_strDir, "empty");
+            IWriter objWriter = GetWriter("VCARD", strRun);
+            var lstFailed = new List<ItemInfo>();
+            objWriter.OnExportFailure += lstFailed.Add;
+            DistListItem objGroup = NewGroup();
+            objGroup.Members = new ArrayList();
+
+            Assert.False(objWriter.AddItem(m_objFolder, Params(strRun, objGroup, "Team")));
+            Assert.Single(lstFailed);
+            Assert.False(File.Exists(Path.Combine(strRun, "Inbox", "Team.vcf")));
+        }
+
+        [Fact]
         public void Vcard_MergeModeAppendsContactsToOneFilePerMailbox()
         {
             string strRun = Path.Combine(m_strDir, "merge");

@@ -193,6 +193,17 @@ namespace ZenroTra.Tests.Writers2
             Assert.EndsWith("n.ics", strFile);
             Assert.Equal(150 + 4, (m_strDir + "/" + Path.GetFileName(strFile)).Length);
         }
+
+        /// <summary>The converter's own entries for one appointment (no caller in the program):
+        /// the ctor's item to a file, and any item to bytes.</summary>
+        [Fact]
+        public void Ics_ConverterForOneAppointment_WritesItsFileAndGivesItsBytes()
+        {
+            AppointmentItem objAppt = NewAppointment("Review", new DateTime(2024, 3, 4, 9, 0, 0, DateTimeKind.Utc), new DateTime(2024, 3, 4, 10, 0, 0, DateTimeKind.Utc));
+            string strFile = new TORTEZA.ICSWriter.ConvertToICS(objAppt).str_CreateICSText(m_strDir + @"\review");
+            Assert.Equal("20240304T090000Z", Value(ReadEvents(File.ReadAllText(strFile)).Single(), "DTSTART"));
+            Assert.Equal("Review", Value(ReadEvents(Encoding.UTF8.GetString(new TORTEZA.ICSWriter.ConvertToICS().mainitem(objAppt))).Single(), "SUMMARY"));
+        }
         #endregion
 
         #region MBOX
@@ -239,6 +250,22 @@ namespace ZenroTra.Tests.Writers2
         }
 
         [Fact]
+        public void Mbox_FileOverTheSizeLimit_GoesOnInANumberedFile()
+        {
+            IWriter objWriter = GetWriter("MBOX", new CreateWriterParams { p_strPath = m_strDir + @"\run\src.mbox", objMode = Mode.NEW, SizeLimit = 1000 });
+            Folder objFolder = NewFolder("Inbox");
+            Assert.True(objWriter.AddFolder(objFolder));
+            Mail objBig = NewMail("One", null);
+            objBig.Body = new string('x', 1000);
+            foreach (Mail objMail in new[] { objBig, NewMail("Two", null), NewMail("Three", null) })
+                Assert.True(objWriter.AddItem(objFolder, new CreateParams { objGenericMsgItem = objMail }));
+
+            var lstMarkers = new List<string>();
+            Assert.Equal(new[] { "One" }, ReadMbox(Path.Combine(m_strDir, "run", "Inbox", "Inbox"), lstMarkers).Select(m => m.Subject));
+            Assert.Equal(new[] { "Two", "Three" }, ReadMbox(Path.Combine(m_strDir, "run", "Inbox", "Inbox(1)"), lstMarkers).Select(m => m.Subject));
+        }
+
+        [Fact]
         public void Mbox_UnreadableEml_IsReportedFailed()
         {
             IWriter objWriter = GetWriter("MBOX", new CreateWriterParams { p_strPath = m_strDir + @"\run\src.mbox", objMode = Mode.NEW, SizeLimit = 10 << 20 });
@@ -256,7 +283,8 @@ namespace ZenroTra.Tests.Writers2
             string strEml = WriteEml("plain", "Status", new DateTimeOffset(2024, 3, 4, 8, 30, 0, TimeSpan.Zero), true);
             IWriter objWriter = GetWriter("DOCX", new CreateWriterParams { p_strPath = m_strDir + @"\run", objMode = Mode.NEW, objWriterSubTypes = WriterSubTypes.DOCUMNET_DOCX_Type });
             Folder objFolder = NewFolder("Inbox");
-            objWriter.AddFolder(objFolder);
+            Assert.True(objWriter.AddFolder(objFolder));
+            Assert.True(Directory.Exists(Path.Combine(m_strDir, "run", "Inbox")));
             Assert.False(objWriter.AddItem(objFolder, new CreateParams { objGenericMsgItem = NewMail("Status", strEml), DestinationFolderPath = m_strDir + @"\run\" + objFolder.m_folderPath, DestinationFileNameWithoutExtension = "Status", pdfPageDetails = new PDFSettings() }));
             Assert.Equal("Fail To Export", m_lstFailed.Single().ErrorMsg);
             Assert.Empty(m_lstDone);
