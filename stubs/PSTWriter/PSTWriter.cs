@@ -14,7 +14,7 @@ using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
-using log4net;
+using HtmlWriter2;
 using TORTEZA.MessagingHelper;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.Writer;
@@ -30,42 +30,25 @@ namespace PSTWriter
         }
     }
 
-    public class PSTWriter : IWriter
+    public class PSTWriter : ItemFileWriter
     {
         #region Member Variables
         private const string CLASS_NAME = "PSTWriter";
-        private static ILog m_objLogger = LogManager.GetLogger(CLASS_NAME);
-        private readonly CreateWriterParams m_objParams;
-        private readonly Guid m_guid = Guid.NewGuid();
         private readonly List<string> m_lstFolders = new List<string>();
         private ZipArchive m_objZip;
         private HashSet<string> m_setNames;
         private long m_lngPartBytes;
         private int m_iPart;
         private int m_iPartItems;
-        public bool DiskFullContinue { get; set; }
         #endregion
 
-        public PSTWriter(CreateWriterParams p_objCreateParam)
+        public PSTWriter(CreateWriterParams p_objCreateParam) : base(p_objCreateParam)
         {
-            m_objParams = p_objCreateParam;
-            Open(m_objParams.p_strPath, m_objParams.objMode == Mode.APPEND && File.Exists(m_objParams.p_strPath));
+            Open(m_objWriterParams.p_strPath, m_objWriterParams.objMode == Mode.APPEND && File.Exists(m_objWriterParams.p_strPath));
         }
 
-        #region Events
-        public event ExportSuccess OnExportSuccess;
-        public event ExportFailure OnExportFailure;
-        public event ExportDriveFull OnExportDriveFull;
-        public event ExportFileNameChanged onExportFileNameChanged;
-
-        public void RaiseOnExportSuccess(ItemInfo p_Info) { if (OnExportSuccess != null) OnExportSuccess(p_Info); }
-        public void RaiseOnExportFailure(ItemInfo p_Info) { if (OnExportFailure != null) OnExportFailure(p_Info); }
-        public void RaiseOnExportDriveFull() { if (OnExportDriveFull != null) OnExportDriveFull(); }
-        public void RaiseOnFileNameChanged(ExportFileInfo p_objEptFileInfo) { if (onExportFileNameChanged != null) onExportFileNameChanged(p_objEptFileInfo); }
-        #endregion
-
         #region IWriter
-        public bool AddFolder(Folder p_objFolder)
+        public override bool AddFolder(Folder p_objFolder)
         {
             try
             {
@@ -82,78 +65,45 @@ namespace PSTWriter
             }
         }
 
-        public bool AddItem(Folder p_objFolder, CreateParams p_objParams)
+        /// <summary>Adds the item to the current part and returns its entry name.</summary>
+        protected override string WriteItem(Folder p_objFolder, CreateParams p_objParams)
         {
-            ItemInfo objInfo = new ItemInfo();
             GenericMessageItem objItem = p_objParams.objGenericMsgItem;
-            try
+            Mail objMail = objItem as Mail;
+            byte[] arrData;
+            if (objMail != null)
             {
-                objInfo.FolderPath = p_objFolder != null ? p_objFolder.m_folderPath : string.Empty;
-                Mail objMail = objItem as Mail;
-                byte[] arrData;
-                if (objMail != null)
+                string strTemp = Path.GetTempFileName();
+                try
                 {
-                    objInfo.Subject = objMail.Subject;
-                    string strTemp = Path.GetTempFileName();
-                    try
-                    {
-                        if (!new MailManipulator().convertEmailItemToEml(ref objMail, strTemp, strTemp))
-                            throw new IOException("the mail could not be written as .eml");
-                        arrData = File.ReadAllBytes(strTemp);
-                    }
-                    finally { File.Delete(strTemp); }
+                    if (!new MailManipulator().convertEmailItemToEml(ref objMail, strTemp, strTemp))
+                        throw new IOException("the mail could not be written as .eml");
+                    arrData = File.ReadAllBytes(strTemp);
                 }
-                else
-                    arrData = ToXml(objItem);
-
-                // A full part is closed and the item starts the next one.
-                if (m_objParams.SizeLimit > 0 && m_iPartItems > 0 && m_lngPartBytes + arrData.Length > m_objParams.SizeLimit)
-                {
-                    m_objZip.Dispose();
-                    string strPath = m_objParams.p_strPath;
-                    Open(strPath.Substring(0, strPath.Length - Path.GetExtension(strPath).Length) + "_" + ++m_iPart + Path.GetExtension(strPath), false);
-                }
-                string strFolder = FolderName(p_objFolder);
-                AddFolderEntry(strFolder);
-                string strName = EntryName(strFolder, p_objParams.DestinationFileNameWithoutExtension ?? objInfo.Subject, objMail != null ? ".eml" : ".xml");
-                using (Stream objStream = m_objZip.CreateEntry(strName).Open())
-                    objStream.Write(arrData, 0, arrData.Length);
-                m_lngPartBytes += arrData.Length;
-                m_iPartItems++;
-                objInfo.SavedFilePath = strName;
-                objInfo.Export_Status = "Exported";
-                RaiseOnExportSuccess(objInfo);
-                return true;
+                finally { File.Delete(strTemp); }
             }
-            catch (Exception ex)
+            else
+                arrData = ToXml(objItem);
+
+            // A full part is closed and the item starts the next one.
+            if (m_objWriterParams.SizeLimit > 0 && m_iPartItems > 0 && m_lngPartBytes + arrData.Length > m_objWriterParams.SizeLimit)
             {
-                m_objLogger.Error(CLASS_NAME + "->AddItem: " + ex.Message, ex);
-                if (ex is IOException && ex.Message.Contains("space"))
-                    RaiseOnExportDriveFull();
-                objInfo.ErrorMsg = ex.Message;
-                objInfo.Export_Status = "Failed";
-                RaiseOnExportFailure(objInfo);
-                return false;
+                m_objZip.Dispose();
+                string strPath = m_objWriterParams.p_strPath;
+                Open(strPath.Substring(0, strPath.Length - Path.GetExtension(strPath).Length) + "_" + ++m_iPart + Path.GetExtension(strPath), false);
             }
+            string strFolder = FolderName(p_objFolder);
+            AddFolderEntry(strFolder);
+            string strName = EntryName(strFolder, p_objParams.DestinationFileNameWithoutExtension ?? objMail?.Subject, objMail != null ? ".eml" : ".xml");
+            using (Stream objStream = m_objZip.CreateEntry(strName).Open())
+                objStream.Write(arrData, 0, arrData.Length);
+            m_lngPartBytes += arrData.Length;
+            m_iPartItems++;
+            return strName;
         }
-
-        public bool AddFolderItems(Folder p_objFolder, GenericMessageItem[] p_objItems)
-        {
-            return AddFolderItems(p_objFolder, p_objItems.Select(i => new CreateParams { objGenericMsgItem = i }).ToArray());
-        }
-
-        public bool AddFolderItems(Folder p_objFolder, CreateParams[] p_objParams)
-        {
-            bool bResult = true;
-            foreach (CreateParams objParams in p_objParams)
-                bResult &= AddItem(p_objFolder, objParams);
-            return bResult;
-        }
-
-        public Guid GetWriterID() { return m_guid; }
 
         /// <summary>Closes the container; the PST file is complete only after this.</summary>
-        public void Release()
+        public override void Release()
         {
             if (m_objZip != null)
                 m_objZip.Dispose();
