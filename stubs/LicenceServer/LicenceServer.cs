@@ -1,7 +1,9 @@
 // Stand-in for the licence (CRM) server that the 005 client talks to. A small local HTTP service on
 // this machine that knows the client's routes and refuses every request: app sign-in gets 401, every
-// licence route 403, anything else 404. It listens on the loopback address. Start: mono LicenceServer.exe
-// [port] (default 8731); point the program at it with the appSettings key CRMBaseUrl = http://127.0.0.1:<port>/api/.
+// licence route 403, anything else 404; only GET / answers (200), for the program's internet check.
+// It listens on the loopback address. Start: mono LicenceServer.exe [port] (default 8731); point the
+// program at it with the appSettings keys CRMBaseUrl = http://127.0.0.1:<port>/api/ and
+// InternetCheckUrl = http://127.0.0.1:<port>/.
 using System;
 using System.Net;
 using System.Text;
@@ -47,7 +49,13 @@ namespace LicenceServer
                 string strRequest = objContext.Request.HttpMethod + " " + objContext.Request.Url.AbsolutePath.Trim('/');
                 int iStatus = 404;
                 string strMessage = "Unknown route.";
-                if (strRequest == "POST api/auth/apptoken")
+                if (strRequest == "GET ")
+                {
+                    // The program's internet-connection check (appSettings InternetCheckUrl).
+                    iStatus = 200;
+                    strMessage = "Licence server stand-in.";
+                }
+                else if (strRequest == "POST api/auth/apptoken")
                 {
                     iStatus = 401;
                     strMessage = "Application token refused.";

@@ -1050,7 +1050,7 @@ namespace ZenroTra.Model
 								UpdateCount(m_iTaskCnt, "FinalRepTasks", m_CurrentFilePath, TimeInSeconds);
 							}
 						}
-						else if (m_TargetType == Target.CSV)
+						else if (m_TargetType == Target.CSV || m_TargetType == Target.GoogleCSV)
                         {
                             FolPath = SetDirectoryForEML(objFolder.m_folderPath);
                             objCreateParam.DestinationFolderPath = FolPath;

@@ -38,6 +38,9 @@ namespace ZenroTra.Presenter
             // as a second entry.
             selectedNSF = new ListDictionary();
             m_objSourceView = p_objView;
+            // A new step 1 starts with an empty names box, so no names file from an earlier one.
+            MessageClass.bIsNamesFilePathAdded = false;
+            MessageClass.strNamesFilePath = "";
         }
 
         #endregion

@@ -105,6 +105,7 @@ namespace ZenroTra.View
                 objTable.Rows[i]["UserId"] = Convert.ToString(objGrid.Rows[i].Cells["ExchangeMailbox"].Value).Trim();
             }
             p_objHost.m_objFilterOptions = GetFilterOptions();
+            p_objHost.m_objExportInfo.DestFolderPath = MigrationSettings.Folderpath;
             p_objHost.m_objExchUsrCredentials = m_objExchUsrCredentials;
             p_objHost.m_objExportToExchange = this;
             p_objHost.m_objSelNSFDataTable = objTable;

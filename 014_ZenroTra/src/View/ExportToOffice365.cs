@@ -87,6 +87,7 @@ namespace ZenroTra.View
                 objTable.Rows[i]["Password"] = strPassword;
             }
             p_objHost.m_objFilterOptions = GetFilterOptions();
+            p_objHost.m_objExportInfo.DestFolderPath = MigrationSettings.Folderpath;
             p_objHost.m_ISOffice365UserImpersonation = IsImpersonation;
             p_objHost.m_Office365AdminUserID = txtAdminUserID.Text.Trim();
             p_objHost.m_Office365AdminPassword = txtAdminPassword.Text;

@@ -560,7 +560,8 @@ namespace ZenroTra.View
             {
                 using (WebClient client = new WebClient())
                 {
-                    using (client.OpenRead("http://www.google.com"))
+                    // The appSettings key InternetCheckUrl, where set, names the address to open.
+                    using (client.OpenRead(ConfigurationManager.AppSettings["InternetCheckUrl"] ?? "http://www.google.com"))
                     {
                         blFlag = true;
                         return blFlag;

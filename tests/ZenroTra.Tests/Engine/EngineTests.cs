@@ -97,6 +97,15 @@ namespace ZenroTra.Tests.Engine
         }
 
         [Fact]
+        public void GoogleCsvWritesTasks()
+        {
+            Run(Target.GoogleCSV, true, 1, null, "Document: Tasks\nForm: Task\nSubject: Call the bank\nDueDateTime: 2024-03-08 12:00:00\n", o => o.TaskSelected = true);
+
+            Assert.Equal(1, Count("FinalRepTasks"));
+            Assert.Contains(Output("*.csv"), f => File.ReadAllText(f).Contains("Call the bank"));
+        }
+
+        [Fact]
         public void CalendarAndContactsGoToIcsAndVcardWriters()
         {
             Run(Target.MBOX, true, 1);

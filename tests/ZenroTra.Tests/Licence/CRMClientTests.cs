@@ -1,7 +1,7 @@
 using System;
+using System.Configuration;
 using System.IdentityModel.Tokens.Jwt;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Claims;
 using System.Threading.Tasks;
 using PrinoVex.Web.CustomerManagement.Client;
@@ -13,8 +13,8 @@ using Xunit;
 namespace ZenroTra.Tests.Licence
 {
     /// <summary>
-    /// The licence-server stand-in on a free loopback port; the setting CRM_BASE_URL points the CRM
-    /// client at it.
+    /// The licence-server stand-in on the port of the test setting InternetCheckUrl (the licence
+    /// dialog's internet check); the setting CRM_BASE_URL points the CRM client at it.
     /// </summary>
     public sealed class LicenceServerFixture : IDisposable
     {
@@ -22,10 +22,7 @@ namespace ZenroTra.Tests.Licence
 
         public LicenceServerFixture()
         {
-            TcpListener objProbe = new TcpListener(IPAddress.Loopback, 0);
-            objProbe.Start();
-            int iPort = ((IPEndPoint)objProbe.LocalEndpoint).Port;
-            objProbe.Stop();
+            int iPort = new Uri(ConfigurationManager.AppSettings["InternetCheckUrl"]).Port;
             m_objServer = new global::LicenceServer.LicenceServer(iPort);
             m_objServer.Start();
             Environment.SetEnvironmentVariable("CRM_BASE_URL", "http://" + IPAddress.Loopback + ":" + iPort + "/api/");

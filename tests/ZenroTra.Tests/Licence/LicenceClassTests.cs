@@ -22,33 +22,15 @@ namespace ZenroTra.Tests.Licence
             Assert.Null(new LicenceClass().CheckQuotaDetails());
         }
 
-        private static T Part<T>(LicenseActivationForm p_frm, string p_strName)
+        internal static T Part<T>(LicenseActivationForm p_frm, string p_strName)
         {
             return (T)typeof(LicenseActivationForm).GetField(p_strName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p_frm);
         }
 
         /// <summary>Clicks a button of the dialog without showing it (the test driver closes a shown one).</summary>
-        private static void Click(Button p_objButton)
+        internal static void Click(Button p_objButton)
         {
             typeof(Button).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(p_objButton, new object[] { EventArgs.Empty });
-        }
-
-        [Fact]
-        public void OnlineActivationWithAnUnverifiedCode_AlertsAndLeavesADemoCopy()
-        {
-            LicenceClass.IsDemoVersion = true;
-            using (UiDriver ui = new UiDriver())
-            using (LicenseActivationForm frm = new LicenseActivationForm())
-            {
-                Part<TextBox>(frm, "txt_ActivationCode").Text = "not-a-key";
-                Click(Part<Button>(frm, "btn_ValidateCode"));
-
-                // Without internet the server is never asked; with it, the server refuses the code.
-                Assert.True(UiDriver.WaitFor(() => ui.Alerts.Count == 1, 30));
-                Assert.Contains(ui.Alerts[0], new[] { "No internet connection please connect to the internet. ", "Invalid Activation Code" });
-                Assert.False(LicenseActivationForm.IsOnlineActivated);
-                Assert.True(LicenceClass.IsDemoVersion);
-            }
         }
 
         [Fact]
@@ -113,6 +95,29 @@ namespace ZenroTra.Tests.Licence
 
             Assert.Equal("FULL'", objDatabase.GetRecord(strDb, "TB_TEST", "PTYPE", "21"));
             Assert.Equal("", objDatabase.GetRecord(strDb, "TB_MISSING", "PTYPE", "21"));
+        }
+    }
+
+    /// <summary>The licence dialog's online activation against the licence-server stand-in, which refuses every code.</summary>
+    [Collection("LicenceServer")]
+    public class LicenseActivationFormOnlineTests
+    {
+        [Fact]
+        public void CodeForThisProductIsSentAndRefused_LeavesADemoCopy()
+        {
+            LicenceClass.IsDemoVersion = true;
+            using (UiDriver ui = new UiDriver())
+            using (LicenseActivationForm frm = new LicenseActivationForm())
+            {
+                // The key names the product ID that ships in CustomerDetails.pcf, so the client sends it.
+                LicenceClassTests.Part<TextBox>(frm, "txt_ActivationCode").Text = LicenceServerFixture.ActivationKey(long.Parse(DralaDorUI.CustomerSettings.ProductID));
+                LicenceClassTests.Click(LicenceClassTests.Part<Button>(frm, "btn_ValidateCode"));
+
+                Assert.True(UiDriver.WaitFor(() => ui.Alerts.Count == 1, 30));
+                Assert.Equal("Invalid Activation Code", ui.Alerts[0]);
+                Assert.False(LicenseActivationForm.IsOnlineActivated);
+                Assert.True(LicenceClass.IsDemoVersion);
+            }
         }
     }
 }

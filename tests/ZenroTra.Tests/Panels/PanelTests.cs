@@ -175,6 +175,7 @@ namespace ZenroTra.Tests.Panels
                 Assert.Equal("jdoe@corp.example", objRows.Rows[0]["UserId"]);
                 Assert.Equal("admin", objHost.m_objExchUsrCredentials.UserAdmin.UserName);
                 Assert.Same(objPanel, objHost.m_objExportToExchange);
+                Assert.Equal(MigrationSettings.Folderpath, objHost.m_objExportInfo.DestFolderPath);
             }
         }
 
@@ -217,6 +218,7 @@ namespace ZenroTra.Tests.Panels
             Assert.Equal("jdoe@corp.example", objRows.Rows[0]["UserId"]);
             Assert.True(objHost.m_ISOffice365UserImpersonation);
             Assert.Equal("admin@corp.example", objHost.m_Office365AdminUserID);
+            Assert.Equal(MigrationSettings.Folderpath, objHost.m_objExportInfo.DestFolderPath);
             Assert.True(objHost.m_objFilterOptions.CalendarDateFilter);
             Assert.Equal(new DateTime(2021, 3, 1), objHost.m_objFilterOptions.CalFrom);
         }

@@ -9,24 +9,29 @@ namespace ZenroTra.Tests.Parts
     public class LotusNotesInteropReaderTests
     {
         [Fact]
-        public void CopiesTheInteropThatMatchesTheRegisteredNotesVersion()
+        public void CopiesTheShippedInteropThatMatchesTheRegisteredNotesVersion()
         {
+            // The Assembly\<version> folders as the wizard's build ships them; Default is marked to tell it apart.
             string strDir = Path.Combine(Path.GetTempPath(), "nir_" + Guid.NewGuid().ToString("N"));
-            foreach (string strVersion in new[] { "6.5", "7.0", "Default" })
+            string strShipped = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "014_ZenroTra", "bin", "Debug", "net48", "Assembly"));
+            foreach (string strVersion in new[] { "6.5", "6.53", "7.0", "Default" })
             {
                 Directory.CreateDirectory(Path.Combine(strDir, "Assembly", strVersion));
-                File.WriteAllText(Path.Combine(strDir, "Assembly", strVersion, "Interop.Domino.dll"), strVersion);
+                File.Copy(Path.Combine(strShipped, strVersion, "Interop.Domino.dll"), Path.Combine(strDir, "Assembly", strVersion, "Interop.Domino.dll"));
             }
+            File.WriteAllText(Path.Combine(strDir, "Assembly", "Default", "Interop.Domino.dll"), "Default");
             string strExe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LotusNotesInteropReader.exe");
             File.Copy(strExe, Path.Combine(strDir, Path.GetFileName(strExe)));
-            File.WriteAllText(Path.Combine(strDir, "Interop.Domino.dll"), "old");
 
-            using (RegistryKey objKey = Registry.ClassesRoot.CreateSubKey(@"Lotus.NotesSession\CurVer"))
-                objKey.SetValue("", "Lotus.NotesSession.7.0");
             try
             {
-                Run(strDir, Path.GetFileName(strExe));
-                Assert.Equal("7.0", File.ReadAllText(Path.Combine(strDir, "Interop.Domino.dll")));
+                foreach (string strVersion in new[] { "6.5", "6.53", "7.0" })
+                {
+                    using (RegistryKey objKey = Registry.ClassesRoot.CreateSubKey(@"Lotus.NotesSession\CurVer"))
+                        objKey.SetValue("", "Lotus.NotesSession." + strVersion);
+                    Run(strDir, Path.GetFileName(strExe));
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(strShipped, strVersion, "Interop.Domino.dll")), File.ReadAllBytes(Path.Combine(strDir, "Interop.Domino.dll")));
+                }
             }
             finally
             {

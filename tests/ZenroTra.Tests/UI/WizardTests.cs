@@ -118,7 +118,7 @@ namespace ZenroTra.Tests.UI
         }
 
         [Fact]
-        public void BrowseNames_PickedFileIsHandedToTheRun()
+        public void BrowseNames_PickedFileIsHandedToTheRunUntilANewStep1()
         {
             string strNames = WriteNsf(NewDir(), "names");
             using (UiDriver ui = new UiDriver())
@@ -132,6 +132,12 @@ namespace ZenroTra.Tests.UI
                     Assert.Equal(strNames, frm.m_objFirstStepUsrCntrl.txtBoxNamesFilePath.Text);
                     Assert.True(MessageClass.bIsNamesFilePathAdded);
                     Assert.Equal(strNames, MessageClass.strNamesFilePath);
+
+                    // After a run the main form makes a new step 1, whose names box is empty: no names file goes on.
+                    frm.m_objFirstStepUsrCntrl = null;
+                    frm.ShowFirstStep();
+                    Assert.False(MessageClass.bIsNamesFilePathAdded);
+                    Assert.Equal("", MessageClass.strNamesFilePath);
                 }
                 finally
                 {
