@@ -1,8 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using CheckLDAP;
 using Domino;
 using log4net;
@@ -29,6 +32,9 @@ namespace NSFReader
         /// <summary>Items a demo copy exports from each folder (the DEMO_VERSION_LIMITATION text says the same).</summary>
         public const int DEMO_ITEMS_PER_FOLDER = 25;
 
+        /// <summary>The folder that takes the documents standing in no folder ("All documents" option).</summary>
+        private const string ALL_DOCUMENTS = "All Documents";
+
         private readonly NSFCreateParam m_objCreateParam;
         private readonly object m_objScanLock = new object();
         private volatile bool m_bStop = false;
@@ -40,9 +46,9 @@ namespace NSFReader
         private MailboxID m_objMailboxID;
         private string m_strRoot;
         private List<NotesView> m_objFolders;
+        private List<List<NotesDocument>> m_objFolderDocs;
         private int m_iFolder, m_iDocInFolder, m_iDocsBefore, m_iTotalDocs, m_iPercent, m_iFolderExported;
         private bool m_bFolderStarted;
-        private NotesDocument m_objNextDoc;
         private Folder m_objFolder;
         private string m_strFolderPath;
         private ClsFolderCompletion m_objCompletion;
@@ -91,8 +97,22 @@ namespace NSFReader
 
                     m_strRoot = Path.GetFileNameWithoutExtension(objDatabase.FileName);
                     m_objMailboxID = new MailboxID { m_strReaderID = objDatabase.ReplicaID };
-                    m_objFolders = objDatabase.Views.Cast<NotesView>().Where(v => v.IsFolder && IsIncluded(v.Name)).ToList();
-                    m_iTotalDocs = m_objFolders.Sum(v => v.EntryCount);
+                    List<NotesView> objViews = objDatabase.Views.Cast<NotesView>().Where(v => v.IsFolder).ToList();
+                    m_objFolders = objViews.Where(v => IsIncluded(v.Name)).ToList();
+                    m_objFolderDocs = m_objFolders.Select(Documents).ToList();
+                    // "All documents": the ($All) view's documents that stand in no folder are read as one more folder.
+                    NotesView objAll = m_objFilter.bAllDocument && IsIncluded(ALL_DOCUMENTS) ? objDatabase.GetView("($All)") : null;
+                    if (objAll != null)
+                    {
+                        HashSet<string> objFiled = new HashSet<string>(objViews.SelectMany(Documents).Select(d => d.UniversalID));
+                        List<NotesDocument> objUnfiled = Documents(objAll).Where(d => !objFiled.Contains(d.UniversalID)).ToList();
+                        if (objUnfiled.Count > 0)
+                        {
+                            m_objFolders.Add(objAll);
+                            m_objFolderDocs.Add(objUnfiled);
+                        }
+                    }
+                    m_iTotalDocs = m_objFolderDocs.Sum(d => d.Count);
                     m_iFolder = m_iDocInFolder = m_iDocsBefore = m_iPercent = 0;
                     m_bFolderStarted = false;
                     m_objSourceFolders = new Dictionary<string, Folder>(StringComparer.OrdinalIgnoreCase);
@@ -142,26 +162,24 @@ namespace NSFReader
             for (; m_iFolder < m_objFolders.Count; m_iFolder++, m_bFolderStarted = false)
             {
                 NotesView objView = m_objFolders[m_iFolder];
+                List<NotesDocument> objDocs = m_objFolderDocs[m_iFolder];
                 if (!m_bFolderStarted)
                 {
                     if (m_bStop)
                         return false;
                     m_objFolder = GetFolder(objView);
-                    m_objCompletion = new ClsFolderCompletion { m_objFolderID = m_objFolder.m_objFolderID, m_uiFolderItemsCnt = (uint)objView.EntryCount };
-                    m_objNextDoc = objView.GetFirstDocument();
+                    m_objCompletion = new ClsFolderCompletion { m_objFolderID = m_objFolder.m_objFolderID, m_uiFolderItemsCnt = (uint)objDocs.Count };
                     m_iDocInFolder = m_iFolderExported = 0;
                     m_bFolderStarted = true;
                     eGetFolder?.Invoke(m_objFolder);
                 }
-                while (m_objNextDoc != null)
+                while (m_iDocInFolder < objDocs.Count)
                 {
                     if (m_bStop)
                         return false;
                     if (m_objCreateParam.m_IsDemoVersion && m_iFolderExported >= DEMO_ITEMS_PER_FOLDER)
                         break;
-                    NotesDocument objDoc = m_objNextDoc;
-                    m_objNextDoc = objView.GetNextDocument(objDoc);
-                    m_iDocInFolder++;
+                    NotesDocument objDoc = objDocs[m_iDocInFolder++];
                     try
                     {
                         if (ReadDocument(objDoc))
@@ -173,12 +191,19 @@ namespace NSFReader
                     }
                     RaisePercentage(m_iDocsBefore + m_iDocInFolder);
                 }
-                m_objNextDoc = null;
-                m_iDocsBefore += objView.EntryCount;
+                m_iDocsBefore += objDocs.Count;
                 eFolderItemsCompletion?.Invoke(m_objCompletion);
                 RaisePercentage(m_iDocsBefore);
             }
             return true;
+        }
+
+        private static List<NotesDocument> Documents(NotesView p_objView)
+        {
+            List<NotesDocument> objDocs = new List<NotesDocument>();
+            for (NotesDocument objDoc = p_objView.GetFirstDocument(); objDoc != null; objDoc = p_objView.GetNextDocument(objDoc))
+                objDocs.Add(objDoc);
+            return objDocs;
         }
 
         private void RaisePercentage(int p_iDocsRead)
@@ -207,13 +232,14 @@ namespace NSFReader
         /// </summary>
         private Folder GetFolder(NotesView p_objView)
         {
-            int iSlash = p_objView.Name.LastIndexOf('\\');
-            string strParent = iSlash < 0 ? null : p_objView.Name.Substring(0, iSlash);
-            string strName = p_objView.Name.Substring(iSlash + 1);
+            string strView = p_objView.IsFolder ? p_objView.Name : ALL_DOCUMENTS;
+            int iSlash = strView.LastIndexOf('\\');
+            string strParent = iSlash < 0 ? null : strView.Substring(0, iSlash);
+            string strName = strView.Substring(iSlash + 1);
             if (m_objFilter.bIsFolderMapping && m_objFilter.objMapFoldDictionary != null)
             {
                 foreach (KeyValuePair<string, string> objMap in m_objFilter.objMapFoldDictionary)
-                    if (objMap.Key.Equals(p_objView.Name, StringComparison.OrdinalIgnoreCase) || objMap.Key.Equals(strName, StringComparison.OrdinalIgnoreCase))
+                    if (objMap.Key.Equals(strView, StringComparison.OrdinalIgnoreCase) || objMap.Key.Equals(strName, StringComparison.OrdinalIgnoreCase))
                         strName = objMap.Value;
             }
             Folder objParent = null;
@@ -229,7 +255,7 @@ namespace NSFReader
             };
             // A copy, since the engine rewrites the path of the folder it is given.
             m_strFolderPath = objFolder.m_folderPath;
-            m_objSourceFolders[p_objView.Name] = new Folder { m_folderPath = objFolder.m_folderPath, m_objFolderID = objFolder.m_objFolderID };
+            m_objSourceFolders[strView] = new Folder { m_folderPath = objFolder.m_folderPath, m_objFolderID = objFolder.m_objFolderID };
             return objFolder;
         }
 
@@ -288,6 +314,12 @@ namespace NSFReader
         private Mail GetMail(NotesDocument p_objDoc)
         {
             string strFrom = Values(p_objDoc, "From").FirstOrDefault() ?? "";
+            NotesMIMEEntity objMime = Readable(p_objDoc, "Body") ? p_objDoc.GetMIMEEntity() : null;
+            string strHtml = null;
+            if (m_objFilter.bIsHTML && objMime != null)
+                for (NotesMIMEEntity objPart = objMime.GetFirstChildEntity(); objPart != null; objPart = objPart.GetNextSibling())
+                    if (objPart.ContentType == "text" && objPart.ContentSubType == "html")
+                        strHtml = objPart.ContentAsText;
             Mail objMail = new Mail
             {
                 m_objMailID = new MailID { m_objFolderID = m_objFolder.m_objFolderID, m_strEntryID = p_objDoc.UniversalID },
@@ -302,8 +334,9 @@ namespace NSFReader
                 ReceivedDateTime = Date(p_objDoc, "DeliveredDate") != DateTime.MinValue ? Date(p_objDoc, "DeliveredDate") : Date(p_objDoc, "PostedDate"),
                 CreationTime = DateOf(p_objDoc.Created),
                 LastModificationTime = DateOf(p_objDoc.LastModified),
-                Body = Text(p_objDoc, "Body"),
-                BodyFormat = _BodyFormat.TEXT,
+                Body = Text(p_objDoc, "Body") + DocLinks(p_objDoc),
+                HTMLBody = strHtml,
+                BodyFormat = strHtml == null ? _BodyFormat.TEXT : _BodyFormat.HTML,
                 Importance = Text(p_objDoc, "Importance") == "1" ? 2 : Text(p_objDoc, "Importance") == "3" ? 0 : 1,
                 FolderPath = m_strFolderPath,
                 Attachments = GetAttachments(p_objDoc),
@@ -321,7 +354,17 @@ namespace NSFReader
             objMessage.Subject = objMail.Subject;
             if (objMail.SentOn != DateTime.MinValue)
                 objMessage.Date = objMail.SentOn;
-            BodyBuilder objBody = new BodyBuilder { TextBody = objMail.Body };
+            if (objMail.Importance != (int)MessageImportance.Normal)
+                objMessage.Importance = (MessageImportance)objMail.Importance;
+            // Stored Internet headers join the message (a stored Message-ID replaces the new one); the fields
+            // read above and the body's own Content-* headers stay.
+            if (m_objFilter.bInternetHeader && objMime != null)
+                foreach (Header objHeader in HeaderList.Load(new MemoryStream(Encoding.UTF8.GetBytes(objMime.Headers + "\r\n\r\n"))))
+                    if (objHeader.Id == HeaderId.MessageId)
+                        objMessage.Headers.Replace(objHeader);
+                    else if (!objMessage.Headers.Contains(objHeader.Field) && !objHeader.Field.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+                        objMessage.Headers.Add(objHeader);
+            BodyBuilder objBody = new BodyBuilder { TextBody = objMail.Body, HtmlBody = strHtml };
             foreach (Attachment objAttachment in objMail.Attachments)
                 objBody.Attachments.Add(objAttachment.FileName, objAttachment.AsArray);
             objMessage.Body = objBody.ToMessageBody();
@@ -342,6 +385,11 @@ namespace NSFReader
             objAppointment.Location = Text(p_objDoc, "Location");
             objAppointment.Start = Date(p_objDoc, "StartDateTime");
             objAppointment.End = Date(p_objDoc, "EndDateTime");
+            // The document's time zone ("Z=-1 DO=0 ZN=W. Europe", Z in hours west of UTC), else this machine's.
+            Match objZone = Regex.Match(Text(p_objDoc, "StartTimeZone"), @"\bZ=(-?\d+(?:\.\d+)?)\b.*\bZN=(.+)$");
+            TimeSpan tsOffset = objZone.Success ? TimeSpan.FromHours(-double.Parse(objZone.Groups[1].Value, CultureInfo.InvariantCulture)) : TimeZoneInfo.Local.BaseUtcOffset;
+            objAppointment.TimeZone = objAppointment.StartTimeZone = objAppointment.EndTimeZone = objZone.Success ? objZone.Groups[2].Value.Trim() : TimeZoneInfo.Local.Id;
+            objAppointment.StartTimeZoneOffset = objAppointment.EndTimeZoneOffset = (tsOffset < TimeSpan.Zero ? "-" : "+") + tsOffset.ToString("hhmm");
             // AppointmentType 2 is an all-day event.
             objAppointment.AllDayEvent = Text(p_objDoc, "AppointmentType") == "2";
             objAppointment.Organizer = ToSMTP(Text(p_objDoc, "Chair"));
@@ -375,7 +423,7 @@ namespace NSFReader
         private ContactItem GetContact(NotesDocument p_objDoc)
         {
             string strFirst = Text(p_objDoc, "FirstName"), strLast = Text(p_objDoc, "LastName");
-            return new ContactItem
+            ContactItem objContact = new ContactItem
             {
                 Contact_ID = new ContactID { m_objFolderID = m_objFolder.m_objFolderID, m_strEntryID = p_objDoc.UniversalID },
                 m_objIPMClassType = IPMClassType.Contact,
@@ -395,6 +443,16 @@ namespace NSFReader
                 Attachments = GetAttachments(p_objDoc),
                 SourceFilePath = m_objCreateParam.m_strSourcePath
             };
+            // The numbers read also fill the Phone1..Phone10 slots, one each with its label.
+            string[][] arrPhones = { new[] { "Business", objContact.BusinessTelephoneNumber }, new[] { "Mobile", objContact.MobileTelephoneNumber } };
+            int iSlot = 0;
+            foreach (string[] arrPhone in arrPhones.Where(p => p[1].Length > 0))
+            {
+                iSlot++;
+                typeof(ContactItem).GetProperty("Phone" + iSlot + "LabelName").SetValue(objContact, arrPhone[0], null);
+                typeof(ContactItem).GetProperty("Phone" + iSlot + "Number").SetValue(objContact, arrPhone[1], null);
+            }
+            return objContact;
         }
 
         /// <summary>With duplicate exclusion on, a contact whose DupContactFields values match an
@@ -502,12 +560,34 @@ namespace NSFReader
             return strName.Contains("@") && !strName.Contains("/") ? strName : strName.Split('/')[0];
         }
 
-        private static IEnumerable<string> Values(NotesDocument p_objDoc, string p_strItem)
+        /// <summary>With "Doc links" on, the Body's doc links as Notes URLs, a line each after its text.</summary>
+        private string DocLinks(NotesDocument p_objDoc)
         {
-            return p_objDoc.GetItemValue(p_strItem).Select(v => Convert.ToString(v)).Where(v => v.Length > 0);
+            NotesRichTextItem objBody = m_objFilter.bIsDockLink && Readable(p_objDoc, "Body") ? p_objDoc.GetFirstItem("Body") as NotesRichTextItem : null;
+            if (objBody == null)
+                return "";
+            StringBuilder objLinks = new StringBuilder();
+            NotesRichTextNavigator objNavigator = objBody.CreateNavigator();
+            for (NotesRichTextDocLink objLink = (NotesRichTextDocLink)objNavigator.GetFirstElement(RTELEM_TYPES.RTELEM_TYPE_DOCLINK); objLink != null;
+                objLink = (NotesRichTextDocLink)objNavigator.GetNextElement(RTELEM_TYPES.RTELEM_TYPE_DOCLINK))
+                objLinks.Append("\r\n" + objLink.DisplayComment + " <notes:///" + objLink.DbReplicaID + "/" + objLink.ViewUNID + "/" + objLink.DocUNID + ">");
+            return objLinks.ToString();
         }
 
-        private static string Text(NotesDocument p_objDoc, string p_strItem)
+        /// <summary>An encrypted item is read (decrypted with the user's ID) only with "Remove encryption" on;
+        /// otherwise it stays unreadable and is left out.</summary>
+        private bool Readable(NotesDocument p_objDoc, string p_strItem)
+        {
+            NotesItem objItem;
+            return m_objFilter.bIsEncryption || !p_objDoc.IsEncrypted || (objItem = p_objDoc.GetFirstItem(p_strItem)) == null || !objItem.IsEncrypted;
+        }
+
+        private IEnumerable<string> Values(NotesDocument p_objDoc, string p_strItem)
+        {
+            return Readable(p_objDoc, p_strItem) ? p_objDoc.GetItemValue(p_strItem).Select(v => Convert.ToString(v)).Where(v => v.Length > 0) : new string[0];
+        }
+
+        private string Text(NotesDocument p_objDoc, string p_strItem)
         {
             return string.Join("; ", Values(p_objDoc, p_strItem));
         }

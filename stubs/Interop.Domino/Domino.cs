@@ -14,6 +14,7 @@ using System.Text;
 namespace Domino
 {
     public enum DB_TYPES { DATABASE }
+    public enum RTELEM_TYPES { RTELEM_TYPE_DOCLINK = 5 }
 
     public class NotesSession
     {
@@ -75,6 +76,7 @@ namespace Domino
         private readonly string m_strFullPath;
         private string m_strTitle, m_strReplicaID;
         private List<NotesView> m_objViews;
+        private NotesView m_objAll;
 
         internal NotesDatabase(string p_strFullPath, string p_strFilePath)
         {
@@ -90,11 +92,19 @@ namespace Domino
         /// <summary>The folders, in the order the file names them first.</summary>
         public object[] Views { get { Load(); return m_objViews.ToArray(); } }
 
+        /// <summary>A folder by name; "($All)" is the all-documents view (no folder), null for any other name.</summary>
+        public NotesView GetView(string p_strName)
+        {
+            Load();
+            return p_strName == "($All)" ? m_objAll : m_objViews.Find(v => v.Name == p_strName);
+        }
+
         private void Load()
         {
             if (m_objViews != null)
                 return;
             var objViews = new List<NotesView>();
+            var objAll = new NotesView("($All)", Hash(m_strFullPath + "\\($All)")) { IsFolder = false };
             NotesDocument objDoc = null;
             List<string> objLastValues = null;
             m_strTitle = Path.GetFileNameWithoutExtension(m_strFullPath);
@@ -118,9 +128,12 @@ namespace Domino
                     View(objViews, strValue);
                 else if (strName == "Document")
                 {
-                    NotesView objView = View(objViews, strValue);
+                    // "Document:" without a folder puts the document in no folder, only in ($All).
+                    NotesView objView = strValue.Length == 0 ? objAll : View(objViews, strValue);
                     objDoc = new NotesDocument(Hash(m_strFullPath + "|" + strValue + "|" + objView.m_objDocs.Count));
                     objView.m_objDocs.Add(objDoc);
+                    if (objView != objAll)
+                        objAll.m_objDocs.Add(objDoc);
                 }
                 else if (objDoc != null)
                     objLastValues = objDoc.Add(strName, strValue);
@@ -129,6 +142,7 @@ namespace Domino
                 else if (strName == "ReplicaID")
                     m_strReplicaID = strValue;
             }
+            m_objAll = objAll;
             m_objViews = objViews;
         }
 
@@ -163,7 +177,7 @@ namespace Domino
         /// <summary>Folder name; a backslash separates nested folders ("Inbox\Projects").</summary>
         public string Name { get; private set; }
         public string UniversalID { get; private set; }
-        public bool IsFolder { get { return true; } }
+        public bool IsFolder { get; internal set; } = true;
         public int EntryCount { get { return m_objDocs.Count; } }
 
         public NotesDocument GetFirstDocument()
@@ -203,6 +217,32 @@ namespace Domino
         }
 
         public bool HasItem(string p_strName) { return m_objItems.ContainsKey(p_strName); }
+
+        /// <summary>True when "$Encrypted" names encrypted items. The stand-in has no Notes ID, so the
+        /// key is taken as held: GetItemValue reads encrypted items as Notes does for the key holder.</summary>
+        public bool IsEncrypted { get { return HasItem("$Encrypted"); } }
+
+        /// <summary>The item, null when the document lacks it; "Body" is a rich-text item whose
+        /// doc links are the "$DocLink" values.</summary>
+        public NotesItem GetFirstItem(string p_strName)
+        {
+            if (!HasItem(p_strName))
+                return null;
+            bool bEncrypted = GetRaw("$Encrypted").Exists(n => n.Equals(p_strName, StringComparison.OrdinalIgnoreCase));
+            return p_strName.Equals("Body", StringComparison.OrdinalIgnoreCase) ? new NotesRichTextItem(bEncrypted, GetRaw("$DocLink")) : new NotesItem(bEncrypted);
+        }
+
+        /// <summary>The MIME body of a document with "$MIMEHeaders" or "$HTMLBody": a multipart/alternative
+        /// entity with those headers, its parts the text of "Body" and the HTML of "$HTMLBody"; else null.</summary>
+        public NotesMIMEEntity GetMIMEEntity()
+        {
+            if (!HasItem("$MIMEHeaders") && !HasItem("$HTMLBody"))
+                return null;
+            var objParts = new List<NotesMIMEEntity> { new NotesMIMEEntity("text", "plain", "", string.Join("\r\n", GetRaw("Body"))) };
+            if (HasItem("$HTMLBody"))
+                objParts.Add(new NotesMIMEEntity("text", "html", "", string.Join("\r\n", GetRaw("$HTMLBody"))));
+            return new NotesMIMEEntity("multipart", "alternative", string.Join("\r\n", GetRaw("$MIMEHeaders")), "", objParts);
+        }
 
         /// <summary>Values of an item, empty when the document lacks it. A value written as
         /// yyyy-MM-dd or yyyy-MM-dd HH:mm:ss is a date-time item; "$FILE" gives the attachment names.</summary>
@@ -257,6 +297,80 @@ namespace Domino
             object[] arrValues = GetItemValue(p_strName);
             return arrValues.Length > 0 ? arrValues[0] : null;
         }
+    }
+
+    public class NotesItem
+    {
+        internal NotesItem(bool p_bEncrypted) { IsEncrypted = p_bEncrypted; }
+
+        public bool IsEncrypted { get; private set; }
+    }
+
+    public class NotesRichTextItem : NotesItem
+    {
+        private readonly List<string> m_objDocLinks;
+
+        internal NotesRichTextItem(bool p_bEncrypted, List<string> p_objDocLinks) : base(p_bEncrypted) { m_objDocLinks = p_objDocLinks; }
+
+        public NotesRichTextNavigator CreateNavigator() { return new NotesRichTextNavigator(m_objDocLinks); }
+    }
+
+    /// <summary>Walks the item's doc links, each given as "DbReplicaID|ViewUNID|DocUNID|DisplayComment".</summary>
+    public class NotesRichTextNavigator
+    {
+        private readonly List<string> m_objDocLinks;
+        private int m_iNext;
+
+        internal NotesRichTextNavigator(List<string> p_objDocLinks) { m_objDocLinks = p_objDocLinks; }
+
+        public object GetFirstElement(RTELEM_TYPES p_objType)
+        {
+            m_iNext = 0;
+            return GetNextElement(p_objType);
+        }
+
+        public object GetNextElement(RTELEM_TYPES p_objType)
+        {
+            if (m_iNext >= m_objDocLinks.Count)
+                return null;
+            string[] arrParts = (m_objDocLinks[m_iNext++] + "|||").Split('|');
+            return new NotesRichTextDocLink { DbReplicaID = arrParts[0], ViewUNID = arrParts[1], DocUNID = arrParts[2], DisplayComment = arrParts[3] };
+        }
+    }
+
+    public class NotesRichTextDocLink
+    {
+        public string DbReplicaID { get; internal set; }
+        public string ViewUNID { get; internal set; }
+        public string DocUNID { get; internal set; }
+        public string DisplayComment { get; internal set; }
+    }
+
+    public class NotesMIMEEntity
+    {
+        private readonly List<NotesMIMEEntity> m_objChildren;
+        private NotesMIMEEntity m_objNextSibling;
+
+        internal NotesMIMEEntity(string p_strType, string p_strSubType, string p_strHeaders, string p_strContent, List<NotesMIMEEntity> p_objChildren = null)
+        {
+            ContentType = p_strType;
+            ContentSubType = p_strSubType;
+            Headers = p_strHeaders;
+            ContentAsText = p_strContent;
+            m_objChildren = p_objChildren ?? new List<NotesMIMEEntity>();
+            for (int i = 0; i + 1 < m_objChildren.Count; i++)
+                m_objChildren[i].m_objNextSibling = m_objChildren[i + 1];
+        }
+
+        public string ContentType { get; private set; }
+        public string ContentSubType { get; private set; }
+        /// <summary>The entity's headers, one "Name: value" a line.</summary>
+        public string Headers { get; private set; }
+        public string ContentAsText { get; private set; }
+
+        public NotesMIMEEntity GetFirstChildEntity() { return m_objChildren.Count > 0 ? m_objChildren[0] : null; }
+
+        public NotesMIMEEntity GetNextSibling() { return m_objNextSibling; }
     }
 
     public class NotesEmbeddedObject

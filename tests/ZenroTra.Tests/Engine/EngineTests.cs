@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using Xunit;
 using ZenroTra.Classes;
@@ -166,6 +167,25 @@ namespace ZenroTra.Tests.Engine
             Assert.Equal(0, Count("FinalRepMails"));
             Assert.Empty(Output("*.eml"));
         }
+
+        /// <summary>Importance, a contact's phones and an appointment's time zone (the document's, else this
+        /// machine's) as the reader hands them to the writers, read from Reader\options.nsf.</summary>
+        [Theory]
+        [InlineData(Target.CSV, "*_Mails.csv", ",High,|,Low,")]
+        [InlineData(Target.TXT, "*.txt", "Delivery Priority: High|Delivery Priority: Low|Business Number: +1 555 0100|Mobile Number: +1 555 0199")]
+        [InlineData(Target.MBOX, "*.ics", "TZID:W. Europe\r\nBEGIN:STANDARD\r\nDTSTART:16010101T000000\r\nTZOFFSETFROM:+0100\r\nTZOFFSETTO:+0100")]
+        public void ReadValuesReachTheExport(Target p_objTarget, string p_strPattern, string p_strExpected)
+        {
+            string strSample = File.ReadAllText(Path.Combine(SourceFolder(), "..", "Reader", "options.nsf"));
+            Run(p_objTarget, true, 0, null, strSample.Substring(strSample.IndexOf("Document:")));
+
+            string strOutput = string.Join("\n", Output(p_strPattern).Select(File.ReadAllText));
+            foreach (string strExpected in p_strExpected.Split('|'))
+                Assert.Contains(strExpected, strOutput);
+            Assert.DoesNotContain("TZID:\r\n", strOutput);
+        }
+
+        private static string SourceFolder([CallerFilePath] string p_strSource = "") { return Path.GetDirectoryName(p_strSource); }
 
         [Theory]
         [InlineData(Target.EMLX, "*.emlx")]

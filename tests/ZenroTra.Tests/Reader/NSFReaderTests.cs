@@ -39,9 +39,9 @@ namespace ZenroTra.Tests.Reader
 
         public void Dispose() { Directory.Delete(m_strTemp, true); }
 
-        private static string SampleFile([CallerFilePath] string p_strSource = "")
+        private static string SampleFile([CallerFilePath] string p_strSource = "", string p_strName = "mailbox.nsf")
         {
-            return Path.Combine(Path.GetDirectoryName(p_strSource), "mailbox.nsf");
+            return Path.Combine(Path.GetDirectoryName(p_strSource), p_strName);
         }
 
         private IReader2 GetReader(string p_strSource, bool p_bDemo)
@@ -137,6 +137,28 @@ namespace ZenroTra.Tests.Reader
                 @"folder \mailbox\Posteingang", @"mail Quarterly report @\mailbox\Posteingang", "done 1",
                 @"folder \mailbox\Posteingang\Projects", "done 1", @"folder \mailbox\Contacts", "done 2" }, m_objLog);
             Assert.Equal("mlee@corp.example;bob@example.com", ((Mail)m_objItems[0]).To);
+        }
+
+        /// <summary>The five Advanced-settings options, ticked and unticked, on options.nsf.</summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void AdvancedOptionsChangeWhatTheMailsCarry(bool p_bTicked)
+        {
+            FilterOption objFilter = AllTypes();
+            objFilter.bAllDocument = objFilter.bInternetHeader = objFilter.bIsHTML = objFilter.bIsDockLink = objFilter.bIsEncryption = p_bTicked;
+
+            Assert.True(GetReader(SampleFile(p_strName: "options.nsf"), false).Scan(ScanParams(objFilter)));
+
+            Assert.Equal(p_bTicked, m_objLog.Contains(@"mail Unfiled @\options\All Documents"));
+            MimeMessage objUrgent = MimeMessage.Load(((Mail)m_objItems[0]).m_strEMLFilePath);
+            Assert.Equal(p_bTicked ? "Lotus Notes 9" : null, objUrgent.Headers["X-Mailer"]);
+            Assert.Equal(p_bTicked, objUrgent.MessageId == "urgent@example.com");
+            Assert.Equal(p_bTicked ? "<p>See the <b>plan</b></p>" : null, objUrgent.HtmlBody);
+            Assert.Equal(p_bTicked, objUrgent.TextBody.Contains("Plan document <notes:///852580A1004F2C3C/0/4B7E0D5A9C1F2E3D4B7E0D5A9C1F2E3D>"));
+            MimeMessage objSecret = MimeMessage.Load(((Mail)m_objItems[2]).m_strEMLFilePath);
+            Assert.Equal(p_bTicked ? "The code is 1234" : "", objSecret.TextBody.TrimEnd());
+            Assert.Equal(p_bTicked ? 1 : 0, objSecret.Attachments.Count());
         }
 
         [Fact]
