@@ -104,7 +104,9 @@ namespace NSFReader
                     NotesView objAll = m_objFilter.bAllDocument && IsIncluded(ALL_DOCUMENTS) ? objDatabase.GetView("($All)") : null;
                     if (objAll != null)
                     {
-                        HashSet<string> objFiled = new HashSet<string>(objViews.SelectMany(Documents).Select(d => d.UniversalID));
+                        // Folders already walked above are not walked again; only the excluded ones are.
+                        HashSet<string> objFiled = new HashSet<string>(m_objFolderDocs.SelectMany(d => d)
+                            .Concat(objViews.Except(m_objFolders).SelectMany(Documents)).Select(d => d.UniversalID));
                         List<NotesDocument> objUnfiled = Documents(objAll).Where(d => !objFiled.Contains(d.UniversalID)).ToList();
                         if (objUnfiled.Count > 0)
                         {
