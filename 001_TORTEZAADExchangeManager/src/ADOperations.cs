@@ -384,7 +384,7 @@ namespace TORTEZA.ADExchangeManager
                             }
                             else
                             {
-                                return false;
+                                continue;
                             }
                         }
                         catch (Exception _Exp)
@@ -639,13 +639,13 @@ namespace TORTEZA.ADExchangeManager
                     newUserEntry.Properties["mail"].Value = strSamAccountName + "@" + f_objUser.domainName;
 
                     newUserEntry.CommitChanges();
+                    f_bIsDone = true;
+                    f_bIsDone = SetUserPassword(p_exchUserCredentials.UserAdmin.UserName, p_exchUserCredentials.UserAdmin.Password, f_objUser.SamAccountName, p_exchUserCredentials.UserObj.passWord);
 
                     int val = (int)newUserEntry.Properties["userAccountControl"].Value;
                     newUserEntry.Properties["userAccountControl"].Value = val & ~0x2; // ADS_UF_ACCOUNTDISABLE;
 
                     newUserEntry.CommitChanges();
-                    f_bIsDone = true;
-                    f_bIsDone = SetUserPassword(p_exchUserCredentials.UserAdmin.UserName, p_exchUserCredentials.UserAdmin.Password, f_objUser.SamAccountName, p_exchUserCredentials.UserObj.passWord);
                 }
                 else
                 {
@@ -774,10 +774,18 @@ namespace TORTEZA.ADExchangeManager
                     string strADSpath = "LDAP://" + f_strActDirIP;
 
                     DirectoryEntry entry = new DirectoryEntry(strADSpath, f_strAdminName, f_strEncAdminPassword);
-                    DirectorySearcher seacher = new DirectorySearcher("(&(mailnickname=*)(objectCategory=person))");
+                    DirectorySearcher seacher = new DirectorySearcher("(&(mailnickname=*)(objectCategory=person)(sAMAccountName=" + EscapeLdapFilterValue(p_samAccountName) + "))");
                     seacher.SearchRoot = entry;
                     seacher.SearchScope = SearchScope.Subtree;
-                    exchServerName = seacher.SearchRoot.Name;
+                    SearchResult _DirRes = seacher.FindOne();
+                    if (_DirRes != null && _DirRes.Properties["msExchHomeServerName"].Count > 0)
+                    {
+                        exchServerName = _DirRes.Properties["msExchHomeServerName"][0].ToString();
+                        if (exchServerName.ToUpper().LastIndexOf("CN=") > 0)
+                        {
+                            exchServerName = exchServerName.Substring(exchServerName.ToUpper().LastIndexOf("CN=")).ToUpper().Replace("CN=", "");
+                        }
+                    }
 
                 }
                 catch (Exception _Exp)
@@ -853,6 +861,7 @@ namespace TORTEZA.ADExchangeManager
                     {
                         _Service = new Service("https://outlook.office365.com/EWS/Exchange.asmx", f_objNetCred);
                         _Service.ExchangeImpersonation = new Identity(f_strSamAccountName);
+                        _Service.FindFolder(StandardFolder.MsgFolderRoot);
                         f_bIsValidated = true;
                     }
                 }
@@ -1149,7 +1158,7 @@ namespace TORTEZA.ADExchangeManager
                 {
                     return false;
                 }
-                DirectoryEntry newUser = _ADContainer.Children.Add(UserName, "user");
+                DirectoryEntry newUser = _ADContainer.Children.Add(_objADUser.Name, "user");
                 newUser.CommitChanges();
             }
             catch (Exception ex)
@@ -1158,7 +1167,7 @@ namespace TORTEZA.ADExchangeManager
                 {
                     flag = false;
                 }
-                else if (ex.Message.ToUpperInvariant().Contains("ACCESS IS DENIED"))
+                else if (!ex.Message.ToUpperInvariant().Contains("OBJECT ALREADY EXISTS"))
                 {
                     flag = false;
                 }

@@ -29,12 +29,20 @@ namespace ZenroTra.Tests.ADExchange
                 Assert.True(objAD.ValidateOffice365EmailID("alice@corp.example", "admin@corp.example", "secret", true));
                 Assert.False(objAD.ValidateOffice365EmailID("bob@corp.example", "admin@corp.example", "secret", true));
                 Assert.False(objAD.ValidateOffice365EmailID("alice@corp.example", "admin@corp.example", "wrong", true));
+                Assert.False(objAD.ValidateOffice365EmailID("bob@corp.example", "admin@corp.example", "secret"));
             }
             finally
             {
                 Environment.SetEnvironmentVariable("EXCHANGE_MAILBOX_STORE", strOld);
                 Directory.Delete(strStore, true);
             }
+        }
+
+        /// <summary>Looked up in the directory stand-in (the setting ActiveDirectory) that this collection starts.</summary>
+        [Fact]
+        public void GetExchServerName_ReturnsTheUsersHomeServer()
+        {
+            Assert.Equal("EXCH01", new ADOperations().getExchServerName("alice"));
         }
     }
 }
