@@ -177,10 +177,11 @@ namespace DocxWriter
                 // threads.
                 for (int i = 0; i <= m_MaxCount; i++)
                 {
-                    // These are foreground threads whose loop never exits, so they keep the
-                    // process alive once started.
+                    // Background threads: they run until Release and never keep the process
+                    // alive.
                     Thread thread = new Thread(DequeMails);
                     thread.Name = i.ToString();
+                    thread.IsBackground = true;
 
                     thread.Start();
                 }
@@ -405,7 +406,10 @@ namespace DocxWriter
                         Thread.Sleep(1000);
                     }
                 }
-                m_MailQueue.Enqueue(p_Params);
+                lock (m_QueueLock)
+                {
+                    m_MailQueue.Enqueue(p_Params);
+                }
             }
             catch (Exception exp)
             {
@@ -419,7 +423,7 @@ namespace DocxWriter
             /// </summary>
             string FunctionName = "DequeMails";
             bool l_enque = true;
-            while (l_enque)
+            while (l_enque && !m_iscompleted)
             {
                 try
                 {
@@ -579,8 +583,9 @@ namespace DocxWriter
                     try
                     {
                         l_objItemInfoMSG = new ItemInfo();
-                        // Items without a message are skipped, yet the finally block below still
-                        // reports them using the previous item's result.
+                        l_blnIsItemCreated = false;
+                        // Items without a message are skipped; the finally block below reports
+                        // them as failed.
                         if (p_Params[itemcount].objGenericMsgItem != null)
                         {
                             Add(p_Params[itemcount], ref l_blnIsItemCreated, ref l_blnStatus, ref l_objItemInfoMSG);
@@ -593,16 +598,19 @@ namespace DocxWriter
                     }
                     finally
                     {
-                        // Runs after SaveMail has already raised its own event, so each item may
-                        // be reported twice. The info sent here has only ErrorMsg set.
-                        if (l_blnIsItemCreated)
+                        // SaveMail has already reported each item it was given, so only a skipped
+                        // item is reported here. The info sent here has only ErrorMsg set.
+                        if (p_Params[itemcount] == null || p_Params[itemcount].objGenericMsgItem == null)
                         {
-                            RaiseOnExportSuccess(l_objItemInfoMSG);
-                        }
-                        else
-                        {
-                            l_objItemInfoMSG.ErrorMsg = "Fail To Export";
-                            RaiseOnExportFailure(l_objItemInfoMSG);
+                            if (l_blnIsItemCreated)
+                            {
+                                RaiseOnExportSuccess(l_objItemInfoMSG);
+                            }
+                            else
+                            {
+                                l_objItemInfoMSG.ErrorMsg = "Fail To Export";
+                                RaiseOnExportFailure(l_objItemInfoMSG);
+                            }
                         }
                     }
                 }
@@ -629,8 +637,7 @@ namespace DocxWriter
         /// <returns>Indicates unique ID</returns>
         public override Guid GetWriterID()
         {
-            // Returns Guid.Empty, not the m_guid made in the constructor.
-            return new Guid();
+            return m_guid;
         }
 
         /// <summary>
@@ -645,12 +652,16 @@ namespace DocxWriter
            
             try
             {
-               // Returns once the queue is empty, which can happen while a worker is still saving
-               // the last item it took.
+               // Waits until the queue is empty, then for the lock that a worker holds while it
+               // saves the last item it took; the workers then stop.
                while (m_MailQueue.Count > 0 )
                 {
 
                     Thread.Sleep(1000);
+                }
+                lock (m_QueueLock)
+                {
+                    m_iscompleted = true;
                 }
             }
             catch (Exception exp)

@@ -96,7 +96,8 @@ namespace DocxWriter
                 // The first attempt passes false for the last flag, and the retry below passes
                 // true. The chosen path may differ from the requested one, in which case
                 // FileNameChanged is set.
-                validpath = objMethods.GetValidPathName(ObjParams.DestinationFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, ObjParams.ShortFolderPath, attachInNativeFormat, false, out FileNameChanged);
+                string l_strRequestedPath = ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension;
+                validpath = objMethods.GetValidPathName(ObjParams.DestinationFolderPath, l_strRequestedPath, ObjParams.ShortFolderPath, attachInNativeFormat, false, out FileNameChanged);
                 // Params are rewritten from the path actually chosen, so ConvertEmail saves under
                 // that name and folder.
                 ObjParams.DestinationFileNameWithoutExtension = objMethods.GetFileNameWithoutExtension(validpath);
@@ -129,10 +130,8 @@ namespace DocxWriter
                 if (FileNameChanged & created)
                 {
                     TORTEZA.Writer.ExportFileInfo p_exportFileNameChangedInfo = new TORTEZA.Writer.ExportFileInfo();
-                    // OriginalFileName is built from ShortFolderPath plus the final file name. For
-                    // example, a short folder of "C:\Out\" and a name of "Mail1" give
-                    // "C:\Out\Mail1" plus the extension.
-                    p_exportFileNameChangedInfo.OriginalFileName = ObjParams.ShortFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension;
+                    // OriginalFileName is the path that was asked for, before any rename.
+                    p_exportFileNameChangedInfo.OriginalFileName = l_strRequestedPath;
                     p_exportFileNameChangedInfo.ChangedFileName = SavedFilePath;
                     if (onExportFileNameChanged != null)
                         onExportFileNameChanged(p_exportFileNameChangedInfo);

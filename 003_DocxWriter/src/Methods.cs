@@ -741,6 +741,7 @@ hr {
                 Success = ConverthtmlToDocument(DestPath_temp, objParam, DestPath_temp);
                 if (Success)
                 {
+                    SavedFilePath = DestPath_temp;
                     // Attachments are saved only after the document was written, into a folder
                     // named after it.
                     getAttachment(p_SourceFilePath, Mail_item, objParam, p_diskFullInfo);
@@ -920,8 +921,10 @@ hr {
 
                             strattachmentcreatedpath = RemoveInvalidCharsFromFilePath(strattachmentcreatedpath);
                             IsLongPath = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref strattachmentcreatedpath);
-                            // The second argument asks MailBee to overwrite a file of the same
-                            // name, so duplicate attachment names replace each other.
+                            // A second attachment of the same name gets a "(n)" suffix, so the
+                            // overwrite flag below never replaces an earlier one.
+                            if (File.Exists(strattachmentcreatedpath))
+                                strattachmentcreatedpath = GetNewFilePathIfFileAlreadyExists(strattachmentcreatedpath, false);
                             p_attach.Save(strattachmentcreatedpath, true);
                             attachcreatepath = Path.GetDirectoryName(strattachmentcreatedpath);
                             strattachmentcreatedpath = attachcreatepath.Remove(0, attachcreatepath.LastIndexOf("\\") + 1);

@@ -291,6 +291,17 @@ namespace ZenroTra.Tests.Writers2
             Assert.Empty(Directory.GetFiles(m_strDir, "*.doc*", SearchOption.AllDirectories));
             Assert.Empty(Directory.GetFiles(Path.Combine(m_strDir, "run"), "report.txt", SearchOption.AllDirectories));
         }
+
+        [Fact]
+        public void Docx_AddFolderItems_ReportsEachItemOnce()
+        {
+            string strEml = WriteEml("plain", "Status", new DateTimeOffset(2024, 3, 4, 8, 30, 0, TimeSpan.Zero), true);
+            IWriter objWriter = GetWriter("DOCX", new CreateWriterParams { p_strPath = m_strDir + @"\run", objMode = Mode.NEW, objWriterSubTypes = WriterSubTypes.DOCUMNET_DOCX_Type });
+            Folder objFolder = NewFolder("Inbox");
+            objWriter.AddFolder(objFolder);
+            objWriter.AddFolderItems(objFolder, new[] { new CreateParams { objGenericMsgItem = NewMail("Status", strEml), DestinationFolderPath = m_strDir + @"\run\" + objFolder.m_folderPath, DestinationFileNameWithoutExtension = "Status", pdfPageDetails = new PDFSettings() } });
+            Assert.Equal("Status", m_lstFailed.Single().Subject);
+        }
         #endregion
     }
 }
