@@ -90,12 +90,13 @@ namespace CheckLDAP
                             if (strRecipient.ToUpper().Contains("CN="))
                             {
                                 int iSearchAddress = strRecipient.IndexOf("CN=", StringComparison.OrdinalIgnoreCase);
-                                if (strRecipient.Contains("/"))
+                                if (strRecipient.Contains("/") || strRecipient.Contains(","))
                                 {
                                     //CN=FirstName LastName,OU=AAA,OU=CCC,DC=XXX,DC=local
-                                    int iCommaIndex = strRecipient.IndexOf("/");
-                                    // Takes the text between "CN=" and the first "/", so "CN=John
-                                    // Smith/O=Org" yields "John Smith". If "/" comes before "CN="
+                                    int iCommaIndex = strRecipient.Contains("/") ? strRecipient.IndexOf("/") : strRecipient.IndexOf(",");
+                                    // Takes the text between "CN=" and the first "/" (without one,
+                                    // the first ","), so "CN=John Smith/O=Org" and "CN=John
+                                    // Smith,OU=Org" yield "John Smith". If "/" comes before "CN="
                                     // the length is negative, Substring throws, and the catch
                                     // below logs and skips this recipient.
                                     string str = strRecipient.Substring(iSearchAddress + 3, iCommaIndex - iSearchAddress - 3);
@@ -131,7 +132,7 @@ namespace CheckLDAP
                                                 {
                                                     // A second attempt with every comma removed, for
                                                     // table keys stored without commas.
-                                                    strrecip = strRecipient.Replace(",", "");
+                                                    strrecip = strrecip.Replace(",", "");
                                                     if (m_objDictionary.ContainsKey(strrecip))
                                                         strSMTPAddress = strSMTPAddress + getSMTPAddress(strrecip) + ";";
                                                     else
@@ -146,8 +147,8 @@ namespace CheckLDAP
                                     }
                                     else
                                         strSMTPAddress += strEmailAddress;
-                                    // An entry with "CN=" but no "/" matches no branch here and
-                                    // adds nothing to the result.
+                                    // An entry with "CN=" but neither "/" nor "," matches no
+                                    // branch here and adds nothing to the result.
                                     continue;
                                 }
                             }

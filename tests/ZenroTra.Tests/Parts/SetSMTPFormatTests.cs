@@ -47,6 +47,14 @@ namespace ZenroTra.Tests.Parts
         }
 
         [Fact]
+        public void NamesTableMapsCommaDistinguishedNames()
+        {
+            var objTable = new Dictionary<string, string> { { "CN=John Smith,OU=Sales,DC=corp,DC=local", "jsmith@corp.com" } };
+
+            Assert.Equal("jsmith@corp.com", new SetSMTPFormat(objTable, true).checkLDAPAddress("CN=John Smith,OU=Sales,DC=corp,DC=local"));
+        }
+
+        [Fact]
         public void CheckOffPassesInputUntouched()
         {
             Assert.Equal(" CN=A B/O=C ", new SetSMTPFormat("firstname@domainname", "corp.com", false).checkLDAPAddress(" CN=A B/O=C "));
