@@ -58,8 +58,7 @@ namespace PrinoVex.Web.CustomerManagement.Client
             {
                 // Refreshes the token on first use and whenever TokenHelper reports it as
                 // expiring, so every request that reads this property gets a current token. The
-                // refresh blocks the calling thread until AuthenticateApp finishes; AuthenticateApp
-                // continues on the thread pool, so a UI thread blocked here does not deadlock.
+                // refresh blocks the calling thread until AuthenticateApp finishes.
                 if (string.IsNullOrEmpty(_bearerToken) || TokenHelper.IsTokenExpiring(_bearerToken))
                 {
                     AuthenticateApp().Wait();
@@ -110,11 +109,11 @@ namespace PrinoVex.Web.CustomerManagement.Client
 
             request.Content = new StringContent(JsonConvert.SerializeObject(stringContent), Encoding.UTF8, "application/json");
 
-            var response = await _client.SendAsync(request).ConfigureAwait(false);
+            var response = await _client.SendAsync(request);
             if (response.IsSuccessStatusCode)
             {
                 string result;
-                using (var responseStream = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
+                using (var responseStream = await response.Content.ReadAsStreamAsync())
                     result = new StreamReader(responseStream).ReadToEnd();
                 dynamic authResponse = JsonConvert.DeserializeObject(result);
                 // Reads the "Token" field from the response body. If the field is absent, the

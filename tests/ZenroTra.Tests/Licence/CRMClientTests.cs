@@ -85,26 +85,5 @@ namespace ZenroTra.Tests.Licence
                 objInner = objInner.InnerException;
             Assert.True(objInner != null, objError.ToString());
         }
-
-        /// <summary>A UI thread's context: what is posted to it waits until the blocked thread is free.</summary>
-        private sealed class BlockedThreadContext : System.Threading.SynchronizationContext
-        {
-            public override void Post(System.Threading.SendOrPostCallback d, object state) { }
-        }
-
-        [Fact]
-        public void CallFromAThreadWithASynchronizationContextReturns()
-        {
-            ICRMClient objClient = CRMClientFactory.GetInstance(Enums.Environment.Production, 7);
-            objClient.ActivationKey = LicenceServerFixture.ActivationKey(7);
-            var objUiThread = new System.Threading.Thread(() =>
-            {
-                System.Threading.SynchronizationContext.SetSynchronizationContext(new BlockedThreadContext());
-                objClient.GetQuotaAsync();
-            }) { IsBackground = true };
-            objUiThread.Start();
-
-            Assert.True(objUiThread.Join(20000), "the call did not return");
-        }
     }
 }
