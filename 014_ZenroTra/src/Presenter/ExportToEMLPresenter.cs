@@ -47,8 +47,7 @@ namespace ZenroTra.Presenter
             string CSV_FILE_PATH = p_StrCSVPath;
             string strSMTP = string.Empty;
             string sTRING = string.Empty;
-            // The reader is not disposed anywhere in this method, so the file handle stays open
-            // until the reader is collected.
+            // The reader is closed when the method ends.
             var readerCSv = new StreamReader(File.OpenRead(CSV_FILE_PATH));
 
             string line = readerCSv.ReadLine();
@@ -58,17 +57,16 @@ namespace ZenroTra.Presenter
             int aduplicatecnt = 0;
 
             // The first ReadLine result is overwritten here, so the first line of the file is
-            // always skipped as a header. Reading stops at the first empty line or at end of file,
-            // so any rows after a blank line are never loaded.
+            // always skipped as a header. Blank lines are skipped; reading ends at end of file.
             line = readerCSv.ReadLine();
             try
             {
-                while (!string.IsNullOrEmpty(line))
+                while (line != null)
                 {
 
-                    // A plain Split(',') does not honour CSV quoting. A quoted name containing a
-                    // comma is split into extra fields, and only the first two fields are used.
-                    string[] row = line.Split(',');
+                    // Commas inside a quoted field do not split it, so a quoted name containing a
+                    // comma stays one field.
+                    string[] row = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
                     if (row.Length == 1 && !string.IsNullOrEmpty(row[0]) && row[0].Contains("CN="))
                     {
                         // DN or CN= found
@@ -89,7 +87,7 @@ namespace ZenroTra.Presenter
                         }
                         if (!string.IsNullOrEmpty(line))
                         {
-                            var rowSmtpTemp = line.Split(',');
+                            var rowSmtpTemp = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
                             if (rowSmtpTemp.Length > 1)
                             {
                                 try
@@ -234,9 +232,10 @@ namespace ZenroTra.Presenter
                 // incomplete.
                 MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex.Message);
             }
-
-
-
+            finally
+            {
+                readerCSv.Close();
+            }
         }
 
         /// <summary>
@@ -262,7 +261,7 @@ namespace ZenroTra.Presenter
                 while (!string.IsNullOrEmpty(line))
                 {
 
-                    string[] row = line.Split(',');
+                    string[] row = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
                     // A CN entry here spans exactly two lines: the CN line and the line directly
                     // after it. The next line is taken as the address row even if it is another CN
                     // line.
@@ -274,7 +273,7 @@ namespace ZenroTra.Presenter
                         line = readerCSv.ReadLine();
                         if (!string.IsNullOrEmpty(line))
                         {
-                            var rowSmtpTemp = line.Split(',');
+                            var rowSmtpTemp = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
                             if (rowSmtpTemp.Length > 1)
                             {
                                 try

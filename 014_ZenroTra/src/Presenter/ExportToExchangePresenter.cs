@@ -92,9 +92,9 @@ namespace ZenroTra.Presenter
                     {
                         m_objExchView.m_StrCSVFilePath = objAdvSetting.txtBoxCSVFilePath.Text;
                         m_objExchView.m_ISAddCSV = true;
-                        // Parsed entries are added to the view's existing CSVDictionary, which is
-                        // not cleared first. Keys loaded by an earlier call stay in it, and a
-                        // repeated key keeps its first address.
+                        // The chosen file replaces the mappings of an earlier one; within the file
+                        // a repeated key keeps its first address.
+                        m_objExchView.CSVDictionary.Clear();
                         ReadCSVFile(m_objExchView.m_StrCSVFilePath);
                     }
                     else
@@ -164,24 +164,27 @@ namespace ZenroTra.Presenter
             string strVal = string.Empty;
             string strAt = string.Empty;
 
-            // The reader is opened outside the try, so a missing or locked file throws to the
-            // caller instead of being logged here. AdvSettings catches it and stops applying the
+            // A missing or locked file is logged here, so AdvSettings still applies the
             // remaining settings.
-            StreamReader objStreamR = new StreamReader(strPath);
-
-            //Read the first line of text
-            string line = objStreamR.ReadLine();
+            StreamReader objStreamR = null;
             int iCount = 0;
             int iDuplicateCnt = 0;
             int iCountAt = 0;
             int iCountAtDup = 0;
 
-            line = objStreamR.ReadLine();
             try
             {
-                while (!string.IsNullOrEmpty(line))
+                objStreamR = new StreamReader(strPath);
+
+                //Read the first line of text
+                string line = objStreamR.ReadLine();
+
+                line = objStreamR.ReadLine();
+                // Blank lines are skipped; reading ends at the end of the file.
+                while (line != null)
                 {
-                    string[] values = line.Split(',');
+                    // Commas inside a quoted field do not split it.
+                    string[] values = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
 
                     // A line that holds only a "CN=" name begins a group of names that share one
                     // address. Following lines that have no comma and contain "CN=" are gathered
@@ -206,7 +209,7 @@ namespace ZenroTra.Presenter
                         // dropped and no mapping is added.
                         if (!string.IsNullOrEmpty(line))
                         {
-                            string[] arrEmailSMTP = line.Split(',');
+                            string[] arrEmailSMTP = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
                             if (arrEmailSMTP.Length > 1)
                             {
                                 try
@@ -368,7 +371,8 @@ namespace ZenroTra.Presenter
             }
             finally
             {
-                objStreamR.Close();
+                if (objStreamR != null)
+                    objStreamR.Close();
             }
         }
         /// <summary>
@@ -389,7 +393,7 @@ namespace ZenroTra.Presenter
             {
                 while (!string.IsNullOrEmpty(line))
                 {
-                    string[] values = line.Split(',');
+                    string[] values = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
                     if (!string.IsNullOrEmpty(values[0]) && !string.IsNullOrEmpty(values[1]) && !m_objExchView.CSVDictionary.ContainsKey(values[0]))
                     {
                         m_objExchView.CSVDictionary.Add(values[0], values[1]);

@@ -36,8 +36,7 @@ namespace ZenroTra.Presenter
         /// </summary>
         public void AdvSettings()
         {
-            // The flow matches the Exchange presenter. The one difference is that any exception
-            // here is swallowed without being logged.
+            // The flow matches the Exchange presenter.
             AdvanceSettings objAdvSetting = new AdvanceSettings();
             try
             {
@@ -75,7 +74,9 @@ namespace ZenroTra.Presenter
                         m_objExpToOffice365.m_StrCSVFilePath = objAdvSetting.txtBoxCSVFilePath.Text;
                         m_objExpToOffice365.m_ISAddCSV = true;
                         // This uses the simple one-row-per-name parser: no "CN=" groups and no
-                        // extra local-part keys from '@'. Keys keep any surrounding quotes.
+                        // extra local-part keys from '@'. Keys keep any surrounding quotes. The
+                        // chosen file replaces the mappings of an earlier one.
+                        m_objExpToOffice365.CSVDictionary.Clear();
                         ReadCSVFile(m_objExpToOffice365.m_StrCSVFilePath);
                     }
                     else
@@ -123,9 +124,9 @@ namespace ZenroTra.Presenter
                     m_objExpToOffice365.chkAdvOptions.Checked = false;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                m_objLogFile.Error(CLASS_NAME + "->AdvSettings(): ", ex);
             }
         }
 
@@ -137,19 +138,22 @@ namespace ZenroTra.Presenter
         {
             string strPath = p_StrCSVPath;
 
-            // Opened outside the try, so a missing file throws to AdvSettings, whose empty catch
-            // silently abandons the rest of the apply step.
-            System.IO.StreamReader objStreamR = new System.IO.StreamReader(strPath);
-
-            //Read the first line of text
-            string line = objStreamR.ReadLine();
-
-            line = objStreamR.ReadLine();
+            // A missing or unreadable file is logged here, so AdvSettings still applies the
+            // remaining settings.
+            System.IO.StreamReader objStreamR = null;
             try
             {
-                while (!string.IsNullOrEmpty(line))
+                objStreamR = new System.IO.StreamReader(strPath);
+
+                //Read the first line of text
+                string line = objStreamR.ReadLine();
+
+                line = objStreamR.ReadLine();
+                // Blank lines are skipped; reading ends at the end of the file.
+                while (line != null)
                 {
-                    string[] values = line.Split(',');
+                    // Commas inside a quoted field do not split it.
+                    string[] values = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
                     // The first occurrence of a key wins; later rows with the same key are ignored
                     // without being counted.
                     if (!string.IsNullOrEmpty(values[0]) && values.Length > 1 && !string.IsNullOrEmpty(values[1]) && !m_objExpToOffice365.CSVDictionary.ContainsKey(values[0]))
@@ -167,7 +171,8 @@ namespace ZenroTra.Presenter
             }
             finally
             {
-                objStreamR.Close();
+                if (objStreamR != null)
+                    objStreamR.Close();
             }
         }
 

@@ -65,6 +65,8 @@ namespace ZenroTra.Presenter
 					{
 						m_objExportToPST.m_StrCSVFilePath = advanceSettings.txtBoxCSVFilePath.Text;
 						m_objExportToPST.m_ISAddCSV = true;
+						// The chosen file replaces the mappings of an earlier one.
+						m_objExportToPST.CSVDictionary.Clear();
 						ReadCSVFile(m_objExportToPST.m_StrCSVFilePath);
 					}
 					else
@@ -117,38 +119,38 @@ namespace ZenroTra.Presenter
 					m_objExportToPST.chkAdvSettings.Checked = false;
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				m_objLogFile.Error(CLASS_NAME + "->AdvSettings(): ", ex);
 			}
 		}
 
 		/// <summary>
-		/// Entries are merged into the view's CSVDictionary without clearing it, so reloading a
-		/// file keeps keys from earlier loads. Parse errors are logged and never surfaced to the
-		/// user.
+		/// Entries are added to the view's CSVDictionary, which AdvSettings clears first. A missing
+		/// file and parse errors are logged and never surfaced to the user.
 		/// </summary>
 		private void ReadCSVFile(string p_StrCSVPath)
 		{
 			string text = p_StrCSVPath;
 			string text2 = string.Empty;
 			string text3 = string.Empty;
-			// The reader is never disposed here, so the file handle stays open until finalization.
-			// An unreadable path throws before the try and propagates to the caller's empty catch.
-			StreamReader streamReader = new StreamReader(text);
-			string value = streamReader.ReadLine();
-			int num = 0;
-			int num2 = 0;
-			int num3 = 0;
-			int num4 = 0;
-			// The first ReadLine result is discarded, so the first line of the file is always
-			// treated as a header and never mapped. Reading stops at the first empty line, not
-			// only at end of file.
-			value = streamReader.ReadLine();
 			try
 			{
-				while (!string.IsNullOrEmpty(value))
+				// The reader is never disposed here, so the file handle stays open until finalization.
+				StreamReader streamReader = new StreamReader(text);
+				string value = streamReader.ReadLine();
+				int num = 0;
+				int num2 = 0;
+				int num3 = 0;
+				int num4 = 0;
+				// The first ReadLine result is discarded, so the first line of the file is always
+				// treated as a header and never mapped. Blank lines are skipped; reading ends at the
+				// end of the file.
+				value = streamReader.ReadLine();
+				while (value != null)
 				{
-					string[] array = value.Split(',');
+					// Commas inside a quoted field do not split it.
+					string[] array = System.Text.RegularExpressions.Regex.Split(value, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
 					// A line with no comma holding "CN=" starts a multi-line entry. Following
 					// lines without a comma are gathered as further keys (only those with "CN="),
 					// until a line with a comma supplies the mapped value in its second field.
@@ -166,10 +168,10 @@ namespace ZenroTra.Presenter
 							}
 						}
 						// If the file ends or an empty line follows the gathered "CN=" lines, none
-						// of them is added and the outer loop ends.
+						// of them is added.
 						if (!string.IsNullOrEmpty(value))
 						{
-							string[] array2 = value.Split(',');
+							string[] array2 = System.Text.RegularExpressions.Regex.Split(value, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
 							if (array2.Length > 1)
 							{
 								try

@@ -151,6 +151,63 @@ namespace ZenroTra.Tests.Panels
             Assert.Equal("Posteingang", objOptions.objMapFoldDictionary["Inbox"]);
         }
 
+        /// <summary>The advanced-settings box of a PST, Exchange or Office 365 panel.</summary>
+        private static CheckBox AdvBox(ExportPanel p_objPanel)
+        {
+            return p_objPanel is ExportToPST ? ((ExportToPST)p_objPanel).chkAdvSettings
+                : p_objPanel is ExportToExchange ? ((ExportToExchange)p_objPanel).chkAdvOptions : ((ExportToOffice365)p_objPanel).chkAdvOptions;
+        }
+
+        [Fact]
+        public void AdvancedSettings_MissingCsvFile_StillAppliesTheOtherSettings()
+        {
+            foreach (ExportPanel objPanel in new ExportPanel[] { Shown(new ExportToPST()), Shown(new ExportToOffice365(NsfTable("a.nsf"))) })
+            {
+                OnDialog<AdvanceSettings>(f =>
+                {
+                    f.txtBoxCSVFilePath.Text = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
+                    f.chkBoxIncldFold.Checked = true;
+                    f.dtGridVwIncdFold.Rows.Add("Inbox");
+                });
+                AdvBox(objPanel).Checked = true;
+
+                Assert.Equal(new[] { "Inbox" }, objPanel.GetFilterOptions().IncludeFolderList);
+            }
+        }
+
+        [Fact]
+        public void AdvancedSettings_AnotherCsvFile_ReplacesTheEarlierMappings()
+        {
+            string strDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "panels_" + Guid.NewGuid().ToString("N"))).FullName;
+            string strOld = Path.Combine(strDir, "old.csv"), strNew = Path.Combine(strDir, "new.csv");
+            File.WriteAllText(strOld, "Name,SMTP\nJohn Smith,john@old.example\nMary Lee,mary@old.example\n");
+            File.WriteAllText(strNew, "Name,SMTP\nJohn Smith,john@new.example\n");
+            foreach (ExportPanel objPanel in new ExportPanel[] { Shown(new ExportToPST()), Shown(new ExportToExchange(NsfTable("a.nsf"))), Shown(new ExportToOffice365(NsfTable("a.nsf"))) })
+            {
+                foreach (string strCsv in new[] { strOld, strNew })
+                {
+                    OnDialog<AdvanceSettings>(f => f.txtBoxCSVFilePath.Text = strCsv);
+                    AdvBox(objPanel).Checked = false;
+                    AdvBox(objPanel).Checked = true;
+                }
+
+                Assert.Equal("john@new.example", objPanel.CSVDictionary["John Smith"]);
+                Assert.False(objPanel.CSVDictionary.ContainsKey("Mary Lee"));
+            }
+        }
+
+        [Fact]
+        public void PstAdvancedSettings_QuotedNameWithACommaInTheCsv_MapsToItsAddress()
+        {
+            string strCsv = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(strCsv, "Name,SMTP\n\"Smith, John\",john@corp.example\n");
+            ExportToPST objPanel = Shown(new ExportToPST());
+            OnDialog<AdvanceSettings>(f => f.txtBoxCSVFilePath.Text = strCsv);
+            objPanel.chkAdvSettings.Checked = true;
+
+            Assert.Equal("john@corp.example", objPanel.CSVDictionary["Smith, John"]);
+        }
+
         [Fact]
         public void ExchangeMailboxGrid_OnlyCheckedMailboxesRunWithTheCredentials()
         {
