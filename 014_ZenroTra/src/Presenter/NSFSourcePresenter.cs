@@ -102,13 +102,14 @@ namespace ZenroTra.Presenter
                 if (openDlg.ShowDialog() == DialogResult.OK)
                 {
                     m_objSourceView.txtBoxNamesFilePath.Text = openDlg.FileName;
-                    // On Cancel the flag and path are cleared in the branch below, so cancelling
-                    // also drops a names file that was picked earlier.
+                    // On Cancel the flag, path and box are cleared in the branch below, so
+                    // cancelling also drops a names file that was picked earlier.
                     MessageClass.bIsNamesFilePathAdded = true;
                     MessageClass.strNamesFilePath = openDlg.FileName;
                 }
                 else
                 {
+                    m_objSourceView.txtBoxNamesFilePath.Text = "";
                     MessageClass.bIsNamesFilePathAdded = false;
                     MessageClass.strNamesFilePath = "";
                 }

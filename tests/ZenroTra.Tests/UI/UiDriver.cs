@@ -9,7 +9,7 @@ namespace ZenroTra.Tests.UI
 {
     /// <summary>
     /// Answers the program's modal windows under Xvfb: the licence dialog is closed unanswered (so
-    /// the copy stays a demo), an open-file dialog gets the queued file names, a folder dialog the folder to pick, every alert box is
+    /// the copy stays a demo), an open-file dialog gets the queued file names (a queued null cancels it), a folder dialog the folder to pick, every alert box is
     /// recorded (text and icon) and answered with its first button.
     /// </summary>
     internal sealed class UiDriver : IDisposable
@@ -39,6 +39,11 @@ namespace ZenroTra.Tests.UI
                 {
                     LicenceDialogs++;
                     objForm.Close();
+                }
+                else if (strType == "DialogForm" && objForm.Text == "Open" && FilesToOpen.Count > 0 && FilesToOpen.Peek() == null)
+                {
+                    FilesToOpen.Dequeue();
+                    objForm.Controls.OfType<Button>().First(b => b.Text == "Cancel").PerformClick();
                 }
                 else if (strType == "DialogForm" && objForm.Text == "Open" && FilesToOpen.Count > 0)
                 {

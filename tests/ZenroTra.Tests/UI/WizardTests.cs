@@ -148,6 +148,31 @@ namespace ZenroTra.Tests.UI
         }
 
         [Fact]
+        public void BrowseNames_CancelledAfterAPick_EmptiesTheBoxAsItDropsTheFile()
+        {
+            string strNames = WriteNsf(NewDir(), "names");
+            using (UiDriver ui = new UiDriver())
+            using (MainForm frm = ShowWizard(ui))
+            {
+                try
+                {
+                    ui.FilesToOpen.Enqueue(new[] { strNames });
+                    ui.FilesToOpen.Enqueue(null);
+                    frm.m_objFirstStepUsrCntrl.btnBrowseNames.PerformClick();
+                    frm.m_objFirstStepUsrCntrl.btnBrowseNames.PerformClick();
+
+                    Assert.False(MessageClass.bIsNamesFilePathAdded);
+                    Assert.Equal("", frm.m_objFirstStepUsrCntrl.txtBoxNamesFilePath.Text);
+                }
+                finally
+                {
+                    MessageClass.bIsNamesFilePathAdded = false;
+                    MessageClass.strNamesFilePath = "";
+                }
+            }
+        }
+
+        [Fact]
         public void RemoveFile_LastRow_DisablesRemoveAndClearsTheDominoChoice()
         {
             string strDir = NewDir(), strA = WriteNsf(strDir, "alpha");
