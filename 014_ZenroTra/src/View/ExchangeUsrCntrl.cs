@@ -35,7 +35,7 @@ namespace ZenroTra.View
 
         /// <summary>
         /// ValidateExchUser writes SamAccountName into this shared object and reads the SMTP
-        /// address, admin login, server and version back from it.
+        /// address, admin login, server and version back from it, under its lock.
         /// </summary>
         ExchangeUserCredentials m_objExchUsrCredentials = null;
 
@@ -375,19 +375,24 @@ namespace ZenroTra.View
                 TORTEZA.ADExchangeManager.ADOperations objADExchangeOperations = new TORTEZA.ADExchangeManager.ADOperations();
 
                 // SearchUser takes the credentials by ref and fills in fields such as UserSMTPAdd.
-                // These are read right after it returns true.
-                m_objExchUsrCredentials.SamAccountName = p_UserName;
-                isExistingUser = objADExchangeOperations.SearchUser(ref m_objExchUsrCredentials, m_IsSearchInSubDomain);
+                // These are read right after it returns true. Checks of several rows run at once
+                // and share this object, so each one holds its lock from the write to the reads.
+                string strAdminUserName, strAdminPassword, strExchangeServer, _sVersion;
+                lock (m_objExchUsrCredentials)
+                {
+                    m_objExchUsrCredentials.SamAccountName = p_UserName;
+                    isExistingUser = objADExchangeOperations.SearchUser(ref m_objExchUsrCredentials, m_IsSearchInSubDomain);
 
-                if (!isExistingUser)
-                    return isExistingUser;
+                    if (!isExistingUser)
+                        return isExistingUser;
 
-                strUserNameFromMail = m_objExchUsrCredentials.UserSMTPAdd;
-                string strAdminUserName = m_objExchUsrCredentials.UserAdmin.UserName;
-                string strAdminPassword = m_objExchUsrCredentials.UserAdmin.Password;               
-                string strExchangeServer = null;
-                strExchangeServer = m_objExchUsrCredentials.ExchangeServerIP;
-                string _sVersion = m_objExchUsrCredentials.ExchangeVersion.ToString();
+                    strUserNameFromMail = m_objExchUsrCredentials.UserSMTPAdd;
+                    strAdminUserName = m_objExchUsrCredentials.UserAdmin.UserName;
+                    strAdminPassword = m_objExchUsrCredentials.UserAdmin.Password;               
+                    strExchangeServer = null;
+                    strExchangeServer = m_objExchUsrCredentials.ExchangeServerIP;
+                    _sVersion = m_objExchUsrCredentials.ExchangeVersion.ToString();
+                }
 
                 NetworkCredential nc = new NetworkCredential(strAdminUserName, strAdminPassword);
                 string s = "https://";
@@ -451,6 +456,7 @@ namespace ZenroTra.View
             }
             catch (Exception DomainEx)
             {
+                m_objLogFile.Error(CLASS_NAME + "->ValidateExchUser(): ", DomainEx);
             }
             return isExistingUser;
         }
