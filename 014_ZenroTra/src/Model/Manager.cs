@@ -114,7 +114,10 @@ namespace ZenroTra.Model
             {
                 // Resuming runs on a BackgroundWorker so the reader's blocking resume does not
                 // hold up the calling UI thread. The completion handler then decides whether the
-                // writer resumes.
+                // writer resumes. The pause flag is cleared here, before the worker starts, so a
+                // stop that arrives before or during the resume sets it again and wins in the
+                // completion handler.
+                m_bPause = false;
                 BackgroundWorker m_ResumeBGWorker = new BackgroundWorker();
                 m_ResumeBGWorker.DoWork += new DoWorkEventHandler(f_ResumeBGWorker_DoWork);
                 m_ResumeBGWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(f_ResumeBGWorker_RunWorkerCompleted);
@@ -168,9 +171,6 @@ namespace ZenroTra.Model
             string MethodName = "f_ResumeBGWorker_DoWork";
             try
             {
-                // Clears the pause flag before resuming, so a stop that arrives during the resume
-                // sets it again and wins in the completion handler.
-                m_bPause = false;
                 m_objReaderMgr.ResumeReader();
             }
             catch (Exception ex)
