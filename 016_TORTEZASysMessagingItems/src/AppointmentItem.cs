@@ -80,8 +80,8 @@ namespace TORTEZA.SysMessagingItems
         private bool m_IsRecurring = false;
         private bool m_IsPrivate = false;
         /// <summary>
-        /// Owned by this item for disposal purposes: Dispose calls Dispose on it. After Clone it is
-        /// shared with the source item.
+        /// Owned by this item for disposal purposes: Dispose calls Dispose on it. Clone gives the
+        /// copy its own recurrence object.
         /// </summary>
         private Recurrence m_objRecurrence = null;
         private DateTime m_LastModificationTime;
@@ -1465,7 +1465,7 @@ namespace TORTEZA.SysMessagingItems
         
         #region Type Appoinment Param
         /// <summary>
-        /// Shared by reference after Clone, like the recurrence object.
+        /// Shared by reference after Clone.
         /// </summary>
         public AppoinmentType AppoinmentType
         {
@@ -1618,10 +1618,8 @@ namespace TORTEZA.SysMessagingItems
                 this.m_IsOnlineMeeting = objClone.IsOnlineMeeting;
                 this.m_IsPrivate = objClone.IsPrivate;
                 this.m_IsRecurring = objClone.IsRecurring;
-                // Only the reference is copied, so both items point to the same Recurrence
-                // instance afterwards. Dispose on either item calls Dispose on that shared object,
-                // and the other item is then left holding a disposed recurrence.
-                this.m_objRecurrence = objClone.m_objRecurrence;
+                // A copy of its own, so Dispose on either item leaves the other's recurrence intact.
+                this.m_objRecurrence = objClone.m_objRecurrence?.Copy();
                 this.m_LastModificationTime = objClone.LastModificationTime;
                 this.m_Location = objClone.Location;
                 this.m_MeetingStatus = objClone.MeetingStatus;

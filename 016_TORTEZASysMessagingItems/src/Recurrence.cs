@@ -99,6 +99,9 @@ namespace TORTEZA.SysMessagingItems
         public DateTime RecurrenceEndDate;
         public int Duration;
 
+        /// <summary>A copy holding the same pattern settings; disposing either leaves the other intact.</summary>
+        public Recurrence Copy() { return (Recurrence)MemberwiseClone(); }
+
         public void Dispose()
         {
             DailyRecurrence = null;

@@ -327,9 +327,8 @@ namespace TORTEZA.SysMessagingItems
                 m_Task_ID = B.Task_ID;
                 m__Reserved4 = B._Reserved4;
                 m__Reserved5 = B._Reserved5;
-                // This copies the reference only. Disposing either record afterwards disposes the
-                // same Recurrence instance that the other record still holds.
-                m_objRecurrence = B.ObjectRecurrence;
+                // A copy of its own, so disposing either record leaves the other's recurrence intact.
+                m_objRecurrence = B.ObjectRecurrence?.Copy();
 
                 m_ActualWork = B.ActualWork;
                 m_Sign = B.Sign;

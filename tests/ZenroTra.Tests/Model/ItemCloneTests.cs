@@ -32,6 +32,16 @@ namespace ZenroTra.Tests.Model
         }
 
         [Fact]
+        public void AppointmentClone_KeepsItsRecurrenceWhenTheSourceIsDisposed()
+        {
+            var objSource = new AppointmentItem { RecurrenceObject = new Recurrence { DailyRecurrence = new Daily { Interval = 2 } } };
+            var objCopy = new AppointmentItem();
+            Assert.True(objCopy.Clone(objSource));
+            objSource.Dispose();
+            Assert.Equal(2, objCopy.RecurrenceObject.DailyRecurrence.Interval);
+        }
+
+        [Fact]
         public void TaskClone_CopiesWhatWritersRead_AndRefusesOtherItems()
         {
             var objSource = new TaskItem
