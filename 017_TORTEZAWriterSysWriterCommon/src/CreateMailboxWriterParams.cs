@@ -122,6 +122,7 @@ namespace TORTEZA.Writer.SysWriterCommon
     public class GenericUserInfo
     {
     }
+    [System.Serializable]
     public class CreateExchUserAndMailbox : GenericUserInfo
     {
         public User UserObj;

@@ -16,6 +16,7 @@ namespace TORTEZA.Writer.SysWriterCommon
     /// Every validated setter throws a plain Exception on null or empty input. Properties never
     /// assigned stay null, so their getters can still return null.
     /// </summary>
+    [Serializable]
     public class User
     {
         public string FirstName;
