@@ -46,15 +46,17 @@ namespace TxtWriter
                 // Any trailing backslash is trimmed so exactly one separator joins the folder and
                 // the name.
                 SavedFilePath = p_objParams.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + "\\" + strDestnationFile + ".txt";
-                SaveAllAttachmentsToDestFolder(p_objParams, null, SavedFilePath, f_diskFullInfo);
+                success = SaveAllAttachmentsToDestFolder(p_objParams, null, SavedFilePath, f_diskFullInfo);
                 strAppointment = getAppointmentTxt(p_objParams);
                 // The text file may be renamed or moved to the issue folder here, and
                 // SavedFilePath returns that final path.
                 isIssueFile = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref SavedFilePath);
-                success = writeFileToDisk(SavedFilePath, f_diskFullInfo, strAppointment);
+                FileNameChanged = isIssueFile;
+                success = writeFileToDisk(SavedFilePath, f_diskFullInfo, strAppointment) && success;
             }
             catch (Exception exp)
             {
+                success = false;
                 Message.m_objLogger.Error("AppointmentTxt->SaveCalendar :: ", exp);
                 Message.m_objLogger.Error("StackTrace :: " + exp.StackTrace);
             }
@@ -321,7 +323,7 @@ namespace TxtWriter
                             // the destination folder.
                             m_isRaiseLongFilePath = false;
                             DestinationFilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' });
-                            DestinationFilePath = DestinationFilePath + "\\" + p_Params.DestinationFileNameWithoutExtension;
+                            DestinationFilePath = DestinationFilePath + "\\" + m_objHelper.RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                             // The attachment folder is shortened before invalid characters are
                             // replaced, and each attachment path is checked again below.
                             isIssueFile = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref DestinationFilePath);
@@ -413,6 +415,7 @@ namespace TxtWriter
                     }
                     catch (Exception exp)
                     {
+                        Message.m_objLogger.Error("AppointmentTxt->SaveAllAttachmentsToDestFolder :: ", exp);
                         // A full disk raises the event once and stops; any other error also stops,
                         // and later attachments are not saved.
                         if (exp.Message.Contains("There is not enough space on the disk"))

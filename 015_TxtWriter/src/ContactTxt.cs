@@ -65,6 +65,7 @@ namespace TxtWriter
                 _contactContent = getContatcsFormattedTxt(p_objParams);
                 //Process File Path if it exceeds the long path limitation
                 isFilePathIsModified = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref SavedFilePath);
+                FileNameChanged = isFilePathIsModified;
                 #endregion
 
                 #region Write File to the disk.
@@ -73,9 +74,8 @@ namespace TxtWriter
                 #endregion
 
                 #region Save Attachments
-                // Attachments are saved even when the text write fails. Their result is ignored;
-                // only the text write decides the return value.
-                saveAttachmentToDisk(p_objParams, SavedFilePath, f_diskFullInfo);
+                // Attachments are saved even when the text write fails; both must succeed.
+                retVal = saveAttachmentToDisk(p_objParams, SavedFilePath, f_diskFullInfo) && retVal;
                 #endregion
             }
             catch (Exception ex)
@@ -534,7 +534,7 @@ namespace TxtWriter
                             m_isRaiseLongFilePath = false;
                             //Create Folder to save Attachments to the same
                             destFolderPath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                            destFolderPath = destFolderPath + "\\" + p_Params.DestinationFileNameWithoutExtension;
+                            destFolderPath = destFolderPath + "\\" + m_objHelper.RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                             // The attachment folder is shortened the same way as the contact file,
                             // so it can land in the issue folder instead of beside the file.
                             isAttchmntFilePathModified = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref destFolderPath);
@@ -637,6 +637,7 @@ namespace TxtWriter
                     }
                     catch (Exception ex)
                     {
+                        Message.m_objLogger.Error(CLASS_NAME + "->SaveAllAttachmentsToDestFolder :: ", ex);
                         // As with the contact file, disk-full is found by message text; other
                         // errors only set the result to false.
                         if (ex.Message.Contains("There is not enough space on the disk"))

@@ -48,9 +48,8 @@ namespace TxtWriter
 
 
         /// <summary>
-        /// Returns the result of writing the text file, which starts as true. If an exception is
-        /// thrown before the write, the method still returns true. SavedFilePath and
-        /// FileNameChanged are always left at null and false.
+        /// Returns the result of writing the text file; an exception before the write gives false.
+        /// SavedFilePath and FileNameChanged give the path written and whether it was shortened.
         /// </summary>
         internal bool SaveMail(CreateParams p_objParams, out string SavedFilePath, out bool FileNameChanged, bool f_diskFullInfo)
         {
@@ -109,6 +108,8 @@ namespace TxtWriter
                 ShortPathChanged = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref DestinationFilePath);
                 //save the content to destination folder
                 isSaved = writeFileToDisk(DestinationFilePath, f_diskFullInfo, p_MailContent);
+                SavedFilePath = DestinationFilePath;
+                FileNameChanged = ShortPathChanged;
 
 
                 // TempFolderPath is empty unless the branch above ran, so a caller's own temp
@@ -126,6 +127,7 @@ namespace TxtWriter
             }
             catch (Exception ex)
             {
+                isSaved = false;
                 Message.m_objLogger.Error("EmailTxt->SaveMail :: ", ex);
                 Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
             }
@@ -162,7 +164,7 @@ namespace TxtWriter
                         try
                         {
                             DestinationFileFolderPath = (p_Params.DestinationFolderPath.TrimEnd('\\'));
-                            TempDestinationFileFolderPath = DestinationFileFolderPath + "\\" + (p_Params.DestinationFileNameWithoutExtension);
+                            TempDestinationFileFolderPath = DestinationFileFolderPath + "\\" + m_objHelper.RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                             // The folder path is shortened before invalid characters are removed,
                             // so it can still change after the length check.
                             ShortPathChanged = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref TempDestinationFileFolderPath);
@@ -213,22 +215,15 @@ namespace TxtWriter
 
                             p_attach.Save(AttachFilePath, true);
                             TempDestinationFileFolderPath = System.IO.Path.GetDirectoryName(AttachFilePath);
+                            // The link names the file as saved, "(n)" suffix and trimming included.
+                            string strSavedName = AttachFilePath.Substring(AttachFilePath.LastIndexOf('\\') + 1);
                             // Keeps only the last folder name. For example, "D:\Out\Mail1\a.pdf"
                             // gives "Mail1".
                             AttachFilePath = TempDestinationFileFolderPath.Remove(0, TempDestinationFileFolderPath.LastIndexOf("\\") + 1);
                             if (AttachFilePath != "BRASATRO")
-                            {
-                                if (!string.IsNullOrEmpty(p_attach.Name))
-                                    p_AttachName = AttachFilePath + "\\" + RemoveInvalidCharsFromFileName(p_attach.Name);
-                                else
-                                    p_AttachName = AttachFilePath + "\\" + RemoveInvalidCharsFromFileName(p_attach.Filename);
-                            }
-                            else {
-                                if (!string.IsNullOrEmpty(p_attach.Name))
-                                    p_AttachName = TempDestinationFileFolderPath + "\\" + RemoveInvalidCharsFromFileName(p_attach.Name);
-                                else
-                                    p_AttachName = TempDestinationFileFolderPath + "\\" + RemoveInvalidCharsFromFileName(p_attach.Filename);
-                            }
+                                p_AttachName = AttachFilePath + "\\" + strSavedName;
+                            else
+                                p_AttachName = TempDestinationFileFolderPath + "\\" + strSavedName;
 
                            
                         }
@@ -526,7 +521,7 @@ namespace TxtWriter
 
         private string generateEmailTxtWithMailObject(out string txtFileName, CreateParams p_CreateParam, bool p_DiskFullInfo, string emlFile, string tempFolder, bool p_Mailbee)
         {
-            StringBuilder EmailData = null;
+            StringBuilder EmailData = new StringBuilder();
             TORTEZA.SysMessagingItems.Mail mailObject = null;
             bool result = true;
             StringBuilder AttachmentsName = null;
@@ -766,7 +761,7 @@ namespace TxtWriter
                 if (!string.IsNullOrEmpty(objMessage.BodyHtmlText))
                     EmailData.AppendFormat("{0,-12}", m_objHelper.getHtmlBodyToTxtFormat(objMessage.BodyHtmlText, p_CreateParam.TempStorageFolderPath, Message.HtmlFileExtension)).AppendLine().AppendLine();
 
-                if (!string.IsNullOrEmpty(objAsposeMessage.Body))
+                if (string.IsNullOrEmpty(objAsposeMessage.HtmlBody) && !string.IsNullOrEmpty(objAsposeMessage.Body))
                     EmailData.AppendFormat("{0,-12}", m_objHelper.getHtmlBodyToTxtFormat(objAsposeMessage.Body, p_CreateParam.TempStorageFolderPath, Message.HtmlFileExtension)).AppendLine().AppendLine().AppendLine();
 
 

@@ -374,6 +374,8 @@ namespace TxtWriter
                 {
                     strFileName = strFileName.Replace(c, '_');
                 }
+                // Also where the platform allows '\' in names, so the name never adds a folder level.
+                strFileName = strFileName.Replace('\\', '_');
             }
             catch (Exception _Ex)
             {
@@ -568,7 +570,7 @@ namespace TxtWriter
 
                 // replace special characters:
 
-                result = Regex.Replace(result, @" ", " ",
+                result = Regex.Replace(result, @"&nbsp;", " ",
                 RegexOptions.IgnoreCase);
 
                 // Named entities must be mapped before the catch-all entity removal below, or they

@@ -46,8 +46,8 @@ namespace TxtWriter
 
         #region internal members
         /// <summary>
-        /// Writes the task as a .txt file and then its attachments. The return value reflects only
-        /// the text file; attachments are attempted even when that write fails. Any exception is
+        /// Writes the task as a .txt file and then its attachments. The return value is true only
+        /// when both succeed; attachments are attempted even when that write fails. Any exception is
         /// logged and yields false.
         /// </summary>
         internal bool SaveTask(CreateParams p_objParams, out string SavedFilePath, out bool FileNameChanged, bool f_diskFullInfo)
@@ -74,10 +74,11 @@ namespace TxtWriter
                 // folder if it is longer than 242 characters. The write below uses the updated
                 // path.
                 isLongfileName = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref SavedFilePath);
+                FileNameChanged = isLongfileName;
                 result = writeFileToDisk(SavedFilePath, f_diskFullInfo, strTxtMessage);
                 // Attachments go to a folder named after the requested file name, not after any
                 // shortened text file name.
-                saveAttachmentToDisk(p_objParams, SavedFilePath, f_diskFullInfo);
+                result = saveAttachmentToDisk(p_objParams, SavedFilePath, f_diskFullInfo) && result;
             }
             catch (Exception ex)
             {
@@ -358,7 +359,7 @@ namespace TxtWriter
                             // Trailing backslashes are trimmed so the folder join gets exactly one
                             // separator.
                             strDestinationFolderPath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                            strDestinationFolderPath = strDestinationFolderPath + "\\" + p_Params.DestinationFileNameWithoutExtension;
+                            strDestinationFolderPath = strDestinationFolderPath + "\\" + m_objHelper.RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                             result = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref strDestinationFolderPath);
                             // to avoid error raise while saving attachments for a file having invalid characters in their name..
                             strDestinationFolderPath = RemoveInvalidCharsFromFilePath(strDestinationFolderPath);
@@ -458,6 +459,7 @@ namespace TxtWriter
                     }
                     catch (Exception ex)
                     {
+                        Message.m_objLogger.Error(CLASS_NAME + "->SaveAllAttachmentsToDestFolder :: ", ex);
                         // Any failure ends the whole attachment pass, so the attachments after the
                         // failing one are not saved.
                         if (ex.Message.Contains("There is not enough space on the disk"))

@@ -189,8 +189,11 @@ namespace ZenroTra.Tests.Writers
         {
             string strRun = Path.Combine(m_strDir, "txt");
             IWriter objWriter = GetWriter("TXT", strRun);
+            var lstSaved = new List<string>();
+            objWriter.OnExportSuccess += p_objInfo => lstSaved.Add(p_objInfo.SavedFilePath);
             objWriter.AddFolder(m_objFolder);
             Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewMail(), "Quarterly report")));
+            Assert.EndsWith("Quarterly report.txt", lstSaved[0]);
             Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewAppointment(), "Budget meeting")));
             Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewContact("Jane", IPMClassType.CONTACT), "Jane Doe")));
             Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewTask(), "File taxes")));
@@ -211,6 +214,56 @@ namespace ZenroTra.Tests.Writers
             string strTask = Read(Path.Combine(strFolder, "File taxes.txt"));
             Assert.Contains("Before March", strTask);
             Assert.Contains("Finance", strTask);
+        }
+
+        /// <summary>An EML that the MIME libraries cannot parse still gives the mail's text file.</summary>
+        [Fact]
+        public void Txt_MailWhoseEmlCannotBeParsedStillGetsItsTextFile()
+        {
+            string strRun = Path.Combine(m_strDir, "txtempty");
+            Mail objMail = NewMail();
+            File.WriteAllText(objMail.m_strEMLFilePath, "");
+            Assert.True(GetWriter("TXT", strRun).AddItem(m_objFolder, Params(strRun, objMail, "Quarterly report")));
+            Assert.True(File.Exists(Path.Combine(strRun, "Inbox", "Quarterly report.txt")));
+        }
+
+        [Fact]
+        public void Txt_MailWithHtmlAndPlainPartsWritesItsBodyOnceKeepingSpaces()
+        {
+            string strRun = Path.Combine(m_strDir, "txthtml");
+            Mail objMail = NewMail();
+            File.WriteAllText(objMail.m_strEMLFilePath, "From: alice@example.com\r\nSubject: Q\r\nMIME-Version: 1.0\r\n" +
+                "Content-Type: multipart/alternative; boundary=\"b1\"\r\n\r\n--b1\r\nContent-Type: text/plain\r\n\r\nSee the figures\r\n" +
+                "--b1\r\nContent-Type: text/html\r\n\r\n<p>See&nbsp;the&nbsp;figures</p>\r\n--b1--\r\n");
+            Assert.True(GetWriter("TXT", strRun).AddItem(m_objFolder, Params(strRun, objMail, "Q")));
+            string strText = Read(Path.Combine(strRun, "Inbox", "Q.txt"));
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(strText, "See the figures"));
+            Assert.DoesNotContain("Seethe", strText);
+        }
+
+        /// <summary>A contact name with a backslash names one attachment folder beside the text file.</summary>
+        [Fact]
+        public void Txt_ContactNameWithBackslashKeepsAttachmentsInItsFolder()
+        {
+            string strRun = Path.Combine(m_strDir, "txtname");
+            ContactItem objContact = NewContact("Jane", IPMClassType.CONTACT);
+            objContact.Attachments = new ArrayList { new Attachment { FileName = "card.txt", AsArray = new byte[] { 65 } } };
+            Assert.True(GetWriter("TXT", strRun).AddItem(m_objFolder, Params(strRun, objContact, @"..\Jane Doe")));
+            Assert.True(File.Exists(Path.Combine(strRun, "Inbox", ".._Jane Doe", "card.txt")));
+        }
+
+        /// <summary>An attachment that cannot be written (a folder holds its name) fails the item.</summary>
+        [Fact]
+        public void Txt_AttachmentThatCannotBeWrittenFailsTheItem()
+        {
+            string strRun = Path.Combine(m_strDir, "txtblocked");
+            IWriter objWriter = GetWriter("TXT", strRun);
+            foreach (GenericMessageItem objItem in new GenericMessageItem[] { NewAppointment(), NewContact("Jane", IPMClassType.CONTACT), NewTask() })
+            {
+                objItem.Attachments = new ArrayList { new Attachment { FileName = "figures.txt", AsArray = new byte[] { 65 } } };
+                Directory.CreateDirectory(Path.Combine(strRun, "Inbox", "Item", "figures.txt"));
+                Assert.False(objWriter.AddItem(m_objFolder, Params(strRun, objItem, "Item")));
+            }
         }
 
         [Fact]
