@@ -79,7 +79,7 @@ namespace TxtWriter
             bool success = true;
             string extractTemDestFileName = p_objParams.DestinationFolderPath;
             if (p_objParams.DestinationFolderPath.Contains(@"\\"))
-                extractTemDestFileName = p_objParams.DestinationFolderPath.Replace(@"\\", @"\");
+                extractTemDestFileName = p_objParams.DestinationFolderPath.Substring(0, 1) + p_objParams.DestinationFolderPath.Substring(1).Replace(@"\\", @"\");
             try
             {
                 objAppointment = p_objParams.objGenericMsgItem as AppointmentItem;
@@ -361,8 +361,8 @@ namespace TxtWriter
                                 if (string.IsNullOrEmpty(objAttchment.FileName))
                                     objAttchment.FileName = "Untitled.eml";
                                 string strExtension = Path.GetExtension(objAttchment.FileName);
-                                var itemType = (objAttchment.GetType()).ToString().ToLower();
-                                // The extension follows the attachment's runtime type and is used
+                                var itemType = Convert.ToString(objAttchment.EmbeddedMessage?.GetType()).ToLower();
+                                // The extension follows the attached item's runtime type and is used
                                 // only when the file name has no extension of its own.
                                 if (itemType.Equals("torteza.sysmessagingitems.contactitem"))
                                     objAttchment.Extension = ".Vcf";

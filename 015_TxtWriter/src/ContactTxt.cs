@@ -97,10 +97,10 @@ namespace TxtWriter
             const string METHOD_NAME = "getContatcsFormattedTxt";
             StringBuilder sbf = null;
             string AbsolutePathFormat = p_objParams.DestinationFolderPath;
-            // Doubled backslashes are folded to one, so the attachment paths shown in the text
-            // look like normal single-separator paths.
+            // Doubled backslashes after the first character are folded to one, so the attachment
+            // paths shown in the text look like normal single-separator paths.
             if (p_objParams.DestinationFolderPath.Contains(@"\\"))
-                AbsolutePathFormat = p_objParams.DestinationFolderPath.Replace(@"\\", @"\");
+                AbsolutePathFormat = p_objParams.DestinationFolderPath.Substring(0, 1) + p_objParams.DestinationFolderPath.Substring(1).Replace(@"\\", @"\");
             string strColumnValue;
             object typValue = null;
             TORTEZA.SysMessagingItems.ContactItem contactItem = null;
@@ -575,10 +575,10 @@ namespace TxtWriter
                                     attcItem.FileName = "Untitled.eml";
                                 string attcFileName = GetAttachmentLeafName(attcItem.FileName);
                                 string extension = Path.GetExtension(attcFileName);
-                                // The comparison uses the runtime type name of the attachment
-                                // object, lower-cased, to pick a default extension. This extension
+                                // The comparison uses the runtime type name of the attached item,
+                                // lower-cased, to pick a default extension. This extension
                                 // is used only when the leaf name has none.
-                                string attachmentItemType = attcItem.GetType().ToString().ToLower();
+                                string attachmentItemType = Convert.ToString(attcItem.EmbeddedMessage?.GetType()).ToLower();
                                 if (attachmentItemType.Equals("torteza.sysmessagingitems.contactitem"))
                                     attcItem.Extension = ".Vcf";
                                 else if (attachmentItemType.Equals("torteza.sysmessagingitems.appointmentitem"))

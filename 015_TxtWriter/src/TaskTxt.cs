@@ -242,9 +242,10 @@ namespace TxtWriter
                             {
                                 value = p_objParams.DestinationFolderPath + "\\" + p_objParams.DestinationFileNameWithoutExtension;
                                 // Doubled backslashes that appear when the folder already ends in
-                                // one are collapsed, e.g. "D:\Out\\T1" becomes "D:\Out\T1".
+                                // one are collapsed, e.g. "D:\Out\\T1" becomes "D:\Out\T1"; the
+                                // first character is kept, so "\\server\share" stays a share path.
                                 if (value.ToString().Contains(@"\\"))
-                                    value = value.ToString().Replace(@"\\", @"\");
+                                    value = value.ToString().Substring(0, 1) + value.ToString().Substring(1).Replace(@"\\", @"\");
                             }
                         }
                         else
@@ -257,7 +258,7 @@ namespace TxtWriter
                             value = p_objParams.DestinationFolderPath + "\\" + p_objParams.DestinationFileNameWithoutExtension +".txt";
                         }
                         if (value.ToString().Contains(@"\\"))
-                            value = value.ToString().Replace(@"\\", @"\");
+                            value = value.ToString().Substring(0, 1) + value.ToString().Substring(1).Replace(@"\\", @"\");
                     }
                     // The attachment names line is followed by blank lines to set it apart from
                     // the fields after it.
@@ -398,10 +399,10 @@ namespace TxtWriter
                                 string strAttachFileName = getAttachmentFileName(itemAttch.FileName);
                                 // If Extenstion is not specified along with the file
                                 var fileExtention = Path.GetExtension(strAttachFileName);
-                                // The runtime type name decides the extension for item
-                                // attachments. It is used below only when the file name has no
-                                // extension of its own.
-                                string attachType = itemAttch.GetType().ToString().ToLower();
+                                // The runtime type name of the attached item decides the extension
+                                // for item attachments. It is used below only when the file name
+                                // has no extension of its own.
+                                string attachType = Convert.ToString(itemAttch.EmbeddedMessage?.GetType()).ToLower();
                                 if (attachType.Equals("torteza.sysmessagingitems.contactitem"))
                                     itemAttch.Extension = ".Vcf";
                                 else if (attachType.Equals("torteza.sysmessagingitems.appointmentitem"))
