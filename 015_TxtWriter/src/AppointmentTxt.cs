@@ -46,15 +46,17 @@ namespace TxtWriter
                 // Any trailing backslash is trimmed so exactly one separator joins the folder and
                 // the name.
                 SavedFilePath = p_objParams.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + "\\" + strDestnationFile + ".txt";
-                SaveAllAttachmentsToDestFolder(p_objParams, null, SavedFilePath, f_diskFullInfo);
+                success = SaveAllAttachmentsToDestFolder(p_objParams, null, SavedFilePath, f_diskFullInfo);
                 strAppointment = getAppointmentTxt(p_objParams);
                 // The text file may be renamed or moved to the issue folder here, and
                 // SavedFilePath returns that final path.
                 isIssueFile = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref SavedFilePath);
-                success = writeFileToDisk(SavedFilePath, f_diskFullInfo, strAppointment);
+                FileNameChanged = isIssueFile;
+                success = writeFileToDisk(SavedFilePath, f_diskFullInfo, strAppointment) && success;
             }
             catch (Exception exp)
             {
+                success = false;
                 Message.m_objLogger.Error("AppointmentTxt->SaveCalendar :: ", exp);
                 Message.m_objLogger.Error("StackTrace :: " + exp.StackTrace);
             }
@@ -77,7 +79,7 @@ namespace TxtWriter
             bool success = true;
             string extractTemDestFileName = p_objParams.DestinationFolderPath;
             if (p_objParams.DestinationFolderPath.Contains(@"\\"))
-                extractTemDestFileName = p_objParams.DestinationFolderPath.Replace(@"\\", @"\");
+                extractTemDestFileName = p_objParams.DestinationFolderPath.Substring(0, 1) + p_objParams.DestinationFolderPath.Substring(1).Replace(@"\\", @"\");
             try
             {
                 objAppointment = p_objParams.objGenericMsgItem as AppointmentItem;
@@ -321,7 +323,7 @@ namespace TxtWriter
                             // the destination folder.
                             m_isRaiseLongFilePath = false;
                             DestinationFilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' });
-                            DestinationFilePath = DestinationFilePath + "\\" + p_Params.DestinationFileNameWithoutExtension;
+                            DestinationFilePath = DestinationFilePath + "\\" + m_objHelper.RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                             // The attachment folder is shortened before invalid characters are
                             // replaced, and each attachment path is checked again below.
                             isIssueFile = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref DestinationFilePath);
@@ -359,8 +361,8 @@ namespace TxtWriter
                                 if (string.IsNullOrEmpty(objAttchment.FileName))
                                     objAttchment.FileName = "Untitled.eml";
                                 string strExtension = Path.GetExtension(objAttchment.FileName);
-                                var itemType = (objAttchment.GetType()).ToString().ToLower();
-                                // The extension follows the attachment's runtime type and is used
+                                var itemType = Convert.ToString(objAttchment.EmbeddedMessage?.GetType()).ToLower();
+                                // The extension follows the attached item's runtime type and is used
                                 // only when the file name has no extension of its own.
                                 if (itemType.Equals("torteza.sysmessagingitems.contactitem"))
                                     objAttchment.Extension = ".Vcf";
@@ -413,6 +415,7 @@ namespace TxtWriter
                     }
                     catch (Exception exp)
                     {
+                        Message.m_objLogger.Error("AppointmentTxt->SaveAllAttachmentsToDestFolder :: ", exp);
                         // A full disk raises the event once and stops; any other error also stops,
                         // and later attachments are not saved.
                         if (exp.Message.Contains("There is not enough space on the disk"))

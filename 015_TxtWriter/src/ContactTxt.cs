@@ -65,6 +65,7 @@ namespace TxtWriter
                 _contactContent = getContatcsFormattedTxt(p_objParams);
                 //Process File Path if it exceeds the long path limitation
                 isFilePathIsModified = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref SavedFilePath);
+                FileNameChanged = isFilePathIsModified;
                 #endregion
 
                 #region Write File to the disk.
@@ -73,9 +74,8 @@ namespace TxtWriter
                 #endregion
 
                 #region Save Attachments
-                // Attachments are saved even when the text write fails. Their result is ignored;
-                // only the text write decides the return value.
-                saveAttachmentToDisk(p_objParams, SavedFilePath, f_diskFullInfo);
+                // Attachments are saved even when the text write fails; both must succeed.
+                retVal = saveAttachmentToDisk(p_objParams, SavedFilePath, f_diskFullInfo) && retVal;
                 #endregion
             }
             catch (Exception ex)
@@ -97,10 +97,10 @@ namespace TxtWriter
             const string METHOD_NAME = "getContatcsFormattedTxt";
             StringBuilder sbf = null;
             string AbsolutePathFormat = p_objParams.DestinationFolderPath;
-            // Doubled backslashes are folded to one, so the attachment paths shown in the text
-            // look like normal single-separator paths.
+            // Doubled backslashes after the first character are folded to one, so the attachment
+            // paths shown in the text look like normal single-separator paths.
             if (p_objParams.DestinationFolderPath.Contains(@"\\"))
-                AbsolutePathFormat = p_objParams.DestinationFolderPath.Replace(@"\\", @"\");
+                AbsolutePathFormat = p_objParams.DestinationFolderPath.Substring(0, 1) + p_objParams.DestinationFolderPath.Substring(1).Replace(@"\\", @"\");
             string strColumnValue;
             object typValue = null;
             TORTEZA.SysMessagingItems.ContactItem contactItem = null;
@@ -534,7 +534,7 @@ namespace TxtWriter
                             m_isRaiseLongFilePath = false;
                             //Create Folder to save Attachments to the same
                             destFolderPath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                            destFolderPath = destFolderPath + "\\" + p_Params.DestinationFileNameWithoutExtension;
+                            destFolderPath = destFolderPath + "\\" + m_objHelper.RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                             // The attachment folder is shortened the same way as the contact file,
                             // so it can land in the issue folder instead of beside the file.
                             isAttchmntFilePathModified = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref destFolderPath);
@@ -575,10 +575,10 @@ namespace TxtWriter
                                     attcItem.FileName = "Untitled.eml";
                                 string attcFileName = GetAttachmentLeafName(attcItem.FileName);
                                 string extension = Path.GetExtension(attcFileName);
-                                // The comparison uses the runtime type name of the attachment
-                                // object, lower-cased, to pick a default extension. This extension
+                                // The comparison uses the runtime type name of the attached item,
+                                // lower-cased, to pick a default extension. This extension
                                 // is used only when the leaf name has none.
-                                string attachmentItemType = attcItem.GetType().ToString().ToLower();
+                                string attachmentItemType = Convert.ToString(attcItem.EmbeddedMessage?.GetType()).ToLower();
                                 if (attachmentItemType.Equals("torteza.sysmessagingitems.contactitem"))
                                     attcItem.Extension = ".Vcf";
                                 else if (attachmentItemType.Equals("torteza.sysmessagingitems.appointmentitem"))
@@ -637,6 +637,7 @@ namespace TxtWriter
                     }
                     catch (Exception ex)
                     {
+                        Message.m_objLogger.Error(CLASS_NAME + "->SaveAllAttachmentsToDestFolder :: ", ex);
                         // As with the contact file, disk-full is found by message text; other
                         // errors only set the result to false.
                         if (ex.Message.Contains("There is not enough space on the disk"))

@@ -46,8 +46,8 @@ namespace TxtWriter
 
         #region internal members
         /// <summary>
-        /// Writes the task as a .txt file and then its attachments. The return value reflects only
-        /// the text file; attachments are attempted even when that write fails. Any exception is
+        /// Writes the task as a .txt file and then its attachments. The return value is true only
+        /// when both succeed; attachments are attempted even when that write fails. Any exception is
         /// logged and yields false.
         /// </summary>
         internal bool SaveTask(CreateParams p_objParams, out string SavedFilePath, out bool FileNameChanged, bool f_diskFullInfo)
@@ -74,10 +74,11 @@ namespace TxtWriter
                 // folder if it is longer than 242 characters. The write below uses the updated
                 // path.
                 isLongfileName = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref SavedFilePath);
+                FileNameChanged = isLongfileName;
                 result = writeFileToDisk(SavedFilePath, f_diskFullInfo, strTxtMessage);
                 // Attachments go to a folder named after the requested file name, not after any
                 // shortened text file name.
-                saveAttachmentToDisk(p_objParams, SavedFilePath, f_diskFullInfo);
+                result = saveAttachmentToDisk(p_objParams, SavedFilePath, f_diskFullInfo) && result;
             }
             catch (Exception ex)
             {
@@ -241,9 +242,10 @@ namespace TxtWriter
                             {
                                 value = p_objParams.DestinationFolderPath + "\\" + p_objParams.DestinationFileNameWithoutExtension;
                                 // Doubled backslashes that appear when the folder already ends in
-                                // one are collapsed, e.g. "D:\Out\\T1" becomes "D:\Out\T1".
+                                // one are collapsed, e.g. "D:\Out\\T1" becomes "D:\Out\T1"; the
+                                // first character is kept, so "\\server\share" stays a share path.
                                 if (value.ToString().Contains(@"\\"))
-                                    value = value.ToString().Replace(@"\\", @"\");
+                                    value = value.ToString().Substring(0, 1) + value.ToString().Substring(1).Replace(@"\\", @"\");
                             }
                         }
                         else
@@ -256,7 +258,7 @@ namespace TxtWriter
                             value = p_objParams.DestinationFolderPath + "\\" + p_objParams.DestinationFileNameWithoutExtension +".txt";
                         }
                         if (value.ToString().Contains(@"\\"))
-                            value = value.ToString().Replace(@"\\", @"\");
+                            value = value.ToString().Substring(0, 1) + value.ToString().Substring(1).Replace(@"\\", @"\");
                     }
                     // The attachment names line is followed by blank lines to set it apart from
                     // the fields after it.
@@ -358,7 +360,7 @@ namespace TxtWriter
                             // Trailing backslashes are trimmed so the folder join gets exactly one
                             // separator.
                             strDestinationFolderPath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                            strDestinationFolderPath = strDestinationFolderPath + "\\" + p_Params.DestinationFileNameWithoutExtension;
+                            strDestinationFolderPath = strDestinationFolderPath + "\\" + m_objHelper.RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                             result = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref strDestinationFolderPath);
                             // to avoid error raise while saving attachments for a file having invalid characters in their name..
                             strDestinationFolderPath = RemoveInvalidCharsFromFilePath(strDestinationFolderPath);
@@ -397,10 +399,10 @@ namespace TxtWriter
                                 string strAttachFileName = getAttachmentFileName(itemAttch.FileName);
                                 // If Extenstion is not specified along with the file
                                 var fileExtention = Path.GetExtension(strAttachFileName);
-                                // The runtime type name decides the extension for item
-                                // attachments. It is used below only when the file name has no
-                                // extension of its own.
-                                string attachType = itemAttch.GetType().ToString().ToLower();
+                                // The runtime type name of the attached item decides the extension
+                                // for item attachments. It is used below only when the file name
+                                // has no extension of its own.
+                                string attachType = Convert.ToString(itemAttch.EmbeddedMessage?.GetType()).ToLower();
                                 if (attachType.Equals("torteza.sysmessagingitems.contactitem"))
                                     itemAttch.Extension = ".Vcf";
                                 else if (attachType.Equals("torteza.sysmessagingitems.appointmentitem"))
@@ -458,6 +460,7 @@ namespace TxtWriter
                     }
                     catch (Exception ex)
                     {
+                        Message.m_objLogger.Error(CLASS_NAME + "->SaveAllAttachmentsToDestFolder :: ", ex);
                         // Any failure ends the whole attachment pass, so the attachments after the
                         // failing one are not saved.
                         if (ex.Message.Contains("There is not enough space on the disk"))
