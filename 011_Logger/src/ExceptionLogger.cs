@@ -121,10 +121,9 @@ namespace Logger
 				// Exact type match, so subclasses of SoapException log only Message.
 				if (p_ExObj.GetType() == typeof(SoapException))
 				{
-					// Assumes Detail is non-null; a null Detail throws and drops to the catch,
-					// after the header line is already written.
+					// A fault without a Detail node logs an empty detail text.
 					m_objLogFile.Fatal(p_ClassName + " -> " + p_MethodName 
-						+ "() : " + ((SoapException)p_ExObj).Detail.InnerText);
+						+ "() : " + ((SoapException)p_ExObj).Detail?.InnerText);
 				}
 				else
 				{
@@ -164,9 +163,9 @@ namespace Logger
 				if (p_ExObj.GetType() == typeof(SoapException)) 
 				{
 					m_objLogFile.Error(p_ClassName + " -> " + p_MethodName 
-						+ "() : '" + ((SoapException)p_ExObj).Detail.InnerText + ":Or:" + ((SoapException)p_ExObj).Message + "'");
+						+ "() : '" + ((SoapException)p_ExObj).Detail?.InnerText + ":Or:" + ((SoapException)p_ExObj).Message + "'");
 					// Builds the same text as the log line, so the return value mirrors the file.
-					strException += " || '" + ((SoapException)p_ExObj).Detail.InnerText + ":Or:" + ((SoapException)p_ExObj).Message + "' || ";
+					strException += " || '" + ((SoapException)p_ExObj).Detail?.InnerText + ":Or:" + ((SoapException)p_ExObj).Message + "' || ";
 				}
 				else 
 				{
@@ -376,8 +375,8 @@ namespace Logger
 				if (p_ExObj.GetType() == typeof(SoapException)) 
 				{
 					m_objLogFile.Error(p_ClassName + " -> " + p_MethodName 
-						+ "() : '" + ((SoapException)p_ExObj).Detail.InnerText + ":Or:" + ((SoapException)p_ExObj).Message + "'");
-					strException += " || '" + ((SoapException)p_ExObj).Detail.InnerText + ":Or:" + ((SoapException)p_ExObj).Message + "' || ";
+						+ "() : '" + ((SoapException)p_ExObj).Detail?.InnerText + ":Or:" + ((SoapException)p_ExObj).Message + "'");
+					strException += " || '" + ((SoapException)p_ExObj).Detail?.InnerText + ":Or:" + ((SoapException)p_ExObj).Message + "' || ";
 				}
 				else 
 				{
