@@ -258,7 +258,8 @@ namespace CSVWriter
                     // path. For example, root "D:\Out" and folder "\Inbox" give "D:\Out\Inbox".
                     appendExportParams.sDestinationPath = _object_WriterParams.p_strPath + p_objFolder.m_folderPath;
 
-                    appendExportParams.sFileName = p_objFolder.m_folderPath + ".csv";
+                    // A folder without a path, as for generic entities, names the file after the key.
+                    appendExportParams.sFileName = (string.IsNullOrEmpty(p_objFolder.m_folderPath) ? pString_key : p_objFolder.m_folderPath) + ".csv";
                     // This also sets the split threshold that ExportGenericEntities later uses. It
                     // is refreshed only when an export is created, not when one is reused.
                     m_CSV_Size = _object_WriterParams.SizeLimit;
@@ -936,8 +937,8 @@ namespace CSVWriter
         private Guid m_guid = Guid.NewGuid();
 
         /// <summary>
-        /// Order matters. Office is disposed and the temp tree deleted first. Any exception there
-        /// is rethrown, and in that case the CSV below is not saved.
+        /// Office is disposed and the temp tree deleted first. An exception there is logged, and
+        /// the CSV exports below are still saved.
         /// </summary>
         public void Release()
         {
@@ -954,16 +955,16 @@ namespace CSVWriter
                     System.IO.Directory.Delete(temp_storage, true);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
 
-                throw;
+                m_objLogFile.LogError("CSVWriter", "Release", ex);
             }
-            // Only the export used last is saved here. Other exports held in exportInstance are
-            // not saved by this method.
-            if (m_add_item_csv_export != null)
+            // Every export held in exportInstance is saved, one per generic type.
+            if (exportInstance != null)
             {
-                m_add_item_csv_export.saveCSVFile();
+                foreach (CSVExport.CSVExport objExport in exportInstance.Values)
+                    objExport.saveCSVFile();
             }
         }
     }

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using CSVWriter;
 
 namespace CSVWriter
@@ -59,10 +60,13 @@ namespace CSVWriter
             AppointmentItem objAppointment = (AppointmentItem)p_objParams.objGenericMsgItem;
          
 
-            Subject = objAppointment.Subject;
-            // The attachment paths built below use this field, with doubled backslashes collapsed.
+            // The attachments are saved in a folder named after the destination file, so their
+            // paths take that name.
+            Subject = p_objParams.DestinationFileNameWithoutExtension;
+            // The attachment paths built below use this field, with doubled backslashes collapsed
+            // except the leading one of a network share path.
             DestinationFolderPath = p_objParams.DestinationFolderPath;
-            if (p_objParams.DestinationFolderPath.Contains(@"\\")) DestinationFolderPath = p_objParams.DestinationFolderPath.Replace("\\\\", "\\");
+            if (p_objParams.DestinationFolderPath.Contains(@"\\")) DestinationFolderPath = Regex.Replace(p_objParams.DestinationFolderPath, @"(?<=\S)\\\\", @"\");
             if (string.IsNullOrEmpty(Subject)) Subject = "No Subject";
             AppointmentItem objAppt = (AppointmentItem)p_objParams.objGenericMsgItem;
             // Creates or reopens the "APPOINTMENT" writer for this folder and replaces any earlier
@@ -121,10 +125,11 @@ namespace CSVWriter
                                 }
                             }
                             // Folds doubled backslashes left over from joining paths.
-                            if (objValue.ToString().Contains(@"\\")) objValue = objValue.ToString().Replace(@"\\", "\\");
+                            if (objValue.ToString().Contains(@"\\")) objValue = Regex.Replace(objValue.ToString(), @"(?<=\S)\\\\", @"\");
                             // Attachments are written to disk only when the header set has an
-                            // AttachmentPath column.
-                            SaveAllAttachmentsToDestFolder(p_objParams, true);
+                            // AttachmentPath column. An attachment that cannot be written fails
+                            // the item.
+                            if (!SaveAllAttachmentsToDestFolder(p_objParams, true)) flag = false;
                         }
                     }
 
@@ -159,9 +164,11 @@ namespace CSVWriter
                     }
                     else if (header_column == "Importance")
                     {
-                        // Only code 2 is shown as "High". Every other value is written as "Low".
+                        // Code 2 is shown as "High", 1 as "Normal". Every other value is written as "Low".
                         if (objAppt.Importance == 2)
                             objValue = "High";
+                        else if (objAppt.Importance == 1)
+                            objValue = "Normal";
                         else objValue = "Low";
                     }
 
@@ -175,7 +182,7 @@ namespace CSVWriter
                     {
                         if (!string.IsNullOrEmpty(p_objParams.DestinationFolderPath))
                             objValue = p_objParams.DestinationFolderPath + "\\" + p_objFolder.m_folderPath + "_Calendars.csv";
-                        if (objValue.ToString().Contains(@"\\")) objValue = objValue.ToString().Replace(@"\\", "\\");
+                        if (objValue.ToString().Contains(@"\\")) objValue = Regex.Replace(objValue.ToString(), @"(?<=\S)\\\\", @"\");
                     }
 
                     #region Dynamic details
@@ -599,8 +606,9 @@ namespace CSVWriter
 
                     catch (Exception ex)
                     {
-                        // Disk-full and other errors both end the loop with false. Neither is
-                        // logged at this level.
+                        // Disk-full and other errors both end the loop with false, after logging.
+                        m_objLogFile.LogError(CLASS_NAME, @"->SaveAllAttachmentsToDestFolder :: ", ex);
+                        m_objLogFile.LogError(CLASS_NAME, @"->SaveAllAttachmentsToDestFolder", " StackTrace:: " + ex.StackTrace);
                         if (ex.Message.Contains("There is not enough space on the disk"))
                         {
                             flag = false;

@@ -2,6 +2,7 @@ namespace CSVWriter
 {
     using System;
     using System.Collections.Generic;
+    using System.Text.RegularExpressions;
     using Logger;
     using TORTEZA.Writer;
     using TORTEZA.SysMessagingItems;
@@ -58,9 +59,9 @@ namespace CSVWriter
 
             DestinationFolderPath = p_objParams.DestinationFolderPath;
             // A doubled backslash in the destination path is collapsed before it is used in
-            // attachment and file paths.
+            // attachment and file paths; the leading one of a network share path stays.
             if (p_objParams.DestinationFolderPath.Contains(@"\\"))
-                DestinationFolderPath = p_objParams.DestinationFolderPath.Replace(@"\\", @"\");
+                DestinationFolderPath = Regex.Replace(p_objParams.DestinationFolderPath, @"(?<=\S)\\\\", @"\");
             AttachmentFolder = p_objParams.DestinationFileNameWithoutExtension;
 
             // This cast throws if the generic item is not a ContactItem.
@@ -116,20 +117,22 @@ namespace CSVWriter
                                 }
                             }
                             // Joining the path parts can double a backslash, for example when the
-                            // destination already ends in "\"; this collapses it to one.
+                            // destination already ends in "\"; this collapses it to one, except at
+                            // the start of a path.
                             if (value.ToString().Contains(@"\\"))
-                                value = value.ToString().Replace(@"\\", @"\");
+                                value = Regex.Replace(value.ToString(), @"(?<=\S)\\\\", @"\");
                         }
                         // Attachments are saved to disk whether or not the attachment list was
-                        // null.
-                        SaveAllAttachmentsToDestFolder(p_objParams, true);
+                        // null; an attachment that cannot be written fails the item.
+                        if (!SaveAllAttachmentsToDestFolder(p_objParams, true))
+                            f_IsSucceeded = false;
                     }
                     else if (f_stContactProperty == "AbsoluteFilePath")
                     {
                         if (!string.IsNullOrEmpty(p_objParams.DestinationFolderPath))
                             value = DestinationFolderPath + "\\" + p_objFolder.m_folderPath + "_Contacts.csv";
                         if (value.ToString().Contains(@"\\"))
-                            value = value.ToString().Replace(@"\\", @"\");
+                            value = Regex.Replace(value.ToString(), @"(?<=\S)\\\\", @"\");
                     }
                     else if (f_stContactProperty == "Body") { 
                         // The Body is only rewritten when one of these sequences is present;
@@ -183,7 +186,7 @@ namespace CSVWriter
                 }
             }
 
-            if (p_diskFullInfo = true)
+            if (p_diskFullInfo == true)
             {
                 //check the CSV file size; if the max size is exceeded, create a new CSV file and redirect to it
                 m_add_item_csv_export.split_csv_ifMaxSize_exceed(m_CSV_Size);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using System.IO;
 using TORTEZA.Writer;
 using TORTEZA.Writer.SysWriterCommon;
@@ -81,7 +82,8 @@ namespace CSVWriter
             DateTime ReceivedDateTime = _object_Mail.ReceivedDateTime;
             DateTime SentOn = _object_Mail.SentOn;
             ReadUnRead = _object_Mail.UnRead;
-            Subject = _object_Mail.Subject;
+            // The attachments are saved in a folder named after the destination file.
+            Subject = p_objParams.DestinationFileNameWithoutExtension;
             MailMessage objMsg = new MailMessage();
             Aspose.Email.Mime.HeaderCollection objheaders = null;
             // The EML is parsed by Aspose here, by Chilkat for recipients and the return receipt,
@@ -106,14 +108,15 @@ namespace CSVWriter
             
             string bcc = string.Empty;
             
-            // The subject is also used as the attachment subfolder name in AttachmentPath, so an
-            // empty subject becomes "No Subject".
+            // This name is the attachment subfolder name in AttachmentPath, so an empty one
+            // becomes "No Subject".
             if (string.IsNullOrEmpty(Subject))
                 Subject = "No Subject";
 
-            // Collapses doubled backslashes; for example "C:\\Out\\" becomes "C:\Out\".
+            // Collapses doubled backslashes; for example "C:\\Out\\" becomes "C:\Out\". The
+            // leading doubled backslash of a network share path stays.
             if (p_objParams.DestinationFolderPath.Contains(@"\\"))
-                DestinationFolderPath = p_objParams.DestinationFolderPath.Replace(@"\\", @"\");
+                DestinationFolderPath = Regex.Replace(p_objParams.DestinationFolderPath, @"(?<=\S)\\\\", @"\");
 
 
             // GetTo returns null past the last recipient, which ends the loop; each address gets a
@@ -220,9 +223,12 @@ namespace CSVWriter
                                 {
                                     string _AttName = null;
                                     // When the index runs past the MailBee collection, _Attch
-                                    // keeps the previous attachment.
+                                    // keeps the previous attachment; with none at all, nothing is
+                                    // left to save.
                                     if (_Attachments.Count > 0 && _Attachments.Count > attachmentIndex)
                                         _Attch = _Attachments[attachmentIndex];
+                                    if (_Attch == null)
+                                        break;
 
                                     string extention = System.IO.Path.GetExtension(_Attch.Filename);
 
@@ -271,7 +277,9 @@ namespace CSVWriter
                                         _AttName = _AttName.Substring(0, 100 - 4) + attachExt;
                                     }
 
-                                    SaveAllAttachmentsToDestFolder(p_objParams, _Attch, true);
+                                    // An attachment that cannot be written fails the item.
+                                    if (!SaveAllAttachmentsToDestFolder(p_objParams, _Attch, true))
+                                        blnSuccess = false;
 
                                     p_objParams.AttachmentsName.Add(_AttName);
                                     attachmentIndex++;
@@ -457,9 +465,8 @@ namespace CSVWriter
 
             }
 
-            // This is an assignment, so the block always runs, whatever the p_diskFullInfo
-            // argument is.
-            if (p_diskFullInfo = true)
+            // With p_diskFullInfo false, the row is built but never written.
+            if (p_diskFullInfo == true)
             {
                 // Checked before AddEntry so the row lands in the file reported below, even after
                 // a split.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using TORTEZA.Writer;
 using TORTEZA.Writer.SysWriterCommon;
 using TORTEZA.SysMessagingItems;
@@ -62,13 +63,16 @@ namespace CSVWriter
             Type t = p_objParams.objGenericMsgItem.GetType();
             TaskItem _object_Task = (TaskItem)p_objParams.objGenericMsgItem;
 
-            Subject = _object_Task.Subject;
+            // The attachments are saved in a folder named after the destination file, so their
+            // paths take that name.
+            Subject = p_objParams.DestinationFileNameWithoutExtension;
             if (string.IsNullOrEmpty(Subject))
                 Subject = "No Subject";
 
             DestinationFolderPath = p_objParams.DestinationFolderPath;
+            // The leading doubled backslash of a network share path stays.
             if (p_objParams.DestinationFolderPath.Contains(@"\\"))
-                DestinationFolderPath = p_objParams.DestinationFolderPath.Replace(@"\\", @"\");
+                DestinationFolderPath = Regex.Replace(p_objParams.DestinationFolderPath, @"(?<=\S)\\\\", @"\");
 
             AttachmentFolder = p_objParams.DestinationFileNameWithoutExtension;
 
@@ -135,19 +139,22 @@ namespace CSVWriter
                             }
 
                             if (objTemp.ToString().Contains(@"\\"))
-                                objTemp = objTemp.ToString().Replace(@"\\", @"\");
+                                objTemp = Regex.Replace(objTemp.ToString(), @"(?<=\S)\\\\", @"\");
 
                             // Runs only when this column is configured, so attachments are saved
-                            // only if AttachmentPath is a header.
-                            SaveAllAttachmentsToDestFolder(p_objParams, true);
+                            // only if AttachmentPath is a header. An attachment that cannot be
+                            // written fails the item.
+                            if (!SaveAllAttachmentsToDestFolder(p_objParams, true))
+                                blnSuccess = false;
                         }
                     }
                     else if (str == "Importance")
                     {
-                        // Only the value 2 maps to "High"; every other value, normal included, is
-                        // written as "Low".
+                        // 2 is written as "High", 1 as "Normal" and every other value as "Low".
                         if(_tempTask.Importance==2)
                           objTemp = "High";
+                        else if(_tempTask.Importance==1)
+                          objTemp = "Normal";
                         else
                           objTemp = "Low";
                     }
@@ -184,7 +191,7 @@ namespace CSVWriter
                         if (!string.IsNullOrEmpty(p_objParams.DestinationFolderPath))
                             objTemp = p_objParams.DestinationFolderPath + @"\" + p_objFolder.m_folderPath + "_Tasks.csv";
                         if (objTemp.ToString().Contains(@"\\"))
-                            objTemp = objTemp.ToString().Replace(@"\\", @"\");
+                            objTemp = Regex.Replace(objTemp.ToString(), @"(?<=\S)\\\\", @"\");
                     }
 
                     else if (str == "Categories")
@@ -219,11 +226,10 @@ namespace CSVWriter
                 }
             }
 
-            // This is an assignment, so the block always runs, and blnSuccess is set to true even
-            // when some columns failed.
-            if (p_diskFullInfo = true)
+            // The row is written with the columns that failed left empty; the item still reports
+            // the failure.
+            if (p_diskFullInfo == true)
             {
-                blnSuccess = true;
                 m_add_item_csv_export.split_csv_ifMaxSize_exceed(m_CSV_Size);
                 m_item_bool = m_add_item_csv_export.AddEntry(f_DicMailProperties);
                 f_InfoObj.SavedFilePath = m_add_item_csv_export.m_DestinationFilePath;

@@ -219,9 +219,9 @@ namespace CSVExport
                 // The writer and stream are closed after every entry, whether it succeeded or not.
                 // The next AddEntry reopens them through appendCSVFile.
                 m_common_StrBuildr_data = null;
-                m_common_stream_writer.Flush();
-                m_common_stream_writer.Close();
-                m_file_stream.Close();
+                m_common_stream_writer?.Flush();
+                m_common_stream_writer?.Close();
+                m_file_stream?.Close();
                 m_common_stream_writer = null;
                 m_file_stream = null;
                 
@@ -244,19 +244,19 @@ namespace CSVExport
                 temp = Regex.Replace(temp, @"\s+", " ");
                 temp = Regex.Replace(temp, @"\n+", " ");
                 // When a value has both a quote and a comma, its quotes are doubled and it is
-                // wrapped in quotes with a space inside each quote.
+                // wrapped in quotes.
                 if (temp.Contains("\"") && temp.Contains(","))
                 {
                     temp = temp.Replace("\"", "\"\"");
-                    temp = "\" " + temp + " \" ";
+                    temp = "\"" + temp + "\"";
                 }
                 else
                 {
-                    // Otherwise quotes are doubled, and the value is wrapped in quotes only when
-                    // it contains a comma.
+                    // Otherwise quotes are doubled, and the value is wrapped in quotes when it
+                    // contains a comma or a quote.
                     if (temp.Contains("\""))
                         temp = temp.Replace("\"", "\"\"");
-                    if (temp.Contains(","))
+                    if (temp.Contains(",") || temp.Contains("\""))
                         temp = "\"" + temp + "\"";
                 }
                 // Percent sequences are turned back into characters after quoting. %25 is decoded

@@ -144,7 +144,8 @@ namespace ZenroTra.Tests.Writers
             Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewContact("Jane", IPMClassType.CONTACT), "Jane Doe")));
             TaskItem objTask = NewTask();
             objTask.Categories = null;
-            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, objTask, "File taxes")));
+            // A column that cannot be read fails the item, though its row is written.
+            Assert.False(objWriter.AddItem(m_objFolder, Params(strRun, objTask, "File taxes")));
             objWriter.Release();
 
             string strFolder = Path.Combine(strRun, "Inbox");
@@ -157,15 +158,63 @@ namespace ZenroTra.Tests.Writers
             string strCal = Read(Path.Combine(strFolder, "Inbox_Calendars.csv"));
             Assert.Contains("Budget meeting,Room 42,", strCal);
             Assert.Contains("Agenda: budget", strCal);
+            Assert.Contains(",Normal,", strCal);
             string[] arrTask = File.ReadAllLines(Path.Combine(strFolder, "Inbox_Tasks.csv"));
             Assert.Equal(2, arrTask.Length);
             Assert.StartsWith("File taxes,", arrTask[1]);
+            Assert.Contains(",Normal,", arrTask[1]);
             // A column that cannot be read stays as an empty cell, so later cells keep their headers.
             Assert.Equal(arrTask[0].Split(',').Length, arrTask[1].Split(',').Length);
             Assert.Contains("Jane Doe,,", arrTask[1]);
             // The file path column names the file the row is in.
             Assert.Contains("Inbox_Tasks.csv", arrTask[1]);
             Assert.Contains("Jane Doe,Jane,,Doe,,Acme,Sales,,jane@example.com", Read(Path.Combine(strFolder, "Inbox_Contacts.csv")));
+        }
+
+        /// <summary>Attachment and file paths in the rows name the folder the attachments are saved in
+        /// (after the destination file name), also on a network share.</summary>
+        [Fact]
+        public void Csv_PathColumnsNameTheSavedFilesAlsoOnANetworkShare()
+        {
+            string strRun = Path.Combine(m_strDir, "csv");
+            IWriter objWriter = GetWriter("CSV", strRun);
+            objWriter.AddFolder(m_objFolder);
+            // A "\\host\share" path; Mono maps it onto this test's folder.
+            string strShare = @"\" + strRun.Replace('/', '\\');
+            AppointmentItem objAppt = NewAppointment();
+            objAppt.Attachments = new ArrayList { new Attachment { FileName = "agenda.txt", AsArray = new byte[] { 65 } } };
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strShare, objAppt, "2026-12-08 Budget meeting")));
+            TaskItem objTask = NewTask();
+            objTask.Attachments = new ArrayList { new Attachment { FileName = "forms.txt", AsArray = new byte[] { 66 } } };
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strShare, objTask, "File taxes")));
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strShare, NewContact("Jane", IPMClassType.CONTACT), "Jane Doe")));
+            objWriter.Release();
+
+            string strFolder = Path.Combine(strRun, "Inbox");
+            Assert.Equal("A", Read(Path.Combine(strFolder, "2026-12-08 Budget meeting", "agenda.txt")));
+            Assert.Contains(strShare + @"\Inbox\2026-12-08 Budget meeting\agenda.txt", Read(Path.Combine(strFolder, "Inbox_Calendars.csv")));
+            Assert.Contains(strShare + @"\Inbox\File taxes\forms.txt", Read(Path.Combine(strFolder, "Inbox_Tasks.csv")));
+            Assert.Contains(strShare + @"\Inbox\Inbox_Contacts.csv", Read(Path.Combine(strFolder, "Inbox_Contacts.csv")));
+        }
+
+        public class ChatRecord : TORTEZA.MailExaminerCommon.GenericEntity { public string Text { get; set; } }
+        public class CallRecord : TORTEZA.MailExaminerCommon.GenericEntity { public string Number { get; set; } }
+
+        [Fact]
+        public void Csv_GenericEntitiesOfEachTypeGoToTheirOwnFile()
+        {
+            string strRun = Path.Combine(m_strDir, "gen") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(strRun);
+            var objParams = new CreateWriterParams { p_strPath = strRun, objMode = Mode.NEW };
+            IWriter objWriter = EngineWriter.Get("CSV", objParams);
+            objParams.csv_headers.Add(typeof(ChatRecord).FullName, new CSVParams { properties = new Dictionary<string, string> { { "Text", "Text" } } });
+            objParams.csv_headers.Add(typeof(CallRecord).FullName, new CSVParams { properties = new Dictionary<string, string> { { "Number", "Number" } } });
+            Assert.True(objWriter.AddItem(new Folder(), new CreateParams { objGenericItem = new ChatRecord { Text = "hello" } }));
+            Assert.True(objWriter.AddItem(new Folder(), new CreateParams { objGenericItem = new CallRecord { Number = "555" } }));
+            objWriter.Release();
+
+            Assert.Equal(new[] { "Text,", "hello," }, File.ReadAllLines(strRun + typeof(ChatRecord).FullName + ".csv"));
+            Assert.Equal(new[] { "Number,", "555," }, File.ReadAllLines(strRun + typeof(CallRecord).FullName + ".csv"));
         }
 
         [Fact]
@@ -324,6 +373,16 @@ namespace ZenroTra.Tests.Writers
             Assert.Equal(2, Directory.GetFiles(m_strDir, "Inbox_Mails*.csv").Length);
             string[] arrSplit = File.ReadAllLines(Path.Combine(m_strDir, "Inbox_Mails(1).csv"));
             Assert.Equal(new[] { "Body,", strRow + ",", strRow + "," }, arrSplit);
+        }
+
+        [Fact]
+        public void CsvExport_QuotedValuesKeepTheirTextAndStayOneField()
+        {
+            var objExport = new CSVExport.CSVExport(new CSVExport.CSVExportParams { sDestinationPath = m_strDir + Path.DirectorySeparatorChar, sFileName = "q.csv" });
+            objExport.AddCSVHeader(new Dictionary<string, string> { { "A", "A" }, { "B", "B" } });
+            Assert.True(objExport.AddEntry(new Dictionary<string, string> { { "A", "Re: \"Budget\", draft" }, { "B", "the \"Q1\" plan" } }));
+
+            Assert.Equal("\"Re: \"\"Budget\"\", draft\",\"the \"\"Q1\"\" plan\",", File.ReadAllLines(Path.Combine(m_strDir, "q.csv"))[1]);
         }
     }
 }
