@@ -79,9 +79,9 @@ namespace TORTEZA.MboxWriter
             {
                 try
                 {
-                    //Path has more than 256 characters, long path
+                    //Path has more than 256 characters, long path; append mode keeps the file's mails
                     SafeFileHandle hFile = FilePathCreation.CreateFile("\\\\?\\" + p_FilePath, FilePathCreation.EFileAccess.GenericWrite,
-                                FilePathCreation.EFileShare.None, IntPtr.Zero, FilePathCreation.ECreationDisposition.CreateAlways, FilePathCreation.EFileAttributes.Normal, IntPtr.Zero);
+                                FilePathCreation.EFileShare.None, IntPtr.Zero, m_Mode == Mode.Append ? FilePathCreation.ECreationDisposition.OpenAlways : FilePathCreation.ECreationDisposition.CreateAlways, FilePathCreation.EFileAttributes.Normal, IntPtr.Zero);
                     int nError = Marshal.GetLastWin32Error();
                     if (hFile.IsInvalid)
                     {
@@ -96,6 +96,7 @@ namespace TORTEZA.MboxWriter
                         if (m_Mode == Mode.Append)
                         {
                                 oMBoxFile = new FileStream(hFile, FileAccess.Write);
+                                oMBoxFile.Seek(0, SeekOrigin.End);
                             }
                             mboxBinaryWriter = new BinaryWriter(oMBoxFile);
                         }
@@ -170,6 +171,7 @@ namespace TORTEZA.MboxWriter
                     }
                     if (!File.Exists(filePath))
                     {
+                        f_fileIndexGenerator = 0;
                         createMboxFile(filePath);
                     }
                     else
@@ -221,11 +223,8 @@ namespace TORTEZA.MboxWriter
             {
                 if (p_objFolder != null)
                 {
-                    string mboxPath = m_DestinationFolder + Path.DirectorySeparatorChar + p_objFolder.m_strFolderName;
-                    if (!File.Exists(mboxPath))
-                    {
-                        createMboxFile(mboxPath);
-                    }
+                    // The folder's file is made where AddItem writes, and closed again.
+                    AddFolder(p_objFolder);
                 }
                 foreach (CreateParams obj in p_objCreateParamsItem)
                 {
@@ -881,6 +880,8 @@ namespace TORTEZA.MboxWriter
                                     m_LogFileObj.LogError("SysFolderHierarchyView", "test3", exp.Message);
                                 }
                             }
+                            // The mail holds the file's bytes now; the temporary copy goes.
+                            System.IO.File.Delete(strFilePath);
                         }
 
 
@@ -889,6 +890,13 @@ namespace TORTEZA.MboxWriter
                             m_LogFileObj.LogError("SysFolderHierarchyView", "test2", exp.Message);
                             m_LogFileObj.LogError("SysFolderHierarchyView", "addEMLFromMIME", exp.Message);
                         }
+                    }
+                    try
+                    {
+                        System.IO.Directory.Delete(m_DestinationFolder + Path.DirectorySeparatorChar + "Attach");
+                    }
+                    catch (Exception)
+                    {
                     }
                 }
                 strBody = formatBody(p_objMail, strBody, myEmail);

@@ -274,6 +274,44 @@ namespace ZenroTra.Tests.Writers2
             Assert.Equal("Gone", m_lstFailed.Single().Subject);
             Assert.Empty(m_lstDone);
         }
+
+        [Fact]
+        public void Mbox_NextFolderAfterASplit_StartsInItsOwnFile()
+        {
+            IWriter objWriter = GetWriter("MBOX", new CreateWriterParams { p_strPath = m_strDir + @"\run\src.mbox", objMode = Mode.NEW, SizeLimit = 1000 });
+            Folder objInbox = NewFolder("Inbox"), objSent = NewFolder("Sent");
+            Mail objBig = NewMail("One", null);
+            objBig.Body = new string('x', 1000);
+            Assert.True(objWriter.AddFolder(objInbox));
+            Assert.True(objWriter.AddItem(objInbox, new CreateParams { objGenericMsgItem = objBig }));
+            Assert.True(objWriter.AddItem(objInbox, new CreateParams { objGenericMsgItem = NewMail("Two", null) }));
+            Assert.True(objWriter.AddFolder(objSent));
+            Assert.True(objWriter.AddItem(objSent, new CreateParams { objGenericMsgItem = NewMail("Three", null) }));
+
+            Assert.Equal(new[] { "Three" }, ReadMbox(Path.Combine(m_strDir, "run", "Sent", "Sent"), new List<string>()).Select(m => m.Subject));
+        }
+
+        [Fact]
+        public void Mbox_FolderItems_GoIntoTheFoldersOwnFile()
+        {
+            Directory.CreateDirectory(Path.Combine(m_strDir, "run"));
+            IWriter objWriter = GetWriter("MBOX", new CreateWriterParams { p_strPath = m_strDir + @"\run\src.mbox", objMode = Mode.NEW, SizeLimit = 10 << 20 });
+            Assert.True(objWriter.AddFolderItems(NewFolder("Inbox"), new[] { new CreateParams { objGenericMsgItem = NewMail("Status", null) } }));
+
+            Assert.Equal(new[] { "Status" }, ReadMbox(Path.Combine(m_strDir, "run", "Inbox", "Inbox"), new List<string>()).Select(m => m.Subject));
+        }
+
+        [Fact]
+        public void Mbox_MailWithoutEmlAndWithAttachment_LeavesNoTemporaryCopy()
+        {
+            IWriter objWriter = GetWriter("MBOX", new CreateWriterParams { p_strPath = m_strDir + @"\run\src.mbox", objMode = Mode.NEW, SizeLimit = 10 << 20 });
+            Mail objMail = NewMail("Report", null);
+            objMail.Attachments = new ArrayList { new Attachment { FileName = "report.txt", AsArray = Encoding.ASCII.GetBytes("quarterly numbers") } };
+            Assert.True(objWriter.AddItem(NewFolder("Sent"), new CreateParams { objGenericMsgItem = objMail }));
+
+            Assert.Equal(new[] { "report.txt" }, ReadMbox(Path.Combine(m_strDir, "run", "Sent", "Sent"), new List<string>()).Single().Attachments.Select(a => ((MimePart)a).FileName));
+            Assert.False(Directory.Exists(Path.Combine(m_strDir, "run", "Attach")));
+        }
         #endregion
 
         #region DOCX/DOC
