@@ -727,15 +727,17 @@ namespace TORTEZA.VcardWriter
                                 else
                                     vCardMessage = vCardMessage + Environment.NewLine + "X-SKYPE:" + vCardCompName;
                             }
-                            // Unlike the other IM fields, this branch splits without checking the
-                            // contact type, so a value without two ':' separators drops the
-                            // contact.
                             if (!string.IsNullOrEmpty(objMsgItem.FaceBook))
                             {
                                 vCardCompName = objMsgItem.FaceBook.ToString().TrimEnd(new char[] { }).Replace(";", "\\;");
-                                nameArr = vCardCompName.Split(':');
+                                if (objMsgItem.m_enumContactType.Equals(ContactItem.ContactType.VCARD_30))
+                                {
+                                    nameArr = vCardCompName.Split(':');
                                 
-                                vCardMessage = vCardMessage + Environment.NewLine + "IMPP;X-SERVICE-TYPE=facebook: " + nameArr[1] + ":" + nameArr[2];
+                                    vCardMessage = vCardMessage + Environment.NewLine + "IMPP;X-SERVICE-TYPE=facebook: " + nameArr[1] + ":" + nameArr[2];
+                                }
+                                else
+                                    vCardMessage = vCardMessage + Environment.NewLine + "X-FACEBOOK:" + vCardCompName;
                             }
                             if (!string.IsNullOrEmpty(objMsgItem.GaduGadu))
                             {
@@ -855,13 +857,12 @@ namespace TORTEZA.VcardWriter
                                 }
                             }
 
-                            // The home and other addresses start from ";" and add another ';'
-                            // before the PO box, so their component layout differs from the
-                            // business address.
+                            // The home and other addresses start from the separator after the PO
+                            // box; a PO box goes in front of it, so the layout is the business one.
                             vCardCompName = ";";
                             if (!string.IsNullOrEmpty(objMsgItem.HomeAddressPostOfficeBox))
                             {
-                                vCardCompName = vCardCompName + ";" + objMsgItem.HomeAddressPostOfficeBox.ToString().TrimEnd(new char[] { }).Replace(";", "\\;") + ";";
+                                vCardCompName = objMsgItem.HomeAddressPostOfficeBox.ToString().TrimEnd(new char[] { }).Replace(";", "\\;") + vCardCompName + ";";
                             }
                             else
                             {
@@ -928,7 +929,7 @@ namespace TORTEZA.VcardWriter
                             vCardCompName = ";";
                             if (!string.IsNullOrEmpty(objMsgItem.OtherAddressPostOfficeBox))
                             {
-                                vCardCompName = vCardCompName + ";" + objMsgItem.OtherAddressPostOfficeBox.ToString().TrimEnd(new char[] { }).Replace(";", "\\;") + ";";
+                                vCardCompName = objMsgItem.OtherAddressPostOfficeBox.ToString().TrimEnd(new char[] { }).Replace(";", "\\;") + vCardCompName + ";";
                             }
                             else
                             {
@@ -1603,9 +1604,8 @@ namespace TORTEZA.VcardWriter
                     {
                         Directory.CreateDirectory(strDirectroyName);
                     }
-                    // In merged mode, data is appended to the first .vcf already in the directory,
-                    // whatever its name, so that directory must hold only that file.
-                    string[] files = Directory.GetFiles(strDirectroyName, "*.vcf");
+                    // Data is appended to the named file if the directory already holds it.
+                    string[] files = Directory.GetFiles(strDirectroyName, Path.GetFileName(p_DestinationbPath));
                     if (files.Length > 0)
                     {
                         string strfileFullPath = files[0];
@@ -1666,6 +1666,7 @@ namespace TORTEZA.VcardWriter
             {
                 MessageClass.m_ObjLogger.Error("vCardWriter=>SavevCard=>" + ex.Message);
                 MessageClass.m_ObjLogger.Error("vCardWriter=>SavevCard=>" + ex.StackTrace);
+                throw;
             }
             finally
             {

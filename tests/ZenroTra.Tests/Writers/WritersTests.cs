@@ -281,6 +281,58 @@ namespace ZenroTra.Tests.Writers
             Assert.Contains("ORG:  ;Sales" + Environment.NewLine, Read(Path.Combine(strRun, "Inbox", "Jane Doe.vcf")));
         }
 
+        [Fact]
+        public void Vcard_PlainFacebookNameKeepsTheContact()
+        {
+            string strRun = Path.Combine(m_strDir, "fb");
+            IWriter objWriter = GetWriter("VCARD", strRun);
+            ContactItem objContact = NewContact("Jane", IPMClassType.CONTACT);
+            objContact.FaceBook = "jane.doe";
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, objContact, "Jane Doe")));
+
+            Assert.Contains("X-FACEBOOK:jane.doe" + Environment.NewLine, Read(Path.Combine(strRun, "Inbox", "Jane Doe.vcf")));
+        }
+
+        [Fact]
+        public void Vcard_HomePoBoxIsTheFirstAddressPart()
+        {
+            string strRun = Path.Combine(m_strDir, "adr");
+            IWriter objWriter = GetWriter("VCARD", strRun);
+            ContactItem objContact = NewContact("Jane", IPMClassType.CONTACT);
+            objContact.HomeAddressPostOfficeBox = "PO 7";
+            objContact.HomeAddressStreet = "Main St 1";
+            objContact.HomeAddressCity = "Springfield";
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, objContact, "Jane Doe")));
+
+            Assert.Contains("item2.ADR;TYPE=HOME:PO 7;;Main St 1;Springfield;", Read(Path.Combine(strRun, "Inbox", "Jane Doe.vcf")));
+        }
+
+        [Fact]
+        public void Vcard_GroupsOfAMailboxEachGetTheirOwnFile()
+        {
+            string strRun = Path.Combine(m_strDir, "groups");
+            IWriter objWriter = GetWriter("VCARD", strRun);
+            foreach (string strName in new[] { "Team", "Board" })
+            {
+                DistListItem objGroup = NewGroup();
+                objGroup.DLName = strName;
+                Assert.True(objWriter.AddItem(m_objFolder, new CreateParamsEx(true, strRun) { objGenericMsgItem = objGroup }));
+            }
+
+            Assert.Contains("john@example.com", Read(Path.Combine(strRun, "Board.vcf")));
+        }
+
+        [Fact]
+        public void Vcard_ContactWhoseFileCannotBeWrittenIsNotReportedSaved()
+        {
+            string strRun = Path.Combine(m_strDir, "busy");
+            IWriter objWriter = GetWriter("VCARD", strRun);
+            Assert.True(objWriter.AddItem(m_objFolder, Params(strRun, NewContact("John", IPMClassType.CONTACT), "John Doe")));
+            Directory.CreateDirectory(Path.Combine(strRun, "Inbox", "Jane Doe.vcf"));
+
+            Assert.False(objWriter.AddItem(m_objFolder, Params(strRun, NewContact("Jane", IPMClassType.CONTACT), "Jane Doe")));
+        }
+
         /// <summary>Mailbox targets (OFFICE365, EXCHANGE) pass CreateMailboxWriterParams: the factory
         /// overload that takes them gets them.</summary>
         [Fact]
