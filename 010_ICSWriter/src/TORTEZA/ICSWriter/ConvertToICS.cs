@@ -231,8 +231,8 @@ namespace TORTEZA.ICSWriter
                 m_objLogFile.LogError(this.CLASS_NAME, this.METHOD_NAME, "Stack Strace :: " + objException.StackTrace);
                 return false;
             }
-            // Success means a file path was obtained. Write errors inside addToFile are only
-            // logged and do not change this result.
+            // Success means a file path was obtained and written; a write error in addToFile
+            // takes the failure path above.
             if (!string.IsNullOrEmpty(strFilePath))
                 return true;
             else
@@ -471,7 +471,7 @@ namespace TORTEZA.ICSWriter
             try
             {
                 // The file is opened in append mode so that successive calls build one file in
-                // order. A failure here is logged and the caller continues.
+                // order. A failure here is logged and handed on to the caller.
                 sw = new StreamWriter(f_FileName, true, System.Text.Encoding.UTF8);
                 sw.Write(f_IcsText);
                 sw.Flush();
@@ -481,6 +481,7 @@ namespace TORTEZA.ICSWriter
             {
                 m_objLogFile.LogError(this.CLASS_NAME, this.METHOD_NAME, "ConvertToICS class -> SaveIcs() : " + objEx.Message);
                 m_objLogFile.LogError(this.CLASS_NAME, this.METHOD_NAME, "Stack Strace :: " + objEx.StackTrace);
+                throw;
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
