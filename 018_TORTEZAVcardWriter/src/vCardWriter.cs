@@ -1508,8 +1508,7 @@ namespace TORTEZA.VcardWriter
                             }
                             else
                             {
-                                // A second group of the same name gets a numbered file; appending
-                                // would go into the first .vcf of the folder, a contact's file.
+                                // A second group of the same name gets a numbered file.
                                 if (!string.IsNullOrEmpty(objDistList.FileAs))
                                     SavevCard(m_DestinationFolderPath + "\\" + RemoveInvalidCharsFromFileName(objDistList.FileAs) + ".vcf", vCardMessage, false);
                                 else
@@ -1566,7 +1565,7 @@ namespace TORTEZA.VcardWriter
         /// </summary>
         /// <param name="p_DestinationbPath">Destination path for export</param>
         /// <param name="f_strVCardData">vCard text to be written</param>
-        /// <param name="p_AllContactInSingleVcf">Append to the existing *.vcf file of the folder</param>
+        /// <param name="p_AllContactInSingleVcf">Append to the file if it already exists</param>
         private void SavevCard(string p_DestinationbPath, string f_strVCardData, bool p_AllContactInSingleVcf)
         {
             FileStream m_objOutFile = null;
