@@ -154,7 +154,10 @@ namespace ZenroTra.Presenter
                         // handlers find their row by matching the file path.
                         m_objScndStepView.addInitialRow(m_strCurFilePath);
                         bRowAdded = true;
-                        m_objManager.StartMigration(objCurExportParams);
+                        // A stop confirmed while this row was being set up (the previous file had just
+                        // ended) starts no further file.
+                        if (!m_ISStopExportProcess)
+                            m_objManager.StartMigration(objCurExportParams);
                         }
                         catch (Exception RowEx)
                         {

@@ -218,8 +218,9 @@ namespace ZenroTra.Tests.UI
                 Assert.Equal(new[] { ResourceFile.DEMO_VERSION_LIMITATION, ResourceFile.STOP_EXPORTING_PROCESS }, ui.Alerts);
                 string[] strStatus = Column(objStep2.m_objExpReport.dtGrdVwFinalReport, "FinalReportStatus");
                 Assert.True(strStatus.Length < strFiles.Length);
-                // A stop confirmed between a file's Manager and its first row misses the mark (the row stays "In Progress").
-                Assert.Contains(strStatus.Last(), new[] { "Stopped", "In Progress" });
+                // A stop confirmed between a file's Manager and its first row misses the mark (the row stays "In Progress");
+                // a file whose last item was written as the stop came keeps "Completed".
+                Assert.Contains(strStatus.Last(), new[] { "Stopped", "In Progress", "Completed" });
                 Assert.True(frm.HomeToolStripBtn.Enabled);
             }
         }
