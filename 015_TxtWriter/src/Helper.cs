@@ -374,8 +374,11 @@ namespace TxtWriter
                 {
                     strFileName = strFileName.Replace(c, '_');
                 }
-                // Also where the platform allows '\' in names, so the name never adds a folder level.
+                // Also where the platform allows '\' in names, and a name of dots only, so the name
+                // never adds or climbs a folder level.
                 strFileName = strFileName.Replace('\\', '_');
+                if (strFileName.Trim('.').Length == 0)
+                    strFileName = strFileName.Replace('.', '_');
             }
             catch (Exception _Ex)
             {

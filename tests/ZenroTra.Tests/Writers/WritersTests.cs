@@ -290,7 +290,7 @@ namespace ZenroTra.Tests.Writers
             Assert.DoesNotContain("Seethe", strText);
         }
 
-        /// <summary>A contact name with a backslash names one attachment folder beside the text file.</summary>
+        /// <summary>A contact name with a backslash, or of dots only, names one attachment folder beside the text file.</summary>
         [Fact]
         public void Txt_ContactNameWithBackslashKeepsAttachmentsInItsFolder()
         {
@@ -299,6 +299,8 @@ namespace ZenroTra.Tests.Writers
             objContact.Attachments = new ArrayList { new Attachment { FileName = "card.txt", AsArray = new byte[] { 65 } } };
             Assert.True(GetWriter("TXT", strRun).AddItem(m_objFolder, Params(strRun, objContact, @"..\Jane Doe")));
             Assert.True(File.Exists(Path.Combine(strRun, "Inbox", ".._Jane Doe", "card.txt")));
+            Assert.True(GetWriter("TXT", strRun).AddItem(m_objFolder, Params(strRun, objContact, "..")));
+            Assert.True(File.Exists(Path.Combine(strRun, "Inbox", "__", "card.txt")));
         }
 
         /// <summary>An attachment that cannot be written (a folder holds its name) fails the item.</summary>
