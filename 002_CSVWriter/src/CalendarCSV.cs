@@ -66,7 +66,7 @@ namespace CSVWriter
             // The attachment paths built below use this field, with doubled backslashes collapsed
             // except the leading one of a network share path.
             DestinationFolderPath = p_objParams.DestinationFolderPath;
-            if (p_objParams.DestinationFolderPath.Contains(@"\\")) DestinationFolderPath = Regex.Replace(p_objParams.DestinationFolderPath, @"(?<=\S)\\\\", @"\");
+            if (p_objParams.DestinationFolderPath.Contains(@"\\")) DestinationFolderPath = FoldDoubledBackslashes(p_objParams.DestinationFolderPath);
             if (string.IsNullOrEmpty(Subject)) Subject = "No Subject";
             AppointmentItem objAppt = (AppointmentItem)p_objParams.objGenericMsgItem;
             // Creates or reopens the "APPOINTMENT" writer for this folder and replaces any earlier
@@ -125,7 +125,7 @@ namespace CSVWriter
                                 }
                             }
                             // Folds doubled backslashes left over from joining paths.
-                            if (objValue.ToString().Contains(@"\\")) objValue = Regex.Replace(objValue.ToString(), @"(?<=\S)\\\\", @"\");
+                            if (objValue.ToString().Contains(@"\\")) objValue = FoldDoubledBackslashes(objValue.ToString());
                             // Attachments are written to disk only when the header set has an
                             // AttachmentPath column. An attachment that cannot be written fails
                             // the item.
@@ -182,7 +182,7 @@ namespace CSVWriter
                     {
                         if (!string.IsNullOrEmpty(p_objParams.DestinationFolderPath))
                             objValue = p_objParams.DestinationFolderPath + "\\" + p_objFolder.m_folderPath + "_Calendars.csv";
-                        if (objValue.ToString().Contains(@"\\")) objValue = Regex.Replace(objValue.ToString(), @"(?<=\S)\\\\", @"\");
+                        if (objValue.ToString().Contains(@"\\")) objValue = FoldDoubledBackslashes(objValue.ToString());
                     }
 
                     #region Dynamic details
@@ -297,6 +297,14 @@ namespace CSVWriter
         private static string CLASS_NAME = "CsvManager";
 
         #endregion
+
+        /// <summary>
+        /// Folds doubled backslashes to one, except the two that start a network share path.
+        /// </summary>
+        protected static string FoldDoubledBackslashes(string p_strPath)
+        {
+            return Regex.Replace(p_strPath, @"(?<=\S)\\\\", @"\");
+        }
 
         #region DECLARE
 

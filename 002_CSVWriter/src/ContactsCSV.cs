@@ -2,8 +2,7 @@ namespace CSVWriter
 {
     using System;
     using System.Collections.Generic;
-    using System.Text.RegularExpressions;
-    using Logger;
+        using Logger;
     using TORTEZA.Writer;
     using TORTEZA.SysMessagingItems;
     using TORTEZA.Writer.SysWriterCommon;
@@ -61,7 +60,7 @@ namespace CSVWriter
             // A doubled backslash in the destination path is collapsed before it is used in
             // attachment and file paths; the leading one of a network share path stays.
             if (p_objParams.DestinationFolderPath.Contains(@"\\"))
-                DestinationFolderPath = Regex.Replace(p_objParams.DestinationFolderPath, @"(?<=\S)\\\\", @"\");
+                DestinationFolderPath = FoldDoubledBackslashes(p_objParams.DestinationFolderPath);
             AttachmentFolder = p_objParams.DestinationFileNameWithoutExtension;
 
             // This cast throws if the generic item is not a ContactItem.
@@ -120,7 +119,7 @@ namespace CSVWriter
                             // destination already ends in "\"; this collapses it to one, except at
                             // the start of a path.
                             if (value.ToString().Contains(@"\\"))
-                                value = Regex.Replace(value.ToString(), @"(?<=\S)\\\\", @"\");
+                                value = FoldDoubledBackslashes(value.ToString());
                         }
                         // Attachments are saved to disk whether or not the attachment list was
                         // null; an attachment that cannot be written fails the item.
@@ -132,7 +131,7 @@ namespace CSVWriter
                         if (!string.IsNullOrEmpty(p_objParams.DestinationFolderPath))
                             value = DestinationFolderPath + "\\" + p_objFolder.m_folderPath + "_Contacts.csv";
                         if (value.ToString().Contains(@"\\"))
-                            value = Regex.Replace(value.ToString(), @"(?<=\S)\\\\", @"\");
+                            value = FoldDoubledBackslashes(value.ToString());
                     }
                     else if (f_stContactProperty == "Body") { 
                         // The Body is only rewritten when one of these sequences is present;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using System.IO;
 using TORTEZA.Writer;
 using TORTEZA.Writer.SysWriterCommon;
@@ -116,7 +115,7 @@ namespace CSVWriter
             // Collapses doubled backslashes; for example "C:\\Out\\" becomes "C:\Out\". The
             // leading doubled backslash of a network share path stays.
             if (p_objParams.DestinationFolderPath.Contains(@"\\"))
-                DestinationFolderPath = Regex.Replace(p_objParams.DestinationFolderPath, @"(?<=\S)\\\\", @"\");
+                DestinationFolderPath = FoldDoubledBackslashes(p_objParams.DestinationFolderPath);
 
 
             // GetTo returns null past the last recipient, which ends the loop; each address gets a

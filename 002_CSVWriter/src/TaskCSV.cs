@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using TORTEZA.Writer;
 using TORTEZA.Writer.SysWriterCommon;
 using TORTEZA.SysMessagingItems;
@@ -72,7 +71,7 @@ namespace CSVWriter
             DestinationFolderPath = p_objParams.DestinationFolderPath;
             // The leading doubled backslash of a network share path stays.
             if (p_objParams.DestinationFolderPath.Contains(@"\\"))
-                DestinationFolderPath = Regex.Replace(p_objParams.DestinationFolderPath, @"(?<=\S)\\\\", @"\");
+                DestinationFolderPath = FoldDoubledBackslashes(p_objParams.DestinationFolderPath);
 
             AttachmentFolder = p_objParams.DestinationFileNameWithoutExtension;
 
@@ -139,7 +138,7 @@ namespace CSVWriter
                             }
 
                             if (objTemp.ToString().Contains(@"\\"))
-                                objTemp = Regex.Replace(objTemp.ToString(), @"(?<=\S)\\\\", @"\");
+                                objTemp = FoldDoubledBackslashes(objTemp.ToString());
 
                             // Runs only when this column is configured, so attachments are saved
                             // only if AttachmentPath is a header. An attachment that cannot be
@@ -191,7 +190,7 @@ namespace CSVWriter
                         if (!string.IsNullOrEmpty(p_objParams.DestinationFolderPath))
                             objTemp = p_objParams.DestinationFolderPath + @"\" + p_objFolder.m_folderPath + "_Tasks.csv";
                         if (objTemp.ToString().Contains(@"\\"))
-                            objTemp = Regex.Replace(objTemp.ToString(), @"(?<=\S)\\\\", @"\");
+                            objTemp = FoldDoubledBackslashes(objTemp.ToString());
                     }
 
                     else if (str == "Categories")

@@ -79,7 +79,7 @@ namespace TxtWriter
             bool success = true;
             string extractTemDestFileName = p_objParams.DestinationFolderPath;
             if (p_objParams.DestinationFolderPath.Contains(@"\\"))
-                extractTemDestFileName = p_objParams.DestinationFolderPath.Substring(0, 1) + p_objParams.DestinationFolderPath.Substring(1).Replace(@"\\", @"\");
+                extractTemDestFileName = m_objHelper.FoldDoubledBackslashes(p_objParams.DestinationFolderPath);
             try
             {
                 objAppointment = p_objParams.objGenericMsgItem as AppointmentItem;

@@ -100,7 +100,7 @@ namespace TxtWriter
             // Doubled backslashes after the first character are folded to one, so the attachment
             // paths shown in the text look like normal single-separator paths.
             if (p_objParams.DestinationFolderPath.Contains(@"\\"))
-                AbsolutePathFormat = p_objParams.DestinationFolderPath.Substring(0, 1) + p_objParams.DestinationFolderPath.Substring(1).Replace(@"\\", @"\");
+                AbsolutePathFormat = m_objHelper.FoldDoubledBackslashes(p_objParams.DestinationFolderPath);
             string strColumnValue;
             object typValue = null;
             TORTEZA.SysMessagingItems.ContactItem contactItem = null;

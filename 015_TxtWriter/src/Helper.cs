@@ -389,6 +389,15 @@ namespace TxtWriter
         }
 
         /// <summary>
+        /// Folds doubled backslashes after the first character to one, so a network share path
+        /// keeps its leading "\\".
+        /// </summary>
+        public string FoldDoubledBackslashes(string p_strPath)
+        {
+            return p_strPath.Substring(0, 1) + p_strPath.Substring(1).Replace(@"\\", @"\");
+        }
+
+        /// <summary>
         /// This function will check to see, if a eml file exist with same name.
         /// if a file with sam name exist then, we create a file with increment index.
         /// </summary>

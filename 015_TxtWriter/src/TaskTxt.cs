@@ -245,7 +245,7 @@ namespace TxtWriter
                                 // one are collapsed, e.g. "D:\Out\\T1" becomes "D:\Out\T1"; the
                                 // first character is kept, so "\\server\share" stays a share path.
                                 if (value.ToString().Contains(@"\\"))
-                                    value = value.ToString().Substring(0, 1) + value.ToString().Substring(1).Replace(@"\\", @"\");
+                                    value = m_objHelper.FoldDoubledBackslashes(value.ToString());
                             }
                         }
                         else
@@ -258,7 +258,7 @@ namespace TxtWriter
                             value = p_objParams.DestinationFolderPath + "\\" + p_objParams.DestinationFileNameWithoutExtension +".txt";
                         }
                         if (value.ToString().Contains(@"\\"))
-                            value = value.ToString().Substring(0, 1) + value.ToString().Substring(1).Replace(@"\\", @"\");
+                            value = m_objHelper.FoldDoubledBackslashes(value.ToString());
                     }
                     // The attachment names line is followed by blank lines to set it apart from
                     // the fields after it.

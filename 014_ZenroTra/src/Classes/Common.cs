@@ -22,6 +22,14 @@ namespace ZenroTra.Classes
 
 
         /// <summary>
+        /// Splits a line of a name-to-SMTP CSV file at its commas, except those inside a quoted field.
+        /// </summary>
+        public static string[] SplitCSVLine(string p_strLine)
+        {
+            return System.Text.RegularExpressions.Regex.Split(p_strLine, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+        }
+
+        /// <summary>
         /// Throws on any network, authorization or parsing failure, so the caller has to handle it;
         /// the three quota values are assigned only after a full response has been read.
         /// </summary>

@@ -66,7 +66,7 @@ namespace ZenroTra.Presenter
 
                     // Commas inside a quoted field do not split it, so a quoted name containing a
                     // comma stays one field.
-                    string[] row = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+                    string[] row = ZenroTra.Classes.Common.SplitCSVLine(line);
                     if (row.Length == 1 && !string.IsNullOrEmpty(row[0]) && row[0].Contains("CN="))
                     {
                         // DN or CN= found
@@ -87,7 +87,7 @@ namespace ZenroTra.Presenter
                         }
                         if (!string.IsNullOrEmpty(line))
                         {
-                            var rowSmtpTemp = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+                            var rowSmtpTemp = ZenroTra.Classes.Common.SplitCSVLine(line);
                             if (rowSmtpTemp.Length > 1)
                             {
                                 try
@@ -261,7 +261,7 @@ namespace ZenroTra.Presenter
                 while (!string.IsNullOrEmpty(line))
                 {
 
-                    string[] row = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+                    string[] row = ZenroTra.Classes.Common.SplitCSVLine(line);
                     // A CN entry here spans exactly two lines: the CN line and the line directly
                     // after it. The next line is taken as the address row even if it is another CN
                     // line.
@@ -273,7 +273,7 @@ namespace ZenroTra.Presenter
                         line = readerCSv.ReadLine();
                         if (!string.IsNullOrEmpty(line))
                         {
-                            var rowSmtpTemp = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+                            var rowSmtpTemp = ZenroTra.Classes.Common.SplitCSVLine(line);
                             if (rowSmtpTemp.Length > 1)
                             {
                                 try

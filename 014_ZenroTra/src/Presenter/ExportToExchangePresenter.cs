@@ -184,7 +184,7 @@ namespace ZenroTra.Presenter
                 while (line != null)
                 {
                     // Commas inside a quoted field do not split it.
-                    string[] values = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+                    string[] values = ZenroTra.Classes.Common.SplitCSVLine(line);
 
                     // A line that holds only a "CN=" name begins a group of names that share one
                     // address. Following lines that have no comma and contain "CN=" are gathered
@@ -209,7 +209,7 @@ namespace ZenroTra.Presenter
                         // dropped and no mapping is added.
                         if (!string.IsNullOrEmpty(line))
                         {
-                            string[] arrEmailSMTP = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+                            string[] arrEmailSMTP = ZenroTra.Classes.Common.SplitCSVLine(line);
                             if (arrEmailSMTP.Length > 1)
                             {
                                 try
@@ -393,7 +393,7 @@ namespace ZenroTra.Presenter
             {
                 while (!string.IsNullOrEmpty(line))
                 {
-                    string[] values = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+                    string[] values = ZenroTra.Classes.Common.SplitCSVLine(line);
                     if (!string.IsNullOrEmpty(values[0]) && !string.IsNullOrEmpty(values[1]) && !m_objExchView.CSVDictionary.ContainsKey(values[0]))
                     {
                         m_objExchView.CSVDictionary.Add(values[0], values[1]);

@@ -153,7 +153,7 @@ namespace ZenroTra.Presenter
                 while (line != null)
                 {
                     // Commas inside a quoted field do not split it.
-                    string[] values = System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+                    string[] values = ZenroTra.Classes.Common.SplitCSVLine(line);
                     // The first occurrence of a key wins; later rows with the same key are ignored
                     // without being counted.
                     if (!string.IsNullOrEmpty(values[0]) && values.Length > 1 && !string.IsNullOrEmpty(values[1]) && !m_objExpToOffice365.CSVDictionary.ContainsKey(values[0]))

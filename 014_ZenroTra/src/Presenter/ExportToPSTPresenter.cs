@@ -150,7 +150,7 @@ namespace ZenroTra.Presenter
 				while (value != null)
 				{
 					// Commas inside a quoted field do not split it.
-					string[] array = System.Text.RegularExpressions.Regex.Split(value, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+					string[] array = ZenroTra.Classes.Common.SplitCSVLine(value);
 					// A line with no comma holding "CN=" starts a multi-line entry. Following
 					// lines without a comma are gathered as further keys (only those with "CN="),
 					// until a line with a comma supplies the mapped value in its second field.
@@ -171,7 +171,7 @@ namespace ZenroTra.Presenter
 						// of them is added.
 						if (!string.IsNullOrEmpty(value))
 						{
-							string[] array2 = System.Text.RegularExpressions.Regex.Split(value, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+							string[] array2 = ZenroTra.Classes.Common.SplitCSVLine(value);
 							if (array2.Length > 1)
 							{
 								try
