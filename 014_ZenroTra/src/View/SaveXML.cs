@@ -23,7 +23,9 @@ namespace ZenroTra.View
             // A missing file is not an error; the shared settings are left as they were.
             if (File.Exists(FileName))
             {
-                var streamReader = new StreamReader(FileName);
+                // The file is read at once, so a malformed file or a missing key leaves no
+                // handle open on it.
+                var streamReader = new StringReader(File.ReadAllText(FileName));
                 JsonReader reader = new JsonTextReader(streamReader);
                 // The cast yields null when the file's top-level value is not an object, and the
                 // next line then throws.
@@ -117,8 +119,6 @@ namespace ZenroTra.View
                         break;
                 }
 
-                // The readers are closed only on the success path; an exception above leaves the
-                // file handle open.
                 reader.Close();
                 streamReader.Close();
             }

@@ -337,7 +337,9 @@ namespace ZenroTra.Tests.Panels
                 objOptions.txtBoxDestPath.Text = strDest;
                 objStep2.btnStart.PerformClick();
 
-                Assert.True(UiDriver.WaitFor(() => objStep2.btnOk.Enabled, 180));
+                // OK is enabled before the completion alert is shown: wait until both alerts of the run are answered.
+                Assert.True(UiDriver.WaitFor(() => objStep2.btnOk.Enabled && ui.Alerts.Count == 2, 180));
+                Assert.Equal(new[] { ResourceFile.DEMO_VERSION_LIMITATION, ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY }, ui.Alerts);
                 string strMbox = string.Concat(Directory.GetFiles(strDest, "*", SearchOption.AllDirectories).Select(File.ReadAllText));
                 Assert.Contains("In range", strMbox);
                 Assert.DoesNotContain("Out of range", strMbox);
