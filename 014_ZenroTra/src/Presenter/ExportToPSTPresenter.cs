@@ -136,8 +136,8 @@ namespace ZenroTra.Presenter
 			string text3 = string.Empty;
 			try
 			{
-				// The reader is never disposed here, so the file handle stays open until finalization.
-				StreamReader streamReader = new StreamReader(text);
+				// The file is read at once, so no handle stays open on it.
+				StringReader streamReader = new StringReader(File.ReadAllText(text));
 				string value = streamReader.ReadLine();
 				int num = 0;
 				int num2 = 0;
