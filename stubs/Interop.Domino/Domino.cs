@@ -1,7 +1,7 @@
 // STAND-IN for the Lotus Notes/Domino COM API (Interop.Domino.dll, namespace Domino). The Notes client and the
 // Domino server are host programs and are not rebuilt here. This stand-in serves a "database" from a plain text
 // file at the path given (its format is in the README, "Domino stand-in database format"), with only the members
-// that the NSF reader (019_NSFReader) and DominoReader (013) call. A server's data folder is the folder named by
+// that the NSF reader (NSFReader) and DominoReader call. A server's data folder is the folder named by
 // the DOMINO_DATA environment variable, else the current directory. There is no Notes ID file, so Initialize
 // accepts any password.
 using System;

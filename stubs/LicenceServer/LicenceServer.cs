@@ -1,4 +1,4 @@
-// Stand-in for the licence (CRM) server that the 005 client talks to. A small local HTTP service on
+// Stand-in for the licence (CRM) server that the licence client (PrinoVex.Web.CustomerManagement.Client) talks to. A small local HTTP service on
 // this machine that knows the client's routes and refuses every request: app sign-in gets 401, every
 // licence route 403, anything else 404; only GET / answers (200), for the program's internet check.
 // It listens on the loopback address. Start: mono LicenceServer.exe [port] (default 8731); point the

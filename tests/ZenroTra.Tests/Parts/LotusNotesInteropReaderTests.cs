@@ -13,7 +13,7 @@ namespace ZenroTra.Tests.Parts
         {
             // The Assembly\<version> folders as the wizard's build ships them; Default is marked to tell it apart.
             string strDir = Path.Combine(Path.GetTempPath(), "nir_" + Guid.NewGuid().ToString("N"));
-            string strShipped = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "014_ZenroTra", "bin", "Debug", "net48", "Assembly"));
+            string strShipped = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "ZenroTra", "bin", "Debug", "net48", "Assembly"));
             foreach (string strVersion in new[] { "6.5", "6.53", "7.0", "Default" })
             {
                 Directory.CreateDirectory(Path.Combine(strDir, "Assembly", strVersion));
