@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using TORTEZA.SysMessagingItems;
 using Logger;
 using TORTEZA.Writer;
@@ -28,7 +27,6 @@ namespace TORTEZA.ICSWriter
         public String METHOD_NAME = String.Empty;
         #region constructor
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ConvertToICS(AppointmentItem p_objAppoitment)
         {
             this.METHOD_NAME = "ConvertToICS";
@@ -60,14 +58,12 @@ namespace TORTEZA.ICSWriter
         /// This constructor leaves the appointment null. str_CreateICSText then throws ObjectNull,
         /// while AddItem and mainitem take their appointment as an argument.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ConvertToICS()
         {
 
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ConvertToICS(AppointmentItem p_objAppoitment, String p_strIcsFileNameWithExt)
         {
             this.METHOD_NAME = "ConvertToICS";
@@ -101,7 +97,6 @@ namespace TORTEZA.ICSWriter
 
         #endregion
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool AddItem(Folder p_objFolder, CreateParams p_objItems)
         {
             METHOD_NAME = "CreateICSText";
@@ -238,7 +233,6 @@ namespace TORTEZA.ICSWriter
             else
                 return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public String str_CreateICSText(String p_DestinationFolder)
         {
             METHOD_NAME = "CreateICSText";
@@ -354,7 +348,6 @@ namespace TORTEZA.ICSWriter
             return strFilePath;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] mainitem(AppointmentItem p_objAppoitment)
         {
             METHOD_NAME = "CreateICSText";
@@ -463,7 +456,6 @@ namespace TORTEZA.ICSWriter
         }
        
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addToFile(String f_FileName, String f_IcsText)
         {
             METHOD_NAME = "addToFile";
@@ -484,16 +476,15 @@ namespace TORTEZA.ICSWriter
                 throw;
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private String saveICS(String p_DestinationFolder)
         {
             METHOD_NAME = "saveICS";
             String strFilename = null;
-            String strTempStr = null;
-            Random intSeed = null;
+            String strFilenameWithoutExt = null;
+            Random objRandom = null;
             try
             {
-                intSeed = new Random();
+                objRandom = new Random();
 
                 // A path longer than 200 characters is cut to its first 150 characters; ".ics"
                 // is added below.
@@ -518,18 +509,18 @@ namespace TORTEZA.ICSWriter
                 {
                     // This branch is reached only when the destination is null or empty, so the
                     // name is just a backslash plus a random non-negative integer plus ".ics".
-                    strFilename = p_DestinationFolder + @"\" + intSeed.Next().ToString() + ".ics";
+                    strFilename = p_DestinationFolder + @"\" + objRandom.Next().ToString() + ".ics";
                 }
 
 
                 int intCounter = 0;
                 // Each retry appends the next counter value to the first name: if "a.ics" exists
                 // the next try is "a1.ics", then "a2.ics".
-                strTempStr = strFilename.Substring(0, strFilename.Length - 4);
+                strFilenameWithoutExt = strFilename.Substring(0, strFilename.Length - 4);
                 while (File.Exists(strFilename))
                 {
                     //;fix filename as it exists already
-                    strFilename = strTempStr + Convert.ToString(++intCounter) + ".ics";
+                    strFilename = strFilenameWithoutExt + Convert.ToString(++intCounter) + ".ics";
                 }
 
                 // Creating and closing the file reserves the chosen name. Later writes append to
@@ -560,7 +551,6 @@ namespace TORTEZA.ICSWriter
             return strFilename;
         }
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         private String getAlarmData()
         {
             METHOD_NAME = "getAlarmData";
@@ -594,7 +584,6 @@ namespace TORTEZA.ICSWriter
         }
 
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         private String getStatusData()
         {
             METHOD_NAME = "getStatusData";
@@ -636,7 +625,6 @@ namespace TORTEZA.ICSWriter
             return strStatusData;
         }
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         private String getSubjectData()
         {
             METHOD_NAME = "getSubjectData";
@@ -661,7 +649,6 @@ namespace TORTEZA.ICSWriter
             return strSubjectData;
         }
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         private String getTimeData()
         {
             METHOD_NAME = "getTimeData";
@@ -698,7 +685,6 @@ namespace TORTEZA.ICSWriter
             return strTimeData;
         }
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         private string changeDatetimeFormat(DateTime p_datetime, bool p_boolonlydate)
         {
             METHOD_NAME = "changeDatetimeFormat";
@@ -752,12 +738,11 @@ namespace TORTEZA.ICSWriter
             return strAppDatetime;
         }
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         private String getBodyData()
         {
             METHOD_NAME = "getBodyData";
             String strBody = string.Empty;
-            String strTempStrData = string.Empty;
+            String strDescriptionData = string.Empty;
             try
             {
                 if (this.m_objAppoitment != null)
@@ -779,16 +764,15 @@ namespace TORTEZA.ICSWriter
                     strBody = strBody + "\\r\\n----------Missing Properties----------\\r\\n";
                     if (!string.IsNullOrEmpty(this.m_objAppoitment.Organizer))
                     {
-                        strBody = strBody + "Organizer : " + (String)this.m_objAppoitment.Organizer + "\\r\\n";
+                        strBody = strBody + "Organizer : " + this.m_objAppoitment.Organizer + "\\r\\n";
                     }
 
 
-                    // The type is cast through int to the enum and matched. Values not listed
-                    // leave the type text empty, and the label is still written.
-                    int opnObjectType = (int)this.m_objAppoitment.AppoinmentType;
+                    // The type is matched by its enum value. Values not listed leave the type
+                    // text empty, and the label is still written.
 
                     String strAppnType = string.Empty;
-                    switch ((TORTEZA.SysMessagingItems.AppoinmentType)opnObjectType)
+                    switch (this.m_objAppoitment.AppoinmentType)
                     {
                         case TORTEZA.SysMessagingItems.AppoinmentType.Personal:
                             strAppnType = "Personal Appointment";
@@ -807,44 +791,44 @@ namespace TORTEZA.ICSWriter
                             break;
                     }
 
-                    strBody = strBody + "Appointment Type is : " + (String)strAppnType + "\\r\\n";
+                    strBody = strBody + "Appointment Type is : " + strAppnType + "\\r\\n";
 
                     if (string.IsNullOrEmpty(this.m_objAppoitment.ResponseType) == false)
                     {
-                        strBody = strBody + "Appointment response is : " + (String)this.m_objAppoitment.ResponseType + "\\r\\n";
+                        strBody = strBody + "Appointment response is : " + this.m_objAppoitment.ResponseType + "\\r\\n";
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.MarkAvailable) == false)
                     {
-                        strBody = strBody + "Mark Available : " + (String)this.m_objAppoitment.MarkAvailable + "\\r\\n";
+                        strBody = strBody + "Mark Available : " + this.m_objAppoitment.MarkAvailable + "\\r\\n";
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.RoomToReserve) == false)
                     {
-                        strBody = strBody + "Room To Reserve :" + (String)this.m_objAppoitment.RoomToReserve + "\\r\\n";
+                        strBody = strBody + "Room To Reserve :" + this.m_objAppoitment.RoomToReserve + "\\r\\n";
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.Resources) == false)
                     {
-                        strBody = strBody + "Resources : " + (String)this.m_objAppoitment.Resources + "\\r\\n";
+                        strBody = strBody + "Resources : " + this.m_objAppoitment.Resources + "\\r\\n";
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.ReturnReceipt) == false)
                     {
-                        strBody = strBody + "Return Receipt : " + (String)this.m_objAppoitment.ReturnReceipt + "\\r\\n";
+                        strBody = strBody + "Return Receipt : " + this.m_objAppoitment.ReturnReceipt + "\\r\\n";
                     }
 
                     strBody = strBody + "Online Meeting : " + this.m_objAppoitment.IsOnlineMeeting.ToString() + "\\r\\n";
 
                     if (this.m_objAppoitment.MeetingRoomName != null)
                     {
-                        strBody = strBody + "Room Name : " + (String)this.m_objAppoitment.MeetingRoomName + "\\r\\n";
+                        strBody = strBody + "Room Name : " + this.m_objAppoitment.MeetingRoomName + "\\r\\n";
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.MeetingPassword) == false)
                     {
-                        strBody = strBody + "Meeting Password : " + (String)this.m_objAppoitment.MeetingPassword + "\\r\\n";
+                        strBody = strBody + "Meeting Password : " + this.m_objAppoitment.MeetingPassword + "\\r\\n";
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.CallInInformation) == false)
                     {
                         // Line breaks are removed from the call-in text so that it stays inside
                         // the one-line DESCRIPTION.
-                        strBody = strBody + "Call-in information : " + (String)(this.m_objAppoitment.CallInInformation).Replace("\r\n", "") + "\\r\\n";
+                        strBody = strBody + "Call-in information : " + this.m_objAppoitment.CallInInformation.Replace("\r\n", "") + "\\r\\n";
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.ConferenceURL) == false)
                     {
@@ -852,35 +836,35 @@ namespace TORTEZA.ICSWriter
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.Sign) == false)
                     {
-                        strBody = strBody + "Sign : " + (String)this.m_objAppoitment.Sign + "\\r\\n";
+                        strBody = strBody + "Sign : " + this.m_objAppoitment.Sign + "\\r\\n";
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.Encrypt) == false)
                     {
-                        strBody = strBody + "Encrypt : " + (String)this.m_objAppoitment.Encrypt + "\\r\\n";
+                        strBody = strBody + "Encrypt : " + this.m_objAppoitment.Encrypt + "\\r\\n";
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.DeliveryReport) == false)
                     {
-                        strBody = strBody + "Delivery Report : " + (String)this.m_objAppoitment.DeliveryReport + "\\r\\n";
+                        strBody = strBody + "Delivery Report : " + this.m_objAppoitment.DeliveryReport + "\\r\\n";
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.DeliveryPriority) == false)
                     {
-                        strBody = strBody + "Delivery Priority : " + (String)this.m_objAppoitment.DeliveryPriority + "\\r\\n";
+                        strBody = strBody + "Delivery Priority : " + this.m_objAppoitment.DeliveryPriority + "\\r\\n";
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.PreventCounter) == false)
                     {
-                        strBody = strBody + "Prevent Counter-proposals : " + (String)this.m_objAppoitment.PreventCounter + "\\r\\n";
+                        strBody = strBody + "Prevent Counter-proposals : " + this.m_objAppoitment.PreventCounter + "\\r\\n";
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.PreventDelegate) == false)
                     {
-                        strBody = strBody + "Prevent Delegation : " + (String)this.m_objAppoitment.PreventDelegate + "\\r\\n";
+                        strBody = strBody + "Prevent Delegation : " + this.m_objAppoitment.PreventDelegate + "\\r\\n";
                     }
                     if (string.IsNullOrEmpty(this.m_objAppoitment.NotifyMe) == false)
                     {
-                        strBody = strBody + " Notify Property : " + (String)this.m_objAppoitment.NotifyMe + "\\r\\n";
+                        strBody = strBody + " Notify Property : " + this.m_objAppoitment.NotifyMe + "\\r\\n";
                     }
 
                     #endregion
-                    strTempStrData = strTempStrData + "DESCRIPTION:" + strBody + "\r\n";
+                    strDescriptionData = strDescriptionData + "DESCRIPTION:" + strBody + "\r\n";
                 }
             }
             catch (System.Exception objException)
@@ -888,15 +872,14 @@ namespace TORTEZA.ICSWriter
                 m_objLogFile.LogError(this.CLASS_NAME, this.METHOD_NAME, "ConvertToICS  -> getBodyData() : " + objException.Message);
                 m_objLogFile.LogError(this.CLASS_NAME, this.METHOD_NAME, " Stack Strace : " + objException.StackTrace);
             }
-            return strTempStrData;
+            return strDescriptionData;
         }
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         private String getHTMLBodyData()
         {
             METHOD_NAME = "getBodyData";
             String strBody = string.Empty;
-            String strTempStrData = string.Empty;
+            String strAltDescData = string.Empty;
             try
             {
                 if (this.m_objAppoitment != null)
@@ -912,7 +895,7 @@ namespace TORTEZA.ICSWriter
 
                         // Nothing is emitted when the body is empty. Callers add this line before
                         // END:VEVENT.
-                        strTempStrData = strTempStrData + "X-ALT-DESC:" + strBody + "\r\n";
+                        strAltDescData = strAltDescData + "X-ALT-DESC:" + strBody + "\r\n";
                     }
                 }
             }
@@ -921,10 +904,9 @@ namespace TORTEZA.ICSWriter
                 m_objLogFile.LogError(this.CLASS_NAME, this.METHOD_NAME, "ConvertToICS  -> getBodyData() : " + objException.Message);
                 m_objLogFile.LogError(this.CLASS_NAME, this.METHOD_NAME, " Stack Strace : " + objException.StackTrace);
             }
-            return strTempStrData;
+            return strAltDescData;
         }
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         private String getReccurringData()
         {
             METHOD_NAME = "getRecurringData";
@@ -1031,7 +1013,7 @@ namespace TORTEZA.ICSWriter
                                     // other number adds no BYDAY part, and a non-numeric value
                                     // throws and is caught below.
                                     String[] strWeeks = objMonthlyRecurrence.Week_Day.Split('.');
-                                    string dayofweeks = strWeeks[0].ToString();
+                                    string dayofweeks = strWeeks[0];
 
                                     switch (Convert.ToInt32(dayofweeks))
                                     {
@@ -1134,7 +1116,6 @@ namespace TORTEZA.ICSWriter
             return strRReccuringData;
         }
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         private String GetUNTILDateRange(DateTime rangeEndDate)
         {
             StringBuilder sb = new StringBuilder(1024);
@@ -1191,10 +1172,9 @@ namespace TORTEZA.ICSWriter
             return sb.ToString();
         }
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         private String getWeekDaysText(WeekDays p_objWeekdays)
         {
-            String strRecurDaysBytes = null;
+            String strRecurDays = null;
             METHOD_NAME = "getWeekDaysText";
             try
             {
@@ -1203,34 +1183,34 @@ namespace TORTEZA.ICSWriter
                 switch (p_objWeekdays)
                 {
                     case WeekDays.DayEveryDay:
-                        strRecurDaysBytes = "BYDAY=SU,MO,TU,WE,TH,FR,SA;";
+                        strRecurDays = "BYDAY=SU,MO,TU,WE,TH,FR,SA;";
                         break;
                     case WeekDays.DayWeekDay:
-                        strRecurDaysBytes = "BYDAY=MO,TU,WE,TH,FR;";
+                        strRecurDays = "BYDAY=MO,TU,WE,TH,FR;";
                         break;
                     case WeekDays.DayWeekEnd:
-                        strRecurDaysBytes = "BYDAY=SU,SA;";
+                        strRecurDays = "BYDAY=SU,SA;";
                         break;
                     case WeekDays.DaySun:
-                        strRecurDaysBytes = "BYDAY=SU;";
+                        strRecurDays = "BYDAY=SU;";
                         break;
                     case WeekDays.DayMon:
-                        strRecurDaysBytes = "BYDAY=MO;";
+                        strRecurDays = "BYDAY=MO;";
                         break;
                     case WeekDays.DayTue:
-                        strRecurDaysBytes = "BYDAY=TU;";
+                        strRecurDays = "BYDAY=TU;";
                         break;
                     case WeekDays.DayWed:
-                        strRecurDaysBytes = "BYDAY=WE;";
+                        strRecurDays = "BYDAY=WE;";
                         break;
                     case WeekDays.DayThu:
-                        strRecurDaysBytes = "BYDAY=TH;";
+                        strRecurDays = "BYDAY=TH;";
                         break;
                     case WeekDays.DayFri:
-                        strRecurDaysBytes = "BYDAY=FR;";
+                        strRecurDays = "BYDAY=FR;";
                         break;
                     case WeekDays.DaySat:
-                        strRecurDaysBytes = "BYDAY=SA;";
+                        strRecurDays = "BYDAY=SA;";
                         break;
                 }
             }
@@ -1239,19 +1219,18 @@ namespace TORTEZA.ICSWriter
                 m_objLogFile.LogError(this.CLASS_NAME, this.METHOD_NAME, "ConvertToICS  -> getBodyData() : " + objException.Message);
                 m_objLogFile.LogError(this.CLASS_NAME, this.METHOD_NAME, " Stack Strace : " + objException.StackTrace);
             }
-            return strRecurDaysBytes;
+            return strRecurDays;
         }
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         private String getWeekDays(String p_WeekDays)
         {
             METHOD_NAME = "getWeekDays";
-            String strRecurDaysBytes = null;
+            String strRecurDays = null;
             try
             {
                 string[] strTokens = { ";" };
                 // Weekday numbers are separated by ';', and empty entries are dropped. For
-                // example, "1;3;5" yields "MO,WE,FR,". The caller at 920 trims the trailing comma.
+                // example, "1;3;5" yields "MO,WE,FR,". getReccurringData trims the trailing comma.
                 string[] strWeekdays = p_WeekDays.Split(strTokens, StringSplitOptions.RemoveEmptyEntries);
                 if (strWeekdays != null)
                 {
@@ -1261,28 +1240,28 @@ namespace TORTEZA.ICSWriter
                         // The numbering matches the monthly case: 0 is Sunday and 1 to 6 are
                         // Monday to Saturday. Any other number is skipped, and a token that is not
                         // a number aborts the whole list through the catch.
-                        switch (Convert.ToInt32(strWeekdays[jCount].ToString()))
+                        switch (Convert.ToInt32(strWeekdays[jCount]))
                         {
                             case 1:
-                                strRecurDaysBytes = strRecurDaysBytes + "MO,";
+                                strRecurDays = strRecurDays + "MO,";
                                 break;
                             case 2:
-                                strRecurDaysBytes = strRecurDaysBytes + "TU,";
+                                strRecurDays = strRecurDays + "TU,";
                                 break;
                             case 3:
-                                strRecurDaysBytes = strRecurDaysBytes + "WE,";
+                                strRecurDays = strRecurDays + "WE,";
                                 break;
                             case 4:
-                                strRecurDaysBytes = strRecurDaysBytes + "TH,";
+                                strRecurDays = strRecurDays + "TH,";
                                 break;
                             case 5:
-                                strRecurDaysBytes = strRecurDaysBytes + "FR,";
+                                strRecurDays = strRecurDays + "FR,";
                                 break;
                             case 6:
-                                strRecurDaysBytes = strRecurDaysBytes + "SA,";
+                                strRecurDays = strRecurDays + "SA,";
                                 break;
                             case 0:
-                                strRecurDaysBytes = strRecurDaysBytes + "SU,";
+                                strRecurDays = strRecurDays + "SU,";
                                 break;
                         }
                     }
@@ -1293,10 +1272,9 @@ namespace TORTEZA.ICSWriter
                 m_objLogFile.LogError(this.CLASS_NAME, this.METHOD_NAME, "ConvertToICS  -> getBodyData() : " + objException.Message);
                 m_objLogFile.LogError(this.CLASS_NAME, this.METHOD_NAME, " Stack Strace : " + objException.StackTrace);
             }
-            return strRecurDaysBytes;
+            return strRecurDays;
         }
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         private String getChairData()
         {
             METHOD_NAME = "getChairData";
@@ -1325,7 +1303,6 @@ namespace TORTEZA.ICSWriter
             return strtempChairDetails;
         }
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         private String getAttendeeData()
         {
             METHOD_NAME = "getAttendeeData";
@@ -1523,7 +1500,6 @@ namespace TORTEZA.ICSWriter
             return strAttendees;
         }
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static string RemoveInvalidCharsFromFileName(string filename)
         {
             string temp = filename;
@@ -1538,18 +1514,15 @@ namespace TORTEZA.ICSWriter
             return temp;
         }
 
-         [MethodImpl(MethodImplOptions.NoInlining)]
         private String getAttchmentData()
         {
             METHOD_NAME = "getAttchmentData";
             String stratt = string.Empty;
             StringBuilder strbldrAttachment = new StringBuilder();
             Attachment objAppnAttachment = null;
-            // The attachment list is read through the GenericMessageItem base, so the appointment
-            // must derive from it.
-            if (((GenericMessageItem)m_objAppoitment).Attachments != null)
+            if (m_objAppoitment.Attachments != null)
             {
-                int intAttachmentsCount = ((GenericMessageItem)m_objAppoitment).Attachments.Count;
+                int intAttachmentsCount = m_objAppoitment.Attachments.Count;
                 if (intAttachmentsCount != 0)
                 {
                     try
@@ -1564,12 +1537,12 @@ namespace TORTEZA.ICSWriter
                                 // Only items whose exact type is Attachment are cast. For any
                                 // other item objAppnAttachment stays null and the lines below
                                 // throw, which the per-item catch logs.
-                                if (((GenericMessageItem)m_objAppoitment).Attachments[jCount].GetType() == typeof(Attachment))
+                                if (m_objAppoitment.Attachments[jCount].GetType() == typeof(Attachment))
                                 {
-                                    objAppnAttachment = (Attachment)(((GenericMessageItem)m_objAppoitment).Attachments[jCount]);
+                                    objAppnAttachment = (Attachment)m_objAppoitment.Attachments[jCount];
                                 }
-                                byte[] strmAttachment = null;
-                                if (strmAttachment == null && objAppnAttachment.IsEmbeded)
+                                byte[] arrAttachmentBytes = null;
+                                if (arrAttachmentBytes == null && objAppnAttachment.IsEmbeded)
                                 {
                                     objAppnAttachment.FileName = RemoveInvalidCharsFromFileName(objAppnAttachment.FileName);
                                     stratt = "ATTACH;ENCODING=BASE64;VALUE=BINARY;X-FILENAME=\"" + objAppnAttachment.FileName + objAppnAttachment.Extension + "\":";
@@ -1583,34 +1556,34 @@ namespace TORTEZA.ICSWriter
                                 // order: the item's string form read as a path, an existing file
                                 // named by FileName, and then the in-memory AsArray.
                                 if (objAppnAttachment == null)
-                                    strmAttachment = File.ReadAllBytes(((GenericMessageItem)m_objAppoitment).Attachments[jCount].ToString());
+                                    arrAttachmentBytes = File.ReadAllBytes(m_objAppoitment.Attachments[jCount].ToString());
                                 else if (File.Exists(objAppnAttachment.FileName))
-                                    strmAttachment = File.ReadAllBytes(objAppnAttachment.FileName);
+                                    arrAttachmentBytes = File.ReadAllBytes(objAppnAttachment.FileName);
                                 else
-                                    strmAttachment = objAppnAttachment.AsArray;
+                                    arrAttachmentBytes = objAppnAttachment.AsArray;
 
                                 // When no bytes were found for an embedded message, an .eml or
                                 // extensionless one contributes its HTML body bytes. An .msg one
                                 // is written to a Temp folder under the current directory, read
                                 // back, and the temporary file is deleted.
-                                if (strmAttachment == null && objAppnAttachment.IsEmbeded)
+                                if (arrAttachmentBytes == null && objAppnAttachment.IsEmbeded)
                                 {
                                     MailManipulator objMailManipulator = new MailManipulator();
                                     if (string.IsNullOrEmpty(objAppnAttachment.Extension) || objAppnAttachment.Extension.ToLower() == ".eml")// for .eml file attachment;
                                     {
                                         TORTEZA.SysMessagingItems.Mail objMail = (TORTEZA.SysMessagingItems.Mail)objAppnAttachment.EmbeddedMessage;
-                                        strmAttachment = objMail.ByteArrHtmlBody;
+                                        arrAttachmentBytes = objMail.ByteArrHtmlBody;
                                     }
                                     else if (string.IsNullOrEmpty(objAppnAttachment.Extension) || objAppnAttachment.Extension.ToLower() == ".msg")
                                     {
                                         TORTEZA.SysMessagingItems.Mail objMail = (TORTEZA.SysMessagingItems.Mail)objAppnAttachment.EmbeddedMessage;
-                                        strmAttachment = objMail.ByteArrHtmlBody;
+                                        arrAttachmentBytes = objMail.ByteArrHtmlBody;
                                         String strTempFilePath = System.Environment.CurrentDirectory + @"\Temp";
                                         if (!Directory.Exists(strTempFilePath))
                                             Directory.CreateDirectory(strTempFilePath);
                                         strTempFilePath = strTempFilePath + @"\" + RemoveInvalidCharsFromFileName(objMail.Subject);
                                         objMailManipulator.convertEmailItemToMsg(ref objMail, strTempFilePath + objAppnAttachment.Extension, strTempFilePath + objAppnAttachment.Extension);
-                                        strmAttachment = File.ReadAllBytes(strTempFilePath + objAppnAttachment.Extension);
+                                        arrAttachmentBytes = File.ReadAllBytes(strTempFilePath + objAppnAttachment.Extension);
                                         File.Delete(strTempFilePath + objAppnAttachment.Extension);
                                         objMailManipulator = null;
                                     }
@@ -1618,7 +1591,7 @@ namespace TORTEZA.ICSWriter
                                 // If the bytes are still null, ToBase64String throws. The
                                 // per-attachment catch then logs it and drops only this
                                 // attachment.
-                                stratt = stratt + Convert.ToBase64String(strmAttachment);
+                                stratt = stratt + Convert.ToBase64String(arrAttachmentBytes);
                                 stratt += "\r\n";
                                 strbldrAttachment.Append(stratt);
                                 stratt = null;

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 
 namespace ICSWriter
 {
@@ -20,13 +19,11 @@ namespace ICSWriter
 
         public string WriterMessage
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return f_Message; }
         }
 
         public int ErrorCode
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return f_ErrorCode; }
         }
 
@@ -35,7 +32,6 @@ namespace ICSWriter
         /// <summary>
         /// Constructors
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal ICSWriterException(string p_Message): base(p_Message)
         {
             // The base message is set from p_Message too, so Message and WriterMessage agree;
@@ -50,7 +46,6 @@ namespace ICSWriter
         /// <summary>
         /// For Error Codes
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal ICSWriterException(ICSErrorCode p_objErrorCode) : base()
         {
             f_Message = null;
