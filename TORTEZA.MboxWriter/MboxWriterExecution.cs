@@ -44,8 +44,7 @@ namespace TORTEZA.MboxWriter
 
             try
             {
-                string mboxtemp1 = Path.GetDirectoryName(p_objCreateParam.p_strPath);
-                m_DestinationFolder = mboxtemp1;
+                m_DestinationFolder = Path.GetDirectoryName(p_objCreateParam.p_strPath);
                 m_Mode = p_objCreateParam.objMode;
                 m_Size = p_objCreateParam.SizeLimit;               
                 m_IsHTML = p_objCreateParam.IsHtml;
@@ -82,7 +81,6 @@ namespace TORTEZA.MboxWriter
                     //Path has more than 256 characters, long path; append mode keeps the file's mails
                     SafeFileHandle hFile = FilePathCreation.CreateFile("\\\\?\\" + p_FilePath, FilePathCreation.EFileAccess.GenericWrite,
                                 FilePathCreation.EFileShare.None, IntPtr.Zero, m_Mode == Mode.Append ? FilePathCreation.ECreationDisposition.OpenAlways : FilePathCreation.ECreationDisposition.CreateAlways, FilePathCreation.EFileAttributes.Normal, IntPtr.Zero);
-                    int nError = Marshal.GetLastWin32Error();
                     if (hFile.IsInvalid)
                     {
                         m_LogFileObj.LogError("SysFolderHierarchyView", "createMboxFile", "File handle is invalid.");
@@ -111,7 +109,7 @@ namespace TORTEZA.MboxWriter
         }
         public override bool  AddFolder(Folder p_objFolder)
         {
-            bool flag = false;
+            bool blResult = false;
             string filePath = string.Empty;
             try
             {
@@ -178,11 +176,11 @@ namespace TORTEZA.MboxWriter
                     {
                         createMboxFile(filePath, true);
                     }
-                    flag = true;
+                    blResult = true;
                 }
                 else
                 {
-                    flag = false;
+                    blResult = false;
                 }  
             }
             catch (Exception exp)
@@ -203,7 +201,7 @@ namespace TORTEZA.MboxWriter
                     oMBoxFile = null;
                 }
             }
-            return flag;
+            return blResult;
         }
         public override bool AddFolderItems(Folder p_objFolder, GenericMessageItem[] p_objGenericItem)
         {
@@ -218,7 +216,7 @@ namespace TORTEZA.MboxWriter
         /// <returns></returns>
         public override bool AddFolderItems(Folder p_objFolder, CreateParams[] p_objCreateParamsItem)
         {
-            bool flag = false;
+            bool blResult = false;
             try
             {
                 if (p_objFolder != null)
@@ -228,27 +226,26 @@ namespace TORTEZA.MboxWriter
                 }
                 foreach (CreateParams obj in p_objCreateParamsItem)
                 {
-                    flag = AddItem(p_objFolder, obj);
+                    blResult = AddItem(p_objFolder, obj);
                 }
             }
             catch (Exception exp)
             {
                 m_LogFileObj.LogError("SysFolderHierarchyView", "AddFolderItems", exp.Message);
             }
-            return flag;
+            return blResult;
         }
         public void checkIfMinimumSpaceAvailableAtDestination(string DestinationFolderPath, int f_SizeOfOBJ)
         {
             try
             {
-                long sizeOfOBJ = f_SizeOfOBJ;
-                string label = null;
+                string strRoot = null;
                 if (!string.IsNullOrEmpty(DestinationFolderPath))
                 {
-                    label = Path.GetPathRoot(DestinationFolderPath);
+                    strRoot = Path.GetPathRoot(DestinationFolderPath);
                 }
-                DriveInfo driveInfo = new DriveInfo(label);
-                if (driveInfo.AvailableFreeSpace < sizeOfOBJ)
+                DriveInfo driveInfo = new DriveInfo(strRoot);
+                if (driveInfo.AvailableFreeSpace < f_SizeOfOBJ)
                 {
                     RaiseOnExportDriveFull();
                     m_ExportFaildDueToDriveFullError = true;
@@ -267,8 +264,8 @@ namespace TORTEZA.MboxWriter
         /// <returns></returns>
         public override bool AddItem(Folder p_objFolder, CreateParams p_objItems)
         {
-            bool flag = false;
-            Mail p_objMail = null;
+            bool blResult = false;
+            Mail objMail = null;
             ItemInfo itemInfo = new ItemInfo();
             GenericMessageItem item = p_objItems.objGenericMsgItem;
             string filePath = string.Empty;
@@ -335,8 +332,8 @@ namespace TORTEZA.MboxWriter
                     }
                     CheckIfMBOXExceedMaxSize(filePath);
                 }
-                flag = false;
-                p_objMail = null;
+                blResult = false;
+                objMail = null;
                 itemInfo = new ItemInfo();
                 itemInfo.FolderPath = p_objFolder.m_folderPath;
                 itemInfo.ReaderID = p_objFolder.m_objFolderID.m_objMailboxId.m_strReaderID.ToString();
@@ -346,21 +343,21 @@ namespace TORTEZA.MboxWriter
                         this.checkIfMinimumSpaceAvailableAtDestination(this.m_DestinationFolder, ((Mail)p_objItems.objGenericMsgItem).Size);
                         if (!m_ExportFaildDueToDriveFullError)
                         {
-                            p_objMail = (Mail)item;
-                            if (!string.IsNullOrEmpty(p_objMail.m_strEMLFilePath))
+                            objMail = (Mail)item;
+                            if (!string.IsNullOrEmpty(objMail.m_strEMLFilePath))
                             {
-                                flag = addEMLFromPath(p_objMail.m_strEMLFilePath, p_objMail);
+                                blResult = addEMLFromPath(objMail.m_strEMLFilePath, objMail);
                             }
                             else
                             {
-                                flag = addEMLFromMIME(p_objMail);
+                                blResult = addEMLFromMIME(objMail);
                             }
-                            itemInfo.Subject = p_objMail.Subject;
+                            itemInfo.Subject = objMail.Subject;
                             itemInfo.Type = ItemType.Mail;
-                            itemInfo.ExportedEntryID = p_objMail.m_objMailID.GetUniqueID();
+                            itemInfo.ExportedEntryID = objMail.m_objMailID.GetUniqueID();
                         }
                         m_ExportFaildDueToDriveFullError = false;
-                        if (flag)
+                        if (blResult)
                         {
                             RaiseOnExportSuccess(itemInfo);
                         }
@@ -467,7 +464,7 @@ namespace TORTEZA.MboxWriter
         /// <returns></returns>
         private string removeInvalidChar(string strString)
         {
-            string i;
+            string strSanitized;
             try
             {
                 //Removing invalid characters from the path.
@@ -508,7 +505,7 @@ namespace TORTEZA.MboxWriter
                     strString = strString.Replace(" ", "_");
                 }
 
-                i = strString;
+                strSanitized = strString;
 
             }
             catch (Exception exp)
@@ -517,7 +514,7 @@ namespace TORTEZA.MboxWriter
                 return null;
             }
             //return the sanitized string
-            return i;
+            return strSanitized;
         }
 
         private int f_fileIndexGenerator = 0;
@@ -646,7 +643,6 @@ namespace TORTEZA.MboxWriter
                                     
                                     
                                     objMailManipulator.convertEmailItemToEml(ref objMail, strEML, strEmailPath);
-                                    File.ReadAllBytes(strEML);
 
                                     objAttachment.AsArray = File.ReadAllBytes(strEML);
                                     
@@ -1004,7 +1000,7 @@ namespace TORTEZA.MboxWriter
                         int Startsrc = Matches.Index;
                         int srcposiTotal = f_Body.IndexOf("\"", Startsrc + 5) - 2 - (Startsrc + 4);
                         string Orignalsrc = f_Body.Substring(Startsrc + 5, srcposiTotal + 1);
-                        if (Orignalsrc.Contains(((Attachment)p_Attachmnt).FileName))
+                        if (Orignalsrc.Contains(p_Attachmnt.FileName))
                         {
                             string ReplaceString = f_Body.Replace(Orignalsrc, "cid:" + ATTACHCIDTemp);
                             f_Body = "";
