@@ -1,11 +1,9 @@
-using System.Runtime.CompilerServices;
 using log4net;
 
 namespace TORTEZA.VcardWriter
 {
     internal class MessageClass
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
 		public MessageClass()
         {
         }
@@ -14,7 +12,6 @@ namespace TORTEZA.VcardWriter
         /// Runs once before the class is first used, so the shared logger is assigned before any
         /// access.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
 		static MessageClass()
         {
             MessageClass.m_ObjLogger = LogManager.GetLogger("");

@@ -329,33 +329,33 @@ namespace TORTEZA.VcardWriter
                                     // mirroring the full folder path. A top-level folder has no parent ID.
                                     if (m_ExportFilePath.ContainsKey(p_objFolder.m_parentFolderID ?? string.Empty))
                                     {
-                                        string name1 = "";
-                                        string Path = "";
-                                        if (m_ExportFilePath.TryGetValue(p_objFolder.m_parentFolderID, out name1))
+                                        string parentPath = "";
+                                        string childPath = "";
+                                        if (m_ExportFilePath.TryGetValue(p_objFolder.m_parentFolderID, out parentPath))
                                         {
 
                                             p_objFolder.m_strFolderName = RemoveInvalidCharsFromFileName(p_objFolder.m_strFolderName);
-                                            Path = name1 + "\\" + p_objFolder.m_strFolderName;
+                                            childPath = parentPath + "\\" + p_objFolder.m_strFolderName;
 
                                             // A name that already exists gets the first free
                                             // numeric suffix. For example, if "Work" and "Work(1)"
                                             // both exist, the result is "Work(2)".
-                                            if (Directory.Exists(Path))
+                                            if (Directory.Exists(childPath))
                                             {
                                                 int i = 0;
-                                                while (Directory.Exists(Path + "(" + ++i + ")")) ;
-                                                Path = Path + "(" + i + ")";
+                                                while (Directory.Exists(childPath + "(" + ++i + ")")) ;
+                                                childPath = childPath + "(" + i + ")";
                                             }
                                             
-                                            if (Directory.Exists(Path))
+                                            if (Directory.Exists(childPath))
                                             {
-                                                Directory.Delete(Path);
+                                                Directory.Delete(childPath);
                                             }
 
                                             // The new directory is recorded against this folder's
                                             // ID, so its own subfolders can nest under it.
-                                            Directory.CreateDirectory(Path);                        
-                                            m_DestinationFolderPath = Path;
+                                            Directory.CreateDirectory(childPath);                        
+                                            m_DestinationFolderPath = childPath;
                                             m_ExportFilePath.Add(p_objFolder.m_objFolderID.m_strFolderID, m_DestinationFolderPath);
                                           
                                         }
@@ -1568,8 +1568,8 @@ namespace TORTEZA.VcardWriter
         /// <param name="p_AllContactInSingleVcf">Append to the file if it already exists</param>
         private void SavevCard(string p_DestinationbPath, string f_strVCardData, bool p_AllContactInSingleVcf)
         {
-            FileStream m_objOutFile = null;
-            BinaryWriter m_streamWriter = null;
+            FileStream objOutFile = null;
+            BinaryWriter objBinaryWriter = null;
             try
             {
                 // Paths longer than 254 characters are cut back by trimming the file name. For
@@ -1617,12 +1617,12 @@ namespace TORTEZA.VcardWriter
                     {
                         if (!File.Exists(p_DestinationbPath))
                         {
-                            m_objOutFile = File.Create(p_DestinationbPath);
-                            m_streamWriter = new BinaryWriter(m_objOutFile);
+                            objOutFile = File.Create(p_DestinationbPath);
+                            objBinaryWriter = new BinaryWriter(objOutFile);
                             // A new file gets a UTF-8 BOM. Appended text goes through
                             // StreamWriter, which writes UTF-8 without a BOM and adds a trailing
                             // newline.
-                            m_streamWriter.Write(new UTF8Encoding(true).GetBytes(f_strVCardData));
+                            objBinaryWriter.Write(new UTF8Encoding(true).GetBytes(f_strVCardData));
                         }
                         else
                         {
@@ -1649,15 +1649,15 @@ namespace TORTEZA.VcardWriter
                         {
                             vCardPath = dirpath + "\\" + p_DestinationbPath + "(" + ++i + ")" + ext;
                         }
-                        m_objOutFile = File.Create(vCardPath);
-                        m_streamWriter = new BinaryWriter(m_objOutFile);
-                        m_streamWriter.Write(new UTF8Encoding(true).GetBytes(f_strVCardData));
+                        objOutFile = File.Create(vCardPath);
+                        objBinaryWriter = new BinaryWriter(objOutFile);
+                        objBinaryWriter.Write(new UTF8Encoding(true).GetBytes(f_strVCardData));
                     }
                     else
                     {
-                        m_objOutFile = File.Create(p_DestinationbPath);
-                        m_streamWriter = new BinaryWriter(m_objOutFile);
-                        m_streamWriter.Write(new UTF8Encoding(true).GetBytes(f_strVCardData));
+                        objOutFile = File.Create(p_DestinationbPath);
+                        objBinaryWriter = new BinaryWriter(objOutFile);
+                        objBinaryWriter.Write(new UTF8Encoding(true).GetBytes(f_strVCardData));
                     }
                 }
             }
@@ -1669,15 +1669,15 @@ namespace TORTEZA.VcardWriter
             }
             finally
             {
-                if (m_streamWriter != null)
+                if (objBinaryWriter != null)
                 {
-                    m_streamWriter.Close();
-                    m_streamWriter = null;
+                    objBinaryWriter.Close();
+                    objBinaryWriter = null;
                 }
-                if (m_objOutFile != null)
+                if (objOutFile != null)
                 {
-                    m_objOutFile.Close();
-                    m_objOutFile = null;
+                    objOutFile.Close();
+                    objOutFile = null;
                 }
             }
         }
