@@ -770,7 +770,6 @@ namespace TORTEZA.ICSWriter
 
                     // The type is matched by its enum value. Values not listed leave the type
                     // text empty, and the label is still written.
-
                     String strAppnType = string.Empty;
                     switch (this.m_objAppoitment.AppoinmentType)
                     {

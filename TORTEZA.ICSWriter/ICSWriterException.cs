@@ -36,8 +36,6 @@ namespace ICSWriter
         {
             // The base message is set from p_Message too, so Message and WriterMessage agree;
             // ErrorCode stays 0 for free-text errors.
-            f_Message = null;
-
             f_ErrorCode = 0;
 
             f_Message = p_Message;
