@@ -16,10 +16,8 @@ namespace DocxWriter
         public override IWriter CreateInstance(CreateWriterParams p_objCreateParam)
         {
             string FunctionName = "CreateInstance";
-            DocxWriter documWriter = null;
             DocxWriter docxWriter = null;
-            DocxManager _objDocxManager = null;
-            string m_DocumentType = (p_objCreateParam.objWriterSubTypes).ToString();
+            string documentType = p_objCreateParam.objWriterSubTypes.ToString();
 
             try
             {
@@ -28,7 +26,7 @@ namespace DocxWriter
                 {
                     // Construction failures are logged here and the method then returns null, so
                     // callers must check the result before use.
-                    documWriter = new DocxManager(p_objCreateParam.p_strPath, m_DocumentType);
+                    docxWriter = new DocxManager(p_objCreateParam.p_strPath, documentType);
                 }
                 catch (Exception exp)
                 {
@@ -40,7 +38,7 @@ namespace DocxWriter
             {
                 p_objCreateParam = null;
             }
-            return documWriter;
+            return docxWriter;
         }
 
         /// <summary>

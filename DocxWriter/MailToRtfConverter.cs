@@ -26,7 +26,7 @@ namespace DocxWriter
         {
             string sFile = string.Empty;
             string sPath = string.Empty;
-            string sPath1 = string.Empty;
+            string sRtfPath = string.Empty;
             // Word is started outside the try, so a failure to create it propagates to the caller
             // without reaching the finally.
             m_wordapplication = new Microsoft.Office.Interop.Word.Application();
@@ -42,22 +42,21 @@ namespace DocxWriter
                 object doc_sourcePath = SavedFilePath;
                 object ReadOnly = Type.Missing;
                 // This value is passed into Open's third argument.
-                object rtf = true;
+                object confirmConversions = true;
                 object target_path = sPath + "\\" + sFile + ".rtf";
-                object wdFormatFilteredHTML = Type.Missing;
+                object saveFormat = Type.Missing;
                 m_wordDoc = m_wordapplication.Documents.Open(ref doc_sourcePath,
                                                                        ref ReadOnly,
-                                                                       ref rtf, ref MissingValue, ref MissingValue,
+                                                                       ref confirmConversions, ref MissingValue, ref MissingValue,
                                                                        ref MissingValue, ref MissingValue,
                                                                        ref MissingValue, ref MissingValue, ref MissingValue,
                                                                        ref MissingValue, ref MissingValue, ref MissingValue,
                                                                        ref MissingValue, ref MissingValue, ref MissingValue);
-                // Despite the variable's name, the save format passed to SaveAs is RTF.
-                wdFormatFilteredHTML = Microsoft.Office.Interop.Word.WdSaveFormat.wdFormatRTF;
-                m_wordDoc.SaveAs(ref target_path, ref wdFormatFilteredHTML, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue);
+                saveFormat = Microsoft.Office.Interop.Word.WdSaveFormat.wdFormatRTF;
+                m_wordDoc.SaveAs(ref target_path, ref saveFormat, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue, ref MissingValue);
                 // This is set only after SaveAs returns. On any failure the out value stays an
                 // empty string.
-                sPath1 = Convert.ToString(target_path);
+                sRtfPath = Convert.ToString(target_path);
             }
             catch (Exception ex)
             {
@@ -72,7 +71,7 @@ namespace DocxWriter
                 m_wordapplication = null;
                 m_wordapplication = null;
             }
-            p_SavedFilePath = sPath1;
+            p_SavedFilePath = sRtfPath;
         }
     }
 }

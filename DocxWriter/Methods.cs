@@ -313,9 +313,9 @@ hr {
                 {
                     if (CheckIfFolderIsPresent(newDestPath))
                     {
-                        bool isLongPath_1 = false;
-                        isLongPath_1 = IsLongFilePath(newDestPath);
-                        if (isLongPath_1)
+                        bool isLongPath = false;
+                        isLongPath = IsLongFilePath(newDestPath);
+                        if (isLongPath)
                         {
                             FileNameChanged = true;
                             // This repeats the check made two lines above, so the else branch
@@ -602,10 +602,10 @@ hr {
             path = Path.GetDirectoryName(Application.ExecutablePath) + "\\Mail_template.dotx";
             CreateWriterParams objCWparams = new CreateWriterParams();
             objCWparams.objMode = Mode.FullMode;
-            HtmlWriter2.HTMLWriter2Factory objHWFactoring = new HtmlWriter2.HTMLWriter2Factory();
-            HtmlWriter2.HtmlWriter2 objwriter = (HtmlWriter2.HtmlWriter2)objHWFactoring.CreateInstance(objCWparams);
+            HtmlWriter2.HTMLWriter2Factory objHWFactory = new HtmlWriter2.HTMLWriter2Factory();
+            HtmlWriter2.HtmlWriter2 objwriter = (HtmlWriter2.HtmlWriter2)objHWFactory.CreateInstance(objCWparams);
             Random rand = null;
-            string FullPathname_temp1 = string.Empty;
+            string tempFolderPath = string.Empty;
             TORTEZA.SysMessagingItems.Folder objMsgFolder = null;
             bool chkConvertdoc = false;
             try
@@ -613,29 +613,29 @@ hr {
                 rand = new Random();
                 // The random number in parentheses gives each call its own temporary folder, so
                 // parallel or repeated conversions do not share files.
-                FullPathname_temp1 = objParam.TempStorageFolderPath + "(" + rand.Next().ToString() + ")";
+                tempFolderPath = objParam.TempStorageFolderPath + "(" + rand.Next().ToString() + ")";
                 objParam.TempStorageFolderPath = null;
-                objParam.TempStorageFolderPath = FullPathname_temp1;
+                objParam.TempStorageFolderPath = tempFolderPath;
                 // This tests for a file, not a folder, so CreateDirectory is tried even when the
                 // folder exists; that call does nothing in that case.
-                if (!File.Exists(FullPathname_temp1))
+                if (!File.Exists(tempFolderPath))
                 {
                     try
                     {
-                        Directory.CreateDirectory(FullPathname_temp1);
+                        Directory.CreateDirectory(tempFolderPath);
                     }
                     catch (IOException oex)
                     {
 
                     }
                 }
-                FullPathname_temp1 = objParam.TempStorageFolderPath;
+                tempFolderPath = objParam.TempStorageFolderPath;
 
-                if (!Directory.Exists(FullPathname_temp1))
+                if (!Directory.Exists(tempFolderPath))
                 {
                     try
                     {
-                        Directory.CreateDirectory(FullPathname_temp1);
+                        Directory.CreateDirectory(tempFolderPath);
                     }
                     catch (IOException oex)
                     {
@@ -659,13 +659,13 @@ hr {
                         }
                         objParam.HtmlContent = null;
                     }
-                    if (Directory.Exists(FullPathname_temp1))
+                    if (Directory.Exists(tempFolderPath))
                     {
                         try
                         {
                             // The temporary folder is removed only after the conversion succeeds;
                             // if it throws, the catch below leaves the folder behind.
-                            Directory.Delete(FullPathname_temp1, true);
+                            Directory.Delete(tempFolderPath, true);
                         }
                         catch (Exception)
                         {
@@ -783,24 +783,24 @@ hr {
         private void getAttachment(string p_SourceFilePath, TORTEZA.SysMessagingItems.Mail objMail, CreateParams objParam, bool p_diskFullInfo)
         {
             int Totalcount;
-            MailBee.Mime.MailMessage m_objMail = null;
+            MailBee.Mime.MailMessage objMimeMail = null;
             MailBee.Mime.Attachment objattach = null;
-            m_objMail = new MailBee.Mime.MailMessage();
-            m_objMail.LoadMessage(p_SourceFilePath);
-            ArrayList l = new ArrayList();
+            objMimeMail = new MailBee.Mime.MailMessage();
+            objMimeMail.LoadMessage(p_SourceFilePath);
+            ArrayList attachmentLists = new ArrayList();
             // Wraps the attachment list in an ArrayList and casts it straight back, so a list that
             // is not an ArrayList throws here.
-            l.Add(objMail.Attachments);
-            ArrayList l1 = (ArrayList)l[0];
+            attachmentLists.Add(objMail.Attachments);
+            ArrayList itemAttachments = (ArrayList)attachmentLists[0];
             Totalcount = 0;
-            AttachmentCollection Attach = m_objMail.Attachments;
-            if (l1 != null && l1.Count > 0)
-                Totalcount = l1.Count;
+            AttachmentCollection Attach = objMimeMail.Attachments;
+            if (itemAttachments != null && itemAttachments.Count > 0)
+                Totalcount = itemAttachments.Count;
             // The count from the MIME file overrides the item's count; when only the item has
             // attachments, Attach[cnt] is not set and objattach stays null, which throws below.
             if (Attach != null && Attach.Count > 0)
                 Totalcount = Attach.Count;
-            TORTEZA.SysMessagingItems.Attachment objApplication = null;
+            TORTEZA.SysMessagingItems.Attachment objItemAttachment = null;
             if (Totalcount > 0)
             {
                 for (int cnt = 0; cnt < Totalcount; cnt++)
@@ -869,7 +869,7 @@ hr {
             // The loop runs at most once: every path through its body reaches a break.
             p_diskFullInf = true;
             bool diskfullinfo = true;
-            string f_Destination = null;
+            string destinationFolder = null;
             p_AttachName = null;
             string strattachmentcreatedpath = null;
             string attachcreatepath = null;
@@ -884,8 +884,8 @@ hr {
                     {
                         try
                         {
-                            f_Destination = p_Params.DestinationFolderPath.TrimEnd('\\');
-                            attachcreatepath = f_Destination + "\\" + p_Params.DestinationFileNameWithoutExtension;
+                            destinationFolder = p_Params.DestinationFolderPath.TrimEnd('\\');
+                            attachcreatepath = destinationFolder + "\\" + p_Params.DestinationFileNameWithoutExtension;
                             // The attachment folder follows the same 242-character rule as the
                             // files and may move to the issue folder.
                             IsLongPath = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref attachcreatepath);
@@ -975,9 +975,9 @@ hr {
         /// <returns></returns>
         private string GetFileNameifAlreadyExists(string p_filepath)
         {
-            string p_FilePath = null;
+            string strNewFilePath = null;
             int intCount = 0;
-            string savedtyesfolder = string.Empty;
+            string strFolderPath = string.Empty;
             string strFileName = string.Empty;
             string strFileExtension = string.Empty;
             string strNewFileName = string.Empty;
@@ -985,30 +985,30 @@ hr {
             {
                 if (!string.IsNullOrEmpty(p_filepath))
                 {
-                    savedtyesfolder = Path.GetDirectoryName(p_filepath);
+                    strFolderPath = Path.GetDirectoryName(p_filepath);
                     //Check if the file path exists,save file and return the path
-                    if (!Directory.Exists(savedtyesfolder))
-                        Directory.CreateDirectory(savedtyesfolder);
+                    if (!Directory.Exists(strFolderPath))
+                        Directory.CreateDirectory(strFolderPath);
                     strFileName = Path.GetFileNameWithoutExtension(p_filepath);
                     strFileName = RemoveInvalidCharsFromFileName(strFileName);
                     strFileExtension = Path.GetExtension(p_filepath);
                     strNewFileName = strFileName;
-                    p_FilePath = strFileName;
+                    strNewFilePath = strFileName;
                     // Same "(n)" counting as GetNewFileName, but the name is cleaned of invalid
                     // characters first and the full path is returned.
-                    while (File.Exists(savedtyesfolder.TrimEnd('\\') + "\\" + strNewFileName + strFileExtension))
+                    while (File.Exists(strFolderPath.TrimEnd('\\') + "\\" + strNewFileName + strFileExtension))
                     {
                         intCount++;
                         strNewFileName = strFileName + "(" + intCount.ToString() + ")";
                     }
-                    p_FilePath = savedtyesfolder + Path.DirectorySeparatorChar + strNewFileName + strFileExtension;
+                    strNewFilePath = strFolderPath + Path.DirectorySeparatorChar + strNewFileName + strFileExtension;
                 }
             }
             catch (Exception ex)
             {
                 MessageClass.ObjLogger.Error("MethodsGetFileNameifAlreadyExists", ex);
             }
-            return p_FilePath;
+            return strNewFilePath;
         }
         #endregion
 
@@ -1318,10 +1318,10 @@ hr {
                                 MemoryStream stream = new MemoryStream(f_objEncoding.GetBytes(p_MailObj.Body));
                                 AlternativeFormatImportPart formatImportPart = mainDocPart.AddAlternativeFormatImportPart(AlternativeFormatImportPartType.TextPlain, altChunkId);
                                 formatImportPart.FeedData(stream);
-                                AltChunk altChunk1 = new AltChunk();
-                                altChunk1.Id = altChunkId;
+                                AltChunk altChunk = new AltChunk();
+                                altChunk.Id = altChunkId;
                                 // Insert the new chunk after the last paragraph. 
-                                mainDocPart.Document.Body.Append(altChunk1);
+                                mainDocPart.Document.Body.Append(altChunk);
                             }
                         }
                         catch (Exception ex)
@@ -1339,10 +1339,10 @@ hr {
                             MemoryStream msAltPart = new MemoryStream(f_objEncoding.GetBytes(bodyPart));
                             AlternativeFormatImportPart formatImportPart = mainDocPart.AddAlternativeFormatImportPart(AlternativeFormatImportPartType.Html, altChunkId);
                             formatImportPart.FeedData(msAltPart);
-                            AltChunk Altci = new AltChunk();
-                            Altci.Id = altChunkId;
+                            AltChunk altChunk = new AltChunk();
+                            altChunk.Id = altChunkId;
                             // Insert the new chunk after the last paragraph. 
-                            mainDocPart.Document.Body.Append(Altci);
+                            mainDocPart.Document.Body.Append(altChunk);
                         }
                         catch (Exception ex)
                         {
