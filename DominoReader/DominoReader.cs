@@ -26,7 +26,7 @@ namespace DominoReader
 
         private String CLASS_NAME;
 
-        private NotesSession m_lotesNotesSession = null;
+        private NotesSession m_lotusNotesSession = null;
 
         private NotesDbDirectory m_dir = null; 
         
@@ -39,21 +39,21 @@ namespace DominoReader
         [MethodImpl(MethodImplOptions.NoInlining)]
         private Boolean ConnectToDomino(String p_DominoServerName, String p_DominoServerPass)
         {
-             Boolean l_Flag = false;        
+             Boolean l_IsConnected = false;        
             try                 
             {                           
                 // Both the server name and the password must be non-empty; otherwise no session is
                 // opened and false is returned.
                 if ((!string.IsNullOrEmpty(p_DominoServerName)) && (!string.IsNullOrEmpty(p_DominoServerPass)))
                 {                                          
-                    m_lotesNotesSession = new NotesSession();
-                    m_lotesNotesSession.Initialize(p_DominoServerPass);
-                    m_dir = m_lotesNotesSession.GetDbDirectory(p_DominoServerName);
+                    m_lotusNotesSession = new NotesSession();
+                    m_lotusNotesSession.Initialize(p_DominoServerPass);
+                    m_dir = m_lotusNotesSession.GetDbDirectory(p_DominoServerName);
                     // A directory object alone marks success; the server is not actually contacted
                     // until the first database is requested.
                     if (m_dir != null)
                     {
-                        l_Flag = true;                       
+                        l_IsConnected = true;                       
                     }                       
                 }  
             }
@@ -63,7 +63,7 @@ namespace DominoReader
                // the cause is only visible in the log.
                m_objLogFile.Error(CLASS_NAME + "-> ConnectToDomino()", e);               
             }                             
-                return l_Flag;
+                return l_IsConnected;
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace DominoReader
                 {                     
                     // The directory is fetched a second time from the same session, replacing the
                     // one ConnectToDomino already set.
-                    m_dir = m_lotesNotesSession.GetDbDirectory(p_DominoServerName);
+                    m_dir = m_lotusNotesSession.GetDbDirectory(p_DominoServerName);
                     l_Mbox = m_dir.GetFirstDatabase(DB_TYPES.DATABASE);                     
                     while (l_Mbox != null)
                     {                        
@@ -117,10 +117,10 @@ namespace DominoReader
             {
              // The session and directory are released and nulled on every path, so each call to
              // this method opens its own session and leaves none behind for other methods.
-             if (m_lotesNotesSession != null)
+             if (m_lotusNotesSession != null)
                 {
-                if (Marshal.IsComObject(m_lotesNotesSession)) Marshal.ReleaseComObject(m_lotesNotesSession);
-                m_lotesNotesSession = null;
+                if (Marshal.IsComObject(m_lotusNotesSession)) Marshal.ReleaseComObject(m_lotusNotesSession);
+                m_lotusNotesSession = null;
                  }
                 if (m_dir != null)
                 {
@@ -150,10 +150,10 @@ namespace DominoReader
             int l_LNBuildVersion = 0;            
             try
             {                    
-                m_lotesNotesSession = new NotesSession();
+                m_lotusNotesSession = new NotesSession();
                 if (!string.IsNullOrEmpty(p_LNClientPass))
                 {
-                    m_lotesNotesSession.Initialize(p_LNClientPass);
+                    m_lotusNotesSession.Initialize(p_LNClientPass);
                 }
                 else
                 {
@@ -162,7 +162,7 @@ namespace DominoReader
                     // read.
                     try
                     {
-                        m_lotesNotesSession.Initialize("");
+                        m_lotusNotesSession.Initialize("");
                     }
                     catch(Exception)
                     {
@@ -170,9 +170,9 @@ namespace DominoReader
                 }
                 // This is always true, since the session was created just above; a failed read
                 // falls to the outer catch and 0 is returned.
-                if (m_lotesNotesSession != null)
+                if (m_lotusNotesSession != null)
                 {
-                    l_LNBuildVersion = m_lotesNotesSession.NotesBuildVersion;
+                    l_LNBuildVersion = m_lotusNotesSession.NotesBuildVersion;
                 }                    
             }
             catch (Exception e)
@@ -181,9 +181,9 @@ namespace DominoReader
             }
             finally
             {
-                if (m_lotesNotesSession != null)
+                if (m_lotusNotesSession != null)
                 {                     
-                    m_lotesNotesSession = null;
+                    m_lotusNotesSession = null;
                 }                                         
             }
             return l_LNBuildVersion;
@@ -203,8 +203,8 @@ namespace DominoReader
             {
                 if (!string.IsNullOrEmpty(p_LNClientPass))
                 {                    
-                    m_lotesNotesSession = new NotesSession();
-                    m_lotesNotesSession.Initialize(p_LNClientPass);
+                    m_lotusNotesSession = new NotesSession();
+                    m_lotusNotesSession.Initialize(p_LNClientPass);
                     // Reached only when Initialize did not throw, so a wrong password gives false
                     // through the catch; a null or empty password gives false without trying.
                     l_IsValid = true;
@@ -216,9 +216,9 @@ namespace DominoReader
             }
             finally
             {
-                if (m_lotesNotesSession != null)
+                if (m_lotusNotesSession != null)
                 {
-                    m_lotesNotesSession = null;
+                    m_lotusNotesSession = null;
                 }
             }
             return l_IsValid;
@@ -241,11 +241,11 @@ namespace DominoReader
             String mailboxPath = "";            
             try
             {
-                m_lotesNotesSession = new NotesSession();
-                m_lotesNotesSession.Initialize(p_DominoServerPass);
+                m_lotusNotesSession = new NotesSession();
+                m_lotusNotesSession.Initialize(p_DominoServerPass);
                 mailboxPath = p_Mailbox;
                 // The last argument is false, so a database that does not exist is not created.
-                l_Mbox = m_lotesNotesSession.GetDatabase(p_DominoServerName, mailboxPath,false);
+                l_Mbox = m_lotusNotesSession.GetDatabase(p_DominoServerName, mailboxPath,false);
                 // A failed open or size read leaves the result at 0.0, so 0.0 is also what callers
                 // see on error.
                 l_MailboxSize = l_Mbox.Size;
@@ -256,9 +256,9 @@ namespace DominoReader
             }
             finally
             {
-                if (m_lotesNotesSession != null)
+                if (m_lotusNotesSession != null)
                 {
-                    m_lotesNotesSession = null;
+                    m_lotusNotesSession = null;
                 }
                 if (l_Mbox != null)
                 {
