@@ -10,6 +10,7 @@ using CheckLDAP;
 using Domino;
 using log4net;
 using MimeKit;
+using TORTEZA.Logger;
 using TORTEZA.MailExaminerCommon;
 using TORTEZA.Reader;
 using TORTEZA.Reader.Reader2;
@@ -339,7 +340,7 @@ namespace NSFReader
                 Body = Text(p_objDoc, "Body") + DocLinks(p_objDoc),
                 HTMLBody = strHtml,
                 BodyFormat = strHtml == null ? _BodyFormat.TEXT : _BodyFormat.HTML,
-                Importance = Text(p_objDoc, "Importance") == "1" ? 2 : Text(p_objDoc, "Importance") == "3" ? 0 : 1,
+                Importance = (int)(Text(p_objDoc, "Importance") == "1" ? MailImportance.High : Text(p_objDoc, "Importance") == "3" ? MailImportance.Low : MailImportance.Normal),
                 FolderPath = m_strFolderPath,
                 Attachments = GetAttachments(p_objDoc),
                 SourceFilePath = m_objCreateParam.m_strSourcePath
@@ -507,7 +508,7 @@ namespace NSFReader
         }
 
         /// <summary>
-        /// Notes names become SMTP addresses through 004's SetSMTPFormat: by the SMTP pattern when
+        /// Notes names become SMTP addresses through CheckLDAP's SetSMTPFormat: by the SMTP pattern when
         /// set, else by the table built from the names file's Person documents and the CSV (the CSV
         /// wins); with neither, names pass unchanged.
         /// </summary>
