@@ -37,7 +37,7 @@ namespace DocxWriter
         static string Temp_Directory = string.Empty;
         private Guid m_guid;
         Queue queueitmems;
-        CreateWriterParams p_objCreateParam;
+        CreateWriterParams m_objCreateParam;
        
         #endregion
         
@@ -528,10 +528,10 @@ namespace DocxWriter
         }
 
         /// <summary>
-        /// Only the itemCreated flag is set; created and f_InfoObj are accepted but left as they
+        /// Only the itemCreated flag is set; created and p_InfoObj are accepted but left as they
         /// are.
         /// </summary>
-        private bool Add(CreateParams p_Params, ref bool itemCreated, ref bool created, ref ItemInfo f_InfoObj)
+        private bool Add(CreateParams p_Params, ref bool itemCreated, ref bool created, ref ItemInfo p_InfoObj)
         {
             #region Function Declaration
             // Function name for exception logging

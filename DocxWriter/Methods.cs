@@ -1238,9 +1238,9 @@ hr {
         private void AssigingProperties(TORTEZA.SysMessagingItems.Mail p_MailObj, Chilkat.Email p_Body_Encoding,
             Dictionary<string, string> p_AttachDictionary, string p_destinationpath, Encoding p_encodingtype, string p_temppath)
         {
-            string f_image_name = string.Empty;
-            string f_image_path = string.Empty;
-            string f_emblem = string.Empty;
+            string image_name = string.Empty;
+            string image_path = string.Empty;
+            string emblem = string.Empty;
 
             try
             {
@@ -1251,7 +1251,7 @@ hr {
                     Body body = doc.MainDocumentPart.Document.Body;
                     AssigingheaderProperties(p_MailObj, body);
                     MainDocumentPart mainDocPart = doc.MainDocumentPart;
-                    AssigningBody(p_MailObj, p_Body_Encoding, p_AttachDictionary, p_temppath, "AssigingProperties", ref f_image_name, ref f_image_path, altChunkId, mainDocPart);
+                    AssigningBody(p_MailObj, p_Body_Encoding, p_AttachDictionary, p_temppath, "AssigingProperties", ref image_name, ref image_path, altChunkId, mainDocPart);
                 }
 
             }
@@ -1272,12 +1272,12 @@ hr {
         /// <param name="p_AttachDictionary">Dictionary<string, string> p_AttachDictionary</param>
         /// <param name="p_temppath">string p_temppath</param>
         /// <param name="METHOD_NAME">string METHOD_NAME</param>
-        /// <param name="f_image_name">ref string f_image_name</param>
-        /// <param name="f_image_path">ref string f_image_path</param>
+        /// <param name="p_image_name">ref string p_image_name</param>
+        /// <param name="p_image_path">ref string p_image_path</param>
         /// <param name="altChunkId">string altChunkId</param>
         /// <param name="mainDocPart">MainDocumentPart mainDocPart</param>
         private void AssigningBody(TORTEZA.SysMessagingItems.Mail p_MailObj, Chilkat.Email p_Body_Encoding,
-            Dictionary<string, string> p_AttachDictionary, string p_temppath, string METHOD_NAME, ref string f_image_name, ref string f_image_path,
+            Dictionary<string, string> p_AttachDictionary, string p_temppath, string METHOD_NAME, ref string p_image_name, ref string p_image_path,
             string altChunkId, MainDocumentPart mainDocPart)
         {
             // Create a new chunk of alternative format content. 
@@ -1365,8 +1365,8 @@ hr {
                         // with no attachments, the temporary folder is checked.
                         if (File.Exists(Path.GetDirectoryName(kvp.Key) + "\\CDTEXT" + ApplicationConstants.EXT_SIGNATUREEXTACTEDIMAGE))
                         {
-                            f_image_name = ApplicationConstants.FILENAME_HEADERABSTRACTIMAGE;
-                            f_image_path = p_temppath + "\\" + f_image_name;
+                            p_image_name = ApplicationConstants.FILENAME_HEADERABSTRACTIMAGE;
+                            p_image_path = p_temppath + "\\" + p_image_name;
                             break;
                         }
                     }
@@ -1375,8 +1375,8 @@ hr {
                 {
                     if (File.Exists(p_temppath + "\\CDTEXT" + ApplicationConstants.EXT_SIGNATUREEXTACTEDIMAGE))
                     {
-                        f_image_name = ApplicationConstants.FILENAME_HEADERABSTRACTIMAGE;
-                        f_image_path = p_temppath + "\\" + f_image_name;
+                        p_image_name = ApplicationConstants.FILENAME_HEADERABSTRACTIMAGE;
+                        p_image_path = p_temppath + "\\" + p_image_name;
                     }
                 }
             }
