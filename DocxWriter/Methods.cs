@@ -1101,7 +1101,7 @@ hr {
                             DestinationFilePath = finalPath + finalFileExt;
                         }
                         // Every moved path gets its extension here; the earlier assignment in the
-                        // else branch is overwritten on line 999.
+                        // else branch is overwritten below.
                         finalPath = finalPath + finalFileExt;
 
                     }
