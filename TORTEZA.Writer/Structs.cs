@@ -41,8 +41,8 @@ namespace TORTEZA.Writer
 		public ItemInfo() 
 		{
 			m_ReaderID = string.Empty;
-			m_Subject = string.Empty;
 			m_FolderPath = string.Empty;
+			m_Subject = string.Empty;
 			m_ErrorMsg = string.Empty;
 			m_EmlPath = string.Empty;
 			m_SavedFilePath = string.Empty;
@@ -52,8 +52,8 @@ namespace TORTEZA.Writer
 
 
 		string m_ReaderID;//GUID of the reader that exports the email
-		string m_Subject;
 		string m_FolderPath;
+		string m_Subject;
 		string m_ErrorMsg;
 		string m_EmlPath;
 		string m_SavedFilePath;
@@ -90,20 +90,16 @@ namespace TORTEZA.Writer
 			set { m_EmlPath = value; }
 		}
 
-		/// <summary>
-		/// Reads and writes m_FolderPath, while FolderPath uses m_Subject; keep the pairing in mind
-		/// when changing either.
-		/// </summary>
 		public string Subject
 		{
-			get { return m_FolderPath; }
-			set { m_FolderPath = value; }
+			get { return m_Subject; }
+			set { m_Subject = value; }
 		}
 
 		public string FolderPath
 		{
-			get { return m_Subject; }
-			set { m_Subject = value; }
+			get { return m_FolderPath; }
+			set { m_FolderPath = value; }
 		}
 		/// <summary>
 		/// Defaults to 0, which is not a named ItemType.
