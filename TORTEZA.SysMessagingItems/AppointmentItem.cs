@@ -14,7 +14,7 @@ namespace TORTEZA.SysMessagingItems
     [Serializable]
     public class AppointmentItem : GenericMessageItem
     {
-        private AppointmentID m_Appointment = null;
+        private AppointmentID m_Appointment_ID = null;
         private int m__Reserved4;
         private int m__Reserved5;
         private bool m_AllDayEvent = false;
@@ -264,9 +264,9 @@ namespace TORTEZA.SysMessagingItems
         public AppointmentID Appointment_ID
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get{ return this.m_Appointment; }
+            get{ return this.m_Appointment_ID; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set{ this.m_Appointment = value;}
+            set{ this.m_Appointment_ID = value;}
         }
 
         public int _Reserved4
@@ -1560,186 +1560,186 @@ namespace TORTEZA.SysMessagingItems
                 // A source of any other type makes this cast throw InvalidCastException rather
                 // than return false. A null source passes the cast as null, so the next line
                 // returns false and leaves every field of this item untouched.
-                AppointmentItem objClone = (AppointmentItem)source;
-                if (objClone == null) return false;
+                AppointmentItem objSource = (AppointmentItem)source;
+                if (objSource == null) return false;
 
                 // The IPM class type lives in the base class. It is read from the source's field
                 // directly because this method copies fields rather than going through properties.
-                this.m_objIPMClassType = objClone.m_objIPMClassType;
+                this.m_objIPMClassType = objSource.m_objIPMClassType;
 
                 // Type
-                this.m_Appointment = objClone.Appointment_ID;
+                this.m_Appointment_ID = objSource.Appointment_ID;
 
-                this.m__Reserved4 = objClone.m__Reserved4;
-                this.m__Reserved5 = objClone.m__Reserved5;
-                this.m_AllDayEvent = objClone.AllDayEvent;
-                this.m_AlternateRecipientAllowed = objClone.AlternateRecipientAllowed;
+                this.m__Reserved4 = objSource.m__Reserved4;
+                this.m__Reserved5 = objSource.m__Reserved5;
+                this.m_AllDayEvent = objSource.AllDayEvent;
+                this.m_AlternateRecipientAllowed = objSource.AlternateRecipientAllowed;
                 // ArrayList.Clone is a shallow copy. The new list is separate, but it holds the
                 // same attachment objects as the source. When the source has no list, this item
                 // keeps its existing attachments rather than clearing them.
-                if (objClone.m_Attachments != null)
-                    this.Attachments = (System.Collections.ArrayList)objClone.m_Attachments.Clone();
-                this.m_AutoForwarded = objClone.AutoForwarded;
-                this.m_BCC = objClone.BCC;
-                this.m_BillingInformation = objClone.BillingInformation;
-                this.m_Body = objClone.Body;
-                this.m_BodyFormat = objClone.BodyFormat;
-                this.m_BusyStatus = objClone.BusyStatus;
-                this.m_Categories = objClone.Categories;
-                this.m_CC = objClone.CC;
-                this.m_Companies = objClone.Companies;
-                this.m_ConferenceServerAllowExternal = objClone.ConferenceServerAllowExternal;
-                this.m_ConferenceServerPassword = objClone.ConferenceServerPassword;
-                this.m_Contacts = objClone.Contacts;
-                this.m_ConversationIndex = objClone.ConversationIndex;
-                this.m_ConversationTopic = objClone.ConversationTopic;
-                this.m_CreationTime = objClone.CreationTime;
-                this.m_DeferredDeliveryTime = objClone.DeferredDeliveryTime;
-                this.m_DeleteAfterSubmit = objClone.DeleteAfterSubmit;
-                this.m_DownloadPictures = objClone.DownloadPictures;
-                this.m_Duration = objClone.Duration;
-                this.m_End = objClone.End;
-                this.m_EndInEndTimeZone = objClone.EndInEndTimeZone;
-                this.m_EndUTC = objClone.EndUTC;
-                this.m_EntryID = objClone.EntryID;
-                this.m_ExpiryTime = objClone.ExpiryTime;
-                this.m_Flags = objClone.Flags;
-                this.m_FlagDueBy = objClone.FlagDueBy;
-                this.m_FlagIcon = objClone.FlagIcon;
-                this.m_FlagRequest = objClone.FlagRequest;
-                this.m_FlagStatus = objClone.FlagStatus;
-                this.m_strFolderPath = objClone.FolderPath;
-                this.m_ForceUpdateToAllAttendees = objClone.ForceUpdateToAllAttendees;
-                this.m_GlobalAppointmentID = objClone.GlobalAppointmentID;
-                this.m_HidePaperClip = objClone.HidePaperClip;
-                this.m_HTMLBody = objClone.HTMLBody;
-                this.m_Importance = objClone.Importance;
-                this.m_InternetCodepage = objClone.InternetCodepage;
-                this.m_IsOnlineMeeting = objClone.IsOnlineMeeting;
-                this.m_IsPrivate = objClone.IsPrivate;
-                this.m_IsRecurring = objClone.IsRecurring;
+                if (objSource.m_Attachments != null)
+                    this.Attachments = (System.Collections.ArrayList)objSource.m_Attachments.Clone();
+                this.m_AutoForwarded = objSource.AutoForwarded;
+                this.m_BCC = objSource.BCC;
+                this.m_BillingInformation = objSource.BillingInformation;
+                this.m_Body = objSource.Body;
+                this.m_BodyFormat = objSource.BodyFormat;
+                this.m_BusyStatus = objSource.BusyStatus;
+                this.m_Categories = objSource.Categories;
+                this.m_CC = objSource.CC;
+                this.m_Companies = objSource.Companies;
+                this.m_ConferenceServerAllowExternal = objSource.ConferenceServerAllowExternal;
+                this.m_ConferenceServerPassword = objSource.ConferenceServerPassword;
+                this.m_Contacts = objSource.Contacts;
+                this.m_ConversationIndex = objSource.ConversationIndex;
+                this.m_ConversationTopic = objSource.ConversationTopic;
+                this.m_CreationTime = objSource.CreationTime;
+                this.m_DeferredDeliveryTime = objSource.DeferredDeliveryTime;
+                this.m_DeleteAfterSubmit = objSource.DeleteAfterSubmit;
+                this.m_DownloadPictures = objSource.DownloadPictures;
+                this.m_Duration = objSource.Duration;
+                this.m_End = objSource.End;
+                this.m_EndInEndTimeZone = objSource.EndInEndTimeZone;
+                this.m_EndUTC = objSource.EndUTC;
+                this.m_EntryID = objSource.EntryID;
+                this.m_ExpiryTime = objSource.ExpiryTime;
+                this.m_Flags = objSource.Flags;
+                this.m_FlagDueBy = objSource.FlagDueBy;
+                this.m_FlagIcon = objSource.FlagIcon;
+                this.m_FlagRequest = objSource.FlagRequest;
+                this.m_FlagStatus = objSource.FlagStatus;
+                this.m_strFolderPath = objSource.FolderPath;
+                this.m_ForceUpdateToAllAttendees = objSource.ForceUpdateToAllAttendees;
+                this.m_GlobalAppointmentID = objSource.GlobalAppointmentID;
+                this.m_HidePaperClip = objSource.HidePaperClip;
+                this.m_HTMLBody = objSource.HTMLBody;
+                this.m_Importance = objSource.Importance;
+                this.m_InternetCodepage = objSource.InternetCodepage;
+                this.m_IsOnlineMeeting = objSource.IsOnlineMeeting;
+                this.m_IsPrivate = objSource.IsPrivate;
+                this.m_IsRecurring = objSource.IsRecurring;
                 // A copy of its own, so Dispose on either item leaves the other's recurrence intact.
-                this.m_objRecurrence = objClone.m_objRecurrence?.Copy();
-                this.m_LastModificationTime = objClone.LastModificationTime;
-                this.m_Location = objClone.Location;
-                this.m_MeetingStatus = objClone.MeetingStatus;
-                this.m_MeetingWorkspaceURL = objClone.MeetingWorkspaceURL;
-                this.m_Mileage = objClone.Mileage;
-                this.m_Modified = objClone.Modified;
-                this.m_NetMeetingAutoStart = objClone.NetMeetingAutoStart;
-                this.m_NetMeetingDocPathName = objClone.NetMeetingDocPathName;
-                this.m_NetMeetingOrganizerAlias = objClone.NetMeetingOrganizerAlias;
-                this.m_NetMeetingServer = objClone.NetMeetingServer;
-                this.m_NetMeetingType = objClone.NetMeetingType;
-                this.m_NetShowURL = objClone.NetShowURL;
-                this.m_NoAging = objClone.NoAging;
-                this.m_OptionalAttendees = objClone.OptionalAttendees;
-                this.m_Organizer = objClone.Organizer;
-                this.m_OriginatorDeliveryReportRequested = objClone.OriginatorDeliveryReportRequested;
-                this.m_OutlookInternalVersion = objClone.OutlookInternalVersion;
-                this.m_OutlookVersion = objClone.OutlookVersion;
+                this.m_objRecurrence = objSource.m_objRecurrence?.Copy();
+                this.m_LastModificationTime = objSource.LastModificationTime;
+                this.m_Location = objSource.Location;
+                this.m_MeetingStatus = objSource.MeetingStatus;
+                this.m_MeetingWorkspaceURL = objSource.MeetingWorkspaceURL;
+                this.m_Mileage = objSource.Mileage;
+                this.m_Modified = objSource.Modified;
+                this.m_NetMeetingAutoStart = objSource.NetMeetingAutoStart;
+                this.m_NetMeetingDocPathName = objSource.NetMeetingDocPathName;
+                this.m_NetMeetingOrganizerAlias = objSource.NetMeetingOrganizerAlias;
+                this.m_NetMeetingServer = objSource.NetMeetingServer;
+                this.m_NetMeetingType = objSource.NetMeetingType;
+                this.m_NetShowURL = objSource.NetShowURL;
+                this.m_NoAging = objSource.NoAging;
+                this.m_OptionalAttendees = objSource.OptionalAttendees;
+                this.m_Organizer = objSource.Organizer;
+                this.m_OriginatorDeliveryReportRequested = objSource.OriginatorDeliveryReportRequested;
+                this.m_OutlookInternalVersion = objSource.OutlookInternalVersion;
+                this.m_OutlookVersion = objSource.OutlookVersion;
                 // Read from the source's field directly. This is the same value the ICSPath
                 // property exposes.
-                this.m_strPath = objClone.m_strPath;
-                this.m_EndTimeZone = objClone.EndTimeZone;
-                this.m_ReadReceiptRequested = objClone.ReadReceiptRequested;
-                this.m_ReceivedByEntryID = objClone.ReceivedByEntryID;
-                this.m_ReceivedByName = objClone.ReceivedByName;
-                this.m_ReceivedOnBehalfOfEntryID = objClone.ReceivedOnBehalfOfEntryID;
+                this.m_strPath = objSource.m_strPath;
+                this.m_EndTimeZone = objSource.EndTimeZone;
+                this.m_ReadReceiptRequested = objSource.ReadReceiptRequested;
+                this.m_ReceivedByEntryID = objSource.ReceivedByEntryID;
+                this.m_ReceivedByName = objSource.ReceivedByName;
+                this.m_ReceivedOnBehalfOfEntryID = objSource.ReceivedOnBehalfOfEntryID;
                 // Received-on-behalf-of values are copied together with the received-by values so
                 // that both sides of the delegation stay paired.
-                this.m_ReceivedOnBehalfOfName = objClone.ReceivedOnBehalfOfName;
-                this.m_ReceivedDateTime = objClone.ReceivedTime;
-                this.m_RecipientReassignmentProhibited = objClone.RecipientReassignmentProhibited;
-                this.m_RecurrenceState = objClone.RecurrenceState;
-                this.m_RecurrenceString = objClone.RecurrenceString;
-                this.m_ReminderMinutesBeforeStart = objClone.ReminderMinutesBeforeStart;
-                this.m_ReminderOverrideDefault = objClone.ReminderOverrideDefault;
-                this.m_ReminderPlaySound = objClone.ReminderPlaySound;
-                this.m_ReminderSet = objClone.ReminderSet;
-                this.m_ReminderSoundFile = objClone.ReminderSoundFile;
-                this.m_ReminderTime = objClone.ReminderTime;
-                this.m_ReplyRecipientNames = objClone.ReplyRecipientNames;
-                this.m_ReplyTime = objClone.ReplyTime;
-                this.m_RequiredAttendees = objClone.RequiredAttendees;
-                this.m_Resources = objClone.Resources;
-                this.m_ResponseRequested = objClone.ResponseRequested;
-                this.m_ResponseStatus = objClone.ResponseStatus;
-                this.m_ResponseType = objClone.ResponseType;
-                this.m_RTFBody = objClone.RTFBody;
-                this.m_SendAsICal = objClone.SendAsICal;
-                this.m_SenderEmailAddress = objClone.SenderEmailAddress;
-                this.m_SenderEmailType = objClone.SenderEmailType;
-                this.m_SenderEntryID = objClone.SenderEntryID;
-                this.m_SenderName = objClone.SenderName;
-                this.m_Sensitivity = objClone.Sensitivity;
-                this.m_Sent = objClone.Sent;
-                this.m_SentOn = objClone.SentOn;
-                this.m_SentOnBehalfOfEmailAddress = objClone.SentOnBehalfOfEmailAddress;
-                this.m_SentOnBehalfOfEmailType = objClone.SentOnBehalfOfEmailType;
-                this.m_SentOnBehalfOfEntryID = objClone.SentOnBehalfOfEntryID;
-                this.m_SentOnBehalfOfName = objClone.SentOnBehalfOfName;
-                this.m_Size = objClone.Size;
-                this.m_Start = objClone.Start;
-                this.m_StartInStartTimeZone = objClone.StartInStartTimeZone;
-                this.m_StartTimeZoneOffset = objClone.StartTimeZoneOffset;
-                this.m_EndTimeZoneOffset = objClone.EndTimeZoneOffset;
-                this.m_StartUTC = objClone.StartUTC;
-                this.m_Subject = objClone.Subject;
-                this.m_Submitted = objClone.Submitted;
-                this.m_To = objClone.To;
-                this.m_UnRead = objClone.UnRead;
-                this.m_VotingOptions = objClone.VotingOptions;
-                this.m_VotingResponse = objClone.VotingResponse;
+                this.m_ReceivedOnBehalfOfName = objSource.ReceivedOnBehalfOfName;
+                this.m_ReceivedDateTime = objSource.ReceivedTime;
+                this.m_RecipientReassignmentProhibited = objSource.RecipientReassignmentProhibited;
+                this.m_RecurrenceState = objSource.RecurrenceState;
+                this.m_RecurrenceString = objSource.RecurrenceString;
+                this.m_ReminderMinutesBeforeStart = objSource.ReminderMinutesBeforeStart;
+                this.m_ReminderOverrideDefault = objSource.ReminderOverrideDefault;
+                this.m_ReminderPlaySound = objSource.ReminderPlaySound;
+                this.m_ReminderSet = objSource.ReminderSet;
+                this.m_ReminderSoundFile = objSource.ReminderSoundFile;
+                this.m_ReminderTime = objSource.ReminderTime;
+                this.m_ReplyRecipientNames = objSource.ReplyRecipientNames;
+                this.m_ReplyTime = objSource.ReplyTime;
+                this.m_RequiredAttendees = objSource.RequiredAttendees;
+                this.m_Resources = objSource.Resources;
+                this.m_ResponseRequested = objSource.ResponseRequested;
+                this.m_ResponseStatus = objSource.ResponseStatus;
+                this.m_ResponseType = objSource.ResponseType;
+                this.m_RTFBody = objSource.RTFBody;
+                this.m_SendAsICal = objSource.SendAsICal;
+                this.m_SenderEmailAddress = objSource.SenderEmailAddress;
+                this.m_SenderEmailType = objSource.SenderEmailType;
+                this.m_SenderEntryID = objSource.SenderEntryID;
+                this.m_SenderName = objSource.SenderName;
+                this.m_Sensitivity = objSource.Sensitivity;
+                this.m_Sent = objSource.Sent;
+                this.m_SentOn = objSource.SentOn;
+                this.m_SentOnBehalfOfEmailAddress = objSource.SentOnBehalfOfEmailAddress;
+                this.m_SentOnBehalfOfEmailType = objSource.SentOnBehalfOfEmailType;
+                this.m_SentOnBehalfOfEntryID = objSource.SentOnBehalfOfEntryID;
+                this.m_SentOnBehalfOfName = objSource.SentOnBehalfOfName;
+                this.m_Size = objSource.Size;
+                this.m_Start = objSource.Start;
+                this.m_StartInStartTimeZone = objSource.StartInStartTimeZone;
+                this.m_StartTimeZoneOffset = objSource.StartTimeZoneOffset;
+                this.m_EndTimeZoneOffset = objSource.EndTimeZoneOffset;
+                this.m_StartUTC = objSource.StartUTC;
+                this.m_Subject = objSource.Subject;
+                this.m_Submitted = objSource.Submitted;
+                this.m_To = objSource.To;
+                this.m_UnRead = objSource.UnRead;
+                this.m_VotingOptions = objSource.VotingOptions;
+                this.m_VotingResponse = objSource.VotingResponse;
                 // These meeting-option strings come across as they are, with no translation
                 // between their names and the property tags noted at the fields.
-                this.m_MarkAvailable = objClone.MarkAvailable;
-                this.m_BookFreeTime = objClone.BookFreeTime;
-                this.m_RoomToReserve = objClone.RoomToReserve;
-                this.m_ReturnReceipt = objClone.ReturnReceipt;
-                this.m_MeetingRoomName = objClone.MeetingRoomName;
-                this.m_MeetingPassword = objClone.MeetingPassword;
-                this.m_CallInInformation = objClone.CallInInformation;
-                this.m_ConferenceURL = objClone.ConferenceURL;
-                this.m_Sign = objClone.Sign;
-                this.m_Encrypt = objClone.Encrypt;
-                this.m_DeliveryReport = objClone.DeliveryReport;
-                this.m_DeliveryPriority = objClone.DeliveryPriority;
-                this.m_PreventCounter = objClone.PreventCounter;
-                this.m_PreventDelegate = objClone.PreventDelegate;
-                this.m_NotifyMe = objClone.NotifyMe;
-                this.m_MeetingRequestWasSent = objClone.MeetingRequestWasSent;
-                this.m_ApptColor = objClone.ApptColor;
-                this.m_IntendedBusyStatus = objClone.IntendedBusyStatus;
-                this.m_ApptCounterProposalDuration = objClone.ApptCounterProposalDuration;
-                this.m_ApptAuxFlags = objClone.ApptAuxFlags;
-                this.m_ApptCounterProposal = objClone.ApptCounterProposal;
-                this.m_ApptProposalNum = objClone.ApptProposalNum;
-                this.m_AllowNewTimeProposal = objClone.AllowNewTimeProposal;
-                this.m_RecurrenceType = objClone.RecurrenceType;
-                this.m_TimeZone = objClone.TimeZone;
-                this.m_StartTimeZone = objClone.StartTimeZone;
-                this.m_ApptUnsendableRecips = objClone.ApptUnsendableRecips;
-                this.m_AutoStartWhen = objClone.AutoStartWhen;
-                this.m_AppointmentSequenceNumber = objClone.AppointmentSequenceNumber;
-                this.m_CommonStart = objClone.CommonStart;
-                this.m_CommonEnd = objClone.CommonEnd;
-                this.m_TaskMode = objClone.TaskMode;
-                this.m_ReplyRequested = objClone.ReplyRequested;
+                this.m_MarkAvailable = objSource.MarkAvailable;
+                this.m_BookFreeTime = objSource.BookFreeTime;
+                this.m_RoomToReserve = objSource.RoomToReserve;
+                this.m_ReturnReceipt = objSource.ReturnReceipt;
+                this.m_MeetingRoomName = objSource.MeetingRoomName;
+                this.m_MeetingPassword = objSource.MeetingPassword;
+                this.m_CallInInformation = objSource.CallInInformation;
+                this.m_ConferenceURL = objSource.ConferenceURL;
+                this.m_Sign = objSource.Sign;
+                this.m_Encrypt = objSource.Encrypt;
+                this.m_DeliveryReport = objSource.DeliveryReport;
+                this.m_DeliveryPriority = objSource.DeliveryPriority;
+                this.m_PreventCounter = objSource.PreventCounter;
+                this.m_PreventDelegate = objSource.PreventDelegate;
+                this.m_NotifyMe = objSource.NotifyMe;
+                this.m_MeetingRequestWasSent = objSource.MeetingRequestWasSent;
+                this.m_ApptColor = objSource.ApptColor;
+                this.m_IntendedBusyStatus = objSource.IntendedBusyStatus;
+                this.m_ApptCounterProposalDuration = objSource.ApptCounterProposalDuration;
+                this.m_ApptAuxFlags = objSource.ApptAuxFlags;
+                this.m_ApptCounterProposal = objSource.ApptCounterProposal;
+                this.m_ApptProposalNum = objSource.ApptProposalNum;
+                this.m_AllowNewTimeProposal = objSource.AllowNewTimeProposal;
+                this.m_RecurrenceType = objSource.RecurrenceType;
+                this.m_TimeZone = objSource.TimeZone;
+                this.m_StartTimeZone = objSource.StartTimeZone;
+                this.m_ApptUnsendableRecips = objSource.ApptUnsendableRecips;
+                this.m_AutoStartWhen = objSource.AutoStartWhen;
+                this.m_AppointmentSequenceNumber = objSource.AppointmentSequenceNumber;
+                this.m_CommonStart = objSource.CommonStart;
+                this.m_CommonEnd = objSource.CommonEnd;
+                this.m_TaskMode = objSource.TaskMode;
+                this.m_ReplyRequested = objSource.ReplyRequested;
                 // The appointment type object is shared by reference, like the recurrence and the
                 // appointment ID.
-                this.m_objAppoinmentType = objClone.AppoinmentType;
-                this.m_ClipStart = objClone.ClipStart;
-                this.m_ClipEnd = objClone.ClipEnd;
+                this.m_objAppoinmentType = objSource.AppoinmentType;
+                this.m_ClipStart = objSource.ClipStart;
+                this.m_ClipEnd = objSource.ClipEnd;
                 // The hash values are copied as stored strings. Nothing here recomputes them from
                 // the copied content, so they describe whatever the source item held.
-                this.MD5 = objClone.MD5;
-                this.SHA1 = objClone.SHA1;
-                this.SHA256 = objClone.SHA256;
+                this.MD5 = objSource.MD5;
+                this.SHA1 = objSource.SHA1;
+                this.SHA256 = objSource.SHA256;
 
                 // The deleted state comes from the base-class field, so a copy made from a deleted
                 // item is marked deleted as well.
-                this.m_IsDeleted = objClone.IsDeleted;
+                this.m_IsDeleted = objSource.IsDeleted;
 
                 return true;
             }
@@ -1766,7 +1766,7 @@ namespace TORTEZA.SysMessagingItems
                 /// Appointment Barametrs
                 ///
                 if(m_objRecurrence != null) m_objRecurrence.Dispose();
-                m_Appointment = null;
+                m_Appointment_ID = null;
                 m_BCC = null;
                 m_BillingInformation = null;
                 m_Body = null;

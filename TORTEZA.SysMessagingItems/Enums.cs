@@ -74,7 +74,3 @@ namespace TORTEZA.Logger
         High = 2
     }
 }
-
-// Imported by TaskItem.cs; nothing is used from them.
-namespace TORTEZA.Shared { }
-namespace TORTEZA.Properties { }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using TORTEZA.Properties;
-using TORTEZA.Shared;
 using Logger;
 
 namespace TORTEZA.SysMessagingItems
@@ -72,7 +70,7 @@ namespace TORTEZA.SysMessagingItems
         private int m_OutlookInternalVersion;
         private string m_OutlookVersion;
         private string m_Owner;
-        private int m_Ownership_;
+        private int m_Ownership;
         private int m_PercentComplete;
         private bool m_ReadReceiptRequested;
         private string m_ReceivedByEntryID;
@@ -226,10 +224,9 @@ namespace TORTEZA.SysMessagingItems
         public string OutlookVersion { get => m_OutlookVersion; set => m_OutlookVersion = value; }
         public string Owner { get => m_Owner; set => m_Owner = value; }
         /// <summary>
-        /// The property name has no trailing underscore, but the backing field does. Clone reads
-        /// through this property.
+        /// Clone reads through this property.
         /// </summary>
-        public int Ownership { get => m_Ownership_; set => m_Ownership_ = value; }
+        public int Ownership { get => m_Ownership; set => m_Ownership = value; }
         public int PercentComplete { get => m_PercentComplete; set => m_PercentComplete = value; }
         public bool ReadReceiptRequested { get => m_ReadReceiptRequested; set => m_ReadReceiptRequested = value; }
         public string ReceivedByEntryID { get => m_ReceivedByEntryID; set => m_ReceivedByEntryID = value; }
@@ -315,157 +312,157 @@ namespace TORTEZA.SysMessagingItems
             {
                 // A failed cast with 'as' gives null instead of throwing. A wrong source type
                 // therefore reaches the false return below and does not raise an exception.
-                TaskItem B = source as TaskItem;
+                TaskItem objSource = source as TaskItem;
 
-                if (B == null)
+                if (objSource == null)
                     return false;
 
                 // The base class's IPM class type is copied first, so the base-class part of this
                 // record matches the source as well as the task fields.
-                m_objIPMClassType = B.m_objIPMClassType;
+                m_objIPMClassType = objSource.m_objIPMClassType;
 
-                m_Task_ID = B.Task_ID;
-                m__Reserved4 = B._Reserved4;
-                m__Reserved5 = B._Reserved5;
+                m_Task_ID = objSource.Task_ID;
+                m__Reserved4 = objSource._Reserved4;
+                m__Reserved5 = objSource._Reserved5;
                 // A copy of its own, so disposing either record leaves the other's recurrence intact.
-                m_objRecurrence = B.ObjectRecurrence?.Copy();
+                m_objRecurrence = objSource.ObjectRecurrence?.Copy();
 
-                m_ActualWork = B.ActualWork;
-                m_Sign = B.Sign;
+                m_ActualWork = objSource.ActualWork;
+                m_Sign = objSource.Sign;
                 // This reads the source's field directly, not its Encrypt property. The result is
                 // the same, because the property is a plain accessor.
-                m_Encrypt = B.m_Encrypt;
-                m_AlternateRecipientAllowed = B.AlternateRecipientAllowed;
-                m_DeliveryPriority = B.DeliveryPriority;
+                m_Encrypt = objSource.m_Encrypt;
+                m_AlternateRecipientAllowed = objSource.AlternateRecipientAllowed;
+                m_DeliveryPriority = objSource.DeliveryPriority;
                 // When the source has no attachment list, this record keeps whatever list it
                 // already had, rather than getting null.
-                if (B.m_Attachments != null)
-                    m_Attachments = (ArrayList)B.m_Attachments.Clone();
-                m_AutoForwarded = B.AutoForwarded;
-                m_BCC = B.BCC;
-                m_BillingInformation = B.BillingInformation;
-                m_Body = B.Body;
-                m_BodyFormat = B.BodyFormat;
-                m_CardData = B.CardData;
-                m_Categories = B.Categories;
-                m_CC = B.CC;
-                m_Companies = B.Companies;
-                m_Complete = B.Complete;
-                m_ContactNames = B.ContactNames;
-                m_Contacts = B.Contacts;
-                m_ConversationIndex = B.ConversationIndex;
-                m_ConversationTopic = B.ConversationTopic;
-                m_CreationTime = B.CreationTime;
-                m_DateCompleted = B.DateCompleted;
-                m_DeferredDeliveryTime = B.DeferredDeliveryTime;
-                m_PreventDelegate = B.PreventDelegate;
-                m_Delegator = B.Delegator;
-                m_DeleteAfterSubmit = B.DeleteAfterSubmit;
-                m_DownloadPictures = B.DownloadPictures;
-                m_DueDate = B.DueDate;
-                m_EndDate = B.EndDate;
-                m_EntryID = B.EntryID;
-                m_ExpiryTime = B.ExpiryTime;
-                m_Flags = B.Flags;
-                m_FlagDueBy = B.FlagDueBy;
-                m_FlagIcon = B.FlagIcon;
-                m_FlagRequest = B.FlagRequest;
-                m_FlagStatus = B.FlagStatus;
-                m_FolderPath = B.FolderPath;
-                m_HidePaperClip = B.HidePaperClip;
-                m_HTMLBody = B.HTMLBody;
+                if (objSource.m_Attachments != null)
+                    m_Attachments = (ArrayList)objSource.m_Attachments.Clone();
+                m_AutoForwarded = objSource.AutoForwarded;
+                m_BCC = objSource.BCC;
+                m_BillingInformation = objSource.BillingInformation;
+                m_Body = objSource.Body;
+                m_BodyFormat = objSource.BodyFormat;
+                m_CardData = objSource.CardData;
+                m_Categories = objSource.Categories;
+                m_CC = objSource.CC;
+                m_Companies = objSource.Companies;
+                m_Complete = objSource.Complete;
+                m_ContactNames = objSource.ContactNames;
+                m_Contacts = objSource.Contacts;
+                m_ConversationIndex = objSource.ConversationIndex;
+                m_ConversationTopic = objSource.ConversationTopic;
+                m_CreationTime = objSource.CreationTime;
+                m_DateCompleted = objSource.DateCompleted;
+                m_DeferredDeliveryTime = objSource.DeferredDeliveryTime;
+                m_PreventDelegate = objSource.PreventDelegate;
+                m_Delegator = objSource.Delegator;
+                m_DeleteAfterSubmit = objSource.DeleteAfterSubmit;
+                m_DownloadPictures = objSource.DownloadPictures;
+                m_DueDate = objSource.DueDate;
+                m_EndDate = objSource.EndDate;
+                m_EntryID = objSource.EntryID;
+                m_ExpiryTime = objSource.ExpiryTime;
+                m_Flags = objSource.Flags;
+                m_FlagDueBy = objSource.FlagDueBy;
+                m_FlagIcon = objSource.FlagIcon;
+                m_FlagRequest = objSource.FlagRequest;
+                m_FlagStatus = objSource.FlagStatus;
+                m_FolderPath = objSource.FolderPath;
+                m_HidePaperClip = objSource.HidePaperClip;
+                m_HTMLBody = objSource.HTMLBody;
                 // This overwrites the default of 1 set by the constructor with the source's value,
                 // including 0.
-                m_Importance = B.Importance;
-                m_InternetCodepage = B.InternetCodepage;
-                m_IsRecurring = B.IsRecurring;
-                m_LastModificationTime = B.LastModificationTime;
-                m_Mileage = B.Mileage;
-                m_Modified = B.Modified;
-                m_NoAging = B.NoAging;
-                m_Ordinal = B.Ordinal;
-                m_OriginatorDeliveryReportRequested = B.OriginatorDeliveryReportRequested;
-                m_OutlookInternalVersion = B.OutlookInternalVersion;
-                m_OutlookVersion = B.OutlookVersion;
-                m_Owner = B.Owner;
-                m_Ownership_ = B.Ownership;
-                m_PercentComplete = B.PercentComplete;
-                m_PreventCounter = B.PreventCounter;
-                m_ReadReceiptRequested = B.ReadReceiptRequested;
-                m_ReceivedByEntryID = B.ReceivedByEntryID;
-                m_ReceivedByName = B.ReceivedByName;
-                m_ReceivedOnBehalfOfEntryID = B.ReceivedOnBehalfOfEntryID;
-                m_ReceivedOnBehalfOfName = B.ReceivedOnBehalfOfName;
-                m_ReceivedDateTime = B.ReceivedTime;
-                m_RecipientReassignmentProhibited = B.RecipientReassignmentProhibited;
-                m_ReminderOverrideDefault = B.ReminderOverrideDefault;
-                m_ReminderPlaySound = B.ReminderPlaySound;
-                m_ReminderSet = B.ReminderSet;
-                m_ReminderSoundFile = B.ReminderSoundFile;
-                m_ReminderTime = B.ReminderTime;
-                m_ReplyRecipientNames = B.ReplyRecipientNames;
-                m_Role = B.Role;
-                m_RTFBody = B.RTFBody;
-                m_SchedulePlusPriority = B.SchedulePlusPriority;
-                m_SenderEmailAddress = B.SenderEmailAddress;
-                m_SenderEmailType = B.SenderEmailType;
-                m_SenderEntryID = B.SenderEntryID;
-                m_SenderName = B.SenderName;
-                m_Sensitivity = B.Sensitivity;
-                m_Sent = B.Sent;
-                m_SentOn = B.SentOn;
-                m_SentOnBehalfOfEmailAddress = B.SentOnBehalfOfEmailAddress;
-                m_SentOnBehalfOfEmailType = B.SentOnBehalfOfEmailType;
-                m_SentOnBehalfOfEntryID = B.SentOnBehalfOfEntryID;
-                m_SentOnBehalfOfName = B.SentOnBehalfOfName;
-                m_Size = B.Size;
-                m_StartDate = B.StartDate;
-                m_Status = B.Status;
-                m_StatusOnCompletionRecipients = B.StatusOnCompletionRecipients;
-                m_StatusUpdateRecipients = B.StatusUpdateRecipients;
-                m_Subject = B.Subject;
-                m_Submitted = B.Submitted;
-                m_TeamTask = B.TeamTask;
-                m_To = B.To;
-                m_TotalWork = B.TotalWork;
-                m_UnRead = B.UnRead;
-                m_VotingOptions = B.VotingOptions;
-                m_VotingResponse = B.VotingResponse;
+                m_Importance = objSource.Importance;
+                m_InternetCodepage = objSource.InternetCodepage;
+                m_IsRecurring = objSource.IsRecurring;
+                m_LastModificationTime = objSource.LastModificationTime;
+                m_Mileage = objSource.Mileage;
+                m_Modified = objSource.Modified;
+                m_NoAging = objSource.NoAging;
+                m_Ordinal = objSource.Ordinal;
+                m_OriginatorDeliveryReportRequested = objSource.OriginatorDeliveryReportRequested;
+                m_OutlookInternalVersion = objSource.OutlookInternalVersion;
+                m_OutlookVersion = objSource.OutlookVersion;
+                m_Owner = objSource.Owner;
+                m_Ownership = objSource.Ownership;
+                m_PercentComplete = objSource.PercentComplete;
+                m_PreventCounter = objSource.PreventCounter;
+                m_ReadReceiptRequested = objSource.ReadReceiptRequested;
+                m_ReceivedByEntryID = objSource.ReceivedByEntryID;
+                m_ReceivedByName = objSource.ReceivedByName;
+                m_ReceivedOnBehalfOfEntryID = objSource.ReceivedOnBehalfOfEntryID;
+                m_ReceivedOnBehalfOfName = objSource.ReceivedOnBehalfOfName;
+                m_ReceivedDateTime = objSource.ReceivedTime;
+                m_RecipientReassignmentProhibited = objSource.RecipientReassignmentProhibited;
+                m_ReminderOverrideDefault = objSource.ReminderOverrideDefault;
+                m_ReminderPlaySound = objSource.ReminderPlaySound;
+                m_ReminderSet = objSource.ReminderSet;
+                m_ReminderSoundFile = objSource.ReminderSoundFile;
+                m_ReminderTime = objSource.ReminderTime;
+                m_ReplyRecipientNames = objSource.ReplyRecipientNames;
+                m_Role = objSource.Role;
+                m_RTFBody = objSource.RTFBody;
+                m_SchedulePlusPriority = objSource.SchedulePlusPriority;
+                m_SenderEmailAddress = objSource.SenderEmailAddress;
+                m_SenderEmailType = objSource.SenderEmailType;
+                m_SenderEntryID = objSource.SenderEntryID;
+                m_SenderName = objSource.SenderName;
+                m_Sensitivity = objSource.Sensitivity;
+                m_Sent = objSource.Sent;
+                m_SentOn = objSource.SentOn;
+                m_SentOnBehalfOfEmailAddress = objSource.SentOnBehalfOfEmailAddress;
+                m_SentOnBehalfOfEmailType = objSource.SentOnBehalfOfEmailType;
+                m_SentOnBehalfOfEntryID = objSource.SentOnBehalfOfEntryID;
+                m_SentOnBehalfOfName = objSource.SentOnBehalfOfName;
+                m_Size = objSource.Size;
+                m_StartDate = objSource.StartDate;
+                m_Status = objSource.Status;
+                m_StatusOnCompletionRecipients = objSource.StatusOnCompletionRecipients;
+                m_StatusUpdateRecipients = objSource.StatusUpdateRecipients;
+                m_Subject = objSource.Subject;
+                m_Submitted = objSource.Submitted;
+                m_TeamTask = objSource.TeamTask;
+                m_To = objSource.To;
+                m_TotalWork = objSource.TotalWork;
+                m_UnRead = objSource.UnRead;
+                m_VotingOptions = objSource.VotingOptions;
+                m_VotingResponse = objSource.VotingResponse;
                 // The reminder fields above (set flag, time, sound) and this offset are copied
                 // separately. No consistency between them is enforced.
-                m_ReminderMinutesBeforeStart = B.ReminderMinutesBeforeStart;
-                m_Private = B.Private;
+                m_ReminderMinutesBeforeStart = objSource.ReminderMinutesBeforeStart;
+                m_Private = objSource.Private;
 
                 // From here the task-specific state is copied: scheduling window, mode, state,
                 // change count, history and acceptance flags. These have no counterpart in the
                 // base class.
-                m_CommonStart = B.CommonStart;
-                m_CommonEnd = B.CommonEnd;
-                m_TaskMode = B.TaskMode;
-                m_TaskState = B.TaskState;
-                m_TaskUpdates = B.TaskUpdates;
-                m_TaskSOC = B.TaskSOC;
-                m_TaskNoCompute = B.TaskNoCompute;
-                m_TaskFFixOffline = B.TaskFFixOffline;
+                m_CommonStart = objSource.CommonStart;
+                m_CommonEnd = objSource.CommonEnd;
+                m_TaskMode = objSource.TaskMode;
+                m_TaskState = objSource.TaskState;
+                m_TaskUpdates = objSource.TaskUpdates;
+                m_TaskSOC = objSource.TaskSOC;
+                m_TaskNoCompute = objSource.TaskNoCompute;
+                m_TaskFFixOffline = objSource.TaskFFixOffline;
                 // ChangeCount is copied as it is, not incremented. A cloned record therefore
                 // reports the same change count as its source.
-                m_ChangeCount = B.ChangeCount;
-                m_Priority = B.Priority;
-                m_TaskFCreator = B.TaskFCreator;
-                m_Recurrence = B.Recurrence;
-                m_TaskHistory = B.TaskHistory;
-                m_TaskDeadOccur = B.TaskDeadOccur;
-                m_TaskResetReminder = B.TaskResetReminder;
-                m_TaskAccepted = B.TaskAccepted;
-                m_Organizer = B.Organizer;
-                m_AssignedTo = B.AssignedTo;
-                m_DelegationState = B.m_DelegationState;
-                m_DeliveryReport = B.DeliveryReport;
-                m_AlarmDays = B.AlarmDays;
-                m_AlarmSendTo = B.AlarmSendTo;
-                m_RepeatUnit = B.RepeatUnit;
-                m_RecurrenceType = B.RecurrenceType;
-                m_RecurrenceState = B.RecurrenceState;
+                m_ChangeCount = objSource.ChangeCount;
+                m_Priority = objSource.Priority;
+                m_TaskFCreator = objSource.TaskFCreator;
+                m_Recurrence = objSource.Recurrence;
+                m_TaskHistory = objSource.TaskHistory;
+                m_TaskDeadOccur = objSource.TaskDeadOccur;
+                m_TaskResetReminder = objSource.TaskResetReminder;
+                m_TaskAccepted = objSource.TaskAccepted;
+                m_Organizer = objSource.Organizer;
+                m_AssignedTo = objSource.AssignedTo;
+                m_DelegationState = objSource.m_DelegationState;
+                m_DeliveryReport = objSource.DeliveryReport;
+                m_AlarmDays = objSource.AlarmDays;
+                m_AlarmSendTo = objSource.AlarmSendTo;
+                m_RepeatUnit = objSource.RepeatUnit;
+                m_RecurrenceType = objSource.RecurrenceType;
+                m_RecurrenceState = objSource.RecurrenceState;
                 return true;
             }
             catch (Exception ex)
