@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Collections;
-using System.Runtime.CompilerServices;
 
 namespace TORTEZA.SysMessagingItems
 {
@@ -246,7 +245,6 @@ namespace TORTEZA.SysMessagingItems
         /// 1. Any change to that enum's Normal value takes effect through this line, not the
         /// initializer.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public AppointmentItem()
         {
             // The enum is cast to int because the field and property store Importance as a raw
@@ -263,380 +261,286 @@ namespace TORTEZA.SysMessagingItems
         // Type
         public AppointmentID Appointment_ID
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Appointment_ID; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Appointment_ID = value;}
         }
 
         public int _Reserved4
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m__Reserved4; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m__Reserved4 = value; }
         }
 
         public int _Reserved5
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m__Reserved5; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m__Reserved5 = value; }
         }
 
         public bool AllDayEvent
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_AllDayEvent; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_AllDayEvent = value;}
         }
 
         public bool AlternateRecipientAllowed
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_AlternateRecipientAllowed; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_AlternateRecipientAllowed = value;}
         }
 
         public bool AutoForwarded
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_AutoForwarded; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_AutoForwarded = value;}
         }
 
         public string BCC
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_BCC; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_BCC = value;}
         }
 
         public string BillingInformation
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_BillingInformation; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_BillingInformation = value;}
         }
 
         public string Body
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Body; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Body = value;}
         }
 
         public int BodyFormat
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_BodyFormat; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_BodyFormat = value;}
         }
 
         public string Categories
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Categories; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Categories = value;}
         }
 
         public string CC
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_CC; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_CC = value;}
         }
 
         public string Companies
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Companies; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Companies = value;}
         }
 
         public bool ConferenceServerAllowExternal
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ConferenceServerAllowExternal; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ConferenceServerAllowExternal = value;}
         }
 
         public string ConferenceServerPassword
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ConferenceServerPassword; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ConferenceServerPassword = value;}
         }
 
         public string Contacts
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Contacts; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Contacts = value;}
         }
 
         public string ConversationIndex
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ConversationIndex; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ConversationIndex = value;}
         }
 
         public string ConversationTopic
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ConversationTopic; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ConversationTopic = value;}
         }
 
         public DateTime CreationTime
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_CreationTime; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_CreationTime = value;}
         }
 
         public DateTime DeferredDeliveryTime
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_DeferredDeliveryTime; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_DeferredDeliveryTime = value;}
         }
 
         public bool DeleteAfterSubmit
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_DeleteAfterSubmit; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_DeleteAfterSubmit = value;}
         }
 
         public bool DownloadPictures
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_DownloadPictures; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_DownloadPictures = value;}
         }
 
         public int Duration
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Duration; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Duration = value;}
         }
 
         public DateTime End
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_End; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_End = value;}
         }
 
         public DateTime EndInEndTimeZone
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_EndInEndTimeZone; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_EndInEndTimeZone = value;}
         }
 
         public DateTime EndUTC
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_EndUTC; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_EndUTC = value; }
         }
 
         public string EntryID
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_EntryID; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_EntryID = value;}
         }
 
         public DateTime ExpiryTime
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ExpiryTime; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ExpiryTime = value;}
         }
 
         public int Flags
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Flags; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Flags = value;}
         }
 
         public DateTime FlagDueBy
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_FlagDueBy; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_FlagDueBy = value;}
         }
 
         public int FlagIcon
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_FlagIcon; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_FlagIcon = value;}
         }
 
         public string FlagRequest
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get {return this.m_FlagRequest; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set {this.m_FlagRequest = value;}
         }
 
         public int FlagStatus
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_FlagStatus; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_FlagStatus = value;}
         }
 
         public string FolderPath
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_strFolderPath; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_strFolderPath = value; }
         }
 
 
         public bool ForceUpdateToAllAttendees
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ForceUpdateToAllAttendees; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ForceUpdateToAllAttendees = value;}
         }
 
         public string GlobalAppointmentID
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_GlobalAppointmentID; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_GlobalAppointmentID = value;}
         }
 
         public bool HidePaperClip
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_HidePaperClip; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_HidePaperClip = value;}
         }
 
         public string HTMLBody
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_HTMLBody; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_HTMLBody = value;}
         }
 
         public int Importance
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Importance; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Importance = value;}
         }
 
         public int InternetCodepage
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_InternetCodepage; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_InternetCodepage = value;}
         }
 
         public bool IsOnlineMeeting
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_IsOnlineMeeting; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_IsOnlineMeeting = value;}
         }
 
         public bool IsRecurring
         {
             // Reading this flag says nothing about whether RecurrenceObject is set.
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_IsRecurring; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_IsRecurring = value;}
         }
 
         public bool IsPrivate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_IsPrivate; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_IsPrivate = value;}
         }
 
         // Type	Recurrence fields
         public Recurrence RecurrenceObject
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_objRecurrence; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_objRecurrence = value; }
         }
 
         public DateTime LastModificationTime
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_LastModificationTime; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_LastModificationTime = value;}
         }
 
         public string Location
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Location; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Location = value;}
         }
 
         public string MeetingWorkspaceURL
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_MeetingWorkspaceURL; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_MeetingWorkspaceURL = value;}
         }
 
@@ -646,235 +550,177 @@ namespace TORTEZA.SysMessagingItems
         /// </summary>
         public string MessageClass
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_IPMClass; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_IPMClass = value; }
         }
 
         public string Mileage
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Mileage; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Mileage = value;}
         }
 
         public bool Modified
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_Modified; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_Modified = value; }
         }
 
         public bool NetMeetingAutoStart
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_NetMeetingAutoStart; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_NetMeetingAutoStart = value;}
         }
 
         public string NetMeetingDocPathName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_NetMeetingDocPathName; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_NetMeetingDocPathName = value;}
         }
 
         public string NetMeetingOrganizerAlias
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_NetMeetingOrganizerAlias; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_NetMeetingOrganizerAlias = value;}
         }
 
         public string NetMeetingServer
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_NetMeetingServer; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_NetMeetingServer = value;}
         }
 
         public string NetShowURL
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_NetShowURL; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_NetShowURL = value;}
         }
 
         public bool NoAging
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_NoAging; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_NoAging = value;}
         }
 
         public string OptionalAttendees
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_OptionalAttendees; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_OptionalAttendees = value;}
         }
 
         public string Organizer
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Organizer; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Organizer = value;}
         }
 
         public bool OriginatorDeliveryReportRequested
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_OriginatorDeliveryReportRequested; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_OriginatorDeliveryReportRequested = value;}
         }
 
         public int OutlookInternalVersion
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_OutlookInternalVersion; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_OutlookInternalVersion = value;}
         }
 
         public string OutlookVersion
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_OutlookVersion; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_OutlookVersion = value;}
         }
 
         public string ICSPath
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_strPath; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_strPath = value; }
         }
 
         public string RecurrenceString
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_RecurrenceString; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_RecurrenceString = value;}
         }
 
         public bool ReadReceiptRequested
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ReadReceiptRequested; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ReadReceiptRequested = value;}
         }
 
         public string ReceivedByEntryID
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ReceivedByEntryID; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ReceivedByEntryID = value;}
         }
 
         public string ReceivedByName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ReceivedByName; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ReceivedByName = value;}
         }
 
         public string ReceivedOnBehalfOfEntryID
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ReceivedOnBehalfOfEntryID; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ReceivedOnBehalfOfEntryID = value;}
         }
 
         public string ReceivedOnBehalfOfName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ReceivedOnBehalfOfName; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ReceivedOnBehalfOfName = value;}
         }
 
         public DateTime ReceivedTime
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ReceivedDateTime; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ReceivedDateTime = value;}
         }
 
         // Type
         public ArrayList Recipients
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Recipients; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Recipients = value;}
         }
 
         public bool RecipientReassignmentProhibited
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_RecipientReassignmentProhibited; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_RecipientReassignmentProhibited = value;}
         }
 
         public int ReminderMinutesBeforeStart
         {
             // No range check is applied, so zero or negative values are stored as given.
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ReminderMinutesBeforeStart; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ReminderMinutesBeforeStart = value;}
         }
 
         public bool ReminderOverrideDefault
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ReminderOverrideDefault; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ReminderOverrideDefault = value;}
         }
 
         public bool ReminderPlaySound
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ReminderPlaySound; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ReminderPlaySound = value;}
         }
 
         public bool ReminderSet
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ReminderSet; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ReminderSet = value;}
         }
 
         public string ReminderSoundFile
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ReminderSoundFile; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ReminderSoundFile = value;}
         }
 
@@ -882,514 +728,386 @@ namespace TORTEZA.SysMessagingItems
         {
             // A stored value only. It is not recomputed when Start or ReminderMinutesBeforeStart
             // changes.
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ReminderTime; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ReminderTime = value;}
         }
 
         public string ReplyRecipientNames
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ReplyRecipientNames; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ReplyRecipientNames = value;}
         }
 
         public DateTime ReplyTime
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ReplyTime; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ReplyTime = value;}
         }
 
         public string RequiredAttendees
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_RequiredAttendees; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_RequiredAttendees = value;}
         }
 
         public string Resources
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Resources; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Resources = value;}
         }
 
         public bool ResponseRequested
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_ResponseRequested; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_ResponseRequested = value;}
         }
 
         public string RTFBody
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_RTFBody; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_RTFBody = value;}
         }
 
         public bool SendAsICal
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_SendAsICal; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_SendAsICal = value; }
         }
 
         public string SenderEmailAddress
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_SenderEmailAddress; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_SenderEmailAddress = value;}
         }
 
         public string SenderEmailType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_SenderEmailType; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_SenderEmailType = value;}
         }
 
         public string SenderEntryID
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_SenderEntryID; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_SenderEntryID = value;}
         }
 
         public string SenderName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_SenderName; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_SenderName = value;}
         }
 
         public int Sensitivity
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Sensitivity; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Sensitivity = value;}
         }
 
         public bool Sent
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Sent; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Sent = value;}
         }
 
         public DateTime SentOn
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_SentOn; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_SentOn = value;}
         }
 
         public string SentOnBehalfOfEmailAddress
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_SentOnBehalfOfEmailAddress; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_SentOnBehalfOfEmailAddress = value;}
         }
 
         public string SentOnBehalfOfEmailType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_SentOnBehalfOfEmailType; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_SentOnBehalfOfEmailType = value;}
         }
 
         public string SentOnBehalfOfEntryID
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_SentOnBehalfOfEntryID; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_SentOnBehalfOfEntryID = value;}
         }
 
         public string SentOnBehalfOfName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_SentOnBehalfOfName; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_SentOnBehalfOfName = value;}
         }
 
         public int Size
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Size; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Size = value;}
         }
 
         public DateTime Start
         {
             // Setting Start does not touch StartUTC, StartInStartTimeZone, End or Duration.
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Start; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Start = value;}
         }
 
         public DateTime StartInStartTimeZone
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_StartInStartTimeZone; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_StartInStartTimeZone = value;}
         }
 
         public DateTime StartUTC
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_StartUTC; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_StartUTC = value; }
         }
 
         public string Subject
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Subject; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Subject = value;}
         }
 
         public bool Submitted
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_Submitted; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_Submitted = value;}
         }
 
         public string To
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_To; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_To = value;}
         }
 
         public bool UnRead
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_UnRead; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_UnRead = value;}
         }
 
         public string VotingOptions
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_VotingOptions; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_VotingOptions = value;}
         }
 
         public string VotingResponse
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get{ return this.m_VotingResponse; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set{ this.m_VotingResponse = value;}
         }
 
         public string MarkAvailable
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_MarkAvailable; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_MarkAvailable = value; }
         }
 
         public int BusyStatus
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_BusyStatus; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_BusyStatus = value; }
         }
 
         public int MeetingStatus
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_MeetingStatus; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_MeetingStatus = value; }
         }
 
         public int NetMeetingType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_NetMeetingType; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_NetMeetingType = value; }
         }
 
         public int ResponseStatus
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_ResponseStatus; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_ResponseStatus = value; }
         }
 
         public string ResponseType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_ResponseType; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_ResponseType = value; }
         }
 
         public string BookFreeTime
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_BookFreeTime; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_BookFreeTime = value; }
         }
 
         public string RoomToReserve
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_RoomToReserve; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_RoomToReserve = value; }
         }
 
         public string ReturnReceipt
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_ReturnReceipt; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_ReturnReceipt = value; }
         }
 
         public string MeetingRoomName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_MeetingRoomName; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_MeetingRoomName = value; }
         }
 
         public string MeetingPassword
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_MeetingPassword; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_MeetingPassword = value; }
         }
 
         public string CallInInformation
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_CallInInformation; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_CallInInformation = value; }
         }
 
         public string ConferenceURL
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_ConferenceURL; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_ConferenceURL = value; }
         }
 
         public string Sign
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_Sign; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_Sign = value; }
         }
 
         public string Encrypt
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_Encrypt; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_Encrypt = value; }
         }
 
         public string DeliveryReport
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_DeliveryReport; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_DeliveryReport = value; }
         }
 
         public string DeliveryPriority
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_DeliveryPriority; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_DeliveryPriority = value; }
         }
 
         public string PreventCounter
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_PreventCounter; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_PreventCounter = value; }
         }
 
         public string PreventDelegate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_PreventDelegate; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_PreventDelegate = value; }
         }
 
         public string NotifyMe
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_NotifyMe; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_NotifyMe = value; }
         }
 
         public bool MeetingRequestWasSent
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_MeetingRequestWasSent; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_MeetingRequestWasSent = value; }
         }
 
         public int ApptColor
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_ApptColor; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_ApptColor = value; }
         }
 
         public int IntendedBusyStatus
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_IntendedBusyStatus; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_IntendedBusyStatus = value; }
         }
 
         public int ApptCounterProposalDuration
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_ApptCounterProposalDuration; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_ApptCounterProposalDuration = value; }
         }
 
         public int ApptAuxFlags
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_ApptAuxFlags; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_ApptAuxFlags = value; }
         }
 
         public bool ApptCounterProposal
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_ApptCounterProposal; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_ApptCounterProposal = value; }
         }
 
         public int ApptProposalNum
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_ApptProposalNum; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_ApptProposalNum = value; }
         }
 
         public bool AllowNewTimeProposal
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_AllowNewTimeProposal; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_AllowNewTimeProposal = value; }
         }
 
         public int RecurrenceType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_RecurrenceType; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_RecurrenceType = value; }
         }
 
         public string RecurrenceState
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_RecurrenceState; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_RecurrenceState = value; }
         }
 
         public string TimeZone
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_TimeZone; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_TimeZone = value; }
         }
 
         public string StartTimeZone
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_StartTimeZone; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_StartTimeZone = value; }
         }
 
         public string EndTimeZone
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_EndTimeZone; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_EndTimeZone = value; }
         }
 
         public string StartTimeZoneOffset
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_StartTimeZoneOffset; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_StartTimeZoneOffset = value; }
         }
 
         public string EndTimeZoneOffset
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_EndTimeZoneOffset; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_EndTimeZoneOffset = value; }
         }
 
@@ -1403,18 +1121,14 @@ namespace TORTEZA.SysMessagingItems
         {
             // Held as a raw bit field. Bit 0 has the value 1 and bit 1 has the value 2, so an item
             // with both SMTP and EX routing attendees holds 3.
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_ApptUnsendableRecips; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_ApptUnsendableRecips = value; }
         }
 
         // 2.2.1.40	PidLidAutoStartCheck Property ID 
         public int AutoStartWhen
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_AutoStartWhen; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_AutoStartWhen = value; }
         }
 
@@ -1422,9 +1136,7 @@ namespace TORTEZA.SysMessagingItems
         public int AppointmentSequenceNumber
         {
             // Stored as a plain integer. Nothing here increments it when the appointment changes.
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_AppointmentSequenceNumber; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_AppointmentSequenceNumber = value; }
         }
 
@@ -1432,34 +1144,26 @@ namespace TORTEZA.SysMessagingItems
         public DateTime CommonStart
         {
             // The common start and end are stored independently of Start, End and their UTC forms.
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_CommonStart; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_CommonStart = value; }
         }
 
         // 2.2.1.55	PidLidApptCommonEnd Property ID 
         public DateTime CommonEnd
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_CommonEnd; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_CommonEnd = value; }
         }
 
         public int TaskMode
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_TaskMode; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_TaskMode = value; }
         }
 
         public bool ReplyRequested
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_ReplyRequested; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_ReplyRequested = value; }
         }
         
@@ -1469,9 +1173,7 @@ namespace TORTEZA.SysMessagingItems
         /// </summary>
         public AppoinmentType AppoinmentType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_objAppoinmentType; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_objAppoinmentType = value; }
         }
 
@@ -1480,17 +1182,13 @@ namespace TORTEZA.SysMessagingItems
         /// </summary>
         public DateTime ClipStart
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_ClipStart; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_ClipStart = value; }
         }
 
         public DateTime ClipEnd
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_ClipEnd; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_ClipEnd = value; }
         }
         #endregion
@@ -1502,9 +1200,7 @@ namespace TORTEZA.SysMessagingItems
         /// </summary>
         public string MD5
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_MD5; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_MD5 = value; }
         }
         #endregion
@@ -1512,9 +1208,7 @@ namespace TORTEZA.SysMessagingItems
         #region SHA1 hash key
         public string SHA1
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_SHA1; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_SHA1 = value; }
         }
         #endregion
@@ -1523,9 +1217,7 @@ namespace TORTEZA.SysMessagingItems
 
         public string SHA256
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_SHA256; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_SHA256 = value; }
         }
         #endregion
@@ -1535,9 +1227,7 @@ namespace TORTEZA.SysMessagingItems
         /// </summary>
         public bool IsMarkAsPrivilage
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_IsMarkAsPrivilage; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_IsMarkAsPrivilage = value; }
         }
         #region Clone
@@ -1549,7 +1239,6 @@ namespace TORTEZA.SysMessagingItems
         /// m_TagList and IsMarkAsPrivilage are not assigned here, so they keep whatever this item
         /// already held.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool Clone(object source)
         {
             // The exception caught below is thrown again, so any failure during the copy reaches
@@ -1753,7 +1442,6 @@ namespace TORTEZA.SysMessagingItems
         // 
         // Обнуление объекта
         //
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Dispose()
         {
             // Base resources are released before the appointment fields are cleared, so the base
