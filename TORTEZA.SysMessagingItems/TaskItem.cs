@@ -545,7 +545,7 @@ namespace TORTEZA.SysMessagingItems
         /// </summary>
         public TaskItem()
         {
-            m_Importance = 1;
+            m_Importance = (int)TORTEZA.Logger.MailImportance.Normal;
         }
     }
 }
