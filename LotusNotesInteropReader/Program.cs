@@ -11,11 +11,11 @@ namespace LotusNotesInteropReader
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Main(string[] args)
         {
-            checkRgistry();
+            checkRegistry();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void checkRgistry()
+        public static void checkRegistry()
         {
             try
             {
@@ -23,8 +23,8 @@ namespace LotusNotesInteropReader
                 string interopAssemblyPath = null;
                 string currInteropAssemblyPath = location + @"\Interop.Domino.dll";
                 System.IO.File.Delete(currInteropAssemblyPath);
-                string domino901DomServProgID = readRegistry();
-                switch (domino901DomServProgID)
+                string notesSessionProgID = readRegistry();
+                switch (notesSessionProgID)
                 {
                     case "Lotus.NotesSession.6.5":
                         interopAssemblyPath = location + @"\Assembly\6.5\Interop.Domino.dll";
@@ -59,10 +59,10 @@ namespace LotusNotesInteropReader
         public static string readRegistry()
         {
             string resultValue = null;
-            string user = @"Lotus.NotesSession\CurVer";
+            string curVerKeyPath = @"Lotus.NotesSession\CurVer";
             try
             {
-                RegistryKey key = Registry.ClassesRoot.OpenSubKey(user);
+                RegistryKey key = Registry.ClassesRoot.OpenSubKey(curVerKeyPath);
                 if (key == null)
                 {
                     return resultValue;
