@@ -69,8 +69,8 @@ namespace Logger
 					//log any inner exceptions
 					if (objError.InnerException != null)
 					{
-						string strResult1 = LogError(ClassName, MethodName + "->InnerEx", objError.InnerException);
-						strResult += " || " + strResult1 + " || ";
+						string strInnerExResult = LogError(ClassName, MethodName + "->InnerEx", objError.InnerException);
+						strResult += " || " + strInnerExResult + " || ";
 					}
 					//log any inner custom exceptions
 					if (objError.InnerError != null)
@@ -83,13 +83,13 @@ namespace Logger
 							{
 								// Recursion has no depth guard, so an Error that lists itself in
 								// InnerError never returns.
-								String st = LogErrorObj(ClassName, MethodName, (Error)objErr);
-								strResult += " || " + st + " || ";
+								String strInnerErrorResult = LogErrorObj(ClassName, MethodName, (Error)objErr);
+								strResult += " || " + strInnerErrorResult + " || ";
 							}
 							else
 							{
-								string strResult2 = LogError(ClassName, MethodName, (Exception)objErr);
-								strResult += " || " + strResult2 + " || ";
+								string strItemExResult = LogError(ClassName, MethodName, (Exception)objErr);
+								strResult += " || " + strItemExResult + " || ";
 							}
 						}
 					}
@@ -181,8 +181,8 @@ namespace Logger
 				{
 					// Follows the InnerException chain recursively, one full entry per level, all
 					// under the caller's class and method names.
-					string strEx1 = LogError(p_ClassName, p_MethodName, p_ExObj.InnerException);
-					strException += " || " + strEx1 + " || ";
+					string strInnerEx = LogError(p_ClassName, p_MethodName, p_ExObj.InnerException);
+					strException += " || " + strInnerEx + " || ";
 				}
 			}
 			catch(Exception Exc)
@@ -392,8 +392,8 @@ namespace Logger
 				{
 					// Recurses into this method, so inner exceptions get the same Error/Debug
 					// level split.
-					string strEx1 = LogDebug(p_ClassName, p_MethodName, p_ExObj.InnerException);
-					strException += " || " + strEx1 + " || ";
+					string strInnerEx = LogDebug(p_ClassName, p_MethodName, p_ExObj.InnerException);
+					strException += " || " + strInnerEx + " || ";
 				}
 			}
 			catch(Exception Exc)
