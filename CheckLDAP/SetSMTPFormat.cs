@@ -8,7 +8,7 @@ namespace CheckLDAP
     public class SetSMTPFormat
     {
         public static ILog m_objLogFile;
-        string m_strSMTPForamt;
+        string m_strSMTPFormat;
         string m_strSMTPDomainName;
         bool m_bLDAPCheck;
         string m_strCSVFilePath;
@@ -41,7 +41,7 @@ namespace CheckLDAP
         {
             // Either value being non-null switches checkLDAPAddress to building addresses from
             // this pattern.
-            m_strSMTPForamt = p_SMTPFormat;
+            m_strSMTPFormat = p_SMTPFormat;
             m_objDictionary = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             m_strSMTPDomainName = p_DomainName;
             m_bLDAPCheck = LDAPCheck;
@@ -69,9 +69,9 @@ namespace CheckLDAP
                 string emailRegex = @"\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\Z";
                 // The pattern is anchored with \A and \Z, so the whole trimmed entry must be a
                 // single address; a list joined by ";" fails here and is split below.
-                Regex m_objRegex = new Regex(emailRegex, RegexOptions.IgnoreCase);
+                Regex objRegex = new Regex(emailRegex, RegexOptions.IgnoreCase);
 
-                if (m_objRegex.IsMatch(strEmailAddress) == true)
+                if (objRegex.IsMatch(strEmailAddress) == true)
                 {
                     // An address that matches the pattern but holds both "%" and "@" is still
                     // treated as an encoded directory name and goes through the recipient loop
@@ -89,26 +89,26 @@ namespace CheckLDAP
                             //SMTP Common addresses => CN=FirstName LastName,OU=AAA,OU=CCC,DC=XXX,DC=local
                             if (strRecipient.ToUpper().Contains("CN="))
                             {
-                                int iSearchAddress = strRecipient.IndexOf("CN=", StringComparison.OrdinalIgnoreCase);
+                                int iCNIndex = strRecipient.IndexOf("CN=", StringComparison.OrdinalIgnoreCase);
                                 if (strRecipient.Contains("/") || strRecipient.Contains(","))
                                 {
                                     //CN=FirstName LastName,OU=AAA,OU=CCC,DC=XXX,DC=local
-                                    int iCommaIndex = strRecipient.Contains("/") ? strRecipient.IndexOf("/") : strRecipient.IndexOf(",");
+                                    int iSeparatorIndex = strRecipient.Contains("/") ? strRecipient.IndexOf("/") : strRecipient.IndexOf(",");
                                     // Takes the text between "CN=" and the first "/" (without one,
                                     // the first ","), so "CN=John Smith/O=Org" and "CN=John
                                     // Smith,OU=Org" yield "John Smith". If "/" comes before "CN="
                                     // the length is negative, Substring throws, and the catch
                                     // below logs and skips this recipient.
-                                    string str = strRecipient.Substring(iSearchAddress + 3, iCommaIndex - iSearchAddress - 3);
-                                    if (str != "")
+                                    string strCommonName = strRecipient.Substring(iCNIndex + 3, iSeparatorIndex - iCNIndex - 3);
+                                    if (strCommonName != "")
                                     {
                                         // A configured format or domain takes priority over the
                                         // lookup table; the name is built from the pattern and the
                                         // table is never consulted for this entry.
-                                        if (m_strSMTPForamt != null || m_strSMTPDomainName != null)
+                                        if (m_strSMTPFormat != null || m_strSMTPDomainName != null)
                                         {
-                                            str = SetSMTPAddress(str);
-                                            strSMTPAddress = strSMTPAddress + str + ";";
+                                            strCommonName = SetSMTPAddress(strCommonName);
+                                            strSMTPAddress = strSMTPAddress + strCommonName + ";";
                                             continue;
                                         }
 
@@ -155,7 +155,7 @@ namespace CheckLDAP
                             else
                             {
                                 string newstrRecipient = null;
-                                if (m_strSMTPForamt != null || m_strSMTPDomainName != null)
+                                if (m_strSMTPFormat != null || m_strSMTPDomainName != null)
                                 {
                                     if (strRecipient.Contains("/"))
                                         newstrRecipient = strRecipient.Substring(0, strRecipient.IndexOf('/'));
@@ -239,29 +239,29 @@ namespace CheckLDAP
         public string SetSMTPAddress(string p_emailAddress)
         {
            string strSMTPAddress = "";
-            string str_FIname = "";
-            string str_LDAPreplace = "";
-            string[] str;
+            string str_FirstName = "";
+            string str_LastName = "";
+            string[] arrNames;
             try
             {
                 // Splits on whitespace; the first word is the first name and the last word the
                 // last name, so "Mary Ann Lee" gives "Mary" and "Lee".
-                str = p_emailAddress.Split();
+                arrNames = p_emailAddress.Split();
                 // A single word containing "_" is split on "_" instead, so "John_Smith" gives
                 // "John" and "Smith".
-                if (str.Length <= 1 && p_emailAddress.Contains("_"))
-                    str = p_emailAddress.Split('_');
+                if (arrNames.Length <= 1 && p_emailAddress.Contains("_"))
+                    arrNames = p_emailAddress.Split('_');
                 
-                str_FIname = str[0].ToString();
-                if (str.Length > 1)
+                str_FirstName = arrNames[0];
+                if (arrNames.Length > 1)
                 { 
-                    str_LDAPreplace = str[str.Length - 1].ToString();
+                    str_LastName = arrNames[arrNames.Length - 1];
                 }
-                else if (!string.IsNullOrEmpty(str_FIname))
+                else if (!string.IsNullOrEmpty(str_FirstName))
                 {
                     // With a single name, that name serves as both first and last name, e.g.
                     // "firstname.lastname" on "John" gives "John.John@domain".
-                    str_LDAPreplace = str_FIname;
+                    str_LastName = str_FirstName;
                 }
                 else
                 {
@@ -275,42 +275,42 @@ namespace CheckLDAP
                 m_objLogFile.Error("Stack Strace :: " + p_objEx.StackTrace);
             }
 
-            switch (m_strSMTPForamt)
+            switch (m_strSMTPFormat)
             {
                 case "firstname@domainname":
-                    strSMTPAddress = strSMTPAddress + str_FIname + "@" + m_strSMTPDomainName;
+                    strSMTPAddress = strSMTPAddress + str_FirstName + "@" + m_strSMTPDomainName;
                     break;
                 case "lastname@domainname":
-                    strSMTPAddress = strSMTPAddress + str_LDAPreplace + "@" + m_strSMTPDomainName;
+                    strSMTPAddress = strSMTPAddress + str_LastName + "@" + m_strSMTPDomainName;
                     break;
                 case "FI.lastname@domainname":
                     // Uses the first character only; an empty first name makes the index throw,
                     // which is not caught here.
-                    strSMTPAddress = strSMTPAddress + str_FIname[0].ToString() + "." + str_LDAPreplace + "@" + m_strSMTPDomainName;
+                    strSMTPAddress = strSMTPAddress + str_FirstName[0].ToString() + "." + str_LastName + "@" + m_strSMTPDomainName;
                     break;
                 case "FIlastname@domainname":
-                    strSMTPAddress = strSMTPAddress + str_FIname[0].ToString() + str_LDAPreplace + "@" + m_strSMTPDomainName;
+                    strSMTPAddress = strSMTPAddress + str_FirstName[0].ToString() + str_LastName + "@" + m_strSMTPDomainName;
                     break;
                 case "LI.firstname@domainname":
-                    strSMTPAddress = strSMTPAddress + str_LDAPreplace[0].ToString() + "." + str_FIname + "@" + m_strSMTPDomainName;
+                    strSMTPAddress = strSMTPAddress + str_LastName[0].ToString() + "." + str_FirstName + "@" + m_strSMTPDomainName;
                     break;
                 case "firstname.LI@domainname":
-                    strSMTPAddress = strSMTPAddress + str_FIname + "." + str_LDAPreplace[0].ToString() + "@" + m_strSMTPDomainName;
+                    strSMTPAddress = strSMTPAddress + str_FirstName + "." + str_LastName[0].ToString() + "@" + m_strSMTPDomainName;
                     break;
                 case "firstnameLI@domainname":
-                    strSMTPAddress = strSMTPAddress + str_FIname + str_LDAPreplace[0].ToString() + "@" + m_strSMTPDomainName;
+                    strSMTPAddress = strSMTPAddress + str_FirstName + str_LastName[0].ToString() + "@" + m_strSMTPDomainName;
                     break;
                 case "lastname.FI@domainname":
-                    strSMTPAddress = strSMTPAddress + str_LDAPreplace + "." + str_FIname[0].ToString() + "@" + m_strSMTPDomainName;
+                    strSMTPAddress = strSMTPAddress + str_LastName + "." + str_FirstName[0].ToString() + "@" + m_strSMTPDomainName;
                     break;
                 case "firstname.lastname@domainname":
-                    strSMTPAddress = strSMTPAddress + str_FIname + "." + str_LDAPreplace + "@" + m_strSMTPDomainName;
+                    strSMTPAddress = strSMTPAddress + str_FirstName + "." + str_LastName + "@" + m_strSMTPDomainName;
                     break;
                 case "firstnamelastname@domainname":
-                    strSMTPAddress = strSMTPAddress + str_FIname + str_LDAPreplace + "@" + m_strSMTPDomainName;
+                    strSMTPAddress = strSMTPAddress + str_FirstName + str_LastName + "@" + m_strSMTPDomainName;
                     break;
                 case "lastname.firstname@domainname":
-                    strSMTPAddress = strSMTPAddress + str_LDAPreplace + "." + str_FIname + "@" + m_strSMTPDomainName;
+                    strSMTPAddress = strSMTPAddress + str_LastName + "." + str_FirstName + "@" + m_strSMTPDomainName;
                     break;
                 // An unknown or null format yields an empty string, which the caller still joins
                 // with ";".
