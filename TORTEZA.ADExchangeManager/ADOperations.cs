@@ -138,17 +138,17 @@ namespace TORTEZA.ADExchangeManager
             m_objLogFile.LogError("ADOperations", "SearchUser", "Admin SMTP  1 : " + f_strAdmin);
             string f_strEncAdminPassword = p_AdminPass;
             string f_strServerName = p_ServerName;
-            string l_strExchangeWebSericesURL = "https://";
-            l_strExchangeWebSericesURL = l_strExchangeWebSericesURL + f_strServerName + "/ews/Exchange.asmx";
+            string l_strExchangeWebServicesURL = "https://";
+            l_strExchangeWebServicesURL = l_strExchangeWebServicesURL + f_strServerName + "/ews/Exchange.asmx";
             try
             {
                 string f_strADSpath = "LDAP://" + f_strServerName;
 
                 DirectoryEntry entry = new DirectoryEntry(f_strADSpath, f_strAdmin, f_strEncAdminPassword);
-                DirectorySearcher seacher = new DirectorySearcher("(&(objectCategory=*)(objectClass=user))");
-                seacher.SearchRoot = entry;
-                seacher.SearchScope = SearchScope.Subtree;
-                string SMTP = getSMTPAddress(seacher, p_samAccountName);
+                DirectorySearcher searcher = new DirectorySearcher("(&(objectCategory=*)(objectClass=user))");
+                searcher.SearchRoot = entry;
+                searcher.SearchScope = SearchScope.Subtree;
+                string SMTP = getSMTPAddress(searcher, p_samAccountName);
                 if (!string.IsNullOrEmpty(SMTP))
                 {
                     m_objLogFile.LogError("ADOperations", "SearchUser", "User's SMTP is : " + SMTP);
@@ -186,10 +186,10 @@ namespace TORTEZA.ADExchangeManager
             try
             {
                 DirectoryEntry entry = new DirectoryEntry(strMailSearcherPath, f_strAdminName, f_strEncAdminPassword);
-                DirectorySearcher seacher = new DirectorySearcher("(&(objectCategory=Domain)(objectClass=*))");
-                seacher.SearchRoot = entry;
-                seacher.SearchScope = SearchScope.Subtree;
-                SearchResultCollection _arrSearchDomains = seacher.FindAll();
+                DirectorySearcher searcher = new DirectorySearcher("(&(objectCategory=Domain)(objectClass=*))");
+                searcher.SearchRoot = entry;
+                searcher.SearchScope = SearchScope.Subtree;
+                SearchResultCollection _arrSearchDomains = searcher.FindAll();
                 foreach (SearchResult _Domain in _arrSearchDomains)
                 {
                     try
@@ -212,16 +212,16 @@ namespace TORTEZA.ADExchangeManager
                             {
                                 ResultPropertyValueCollection _constName = _objSearchResItem.Properties["name"];
                                 ResultPropertyValueCollection _constUserPrincipalName = _objSearchResItem.Properties["userprincipalname"];
-                                ResultPropertyValueCollection _constAdmmDB = _objSearchResItem.Properties["msExchHomeServerName"];
+                                ResultPropertyValueCollection _constHomeServerName = _objSearchResItem.Properties["msExchHomeServerName"];
                                 UserInfo _objUser = null;
                                 if (_constName.Count > 0)
                                 {
                                     _objUser = new UserInfo();
                                     _objUser.f_strUserName = _constName[0].ToString();
                                 }
-                                if (_constAdmmDB.Count > 0)
+                                if (_constHomeServerName.Count > 0)
                                 {
-                                    _objUser.f_strmsExchHomeServerName = _constAdmmDB[0].ToString();
+                                    _objUser.f_strmsExchHomeServerName = _constHomeServerName[0].ToString();
                                 }
                                 if (_constUserPrincipalName.Count > 0)
                                 {
@@ -294,10 +294,10 @@ namespace TORTEZA.ADExchangeManager
                 if (!GetUserFromDictionary(f_strSamAccountName))
                 {
                     DirectoryEntry entry = new DirectoryEntry(strMailSearcherPath, f_strAdminName, f_strEncAdminPassword);
-                    DirectorySearcher seacher = new DirectorySearcher("(&(objectCategory=Domain)(objectClass=*))");
-                    seacher.SearchRoot = entry;
-                    seacher.SearchScope = SearchScope.Subtree;
-                    SearchResultCollection _arrSearchDomains = seacher.FindAll();
+                    DirectorySearcher searcher = new DirectorySearcher("(&(objectCategory=Domain)(objectClass=*))");
+                    searcher.SearchRoot = entry;
+                    searcher.SearchScope = SearchScope.Subtree;
+                    SearchResultCollection _arrSearchDomains = searcher.FindAll();
                     foreach (SearchResult _Domain in _arrSearchDomains)
                     {
                         try
@@ -406,7 +406,7 @@ namespace TORTEZA.ADExchangeManager
         private bool GetUserFromDictionary(string p_UserPrincipalName)
         {
             bool f_bIsFound = false;
-            string f_strKeyName = null;
+            string f_strName = null;
             try
             {
                 if (m_dictUsersInAd != null)
@@ -415,8 +415,8 @@ namespace TORTEZA.ADExchangeManager
                     {
                         foreach (string _Key in m_dictUsersInAd.Keys)
                         {
-                            m_dictUsersInAd.TryGetValue(_Key, out f_strKeyName);
-                            if (p_UserPrincipalName == f_strKeyName)
+                            m_dictUsersInAd.TryGetValue(_Key, out f_strName);
+                            if (p_UserPrincipalName == f_strName)
                             {
                                 f_bIsFound = true;
                                 break;
@@ -441,12 +441,12 @@ namespace TORTEZA.ADExchangeManager
             string f_strAdminName = System.Configuration.ConfigurationSettings.AppSettings["Administrator"];
             string f_strEncAdminPassword = System.Configuration.ConfigurationSettings.AppSettings["AdminPassword"];
             string f_strActDirIP = System.Configuration.ConfigurationSettings.AppSettings["ActiveDirectory"];
-            string l_strExchangeWebSericesURL = "https://";
-            l_strExchangeWebSericesURL = l_strExchangeWebSericesURL + f_strActDirIP + "/ews/Exchange.asmx";
+            string l_strExchangeWebServicesURL = "https://";
+            l_strExchangeWebServicesURL = l_strExchangeWebServicesURL + f_strActDirIP + "/ews/Exchange.asmx";
             try
             {
                 NetworkCredential f_objNetCred = new NetworkCredential(f_strAdminName, f_strEncAdminPassword);
-                Service service = new Service(l_strExchangeWebSericesURL, f_objNetCred);
+                Service service = new Service(l_strExchangeWebServicesURL, f_objNetCred);
 
                 DirectoryEntry _TopEntry;
 
@@ -520,10 +520,10 @@ namespace TORTEZA.ADExchangeManager
                         string strADSpath = "LDAP://" + f_strActDirIP;
 
                         DirectoryEntry entry = new DirectoryEntry(strADSpath, f_strAdminName, f_strEncAdminPassword);
-                        DirectorySearcher seacher = new DirectorySearcher("(&(mailnickname=*)(objectCategory=person))");
-                        seacher.SearchRoot = entry;
-                        seacher.SearchScope = SearchScope.Subtree;
-                        SearchResultCollection values = seacher.FindAll();
+                        DirectorySearcher searcher = new DirectorySearcher("(&(mailnickname=*)(objectCategory=person))");
+                        searcher.SearchRoot = entry;
+                        searcher.SearchScope = SearchScope.Subtree;
+                        SearchResultCollection values = searcher.FindAll();
                         foreach (SearchResult sr in values)
                         {
                             ResultPropertyCollection propList = sr.Properties;
@@ -609,7 +609,7 @@ namespace TORTEZA.ADExchangeManager
             newUserEntry = null;
             //    *** you must have administrator privileges ***
             string strSamAccountName = null;
-            DirectoryEntry SndocObjds = null;
+            DirectoryEntry ouEntry = null;
             User f_objUser = p_exchUserCredentials.UserObj;
             try
             {
@@ -630,8 +630,8 @@ namespace TORTEZA.ADExchangeManager
                     {
                         throw new Exception("LastName is null.");
                     }
-                    SndocObjds = new DirectoryEntry(strADSpath, p_exchUserCredentials.UserAdmin.UserName, p_exchUserCredentials.UserAdmin.Password);
-                    newUserEntry = SndocObjds.Children.Add("CN=" + f_objUser.SamAccountName, "user");
+                    ouEntry = new DirectoryEntry(strADSpath, p_exchUserCredentials.UserAdmin.UserName, p_exchUserCredentials.UserAdmin.Password);
+                    newUserEntry = ouEntry.Children.Add("CN=" + f_objUser.SamAccountName, "user");
                     newUserEntry.Properties["sAMAccountName"].Value = f_objUser.SamAccountName;
                     newUserEntry.Properties["sAMAccountName"].Value = f_objUser.SamAccountName;
                     newUserEntry.Properties["userPrincipalName"].Value = f_objUser.SamAccountName;
@@ -661,10 +661,10 @@ namespace TORTEZA.ADExchangeManager
             }
             finally
             {
-                if (SndocObjds != null)
+                if (ouEntry != null)
                 {
-                    SndocObjds.Close();
-                    SndocObjds = null;
+                    ouEntry.Close();
+                    ouEntry = null;
                 }
             }
             return f_bIsDone;
@@ -699,8 +699,8 @@ namespace TORTEZA.ADExchangeManager
             string f_strAdminName = System.Configuration.ConfigurationSettings.AppSettings["Administrator"];
             string f_strEncAdminPassword = System.Configuration.ConfigurationSettings.AppSettings["AdminPassword"];
             string f_strActDirIP = System.Configuration.ConfigurationSettings.AppSettings["ActiveDirectory"];
-            string l_strExchangeWebSericesURL = "https://";
-            l_strExchangeWebSericesURL = l_strExchangeWebSericesURL + f_strActDirIP + "/ews/Exchange.asmx";
+            string l_strExchangeWebServicesURL = "https://";
+            l_strExchangeWebServicesURL = l_strExchangeWebServicesURL + f_strActDirIP + "/ews/Exchange.asmx";
             try
             {
 
@@ -774,10 +774,10 @@ namespace TORTEZA.ADExchangeManager
                     string strADSpath = "LDAP://" + f_strActDirIP;
 
                     DirectoryEntry entry = new DirectoryEntry(strADSpath, f_strAdminName, f_strEncAdminPassword);
-                    DirectorySearcher seacher = new DirectorySearcher("(&(mailnickname=*)(objectCategory=person)(sAMAccountName=" + EscapeLdapFilterValue(p_samAccountName) + "))");
-                    seacher.SearchRoot = entry;
-                    seacher.SearchScope = SearchScope.Subtree;
-                    SearchResult _DirRes = seacher.FindOne();
+                    DirectorySearcher searcher = new DirectorySearcher("(&(mailnickname=*)(objectCategory=person)(sAMAccountName=" + EscapeLdapFilterValue(p_samAccountName) + "))");
+                    searcher.SearchRoot = entry;
+                    searcher.SearchScope = SearchScope.Subtree;
+                    SearchResult _DirRes = searcher.FindOne();
                     if (_DirRes != null && _DirRes.Properties["msExchHomeServerName"].Count > 0)
                     {
                         exchServerName = _DirRes.Properties["msExchHomeServerName"][0].ToString();
@@ -805,10 +805,10 @@ namespace TORTEZA.ADExchangeManager
                 string f_strADSpath = "LDAP://" + p_serverName;
 
                 DirectoryEntry entry = new DirectoryEntry(f_strADSpath, f_adminName, p_adminPass);
-                DirectorySearcher seacher = new DirectorySearcher("(&(objectCategory=*)(objectClass=user))");
-                seacher.SearchRoot = entry;
-                seacher.SearchScope = SearchScope.Subtree;
-                foreach (SearchResult sr in seacher.FindAll())
+                DirectorySearcher searcher = new DirectorySearcher("(&(objectCategory=*)(objectClass=user))");
+                searcher.SearchRoot = entry;
+                searcher.SearchScope = SearchScope.Subtree;
+                foreach (SearchResult sr in searcher.FindAll())
                 {
                     ResultPropertyCollection propList = sr.Properties;
                     ResultPropertyValueCollection constProxy = propList["proxyAddresses"];
@@ -952,11 +952,11 @@ namespace TORTEZA.ADExchangeManager
                 string f_strADSpath = "LDAP://" + p_ServerName;
 
                 DirectoryEntry entry = new DirectoryEntry(f_strADSpath, p_AdminName, p_AdminPass);
-                DirectorySearcher seacher = new DirectorySearcher("(&(objectCategory=*)(objectClass=user))");
-                seacher.SearchRoot = entry;
-                seacher.SearchScope = SearchScope.Subtree;
+                DirectorySearcher searcher = new DirectorySearcher("(&(objectCategory=*)(objectClass=user))");
+                searcher.SearchRoot = entry;
+                searcher.SearchScope = SearchScope.Subtree;
                 m_objLogFile.LogError("ADOperations", "getUserSMTPAddress", "Finding Users with Admin Credentials");
-                f_UserSMTPAddress = getSMTPAddress(seacher, f_UserGivenName);
+                f_UserSMTPAddress = getSMTPAddress(searcher, f_UserGivenName);
                 m_objLogFile.LogError("ADOperations", "getUserSMTPAddress", "User SMTP Found :" + f_UserSMTPAddress);
             }
             catch (Exception _Exp)
@@ -997,15 +997,15 @@ namespace TORTEZA.ADExchangeManager
             return f_UserSMTPAddress;
         }
 
-        public string getUserSMTPAddress(string p_SamAcuntName)
+        public string getUserSMTPAddress(string p_SamAccountName)
         {
             string f_UserSMTPAddress = null;
             string _DomainName = null;
             string f_strAdminName = System.Configuration.ConfigurationSettings.AppSettings["Administrator"];
             string f_strEncAdminPassword = System.Configuration.ConfigurationSettings.AppSettings["AdminPassword"];
             string f_strActDirIP = System.Configuration.ConfigurationSettings.AppSettings["ActiveDirectory"];
-            string l_strExchangeWebSericesURL = "https://";
-            l_strExchangeWebSericesURL = l_strExchangeWebSericesURL + f_strActDirIP + "/ews/Exchange.asmx";
+            string l_strExchangeWebServicesURL = "https://";
+            l_strExchangeWebServicesURL = l_strExchangeWebServicesURL + f_strActDirIP + "/ews/Exchange.asmx";
             try
             {
 
@@ -1024,7 +1024,7 @@ namespace TORTEZA.ADExchangeManager
 
                             if (_TopEntry != null)
                             {
-                                DirectorySearcher ds = new DirectorySearcher(_TopEntry, "(&(objectClass=USER)(sAMAccountName=" + EscapeLdapFilterValue(p_SamAcuntName) + "))", null, SearchScope.Subtree);
+                                DirectorySearcher ds = new DirectorySearcher(_TopEntry, "(&(objectClass=USER)(sAMAccountName=" + EscapeLdapFilterValue(p_SamAccountName) + "))", null, SearchScope.Subtree);
                                 SearchResult _DirRes = ds.FindOne();
 
 
@@ -1050,10 +1050,10 @@ namespace TORTEZA.ADExchangeManager
                     string strADSpath = "LDAP://" + f_strActDirIP;
 
                     DirectoryEntry entry = new DirectoryEntry(strADSpath, f_strAdminName, f_strEncAdminPassword);
-                    DirectorySearcher seacher = new DirectorySearcher("(&(mailnickname=*)(objectCategory=person))");
-                    seacher.SearchRoot = entry;
-                    seacher.SearchScope = SearchScope.Subtree;
-                    foreach (SearchResult sr in seacher.FindAll())
+                    DirectorySearcher searcher = new DirectorySearcher("(&(mailnickname=*)(objectCategory=person))");
+                    searcher.SearchRoot = entry;
+                    searcher.SearchScope = SearchScope.Subtree;
+                    foreach (SearchResult sr in searcher.FindAll())
                     {
                         ResultPropertyCollection propList = sr.Properties;
                         ResultPropertyValueCollection constProxy = propList["proxyAddresses"];
@@ -1065,7 +1065,7 @@ namespace TORTEZA.ADExchangeManager
                             if (propName.StartsWith("SMTP:"))
                             {
                                 string SName = constAccName[0].ToString();
-                                if (SName == p_SamAcuntName)
+                                if (SName == p_SamAccountName)
                                 {
                                     f_UserSMTPAddress = constProxy[i].ToString().Substring(constProxy[i].ToString().IndexOf(":") + 1, constProxy[i].ToString().Length - (constProxy[i].ToString().IndexOf(":") + 1));
                                 }
@@ -1134,7 +1134,7 @@ namespace TORTEZA.ADExchangeManager
 
         public bool AuthenticateAdmin(string UserName, string Password, string DomainName)
         {
-            bool flag = false;
+            bool f_bIsAuthenticated = false;
             try
             {
                 DirectoryEntry de;
@@ -1165,19 +1165,19 @@ namespace TORTEZA.ADExchangeManager
             {
                 if (!(ex is System.Runtime.InteropServices.COMException))
                 {
-                    flag = false;
+                    f_bIsAuthenticated = false;
                 }
                 else if (!ex.Message.ToUpperInvariant().Contains("OBJECT ALREADY EXISTS"))
                 {
-                    flag = false;
+                    f_bIsAuthenticated = false;
                 }
                 else
                 {
-                    flag = true;
+                    f_bIsAuthenticated = true;
                 }
                 m_objLogFile.LogError("ADOperations", "AuthenticateAdmin", ex);
             }
-            return flag;
+            return f_bIsAuthenticated;
         }
     }
 }

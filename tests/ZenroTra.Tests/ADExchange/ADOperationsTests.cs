@@ -6,7 +6,7 @@ using Xunit;
 namespace ZenroTra.Tests.ADExchange
 {
     /// <summary>
-    /// The Office 365 mailbox check of 001 ADOperations (Autodiscover, then an impersonated probe)
+    /// The Office 365 mailbox check of ADOperations (Autodiscover, then an impersonated probe)
     /// against the Exchange stand-in's local mailbox store, which EXCHANGE_MAILBOX_STORE points at.
     /// Tests that set that variable share this collection so they do not run at the same time.
     /// </summary>
