@@ -94,7 +94,7 @@ namespace ZenroTra.Presenter
 						m_objExportToPST.m_IncludeFoldList.Clear();
 						// Blank and null cells, including the grid's new-row placeholder, are
 						// skipped, and the values are trimmed.
-						foreach (DataGridViewRow row in (IEnumerable)advanceSettings.dtGridVwIncdFold.Rows)
+						foreach (DataGridViewRow row in advanceSettings.dtGridVwIncdFold.Rows)
 						{
 							if (row.Cells["IncludeFolders"].Value != null && !string.IsNullOrEmpty(row.Cells["IncludeFolders"].Value.ToString()))
 							{
@@ -131,68 +131,67 @@ namespace ZenroTra.Presenter
 		/// </summary>
 		private void ReadCSVFile(string p_StrCSVPath)
 		{
-			string text = p_StrCSVPath;
-			string text2 = string.Empty;
-			string text3 = string.Empty;
+			string strKey = string.Empty;
+			string strSMTP = string.Empty;
 			try
 			{
 				// The file is read at once, so no handle stays open on it.
-				StringReader streamReader = new StringReader(File.ReadAllText(text));
-				string value = streamReader.ReadLine();
-				int num = 0;
-				int num2 = 0;
-				int num3 = 0;
-				int num4 = 0;
+				StringReader objReader = new StringReader(File.ReadAllText(p_StrCSVPath));
+				string line = objReader.ReadLine();
+				int iCount = 0;
+				int iDuplicateCnt = 0;
+				int iCountAt = 0;
+				int iCountAtDup = 0;
 				// The first ReadLine result is discarded, so the first line of the file is always
 				// treated as a header and never mapped. Blank lines are skipped; reading ends at the
 				// end of the file.
-				value = streamReader.ReadLine();
-				while (value != null)
+				line = objReader.ReadLine();
+				while (line != null)
 				{
 					// Commas inside a quoted field do not split it.
-					string[] array = ZenroTra.Classes.Common.SplitCSVLine(value);
+					string[] values = ZenroTra.Classes.Common.SplitCSVLine(line);
 					// A line with no comma holding "CN=" starts a multi-line entry. Following
 					// lines without a comma are gathered as further keys (only those with "CN="),
 					// until a line with a comma supplies the mapped value in its second field.
-					if (array.Length == 1 && !string.IsNullOrEmpty(array[0]) && array[0].Contains("CN="))
+					if (values.Length == 1 && !string.IsNullOrEmpty(values[0]) && values[0].Contains("CN="))
 					{
-						List<string> list = new List<string>();
-						array[0] = array[0].TrimStart('"');
-						array[0] = array[0].TrimEnd('"');
-						list.Add(array[0]);
-						for (value = streamReader.ReadLine(); !string.IsNullOrEmpty(value) && !value.Contains(','); value = streamReader.ReadLine())
+						List<string> lstKey = new List<string>();
+						values[0] = values[0].TrimStart('"');
+						values[0] = values[0].TrimEnd('"');
+						lstKey.Add(values[0]);
+						for (line = objReader.ReadLine(); !string.IsNullOrEmpty(line) && !line.Contains(','); line = objReader.ReadLine())
 						{
-							if (value.Contains("CN="))
+							if (line.Contains("CN="))
 							{
-								list.Add(value);
+								lstKey.Add(line);
 							}
 						}
 						// If the file ends or an empty line follows the gathered "CN=" lines, none
 						// of them is added.
-						if (!string.IsNullOrEmpty(value))
+						if (!string.IsNullOrEmpty(line))
 						{
-							string[] array2 = ZenroTra.Classes.Common.SplitCSVLine(value);
-							if (array2.Length > 1)
+							string[] arrEmailSMTP = ZenroTra.Classes.Common.SplitCSVLine(line);
+							if (arrEmailSMTP.Length > 1)
 							{
 								try
 								{
-									if (array2[0].Contains("CN="))
+									if (arrEmailSMTP[0].Contains("CN="))
 									{
-										list.Add(array2[0]);
+										lstKey.Add(arrEmailSMTP[0]);
 									}
 									// Every gathered key maps to the same value. Existing keys are
 									// kept and only counted as duplicates, so the first occurrence
 									// in the file wins.
-									foreach (string item in list)
+									foreach (string item in lstKey)
 									{
 										if (!m_objExportToPST.CSVDictionary.ContainsKey(item))
 										{
-											m_objExportToPST.CSVDictionary.Add(item, array2[1]);
-											num++;
+											m_objExportToPST.CSVDictionary.Add(item, arrEmailSMTP[1]);
+											iCount++;
 										}
 										else
 										{
-											num2++;
+											iDuplicateCnt++;
 										}
 									}
 								}
@@ -200,123 +199,124 @@ namespace ZenroTra.Presenter
 								{
 									MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex.Message);
 								}
-								MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + array[0] + "<>" + array2[1]);
-								text2 = array[0];
+								MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + values[0] + "<>" + arrEmailSMTP[1]);
+								strKey = values[0];
 								// When the first key contains "@", the part before the first "@"
 								// (quotes trimmed) is added as an extra key with the same value.
 								// For example, "jdoe@corp" also adds "jdoe".
-								if (text2.Contains("@"))
+								if (strKey.Contains("@"))
 								{
-									array = text2.Split('@');
-									if (array.Length > 1)
+									values = strKey.Split('@');
+									if (values.Length > 1)
 									{
 										try
 										{
-											array[0] = array[0].TrimStart('"');
-											array[0] = array[0].TrimEnd('"');
-											if (!m_objExportToPST.CSVDictionary.ContainsKey(array[0]))
+											values[0] = values[0].TrimStart('"');
+											values[0] = values[0].TrimEnd('"');
+											if (!m_objExportToPST.CSVDictionary.ContainsKey(values[0]))
 											{
-												m_objExportToPST.CSVDictionary.Add(array[0], array2[1]);
-												num3++;
+												m_objExportToPST.CSVDictionary.Add(values[0], arrEmailSMTP[1]);
+												iCountAt++;
 											}
 											else
 											{
-												num4++;
+												iCountAtDup++;
 											}
 										}
-										catch (Exception ex2)
+										catch (Exception ex)
 										{
-											MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex2.Message);
+											MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex.Message);
 										}
-										MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + array[0] + "<>" + array2[1]);
+										MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + values[0] + "<>" + arrEmailSMTP[1]);
 									}
 								}
 							}
-							else if (array2 != null && array2.Length == 1)
+							else if (arrEmailSMTP != null && arrEmailSMTP.Length == 1)
 							{
 								try
 								{
-									array[0] = array[0].TrimStart('"');
-									array[0] = array[0].TrimEnd('"');
-									if (!m_objExportToPST.CSVDictionary.ContainsKey(array[0]))
+									values[0] = values[0].TrimStart('"');
+									values[0] = values[0].TrimEnd('"');
+									if (!m_objExportToPST.CSVDictionary.ContainsKey(values[0]))
 									{
-										m_objExportToPST.CSVDictionary.Add(array[0], array2[0]);
-										num++;
+										m_objExportToPST.CSVDictionary.Add(values[0], arrEmailSMTP[0]);
+										iCount++;
 									}
 									else
 									{
-										num2++;
+										iDuplicateCnt++;
 									}
-									MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + array[0] + "<>" + text3);
+									MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + values[0] + "<>" + strSMTP);
 								}
-								catch (Exception ex3)
+								catch (Exception ex)
 								{
-									MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex3.Message);
+									MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex.Message);
 								}
 							}
 						}
 					}
-					else if (!string.IsNullOrEmpty(array[0]) && array.Length > 1 && !string.IsNullOrEmpty(array[1]) && !m_objExportToPST.CSVDictionary.ContainsKey(array[0]))
+					else if (!string.IsNullOrEmpty(values[0]) && values.Length > 1 && !string.IsNullOrEmpty(values[1]) && !m_objExportToPST.CSVDictionary.ContainsKey(values[0]))
 					{
 						try
 						{
 							// Only leading and trailing double quotes are removed. Commas inside
 							// quoted fields are not handled, because the split is on every comma.
-							array[0] = array[0].TrimStart('"');
-							array[0] = array[0].TrimEnd('"');
-							if (!m_objExportToPST.CSVDictionary.ContainsKey(array[0]))
+							values[0] = values[0].TrimStart('"');
+							values[0] = values[0].TrimEnd('"');
+							if (!m_objExportToPST.CSVDictionary.ContainsKey(values[0]))
 							{
-								m_objExportToPST.CSVDictionary.Add(array[0], array[1]);
-								num++;
+								m_objExportToPST.CSVDictionary.Add(values[0], values[1]);
+								iCount++;
 							}
 							else
 							{
-								num2++;
+								iDuplicateCnt++;
 							}
 						}
-						catch (Exception ex4)
+						catch (Exception ex)
 						{
-							MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex4.Message);
+							MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex.Message);
 						}
-						MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + array[0] + "<>" + array[1]);
-						text2 = array[0];
-						text3 = array[1];
-						if (text2.Contains("@"))
+						MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + values[0] + "<>" + values[1]);
+						strKey = values[0];
+						strSMTP = values[1];
+						if (strKey.Contains("@"))
 						{
-							array = text2.Split('@');
-							if (array.Length > 1)
+							values = strKey.Split('@');
+							if (values.Length > 1)
 							{
 								try
 								{
-									array[0] = array[0].TrimStart('"');
-									array[0] = array[0].TrimEnd('"');
-									if (!m_objExportToPST.CSVDictionary.ContainsKey(array[0]))
+									values[0] = values[0].TrimStart('"');
+									values[0] = values[0].TrimEnd('"');
+									if (!m_objExportToPST.CSVDictionary.ContainsKey(values[0]))
 									{
-										m_objExportToPST.CSVDictionary.Add(array[0], text3);
-										num3++;
+										m_objExportToPST.CSVDictionary.Add(values[0], strSMTP);
+										iCountAt++;
 									}
 									else
 									{
-										num4++;
+										iCountAtDup++;
 									}
 								}
-								catch (Exception ex5)
+								catch (Exception ex)
 								{
-									MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex5.Message);
+									MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex.Message);
 								}
-								MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + array[0] + "<>" + text3);
+								MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + values[0] + "<>" + strSMTP);
 							}
 						}
 					}
-					value = streamReader.ReadLine();
+					line = objReader.ReadLine();
 				}
-				// This summary is logged at Error level even on success. num and num2 count keys
-				// added or skipped directly; num3 and num4 count the derived part-before-"@" keys.
-				MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + "Total Cnt = " + num + ", Duplicate Count = " + num2 + ", At Count = " + num3 + "At Duplicate count = " + num4);
+				// This summary is logged at Error level even on success. iCount and iDuplicateCnt count
+				// keys added or skipped directly; iCountAt and iCountAtDup count the derived
+				// part-before-"@" keys.
+				MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + "Total Cnt = " + iCount + ", Duplicate Count = " + iDuplicateCnt + ", At Count = " + iCountAt + "At Duplicate count = " + iCountAtDup);
 			}
-			catch (Exception ex6)
+			catch (Exception ex)
 			{
-				MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex6.Message);
+				MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex.Message);
 			}
 		}
 
