@@ -22,7 +22,7 @@ namespace ZenroTra.Presenter
         string CLASS_NAME;
         public static ILog m_objLogFile = LogManager.GetLogger("ExportToEMLPresenter");
 
-        ExportToEML m_objExportToPST;
+        ExportToEML m_objExportToEML;
         #endregion
 
         #region "CONSTRUCTOR"
@@ -34,8 +34,8 @@ namespace ZenroTra.Presenter
         public ExportToEMLPresenter(ExportToEML p_objView)
         {
             CLASS_NAME = "ExportToEMLPresenter";
-            m_objExportToPST = null;
-            m_objExportToPST = p_objView;  
+            m_objExportToEML = null;
+            m_objExportToEML = p_objView;  
         }
         #endregion
 /// <summary>
@@ -44,11 +44,10 @@ namespace ZenroTra.Presenter
         /// <param name="p_StrCSVPath"></param>
         private void ReadCSVFile(string p_StrCSVPath)
         {
-            string CSV_FILE_PATH = p_StrCSVPath;
+            string strKey = string.Empty;
             string strSMTP = string.Empty;
-            string sTRING = string.Empty;
             // The reader is closed when the method ends.
-            var readerCSv = new StreamReader(File.OpenRead(CSV_FILE_PATH));
+            var readerCSv = new StreamReader(File.OpenRead(p_StrCSVPath));
 
             string line = readerCSv.ReadLine();
             int cnt = 0;
@@ -102,9 +101,9 @@ namespace ZenroTra.Presenter
                                         // The first entry for a key wins. Later rows with the same
                                         // name are only counted as duplicates and never overwrite
                                         // the stored address.
-                                        if (!m_objExportToPST.CSVDictionary.ContainsKey(strCN))
+                                        if (!m_objExportToEML.CSVDictionary.ContainsKey(strCN))
                                         {
-                                            m_objExportToPST.CSVDictionary.Add(strCN, rowSmtpTemp[1]);
+                                            m_objExportToEML.CSVDictionary.Add(strCN, rowSmtpTemp[1]);
                                             ++cnt;
                                         }
                                         else { ++duplicatecnt; }
@@ -119,22 +118,22 @@ namespace ZenroTra.Presenter
                                 // row still holds the opening CN line here, not the closing row.
                                 // Splitting on '@' therefore looks for an address inside that
                                 // first CN line.
-                                strSMTP = row[0];
-                                if (strSMTP.Contains("@"))
+                                strKey = row[0];
+                                if (strKey.Contains("@"))
                                 {
                                     // The part before '@' is stored as an extra key with the same
                                     // address. For example, "jdoe@corp" also maps "jdoe", so both
                                     // forms of a name resolve on lookup.
-                                    row = strSMTP.Split('@');
+                                    row = strKey.Split('@');
                                     if (row.Length > 1)
                                     {
                                         try
                                         {
                                             row[0] = row[0].TrimStart(new char[] { '"' });
                                             row[0] = row[0].TrimEnd(new char[] { '"' });
-                                            if (!m_objExportToPST.CSVDictionary.ContainsKey(row[0]))
+                                            if (!m_objExportToEML.CSVDictionary.ContainsKey(row[0]))
                                             {
-                                                m_objExportToPST.CSVDictionary.Add(row[0], rowSmtpTemp[1]);
+                                                m_objExportToEML.CSVDictionary.Add(row[0], rowSmtpTemp[1]);
                                                 ++acnt;
                                             }
                                             else { ++aduplicatecnt; }
@@ -153,16 +152,16 @@ namespace ZenroTra.Presenter
                                 {
                                     row[0] = row[0].TrimStart(new char[] { '"' });
                                     row[0] = row[0].TrimEnd(new char[] { '"' });
-                                    if (!m_objExportToPST.CSVDictionary.ContainsKey(row[0]))
+                                    if (!m_objExportToEML.CSVDictionary.ContainsKey(row[0]))
                                     {
-                                        m_objExportToPST.CSVDictionary.Add(row[0], rowSmtpTemp[0]);
+                                        m_objExportToEML.CSVDictionary.Add(row[0], rowSmtpTemp[0]);
                                         ++cnt;
                                     }
                                     else { ++duplicatecnt; }
-                                    // sTRING still holds whatever the last two-column row set, or
+                                    // strSMTP still holds whatever the last two-column row set, or
                                     // is empty. This log line can therefore show a stale value
                                     // instead of the address just stored.
-                                    MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + row[0] + "<>" + sTRING);
+                                    MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + row[0] + "<>" + strSMTP);
                                 }
                                 catch (Exception ex)
                                 {
@@ -171,16 +170,16 @@ namespace ZenroTra.Presenter
                             }
                         }
                     }
-                    else if (row.Length > 1 && !string.IsNullOrEmpty(row[0]) && !string.IsNullOrEmpty(row[1]) && !m_objExportToPST.CSVDictionary.ContainsKey(row[0]))
+                    else if (row.Length > 1 && !string.IsNullOrEmpty(row[0]) && !string.IsNullOrEmpty(row[1]) && !m_objExportToEML.CSVDictionary.ContainsKey(row[0]))
                     {
                         try
                         {
 
                             row[0] = row[0].TrimStart(new char[] { '"' });
                             row[0] = row[0].TrimEnd(new char[] { '"' });
-                            if (!m_objExportToPST.CSVDictionary.ContainsKey(row[0]))
+                            if (!m_objExportToEML.CSVDictionary.ContainsKey(row[0]))
                             {
-                                m_objExportToPST.CSVDictionary.Add(row[0], row[1]);
+                                m_objExportToEML.CSVDictionary.Add(row[0], row[1]);
                                 ++cnt;
                             }
                             else { ++duplicatecnt; }
@@ -193,20 +192,20 @@ namespace ZenroTra.Presenter
                         // The raw first field is kept, so the '@' split below also sees any
                         // surrounding quotes. Those quotes are trimmed from the local part before
                         // it is stored as a key.
-                        strSMTP = row[0];
-                        sTRING = row[1];
-                        if (strSMTP.Contains("@"))
+                        strKey = row[0];
+                        strSMTP = row[1];
+                        if (strKey.Contains("@"))
                         {
-                            row = strSMTP.Split('@');
+                            row = strKey.Split('@');
                             if (row.Length > 1)
                             {
                                 try
                                 {
                                     row[0] = row[0].TrimStart(new char[] { '"' });
                                     row[0] = row[0].TrimEnd(new char[] { '"' });
-                                    if (!m_objExportToPST.CSVDictionary.ContainsKey(row[0]))
+                                    if (!m_objExportToEML.CSVDictionary.ContainsKey(row[0]))
                                     {
-                                        m_objExportToPST.CSVDictionary.Add(row[0], sTRING);
+                                        m_objExportToEML.CSVDictionary.Add(row[0], strSMTP);
                                         ++acnt;
                                     }
                                     else { ++aduplicatecnt; }
@@ -215,7 +214,7 @@ namespace ZenroTra.Presenter
                                 {
                                     MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex.Message);
                                 }
-                                MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + row[0] + "<>" + sTRING);
+                                MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + row[0] + "<>" + strSMTP);
                             }
                         }
                     }
@@ -244,10 +243,9 @@ namespace ZenroTra.Presenter
         /// <param name="p_StrCSVPath"></param>
         private void ReadCSVFile_old(string p_StrCSVPath)
         {
-            string CSV_FILE_PATH = p_StrCSVPath;
-            string sTRING = string.Empty;
             string strSMTP = string.Empty;
-            var readerCSv = new StreamReader(File.OpenRead(CSV_FILE_PATH));
+            string strKey = string.Empty;
+            var readerCSv = new StreamReader(File.OpenRead(p_StrCSVPath));
 
             string line = readerCSv.ReadLine();
             int cnt = 0;
@@ -278,9 +276,9 @@ namespace ZenroTra.Presenter
                             {
                                 try
                                 {
-                                    if (!m_objExportToPST.CSVDictionary.ContainsKey(row[0]))
+                                    if (!m_objExportToEML.CSVDictionary.ContainsKey(row[0]))
                                     {
-                                        m_objExportToPST.CSVDictionary.Add(row[0], rowSmtpTemp[1]);
+                                        m_objExportToEML.CSVDictionary.Add(row[0], rowSmtpTemp[1]);
                                         ++cnt;
                                     }
                                     else { ++duplicatecnt; }
@@ -291,19 +289,19 @@ namespace ZenroTra.Presenter
                                 }
 
                                 m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + row[0] + "<>" + rowSmtpTemp[1]);
-                                strSMTP = row[0];
-                                if (strSMTP.Contains("@"))
+                                strKey = row[0];
+                                if (strKey.Contains("@"))
                                 {
-                                    row = strSMTP.Split('@');
+                                    row = strKey.Split('@');
                                     if (row.Length > 1)
                                     {
                                         try
                                         {
                                             row[0] = row[0].TrimStart(new char[] { '"' });
                                             row[0] = row[0].TrimEnd(new char[] { '"' });
-                                            if (!m_objExportToPST.CSVDictionary.ContainsKey(row[0]))
+                                            if (!m_objExportToEML.CSVDictionary.ContainsKey(row[0]))
                                             {
-                                                m_objExportToPST.CSVDictionary.Add(row[0], rowSmtpTemp[1]);
+                                                m_objExportToEML.CSVDictionary.Add(row[0], rowSmtpTemp[1]);
                                                 ++acnt;
                                             }
                                             else { ++aduplicatecnt; }
@@ -322,13 +320,13 @@ namespace ZenroTra.Presenter
                                 {
                                     row[0] = row[0].TrimStart(new char[] { '"' });
                                     row[0] = row[0].TrimEnd(new char[] { '"' });
-                                    if (!m_objExportToPST.CSVDictionary.ContainsKey(row[0]))
+                                    if (!m_objExportToEML.CSVDictionary.ContainsKey(row[0]))
                                     {
-                                        m_objExportToPST.CSVDictionary.Add(row[0], rowSmtpTemp[0]);
+                                        m_objExportToEML.CSVDictionary.Add(row[0], rowSmtpTemp[0]);
                                         ++cnt;
                                     }
                                     else { ++duplicatecnt; }
-                                    m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + row[0] + "<>" + sTRING);
+                                    m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + row[0] + "<>" + strSMTP);
                                 }
                                 catch (Exception ex)
                                 {
@@ -337,16 +335,16 @@ namespace ZenroTra.Presenter
                             }
                         }
                     }
-                    else if (row.Length > 1 && !string.IsNullOrEmpty(row[0]) && !string.IsNullOrEmpty(row[1]) && !m_objExportToPST.CSVDictionary.ContainsKey(row[0]))
+                    else if (row.Length > 1 && !string.IsNullOrEmpty(row[0]) && !string.IsNullOrEmpty(row[1]) && !m_objExportToEML.CSVDictionary.ContainsKey(row[0]))
                     {
                         try
                         {
 
                             row[0] = row[0].TrimStart(new char[] { '"' });
                             row[0] = row[0].TrimEnd(new char[] { '"' });
-                            if (!m_objExportToPST.CSVDictionary.ContainsKey(row[0]))
+                            if (!m_objExportToEML.CSVDictionary.ContainsKey(row[0]))
                             {
-                                m_objExportToPST.CSVDictionary.Add(row[0], row[1]);
+                                m_objExportToEML.CSVDictionary.Add(row[0], row[1]);
                                 ++cnt;
                             }
                             else { ++duplicatecnt; }
@@ -356,20 +354,20 @@ namespace ZenroTra.Presenter
                             m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex.Message);
                         }
                         m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + row[0] + "<>" + row[1]);
-                        strSMTP = row[0];
-                        sTRING = row[1];
-                        if (strSMTP.Contains("@"))
+                        strKey = row[0];
+                        strSMTP = row[1];
+                        if (strKey.Contains("@"))
                         {
-                            row = strSMTP.Split('@');
+                            row = strKey.Split('@');
                             if (row.Length > 1)
                             {
                                 try
                                 {
                                     row[0] = row[0].TrimStart(new char[] { '"' });
                                     row[0] = row[0].TrimEnd(new char[] { '"' });
-                                    if (!m_objExportToPST.CSVDictionary.ContainsKey(row[0]))
+                                    if (!m_objExportToEML.CSVDictionary.ContainsKey(row[0]))
                                     {
-                                        m_objExportToPST.CSVDictionary.Add(row[0], sTRING);
+                                        m_objExportToEML.CSVDictionary.Add(row[0], strSMTP);
                                         ++acnt;
                                     }
                                     else { ++aduplicatecnt; }
@@ -378,7 +376,7 @@ namespace ZenroTra.Presenter
                                 {
                                     m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex.Message);
                                 }
-                                m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + row[0] + "<>" + sTRING);
+                                m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + row[0] + "<>" + strSMTP);
                             }
                         }
                     }
@@ -408,14 +406,14 @@ namespace ZenroTra.Presenter
                 // values.
                 MailFilters objFilters = new MailFilters();
 
-                if (m_objExportToPST.m_ISEmailFilter)
+                if (m_objExportToEML.m_ISEmailFilter)
                 {
                     objFilters.chkBoxIncldDate.Checked = true;
 
                     // DateTimePicker throws if the value is outside its MinDate and MaxDate. The
                     // outer catch then logs the error and skips showing the dialog.
-                    objFilters.dtEmailFrom.Value = m_objExportToPST.EmailFrom;
-                    objFilters.dtEmailTo.Value = m_objExportToPST.EmailTo;
+                    objFilters.dtEmailFrom.Value = m_objExportToEML.EmailFrom;
+                    objFilters.dtEmailTo.Value = m_objExportToEML.EmailTo;
                 }
 
                 objFilters.ShowDialog();
@@ -426,30 +424,30 @@ namespace ZenroTra.Presenter
                 {
                     if (objFilters.chkBoxIncldDate.Checked)
                     {
-                        m_objExportToPST.m_ISEmailFilter = true;
-                        m_objExportToPST.EmailFrom = objFilters.EmailFrom;
-                        m_objExportToPST.EmailTo = objFilters.EmailTo;
+                        m_objExportToEML.m_ISEmailFilter = true;
+                        m_objExportToEML.EmailFrom = objFilters.EmailFrom;
+                        m_objExportToEML.EmailTo = objFilters.EmailTo;
                     }
                     else
                     {
                         // Unchecking the date box only turns the filter off. EmailFrom and EmailTo
                         // keep their old values, so code reading them must check m_ISEmailFilter
                         // first.
-                        m_objExportToPST.m_ISEmailFilter = false;
+                        m_objExportToEML.m_ISEmailFilter = false;
                     }
                 }
                 else
                 {
-                    m_objExportToPST.m_ISEmailFilter = false;
-                    m_objExportToPST.EmailFrom = DateTime.MinValue;
-                    m_objExportToPST.EmailTo = DateTime.MinValue;
+                    m_objExportToEML.m_ISEmailFilter = false;
+                    m_objExportToEML.EmailFrom = DateTime.MinValue;
+                    m_objExportToEML.EmailTo = DateTime.MinValue;
                 }
 
                 // The radio button is kept in step with the flag, so the form never shows filters
                 // as selected while none is active.
-                if (!m_objExportToPST.m_ISEmailFilter)
+                if (!m_objExportToEML.m_ISEmailFilter)
                 {
-                    m_objExportToPST.rdBtnMailFilters.Checked = false;
+                    m_objExportToEML.rdBtnMailFilters.Checked = false;
                 }
             }
             catch (Exception ex)
