@@ -443,61 +443,61 @@ namespace ZenroTra.Presenter
                     frmDupContactsFields.chkBoxMailAddr.Checked = false;
                     frmDupContactsFields.chkBoxMobileNo.Checked = false;
 
-                    foreach (string arrValues in m_objExpToOffice365.m_objDupContFields)
+                    foreach (string strDupContField in m_objExpToOffice365.m_objDupContFields)
                     {
-                        if (arrValues == "FullName")
+                        if (strDupContField == "FullName")
                         {
                             frmDupContactsFields.chkBoxFullName.Checked = true;
                         }
-                        if (arrValues == "Email1Address")
+                        if (strDupContField == "Email1Address")
                         {
                             frmDupContactsFields.chkBoxMailAddr.Checked = true;
                         }
-                        if (arrValues == "MobileTelephoneNumber")
+                        if (strDupContField == "MobileTelephoneNumber")
                         {
                             frmDupContactsFields.chkBoxMobileNo.Checked = true;
                         }
-                        if (arrValues == "JobTitle")
+                        if (strDupContField == "JobTitle")
                         {
                             frmDupContactsFields.chkBoxJobTitle.Checked = true;
                         }
 
-                        if (arrValues == "BusinessAddress")
+                        if (strDupContField == "BusinessAddress")
                         {
                             frmDupContactsFields.chkBusinessAddr.Checked = true;
                         }
 
-                        if (arrValues == "HomeTelephoneNumber")
+                        if (strDupContField == "HomeTelephoneNumber")
                         {
                             frmDupContactsFields.chkBoxHomePhNo.Checked = true;
                         }
 
-                        if (arrValues == "Location")
+                        if (strDupContField == "Location")
                         {
                             frmDupContactsFields.chkBoxLocation.Checked = true;
                         }
 
-                        if (arrValues == "Categories")
+                        if (strDupContField == "Categories")
                         {
                             frmDupContactsFields.chkBoxCategories.Checked = true;
                         }
 
-                        if (arrValues == "CompanyName")
+                        if (strDupContField == "CompanyName")
                         {
                             frmDupContactsFields.chkBoxCompany.Checked = true;
                         }
 
-                        if (arrValues == "Birthday")
+                        if (strDupContField == "Birthday")
                         {
                             frmDupContactsFields.chkBoxBirthDay.Checked = true;
                         }
 
-                        if (arrValues == "BusinessFaxNumber")
+                        if (strDupContField == "BusinessFaxNumber")
                         {
                             frmDupContactsFields.chkBoxBussinessFaxNo.Checked = true;
                         }
 
-                        if (arrValues == "BusinessTelephoneNumber")
+                        if (strDupContField == "BusinessTelephoneNumber")
                         {
                             frmDupContactsFields.chkBoxBussinessPhNo.Checked = true;
                         }

@@ -49,7 +49,7 @@ namespace ZenroTra.Presenter
         {
             // Set when any chosen file is already listed. The alert is then shown once after the
             // loop instead of once per duplicate.
-            bool b = false;
+            bool bIsDuplicate = false;
             try
             {
                 OpenFileDialog openDlg = new OpenFileDialog();
@@ -62,7 +62,7 @@ namespace ZenroTra.Presenter
                     {
                         if (selectedNSF.Contains(strFile))
                         {
-                            b = true;
+                            bIsDuplicate = true;
                         }
                         else
                         {
@@ -72,7 +72,7 @@ namespace ZenroTra.Presenter
                             m_objSourceView.NSFGridView.Rows.Add(strFile);
                         }
                     }
-                    if (b)
+                    if (bIsDuplicate)
                     {
                         SysUtil.ShowAlert(MessageClass.strAppName, ResourceFile.NSF_FILE_ALREADY_ADDED, Choice.OK, IconType.ERROR);
                     }
@@ -141,22 +141,22 @@ namespace ZenroTra.Presenter
                 string mainPath = FolderDig.SelectedPath;
                 string Drive = Path.GetPathRoot(mainPath);
 
-                string[] filename = null;
+                string[] arrFilePaths = null;
 
                 // A drive root is searched only at the top level, while any other folder is
                 // searched recursively. A recursive scan of a whole drive can be very slow or hit
                 // folders it may not read.
                 if (mainPath == Drive)
                 {
-                    filename = Directory.GetFiles(mainPath, "*.nsf", SearchOption.TopDirectoryOnly);
+                    arrFilePaths = Directory.GetFiles(mainPath, "*.nsf", SearchOption.TopDirectoryOnly);
                 }
                 else
                 {
-                    filename = Directory.GetFiles(mainPath, "*.nsf", SearchOption.AllDirectories);
+                    arrFilePaths = Directory.GetFiles(mainPath, "*.nsf", SearchOption.AllDirectories);
                 }
 
                 // Files that are already listed are skipped without an alert, unlike AddFiles.
-                foreach (string FilePath in filename)
+                foreach (string FilePath in arrFilePaths)
                 {
                     if (!selectedNSF.Contains(FilePath))
                     {
@@ -196,8 +196,8 @@ namespace ZenroTra.Presenter
                     if (selectedIndex.Contains(i))
                     {
                         // Column 0 holds the full path, which is also the dictionary key.
-                        String strhashCode = dr.Cells[0].Value as string;
-                        selectedNSF.Remove(strhashCode);
+                        String strFilePath = dr.Cells[0].Value as string;
+                        selectedNSF.Remove(strFilePath);
                         m_objSourceView.NSFGridView.Rows.RemoveAt(i);
                         m_objSourceView.NSFGridView.Refresh();
                     }

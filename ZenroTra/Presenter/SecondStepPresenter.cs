@@ -131,8 +131,8 @@ namespace ZenroTra.Presenter
                             {
                                 objCurExportParams.m_objExchUsrCredentials.UseImpersonation = true;
                                 objCurExportParams.m_objExchUsrCredentials.SamAccountName = dr["UserId"].ToString();
-                                ADOperations m_objADOpt = new ADOperations();
-                                m_objADOpt.SearchUser(ref objCurExportParams.m_objExchUsrCredentials, m_objScndStepView.m_objExportToExchange.m_IsSearchInSubDomain);
+                                ADOperations objADOperations = new ADOperations();
+                                objADOperations.SearchUser(ref objCurExportParams.m_objExchUsrCredentials, m_objScndStepView.m_objExportToExchange.m_IsSearchInSubDomain);
                             }
                         }
 
@@ -179,9 +179,9 @@ namespace ZenroTra.Presenter
                     {
                         // A count of 0 takes the success branch, so the returned count is treated
                         // as the number of rows not completed.
-                        Int32 iSucessCount = m_objScndStepView.checkDataGridStatus();
+                        Int32 iNotCompletedCount = m_objScndStepView.checkDataGridStatus();
 
-                        if (iSucessCount == 0)
+                        if (iNotCompletedCount == 0)
                         {
                             m_objScndStepView.Invoke(new ShowPopupMessage(ShowPopupMsg), new object[] { ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY });
                             m_objScndStepView.m_objMainForm.Invoke(new Action(() => m_objScndStepView.m_objMainForm.HomeToolStripBtn.Enabled = true));
