@@ -118,10 +118,10 @@ namespace ZenroTra.Model
                 // stop that arrives before or during the resume sets it again and wins in the
                 // completion handler.
                 m_bPause = false;
-                BackgroundWorker m_ResumeBGWorker = new BackgroundWorker();
-                m_ResumeBGWorker.DoWork += new DoWorkEventHandler(f_ResumeBGWorker_DoWork);
-                m_ResumeBGWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(f_ResumeBGWorker_RunWorkerCompleted);
-                m_ResumeBGWorker.RunWorkerAsync();
+                BackgroundWorker objResumeBGWorker = new BackgroundWorker();
+                objResumeBGWorker.DoWork += new DoWorkEventHandler(f_ResumeBGWorker_DoWork);
+                objResumeBGWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(f_ResumeBGWorker_RunWorkerCompleted);
+                objResumeBGWorker.RunWorkerAsync();
             }
             catch (Exception ex)
             {
@@ -555,8 +555,8 @@ namespace ZenroTra.Model
             try
             {
                 // Elapsed time is whole seconds, truncated. For example, 2,999 ms reports as 2.
-                long m_Seconds = m_objStopWatch.ElapsedMilliseconds;
-                long TimeInSeconds = Convert.ToInt64(m_Seconds / 1000);
+                long lngElapsedMs = m_objStopWatch.ElapsedMilliseconds;
+                long TimeInSeconds = Convert.ToInt64(lngElapsedMs / 1000);
                 if (eUpdatePercentage != null)
                     eUpdatePercentage(p_iPercentatge, m_CurrentFilePath, TimeInSeconds);
             }
@@ -1370,7 +1370,7 @@ namespace ZenroTra.Model
         /// Writes one mail as an .eml or .emlx file in a folder mirroring its source folder. It
         /// returns false and raises the failure handling when anything throws.
         /// </summary>
-        private bool CreateEmlFile(Folder f_objFolder, CreateParams f_objParams, Target m_TargetType)
+        private bool CreateEmlFile(Folder f_objFolder, CreateParams f_objParams, Target p_TargetType)
         {
             string strPathForEmail = null;
             string MethodName = "CreateEmlFile";
@@ -1384,7 +1384,7 @@ namespace ZenroTra.Model
                 FileName = f_objParams.DestinationFileNameWithoutExtension;
                 // EML output copies the reader's temporary EML file unchanged. Only EMLX needs a
                 // conversion step through Aspose.Email.
-                if (m_TargetType == Target.EML)
+                if (p_TargetType == Target.EML)
                     fileName = strPathForEmail + @"\" + FileName + ".eml";
                 else
                 {
@@ -1411,7 +1411,7 @@ namespace ZenroTra.Model
                     // "Report_2.eml". Files that merely share the prefix also add to the count, so
                     // the suffix can jump ahead of the next free number.
                     int count = Directory.GetFiles(strPathForEmail, FileName + "*").Length;
-                    if (m_TargetType == Target.EML)
+                    if (p_TargetType == Target.EML)
                         fileName = strPathForEmail + @"\" + FileName + "_" + count + ".eml";
                     else
                         fileName = strPathForEmail + @"\" + FileName + "_" + count + ".emlx";
@@ -1578,8 +1578,7 @@ namespace ZenroTra.Model
             // 100-character cap on the whole file name.
             if (subject.Length > 200)
             {
-                string test = subject.Substring(0, 100);
-                subject = test;
+                subject = subject.Substring(0, 100);
             }
 
             // These are independent if blocks, not else-if. Exactly one convention is expected to
@@ -1686,14 +1685,14 @@ namespace ZenroTra.Model
             return FileName;
         }
 
-        private string CreateDirectory(string m_folderPath)
+        private string CreateDirectory(string p_strFolderPath)
         {
             string folderPath = null;
             string MethodName = "CreateDirectory";
 
             try
             {
-                folderPath = replaceInvalidCharachter(m_folderPath);
+                folderPath = replaceInvalidCharachter(p_strFolderPath);
                 // Unlike SetDirectoryForEML, no separator is inserted, so the folder path must
                 // start with a backslash.
                 folderPath = m_objThreadData.DestFolderPath + folderPath;
@@ -1717,7 +1716,7 @@ namespace ZenroTra.Model
         /// Creates the output folder for one item under the destination root and returns its path,
         /// falling back to the root on error.
         /// </summary>
-        private string SetDirectoryForEML(string m_folderPath)
+        private string SetDirectoryForEML(string p_strFolderPath)
         {
             string folderPath = null;
             string MethodName = "SetDirectoryForEML";
@@ -1726,9 +1725,9 @@ namespace ZenroTra.Model
             {
                 // For an empty or null folder path, null is returned and no directory is created,
                 // so callers then combine null with the file name.
-                if (!string.IsNullOrEmpty(m_folderPath))
+                if (!string.IsNullOrEmpty(p_strFolderPath))
                 {
-                    folderPath = replaceInvalidCharachter(m_folderPath);
+                    folderPath = replaceInvalidCharachter(p_strFolderPath);
                     // Example: root "D:\Out\mail" and folder "\Inbox" give "D:\Out\mail\\Inbox".
                     // Windows accepts the doubled separator.
                     folderPath = m_objThreadData.DestFolderPath + @"\" + folderPath;
@@ -1772,7 +1771,7 @@ namespace ZenroTra.Model
         {
             string MethodName = "StartMigration";
             ScanParams objScanParams = null;
-            float m_Size = 0;
+            float fSizeInMB = 0;
             try
             {
                 // The stopwatch starts before reader and writer initialisation, so reported times
@@ -1826,15 +1825,15 @@ namespace ZenroTra.Model
 
                 // The size passed to the UI is the accumulated exported bytes in MB. The source
                 // path argument does not affect it.
-                m_Size = GetFileSize(m_CurrentFilePath);
-                long m_Seconds = m_objStopWatch.ElapsedMilliseconds;
-                long TimeInSeconds = Convert.ToInt64(m_Seconds / 1000);
+                fSizeInMB = GetFileSize(m_CurrentFilePath);
+                long lngElapsedMs = m_objStopWatch.ElapsedMilliseconds;
+                long TimeInSeconds = Convert.ToInt64(lngElapsedMs / 1000);
                 m_objStopWatch.Stop();
 
 
                 // A paused or stopped run, including a full drive, gets no final progress record.
                 if (!m_bPause)
-                    updateFinalProgressbar(m_CurrentFilePath, TimeInSeconds, m_Size, bFolderScan);
+                    updateFinalProgressbar(m_CurrentFilePath, TimeInSeconds, fSizeInMB, bFolderScan);
 
                 // The reader is released before the writers so no further items arrive while the
                 // writers close.
@@ -1845,8 +1844,7 @@ namespace ZenroTra.Model
                     // before stopping the host, so the PST can finish writing in the other
                     // process.
                     m_objServiceManager.CloseWriterObj();
-                    int iStatus = 10000;
-                    Thread.Sleep(iStatus);
+                    Thread.Sleep(10000);
                     m_objServiceManager.StopWCFService();
                 }
                 else
@@ -2355,13 +2353,12 @@ namespace ZenroTra.Model
                 {
                     if (m_objServiceManager.m_Use64BitProcess && (m_TargetType == Target.PST || (m_TargetType == Target.EXCHANGE && (m_objThreadData.m_objExchUsrCredentials.ExchangeVersion.ToString() == ExchangeVer.Exchange_Server_2003.ToString()))))
                     {
-                        string m_WCFPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\MailMigrationWCFServiceHost.exe";
+                        string strWCFPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\MailMigrationWCFServiceHost.exe";
                         // The WCF host executable must sit beside this assembly. The fixed
                         // 30-second wait gives the host time to start before the writer object is
                         // created in it.
-                        m_objServiceManager.StartWCFService(m_WCFPath);
-                        int iStatus = 30000;
-                        Thread.Sleep(iStatus);
+                        m_objServiceManager.StartWCFService(strWCFPath);
+                        Thread.Sleep(30000);
                         if (m_TargetType == Target.EXCHANGE && (m_objThreadData.m_objExchUsrCredentials.ExchangeVersion.ToString() == ExchangeVer.Exchange_Server_2003.ToString()))
                         {
                             // The writer class and DLL are looked up by target name, with a
@@ -2573,8 +2570,8 @@ namespace ZenroTra.Model
                 // Signals completion before the export-completed event is raised, so anything
                 // waiting on m_objCompletedEvent is released even if a handler throws.
                 m_objCompletedEvent.Set();
-                long m_Seconds = m_objStopWatch.ElapsedMilliseconds;
-                long TimeInSeconds = Convert.ToInt64(m_Seconds / 1000);
+                long lngElapsedMs = m_objStopWatch.ElapsedMilliseconds;
+                long TimeInSeconds = Convert.ToInt64(lngElapsedMs / 1000);
                 if (eExportCompleted != null)
                     eExportCompleted(m_CurrentFilePath, TimeInSeconds);
             }
@@ -2599,9 +2596,9 @@ namespace ZenroTra.Model
                 // Leftover bytes below 1 KB are dropped by the integer division.
                 l_Kb = ((m_lngExportedBytes % MBtoBytes) / 1024L);
                 if (l_Size != 0)
-                    actual = (float)Math.Round((l_Size + ((float)l_Kb / 1024f)), 2);
+                    actual = (float)Math.Round((l_Size + (l_Kb / 1024f)), 2);
                 else
-                    actual = (float)Math.Round((l_Size + ((float)l_Kb / 1024f)), 4);
+                    actual = (float)Math.Round((l_Size + (l_Kb / 1024f)), 4);
             }
             catch (Exception ex)
             {
