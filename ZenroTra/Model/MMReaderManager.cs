@@ -81,10 +81,10 @@ namespace ZenroTra.Model
             string strFactoryClassName = "";
             string strDLLName = "";
             bool result = false;
-            ReaderManager m_objReaderManager = null;
+            ReaderManager objReaderManager = null;
             try
             {
-                m_objReaderManager = new TORTEZA.ReaderManager.ReaderManager();
+                objReaderManager = new TORTEZA.ReaderManager.ReaderManager();
                 // Values missing from the settings file come back empty, and the NSF defaults
                 // below fill them in.
                 GetClassNameFromReaderXMLFile(out strFactoryClassName, out strDLLName);
@@ -101,7 +101,7 @@ namespace ZenroTra.Model
                 strFilePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + strDLLName;
                 // The cast throws if the factory returns something that is not an IReader2; the
                 // catch logs that and the method returns false.
-                m_Reader2Obj = (IReader2)m_objReaderManager.GetReader(strFilePath, strFactoryClassName, p_ObjArr);
+                m_Reader2Obj = (IReader2)objReaderManager.GetReader(strFilePath, strFactoryClassName, p_ObjArr);
                 if (m_Reader2Obj != null)
                 {
                     // Events are wired only after a reader has been obtained, so nothing is

@@ -146,12 +146,12 @@ namespace ZenroTra.Model
         {
             string strMethodName = "CreateWriter";
             IWriter objWriter = null;
-            TORTEZA.WriterManager.WriterManager m_objWriterManager = null;
+            TORTEZA.WriterManager.WriterManager objWriterManager = null;
 
             try
             {
-                m_objWriterManager = new TORTEZA.WriterManager.WriterManager();
-                objWriter = (IWriter)m_objWriterManager.GetWriter(p_DllPath, p_FactoryClass, p_WriterParams);
+                objWriterManager = new TORTEZA.WriterManager.WriterManager();
+                objWriter = (IWriter)objWriterManager.GetWriter(p_DllPath, p_FactoryClass, p_WriterParams);
 
                 if (objWriter != null)
                 {
@@ -268,7 +268,7 @@ namespace ZenroTra.Model
             p_FactoryClassName = string.Empty;
             p_DllName = string.Empty;
             FileProtection objProtect = null;
-            XmlDocument m_xmldoc = null;
+            XmlDocument objXmlDoc = null;
             XmlNodeList xmlnodelist = null;
             try
             {
@@ -281,9 +281,9 @@ namespace ZenroTra.Model
                     string xmlContent = objProtect.DecryptXMLFile(pathXml);
                     if (!string.IsNullOrEmpty(xmlContent))
                     {
-                        m_xmldoc = new XmlDocument();
-                        m_xmldoc.LoadXml(xmlContent);
-                        xmlnodelist = m_xmldoc.GetElementsByTagName(MessageClass.WriterXMLTagName);
+                        objXmlDoc = new XmlDocument();
+                        objXmlDoc.LoadXml(xmlContent);
+                        xmlnodelist = objXmlDoc.GetElementsByTagName(MessageClass.WriterXMLTagName);
                         foreach (XmlNode node in xmlnodelist)
                         {
                             // An entry must carry name, component and class attributes; one
@@ -323,7 +323,7 @@ namespace ZenroTra.Model
             p_FactoryClassName = string.Empty;
             p_DllName = string.Empty;
             FileProtection objProtect = null;
-            XmlDocument m_xmldoc = null;
+            XmlDocument objXmlDoc = null;
             XmlNodeList xmlnodelist = null;
             try
             {
@@ -336,9 +336,9 @@ namespace ZenroTra.Model
                     string xmlContent = objProtect.DecryptXMLFile(pathXml);
                     if (!string.IsNullOrEmpty(xmlContent))
                     {
-                        m_xmldoc = new XmlDocument();
-                        m_xmldoc.LoadXml(xmlContent);
-                        xmlnodelist = m_xmldoc.GetElementsByTagName(MessageClass.WriterXMLTagName);
+                        objXmlDoc = new XmlDocument();
+                        objXmlDoc.LoadXml(xmlContent);
+                        xmlnodelist = objXmlDoc.GetElementsByTagName(MessageClass.WriterXMLTagName);
                         foreach (XmlNode node in xmlnodelist)
                         {
                             if (node != null && node.Name.ToLower() == MessageClass.WriterXMLTagName.ToLower() &&
