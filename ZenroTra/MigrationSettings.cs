@@ -18,7 +18,7 @@ namespace ZenroTra
             naminConventionList = null;
 
             IsMailSelected = false;
-            IsMailDatelSelected = false;
+            IsMailDateSelected = false;
 
             IsContact = false;
             IsDuplicate = false;
@@ -46,7 +46,7 @@ namespace ZenroTra
         public static string naminConventionList;
 
         public static bool IsMailSelected;
-        public static bool IsMailDatelSelected;
+        public static bool IsMailDateSelected;
 
         public static DateTime MailFromDate;
         public static DateTime MailToDate;
@@ -67,14 +67,14 @@ namespace ZenroTra
         public static bool IsTask;
         public static bool IsTaskDateSelected;
 
-        public static DateTime IsTaskFromDate;
-        public static DateTime IsTaskToDate;
+        public static DateTime TaskFromDate;
+        public static DateTime TaskToDate;
 
         public static bool IsJournals;
         public static bool IsJournalsDateSelected;
 
-        public static DateTime IsJournalsFromDate;
-        public static DateTime IsJournalsToDate;
+        public static DateTime JournalsFromDate;
+        public static DateTime JournalsToDate;
 
         public static string Folderpath;
         public static StreamWriter m_objLicenseDetails;

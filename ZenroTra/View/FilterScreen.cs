@@ -47,7 +47,7 @@ namespace ZenroTra.View
             // The advanced screen belongs to this screen's target.
             MigrationSettings.m_AdvanceScreen = null;
             chkMail.Checked = MigrationSettings.IsMailSelected;
-            chkMailDate.Checked = MigrationSettings.IsMailDatelSelected;
+            chkMailDate.Checked = MigrationSettings.IsMailDateSelected;
             SetDate(dtMailFrom, MigrationSettings.MailFromDate);
             SetDate(dtMailTo, MigrationSettings.MailToDate);
             chkCalendar.Checked = MigrationSettings.IsCalender;
@@ -56,12 +56,12 @@ namespace ZenroTra.View
             SetDate(dtCalTo, MigrationSettings.CalenderToDate);
             chkTask.Checked = MigrationSettings.IsTask;
             chkTaskDate.Checked = MigrationSettings.IsTaskDateSelected;
-            SetDate(dtTaskFrom, MigrationSettings.IsTaskFromDate);
-            SetDate(dtTaskTo, MigrationSettings.IsTaskToDate);
+            SetDate(dtTaskFrom, MigrationSettings.TaskFromDate);
+            SetDate(dtTaskTo, MigrationSettings.TaskToDate);
             chkJournal.Checked = MigrationSettings.IsJournals;
             chkJournalDate.Checked = MigrationSettings.IsJournalsDateSelected;
-            SetDate(dtJournalFrom, MigrationSettings.IsJournalsFromDate);
-            SetDate(dtJournalTo, MigrationSettings.IsJournalsToDate);
+            SetDate(dtJournalFrom, MigrationSettings.JournalsFromDate);
+            SetDate(dtJournalTo, MigrationSettings.JournalsToDate);
             chkContact.Checked = MigrationSettings.IsContact;
             chkDuplicate.Checked = MigrationSettings.IsDuplicate;
             txtBoxDestPath.Text = MigrationSettings.Folderpath;
@@ -107,7 +107,7 @@ namespace ZenroTra.View
         public void SaveSettings()
         {
             MigrationSettings.IsMailSelected = chkMail.Checked;
-            MigrationSettings.IsMailDatelSelected = chkMailDate.Checked;
+            MigrationSettings.IsMailDateSelected = chkMailDate.Checked;
             MigrationSettings.MailFromDate = dtMailFrom.Value;
             MigrationSettings.MailToDate = dtMailTo.Value;
             MigrationSettings.IsCalender = chkCalendar.Checked;
@@ -116,12 +116,12 @@ namespace ZenroTra.View
             MigrationSettings.CalenderToDate = dtCalTo.Value;
             MigrationSettings.IsTask = chkTask.Checked;
             MigrationSettings.IsTaskDateSelected = chkTaskDate.Checked;
-            MigrationSettings.IsTaskFromDate = dtTaskFrom.Value;
-            MigrationSettings.IsTaskToDate = dtTaskTo.Value;
+            MigrationSettings.TaskFromDate = dtTaskFrom.Value;
+            MigrationSettings.TaskToDate = dtTaskTo.Value;
             MigrationSettings.IsJournals = chkJournal.Checked;
             MigrationSettings.IsJournalsDateSelected = chkJournalDate.Checked;
-            MigrationSettings.IsJournalsFromDate = dtJournalFrom.Value;
-            MigrationSettings.IsJournalsToDate = dtJournalTo.Value;
+            MigrationSettings.JournalsFromDate = dtJournalFrom.Value;
+            MigrationSettings.JournalsToDate = dtJournalTo.Value;
             MigrationSettings.IsContact = chkContact.Checked;
             MigrationSettings.IsDuplicate = chkDuplicate.Checked;
             MigrationSettings.Folderpath = txtBoxDestPath.Text;
@@ -136,7 +136,7 @@ namespace ZenroTra.View
             SaveSettings();
             FilterOptions objOptions = new FilterOptions();
             objOptions.MailSelected = MigrationSettings.IsMailSelected;
-            objOptions.EmailDateFilter = MigrationSettings.IsMailSelected && MigrationSettings.IsMailDatelSelected;
+            objOptions.EmailDateFilter = MigrationSettings.IsMailSelected && MigrationSettings.IsMailDateSelected;
             objOptions.EmailFrom = MigrationSettings.MailFromDate;
             objOptions.EmailTo = MigrationSettings.MailToDate;
             objOptions.CalendarSelected = MigrationSettings.IsCalender;
@@ -145,12 +145,12 @@ namespace ZenroTra.View
             objOptions.CalTo = MigrationSettings.CalenderToDate;
             objOptions.TaskSelected = MigrationSettings.IsTask;
             objOptions.TaskDateFilter = MigrationSettings.IsTask && MigrationSettings.IsTaskDateSelected;
-            objOptions.TaskFrom = MigrationSettings.IsTaskFromDate;
-            objOptions.TaskTo = MigrationSettings.IsTaskToDate;
+            objOptions.TaskFrom = MigrationSettings.TaskFromDate;
+            objOptions.TaskTo = MigrationSettings.TaskToDate;
             objOptions.JournalSelected = MigrationSettings.IsJournals;
             objOptions.JournalDateFilter = MigrationSettings.IsJournals && MigrationSettings.IsJournalsDateSelected;
-            objOptions.JournalFrom = MigrationSettings.IsJournalsFromDate;
-            objOptions.JournalTo = MigrationSettings.IsJournalsToDate;
+            objOptions.JournalFrom = MigrationSettings.JournalsFromDate;
+            objOptions.JournalTo = MigrationSettings.JournalsToDate;
             objOptions.ContactSelected = MigrationSettings.IsContact;
             objOptions.IsExcludDupContacts = MigrationSettings.IsContact && MigrationSettings.IsDuplicate;
             objOptions.DupContactFields = new ArrayList { "Email1Address" };
