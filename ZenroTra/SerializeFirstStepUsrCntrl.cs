@@ -8,7 +8,6 @@ namespace ZenroTra
     using System.Security.Cryptography;
     using System.Windows.Forms;
     using ZenroTra.Classes;
-    using System.Runtime.CompilerServices;
     using TORTEZA.Writer.SysWriterCommon;
 
     #endregion USing Directives
@@ -16,7 +15,6 @@ namespace ZenroTra
     [Serializable]
     public class SerializeFirstStepUsrCntrl : ISerializable
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public SerializeFirstStepUsrCntrl()
         {
             m_IsSelectDominoUsers = false;
@@ -36,7 +34,6 @@ namespace ZenroTra
         public string m_strDominoClientPassword;
         public DataTable m_objSelNsfDataTable;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             try
@@ -52,7 +49,6 @@ namespace ZenroTra
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public SerializeFirstStepUsrCntrl(SerializationInfo info, StreamingContext cntxt)
         {
             m_IsSelectDominoUsers = false;
@@ -78,7 +74,6 @@ namespace ZenroTra
     [Serializable]
     public class SerializeSecondStepUsrCntrl : ISerializable
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public SerializeSecondStepUsrCntrl()
         {
             m_objFilterOptions = null;
@@ -173,7 +168,6 @@ namespace ZenroTra
         /// </summary>
         public string m_strExportAS = "";
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public SerializeSecondStepUsrCntrl(SerializationInfo info, StreamingContext cntxt)
         {
             m_objFilterOptions = null;
@@ -213,7 +207,6 @@ namespace ZenroTra
             m_strExportAS = (string)info.GetValue("m_strExportAS", typeof(string));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             try
