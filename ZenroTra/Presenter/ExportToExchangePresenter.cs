@@ -160,9 +160,8 @@ namespace ZenroTra.Presenter
         /// <param name="p_StrCSVPath">CSV File Path</param>
         private void ReadCSVFile(string p_StrCSVPath)
         {
-            string strPath = p_StrCSVPath;
-            string strVal = string.Empty;
-            string strAt = string.Empty;
+            string strKey = string.Empty;
+            string strSMTP = string.Empty;
 
             // A missing or locked file is logged here, so AdvSettings still applies the
             // remaining settings.
@@ -174,7 +173,7 @@ namespace ZenroTra.Presenter
 
             try
             {
-                objStreamR = new StreamReader(strPath);
+                objStreamR = new StreamReader(p_StrCSVPath);
 
                 //Read the first line of text
                 string line = objStreamR.ReadLine();
@@ -240,10 +239,10 @@ namespace ZenroTra.Presenter
                                 // '@', the text before the first '@' is also stored as a key.
                                 MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + values[0] + "<>" + arrEmailSMTP[1]);
 
-                                strVal = values[0];
-                                if (strVal.Contains("@"))
+                                strKey = values[0];
+                                if (strKey.Contains("@"))
                                 {
-                                    values = strVal.Split('@');
+                                    values = strKey.Split('@');
                                     if (values.Length > 1)
                                     {
                                         try
@@ -286,7 +285,7 @@ namespace ZenroTra.Presenter
                                     else
                                         iDuplicateCnt++;
 
-                                    MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + values[0] + "<>" + strAt);
+                                    MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + values[0] + "<>" + strSMTP);
                                 }
                                 catch (Exception ex)
                                 {
@@ -324,14 +323,14 @@ namespace ZenroTra.Presenter
                         }
                         MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + values[0] + "<>" + values[1]);
 
-                        strVal = values[0];
-                        strAt = values[1];
+                        strKey = values[0];
+                        strSMTP = values[1];
 
                         // A key such as "jdoe@corp" also registers "jdoe" with the same address,
                         // so lookups by the bare local part resolve too.
-                        if (strVal.Contains("@"))
+                        if (strKey.Contains("@"))
                         {
-                            values = strVal.Split('@');
+                            values = strKey.Split('@');
                             if (values.Length > 1)
                             {
                                 try
@@ -340,7 +339,7 @@ namespace ZenroTra.Presenter
                                     values[0] = values[0].TrimEnd('"');
                                     if (!m_objExchView.CSVDictionary.ContainsKey(values[0]))
                                     {
-                                        m_objExchView.CSVDictionary.Add(values[0], strAt);
+                                        m_objExchView.CSVDictionary.Add(values[0], strSMTP);
                                         iCountAt++;
                                     }
                                     else
@@ -353,7 +352,7 @@ namespace ZenroTra.Presenter
 
                                     MessageClass.m_objLogFile.Error(CLASS_NAME + "->ReadCSVFile :" + ex.Message);
                                 }
-                                MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + values[0] + "<>" + strAt);
+                                MessageClass.m_objLogFile.Info(CLASS_NAME + "->ReadCSVFile :" + values[0] + "<>" + strSMTP);
 
                             }
                         }
@@ -381,9 +380,7 @@ namespace ZenroTra.Presenter
         /// <param name="p_StrCSVPath">CSV File Path</param>
         private void ReadCSVFile_old(string p_StrCSVPath)
         {
-            string strPath = p_StrCSVPath;
-
-            StreamReader objStreamR = new StreamReader(strPath);
+            StreamReader objStreamR = new StreamReader(p_StrCSVPath);
 
             //Read the first line of text
             string line = objStreamR.ReadLine();

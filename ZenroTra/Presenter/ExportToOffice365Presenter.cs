@@ -136,14 +136,12 @@ namespace ZenroTra.Presenter
         /// <param name="p_StrCSVPath">CSV File Path</param>
         private void ReadCSVFile(string p_StrCSVPath)
         {
-            string strPath = p_StrCSVPath;
-
             // A missing or unreadable file is logged here, so AdvSettings still applies the
             // remaining settings.
             System.IO.StreamReader objStreamR = null;
             try
             {
-                objStreamR = new System.IO.StreamReader(strPath);
+                objStreamR = new System.IO.StreamReader(p_StrCSVPath);
 
                 //Read the first line of text
                 string line = objStreamR.ReadLine();
