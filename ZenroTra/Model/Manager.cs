@@ -2659,21 +2659,21 @@ namespace ZenroTra.Model
         private void createFolderReport()
         {
             string RepPath = "";
-            string FileName = "";
+            string strFolderPath = "";
             try
             {
                 // Reports go into the per-run output folder. Only when no destination is set do
                 // they fall back to an "ExportReport" folder beside the executable.
                 if (!string.IsNullOrEmpty(m_objThreadData.DestFolderPath))
-                    FileName = m_objThreadData.DestFolderPath;
+                    strFolderPath = m_objThreadData.DestFolderPath;
                 else
-                    FileName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + "ExportReport";
+                    strFolderPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + "ExportReport";
 
-                if (!Directory.Exists(FileName))
+                if (!Directory.Exists(strFolderPath))
                 {
-                    Directory.CreateDirectory(FileName);
+                    Directory.CreateDirectory(strFolderPath);
                 }
-                RepPath = FileName + @"\" + m_strMailboxName;
+                RepPath = strFolderPath + @"\" + m_strMailboxName;
                 // The base name is mailbox name plus local day-month-year_hour-minute-second,
                 // without zero padding. This base is kept so the failure report can reuse it with
                 // "_Report.csv". Two runs started within the same second would overwrite each

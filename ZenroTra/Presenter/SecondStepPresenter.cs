@@ -297,7 +297,7 @@ namespace ZenroTra.Presenter
         void f_objManager_eUpdateFileRecord(String p_strFilePath, Int64 p_TimeInSeconds, float p_SizeInMB, bool IsExported)
         {
             String FUNCTION_NAME = "f_objManager_eUpdateFileRecord";
-            Single f_count = 0;
+            Single fPercentage = 0;
             Int32 percentage = 0;
             if (m_objScndStepView.m_objExpReport.InvokeRequired)
             {
@@ -321,8 +321,8 @@ namespace ZenroTra.Presenter
                 // Overall progress is files done divided by rows selected. For example, 3 of 4
                 // gives 75. The value is capped at 100, and a zero row count leaves the exception
                 // to the catch.
-                f_count = (Single)m_iFileCounter / (Single)m_objScndStepView.m_objSelNSFDataTable.Rows.Count * 100;
-                percentage = (Int32)f_count;
+                fPercentage = (Single)m_iFileCounter / (Single)m_objScndStepView.m_objSelNSFDataTable.Rows.Count * 100;
+                percentage = (Int32)fPercentage;
                 if (percentage > 100)
                 {
                     percentage = 100;
