@@ -131,8 +131,8 @@ namespace ZenroTra.Presenter
                             {
                                 objCurExportParams.m_objExchUsrCredentials.UseImpersonation = true;
                                 objCurExportParams.m_objExchUsrCredentials.SamAccountName = dr["UserId"].ToString();
-                                ADOperations m_objADOpt = new ADOperations();
-                                m_objADOpt.SearchUser(ref objCurExportParams.m_objExchUsrCredentials, m_objScndStepView.m_objExportToExchange.m_IsSearchInSubDomain);
+                                ADOperations objADOperations = new ADOperations();
+                                objADOperations.SearchUser(ref objCurExportParams.m_objExchUsrCredentials, m_objScndStepView.m_objExportToExchange.m_IsSearchInSubDomain);
                             }
                         }
 
@@ -179,9 +179,9 @@ namespace ZenroTra.Presenter
                     {
                         // A count of 0 takes the success branch, so the returned count is treated
                         // as the number of rows not completed.
-                        Int32 iSucessCount = m_objScndStepView.checkDataGridStatus();
+                        Int32 iNotCompletedCount = m_objScndStepView.checkDataGridStatus();
 
-                        if (iSucessCount == 0)
+                        if (iNotCompletedCount == 0)
                         {
                             m_objScndStepView.Invoke(new ShowPopupMessage(ShowPopupMsg), new object[] { ResourceFile.MIGRATION_COMPLETED_SUCCESSFULLY });
                             m_objScndStepView.m_objMainForm.Invoke(new Action(() => m_objScndStepView.m_objMainForm.HomeToolStripBtn.Enabled = true));
@@ -297,7 +297,7 @@ namespace ZenroTra.Presenter
         void f_objManager_eUpdateFileRecord(String p_strFilePath, Int64 p_TimeInSeconds, float p_SizeInMB, bool IsExported)
         {
             String FUNCTION_NAME = "f_objManager_eUpdateFileRecord";
-            Single f_count = 0;
+            Single fPercentage = 0;
             Int32 percentage = 0;
             if (m_objScndStepView.m_objExpReport.InvokeRequired)
             {
@@ -321,8 +321,8 @@ namespace ZenroTra.Presenter
                 // Overall progress is files done divided by rows selected. For example, 3 of 4
                 // gives 75. The value is capped at 100, and a zero row count leaves the exception
                 // to the catch.
-                f_count = (Single)m_iFileCounter / (Single)m_objScndStepView.m_objSelNSFDataTable.Rows.Count * 100;
-                percentage = (Int32)f_count;
+                fPercentage = (Single)m_iFileCounter / (Single)m_objScndStepView.m_objSelNSFDataTable.Rows.Count * 100;
+                percentage = (Int32)fPercentage;
                 if (percentage > 100)
                 {
                     percentage = 100;
