@@ -95,7 +95,7 @@ namespace ZenroTra.View
         }
 
         /// <summary>
-        /// The six places SaveXML reads back (codes 1-3 and 7-9 of 017's Position).
+        /// The six places SaveXML reads back (codes 1-3 and 7-9 of SysWriterCommon's Position).
         /// </summary>
         private static ComboBox NewPositionCombo()
         {

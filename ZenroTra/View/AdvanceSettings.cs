@@ -23,7 +23,7 @@ namespace ZenroTra.View
         public Label lblRemoveEncryption = PanelLayout.Text("Remove encryption");
         public CheckBox chkBoxSetSMTP = new CheckBox { Text = "Set SMTP address" };
         /// <summary>
-        /// The address patterns 004 SetSMTPFormat builds; a pattern stays selected, so the
+        /// The address patterns CheckLDAP's SetSMTPFormat builds; a pattern stays selected, so the
         /// presenters can always read SelectedItem when SMTP is ticked.
         /// </summary>
         public ComboBox cmbBoxSMTPFormat = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 210, Enabled = false };

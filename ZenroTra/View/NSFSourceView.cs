@@ -66,7 +66,7 @@ namespace ZenroTra.View
         }
 
         /// <summary>
-        /// Lists the server's mailboxes (through 013 DominoReader) in the grid in place of files.
+        /// Lists the server's mailboxes (through DominoReader) in the grid in place of files.
         /// </summary>
         private void btnGetMailboxes_Click(object sender, EventArgs e)
         {
