@@ -25,8 +25,8 @@ namespace ZenroTra.View
             {
                 // The file is read at once, so a malformed file or a missing key leaves no
                 // handle open on it.
-                var streamReader = new StringReader(File.ReadAllText(FileName));
-                JsonReader reader = new JsonTextReader(streamReader);
+                var stringReader = new StringReader(File.ReadAllText(FileName));
+                JsonReader reader = new JsonTextReader(stringReader);
                 // The cast yields null when the file's top-level value is not an object, and the
                 // next line then throws.
                 jsonObject = serializer.Deserialize(reader) as JObject;
@@ -67,14 +67,14 @@ namespace ZenroTra.View
                 MigrationSettings.pdfPageDetails.BatesSeries = Convert.ToBoolean(root["BatesSeries"]);
                 // Positions are read as text, so the switch below depends on how the saved JSON
                 // wrote the enum, for example "1" rather than "TopLeft".
-                string ss = root["PdfBatesNum"]["_BatesNumberPosition"].ToString();
-                string sss = root["PdfBatesNum"]["_DateStampPosition"].ToString();
+                string batesNumberPosition = root["PdfBatesNum"]["_BatesNumberPosition"].ToString();
+                string dateStampPosition = root["PdfBatesNum"]["_DateStampPosition"].ToString();
                 // The colour is read from PdfBatesNum.ColorSelected but stored on the page
                 // settings object, not on PdfBatesNum.
                 MigrationSettings.pdfPageDetails.Color = root["PdfBatesNum"]["ColorSelected"].ToString();
                 // Only the codes 1, 2, 3, 7, 8 and 9 are mapped; any other value leaves the
                 // position at whatever the fresh PdfBatesNum was constructed with.
-                switch (ss)
+                switch (batesNumberPosition)
                 {
                     case "1":
                         MigrationSettings.pdfPageDetails.PdfBatesNum._BatesNumberPosition = TORTEZA.Writer.SysWriterCommon.Position.TOP_LEFT;
@@ -97,7 +97,7 @@ namespace ZenroTra.View
                 }
                 // The date stamp uses the same code-to-position table as the Bates number, so the
                 // two mappings must be changed together.
-                switch (sss)
+                switch (dateStampPosition)
                 {
                     case "1":
                         MigrationSettings.pdfPageDetails.PdfBatesNum._DateStampPosition = TORTEZA.Writer.SysWriterCommon.Position.TOP_LEFT;
@@ -120,7 +120,7 @@ namespace ZenroTra.View
                 }
 
                 reader.Close();
-                streamReader.Close();
+                stringReader.Close();
             }
         }
 
