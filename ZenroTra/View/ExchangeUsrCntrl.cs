@@ -395,15 +395,15 @@ namespace ZenroTra.View
                 }
 
                 NetworkCredential nc = new NetworkCredential(strAdminUserName, strAdminPassword);
-                string s = "https://";
-                s += strExchangeServer;
-                s += "/ews/Exchange.asmx";
+                string strEWSUrl = "https://";
+                strEWSUrl += strExchangeServer;
+                strEWSUrl += "/ews/Exchange.asmx";
                 
 
                 try
                 {
                     Independentsoft.Exchange.Service _service =
-                       new Independentsoft.Exchange.Service(s, nc);
+                       new Independentsoft.Exchange.Service(strEWSUrl, nc);
                     // All calls act as the target mailbox through impersonation, using the admin
                     // account's credentials. A successful call therefore shows that both the
                     // mailbox and the impersonation right are in place.
