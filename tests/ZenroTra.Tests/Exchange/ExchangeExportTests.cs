@@ -13,7 +13,7 @@ namespace ZenroTra.Tests.Exchange
     /// <summary>
     /// Exports through Manager.StartMigration to Exchange and Office 365, with the credentials that
     /// SecondStepPresenter builds: the NSF reader reads a stand-in mailbox, the writer plug-in of
-    /// XML\WriterList.xml (023) writes into the Exchange stand-in's local mailbox store, and Active
+    /// XML\WriterList.xml (ExchangeWriter) writes into the Exchange stand-in's local mailbox store, and Active
     /// Directory is the LDAP stand-in.
     /// </summary>
     [Collection("MailboxStore")]

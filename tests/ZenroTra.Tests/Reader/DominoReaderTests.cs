@@ -4,7 +4,7 @@ using Xunit;
 
 namespace ZenroTra.Tests.Reader
 {
-    /// <summary>013 DominoReader on the Domino stand-in, whose server data folder is DOMINO_DATA.</summary>
+    /// <summary>DominoReader on the Domino stand-in, whose server data folder is DOMINO_DATA.</summary>
     public class DominoReaderTests
     {
         [Fact]

@@ -132,7 +132,7 @@ namespace ZenroTra.Tests.Writers3
         [Fact]
         public void Html_FullMode_HandsThePageBackWithoutWritingAFile()
         {
-            // As the document writer (003 Methods.ConverthtmlToDocument) uses it.
+            // As the document writer (DocxWriter Methods.ConverthtmlToDocument) uses it.
             var objWriter = new HtmlWriter2.HTMLWriter2Factory().CreateInstance(new CreateWriterParams { objMode = Mode.FullMode });
             var objParams = new CreateParams { objGenericMsgItem = NewMail("Hi", "full mode body"), TempStorageFolderPath = m_strDir, ShowInternetHeader = true };
             Assert.True(objWriter.AddItem(null, objParams));
