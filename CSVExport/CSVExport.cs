@@ -38,16 +38,16 @@ namespace CSVExport
         Dictionary<string, string> m_list_of_header_data = new Dictionary<string, string>();
         public static ExceptionLogger m_objLogFile = new ExceptionLogger("CSVExport");
         string m_csvFilePath = string.Empty;
-        int m_splitcsvtCount = 1;
+        int m_splitCsvCount = 1;
 
         #endregion GLOBAL VARIABLE DECLARATION
 
         #region METHODS, CONSTRUCTOR
 
-        public CSVExport(CSVExportParams p_Parmas)
+        public CSVExport(CSVExportParams p_Params)
         {
-            m_DestinationFolderPath = p_Parmas.sDestinationPath;
-            m_DestinationFilePath = p_Parmas.sFileName;
+            m_DestinationFolderPath = p_Params.sDestinationPath;
+            m_DestinationFilePath = p_Params.sFileName;
             // The folder and file name are joined with a backslash. The file name is expected to
             // include its extension.
             m_csvFilePath = m_DestinationFolderPath + "\\" + m_DestinationFilePath;
@@ -151,9 +151,9 @@ namespace CSVExport
 
                         // Header cells come from the dictionary values, in enumeration order. Each
                         // cell ends with a comma, so every line ends with a trailing comma.
-                        foreach (string x in p_listCSVHeaderObject.Values)
+                        foreach (string headerValue in p_listCSVHeaderObject.Values)
                         {
-                            string temp = x;
+                            string temp = headerValue;
                             temp = validate(temp);
 
                             m_StrBuildr_header_data.Append(temp + ",");
@@ -180,11 +180,11 @@ namespace CSVExport
         /// <summary>
         /// Returns true only if the line was written without an exception.
         /// </summary>
-        public bool AddEntry(Dictionary<string, string> p_dict_of_mail)
+        public bool AddEntry(Dictionary<string, string> p_dict_of_entry)
         {
             const string strFormFuncName = "AddEntry";
-            StringBuilder m_common_StrBuildr_data = new StringBuilder();
-            bool isentryAdd = false;
+            StringBuilder sbEntryData = new StringBuilder();
+            bool isEntryAdded = false;
             string temp = string.Empty;
             try
             {
@@ -196,19 +196,19 @@ namespace CSVExport
                 {
                     // Columns follow the key order of this dictionary. The key order must match
                     // the header dictionary for cells to line up.
-                    foreach (string x in p_dict_of_mail.Keys)
+                    foreach (string key in p_dict_of_entry.Keys)
                     {
-                        p_dict_of_mail.TryGetValue(x, out temp);
+                        p_dict_of_entry.TryGetValue(key, out temp);
                         // Entry values are trimmed before escaping. Header values are not trimmed.
                         temp = temp.Trim();
                         temp = validate(temp);
-                        m_common_StrBuildr_data.Append(temp + ",");
+                        sbEntryData.Append(temp + ",");
                     }
                     
                 }
                 
-                m_common_stream_writer.WriteLine(m_common_StrBuildr_data);
-                isentryAdd = true;
+                m_common_stream_writer.WriteLine(sbEntryData);
+                isEntryAdded = true;
             }
                 catch (Exception ex)
             {
@@ -218,7 +218,7 @@ namespace CSVExport
             {
                 // The writer and stream are closed after every entry, whether it succeeded or not.
                 // The next AddEntry reopens them through appendCSVFile.
-                m_common_StrBuildr_data = null;
+                sbEntryData = null;
                 m_common_stream_writer?.Flush();
                 m_common_stream_writer?.Close();
                 m_file_stream?.Close();
@@ -227,7 +227,7 @@ namespace CSVExport
                 
             }
 
-            return isentryAdd;
+            return isEntryAdded;
 
         }
 
@@ -284,19 +284,19 @@ namespace CSVExport
                 {
                     maxSize = 10;
                 }
-                FileInfo file_ = null;
+                FileInfo csvFile = null;
                 if (!string.IsNullOrEmpty(m_csvFilePath) && File.Exists(m_csvFilePath))
                 {
-                    file_ = new FileInfo(m_csvFilePath);
-                    file_.Refresh();
-                    currentSize = file_.Length;
+                    csvFile = new FileInfo(m_csvFilePath);
+                    csvFile.Refresh();
+                    currentSize = csvFile.Length;
                 }
                 // The limit is in megabytes. The default of 10 gives 10 * 1048576 = 10485760
                 // bytes.
                 if (currentSize >= maxSize * 1048576)
                 {
-                    FileInfo fileO = new FileInfo(m_csvFilePath);
-                    DirectoryInfo parentDirectory = fileO.Directory;
+                    FileInfo currentFile = new FileInfo(m_csvFilePath);
+                    DirectoryInfo parentDirectory = currentFile.Directory;
                     string requiredPath = parentDirectory.FullName;
                     // The "(n)" suffix is removed so that splitting name(2).csv produces
                     // name(n).csv and not name(2)(n).csv.
@@ -304,15 +304,15 @@ namespace CSVExport
                     
                     // The counter is kept across splits. Numbers whose files already exist and
                     // are full are skipped; one that still has room is appended to.
-                    while (File.Exists(Path.Combine(requiredPath, filename+"(" + m_splitcsvtCount + ")" + ".csv"))
-                        && new FileInfo(Path.Combine(requiredPath, filename + "(" + m_splitcsvtCount + ")" + ".csv")).Length >= maxSize * 1048576)
+                    while (File.Exists(Path.Combine(requiredPath, filename+"(" + m_splitCsvCount + ")" + ".csv"))
+                        && new FileInfo(Path.Combine(requiredPath, filename + "(" + m_splitCsvCount + ")" + ".csv")).Length >= maxSize * 1048576)
                     {
-                        m_splitcsvtCount++;
+                        m_splitCsvCount++;
                     }
-                    m_csvFilePath = Path.Combine(requiredPath, filename + "(" + m_splitcsvtCount + ")" + ".csv");
+                    m_csvFilePath = Path.Combine(requiredPath, filename + "(" + m_splitCsvCount + ")" + ".csv");
                     // The counter is advanced past the number just taken, so the next split starts
                     // after it.
-                    m_splitcsvtCount++;
+                    m_splitCsvCount++;
                     // The stream on the full file is closed before the writer moves on.
                     saveCSVFile();
                     // A new file gets the header again with the same columns.
@@ -334,22 +334,22 @@ namespace CSVExport
             return isCSVfileSplit;
         }
 
-        private string getFileNameWithoutExtension(string m_csvFilePath)
+        private string getFileNameWithoutExtension(string p_csvFilePath)
         {
-            string filePath1 = string.Empty;
+            string pathWithoutExtension = string.Empty;
             
             string fileNameWithoutExtension = string.Empty;
             try
             {
-                if (m_csvFilePath != null && m_csvFilePath != "")
+                if (p_csvFilePath != null && p_csvFilePath != "")
                 {
                     // The path must contain ".csv". Without it the index is -1, Substring throws,
                     // and the catch below returns an empty string.
-                    int index1 = m_csvFilePath.LastIndexOf(".csv");
+                    int extensionIndex = p_csvFilePath.LastIndexOf(".csv");
                     
-                    filePath1 = m_csvFilePath.Substring(0, index1);
+                    pathWithoutExtension = p_csvFilePath.Substring(0, extensionIndex);
                     
-                    string [] splitFilePath = filePath1.Split('\\');
+                    string [] splitFilePath = pathWithoutExtension.Split('\\');
                     if (splitFilePath[splitFilePath.Length-1].Contains("(") && splitFilePath[splitFilePath.Length-1].Contains(")"))
                     {
                         for (int i = 0; i < splitFilePath.Length;i++)
@@ -368,7 +368,7 @@ namespace CSVExport
                         }
                     }
                     else
-                    fileNameWithoutExtension = Path.GetFileNameWithoutExtension(m_csvFilePath);
+                    fileNameWithoutExtension = Path.GetFileNameWithoutExtension(p_csvFilePath);
                 }
                 
             }
