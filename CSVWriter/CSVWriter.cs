@@ -49,7 +49,7 @@ namespace CSVWriter
         string m_destination_text_file_for_html = null;
         string m_destination_text_file_for_rtf = null;
         string m_source_rtf_file = null;
-        bool m_item_bool = false;
+        bool m_blEntryAdded = false;
         Dictionary<String, CSVExport.CSVExport> exportInstance = null;
 
         Dictionary<String, CSVParams> m_header_content = null;
@@ -92,7 +92,7 @@ namespace CSVWriter
             this.m_destination_text_file_for_html = null;
             this.m_destination_text_file_for_rtf = null;
             this.m_source_rtf_file = null;
-            this.m_item_bool = false;
+            this.m_blEntryAdded = false;
             this.exportInstance = null;
             this.m_header_content = null;
             this.m_CSV_Size = 0;
@@ -244,12 +244,12 @@ namespace CSVWriter
         /// earlier export under that key. Exceptions are swallowed, so on failure the key may be
         /// absent and callers get null from TryGetValue.
         /// </summary>
-        private void createCSVFiles(String pString_key, Folder p_objFolder)
+        private void createCSVFiles(String p_strKey, Folder p_objFolder)
         {
             CSVExport.CSVExportParams appendExportParams = null;
             try
             {
-                if (_object_WriterParams.csv_headers.ContainsKey(pString_key))
+                if (_object_WriterParams.csv_headers.ContainsKey(p_strKey))
                 {
                     CSVExport.CSVExport csv_export = null;
                     appendExportParams = new CSVExport.CSVExportParams();
@@ -259,7 +259,7 @@ namespace CSVWriter
                     appendExportParams.sDestinationPath = _object_WriterParams.p_strPath + p_objFolder.m_folderPath;
 
                     // A folder without a path, as for generic entities, names the file after the key.
-                    appendExportParams.sFileName = (string.IsNullOrEmpty(p_objFolder.m_folderPath) ? pString_key : p_objFolder.m_folderPath) + ".csv";
+                    appendExportParams.sFileName = (string.IsNullOrEmpty(p_objFolder.m_folderPath) ? p_strKey : p_objFolder.m_folderPath) + ".csv";
                     // This also sets the split threshold that ExportGenericEntities later uses. It
                     // is refreshed only when an export is created, not when one is reused.
                     m_CSV_Size = _object_WriterParams.SizeLimit;
@@ -276,9 +276,9 @@ namespace CSVWriter
                     // list. In APPEND mode an existing file is reopened and no header is written.
                     if (_object_WriterParams.objMode == Mode.CREATE)
                     {
-                        if (_object_WriterParams.csv_headers[pString_key].properties != null)
+                        if (_object_WriterParams.csv_headers[p_strKey].properties != null)
                         {
-                            csv_export.AddCSVHeader(_object_WriterParams.csv_headers[pString_key].properties);
+                            csv_export.AddCSVHeader(_object_WriterParams.csv_headers[p_strKey].properties);
                         }
                     }
                     else if (_object_WriterParams.objMode == Mode.APPEND)
@@ -288,8 +288,8 @@ namespace CSVWriter
 
                     // Remove followed by Add replaces any earlier export for the key instead of
                     // throwing on a duplicate key.
-                    exportInstance.Remove(pString_key);
-                    exportInstance.Add(pString_key, csv_export);
+                    exportInstance.Remove(p_strKey);
+                    exportInstance.Add(p_strKey, csv_export);
                 }
             }
             catch (Exception)
@@ -405,7 +405,7 @@ namespace CSVWriter
                                 f_InfoObj.EmlPath = l_Mail.m_strEMLFilePath;
                                 // ReaderID is read through the ID's folder and mailbox. A null at
                                 // any link throws and leaves the rest of the info unset.
-                                f_InfoObj.ReaderID = ((GenericItemID)l_Mail.m_objMailID).m_objFolderID.m_objMailboxId.m_strReaderID;
+                                f_InfoObj.ReaderID = l_Mail.m_objMailID.m_objFolderID.m_objMailboxId.m_strReaderID;
                                 f_InfoObj.SHA1 = l_Mail.SHA1;
                                 f_InfoObj.ExportedEntryID = l_Mail.m_objMailID.GetUniqueID();
                             }
@@ -433,7 +433,7 @@ namespace CSVWriter
                                 f_InfoObj.Subject = l_objAppointment.Subject;
                                 f_InfoObj.MD5 = l_objAppointment.MD5;
                                 f_InfoObj.Type = ItemType.Calendar;
-                                f_InfoObj.ReaderID = ((GenericItemID)l_objAppointment.Appointment_ID).m_objFolderID.m_objMailboxId.m_strReaderID;
+                                f_InfoObj.ReaderID = l_objAppointment.Appointment_ID.m_objFolderID.m_objMailboxId.m_strReaderID;
                                 f_InfoObj.SHA1 = l_objAppointment.SHA1;
                                 f_InfoObj.ExportedEntryID = l_objAppointment.Appointment_ID.GetUniqueID();
                             }
@@ -467,7 +467,7 @@ namespace CSVWriter
                                 ContactItem l_objContacts = (ContactItem)p_objParams.objGenericMsgItem;
                                 f_InfoObj.Subject = l_objContacts.Subject;
                                 f_InfoObj.Type = ItemType.Contact;
-                                f_InfoObj.ReaderID = ((GenericItemID)l_objContacts.Contact_ID).m_objFolderID.m_objMailboxId.m_strReaderID;
+                                f_InfoObj.ReaderID = l_objContacts.Contact_ID.m_objFolderID.m_objMailboxId.m_strReaderID;
                                 f_InfoObj.ExportedEntryID = l_objContacts.Contact_ID.GetUniqueID();
                             }
                             break;
@@ -494,7 +494,7 @@ namespace CSVWriter
                                 TaskItem l_objTask = (TaskItem)p_objParams.objGenericMsgItem;
                                 f_InfoObj.Subject = l_objTask.Subject;
                                 f_InfoObj.Type = ItemType.Task;
-                                f_InfoObj.ReaderID = ((GenericItemID)l_objTask.Task_ID).m_objFolderID.m_objMailboxId.m_strReaderID;
+                                f_InfoObj.ReaderID = l_objTask.Task_ID.m_objFolderID.m_objMailboxId.m_strReaderID;
                                 f_InfoObj.ExportedEntryID = l_objTask.Task_ID.GetUniqueID();
                             }
                             break;
@@ -506,13 +506,13 @@ namespace CSVWriter
                         default: m_objLogFile.LogError("", "", "Default: Type not found: " + p_objParams.objGenericMsgItem.m_objIPMClassType.ToString() + "Type : " + itemtype.FullName);
                             if (itemtype.FullName.Contains("Mail"))
                             {
-                                Mail m_objMail = (Mail)p_objParams.objGenericMsgItem;
-                                m_objLogFile.LogError("", "", "source path: " + ((GenericMessageItem)m_objMail).SourceFilePath + " Folder path : " + m_objMail.FolderPath + " md5 : " + m_objMail.MD5);
+                                Mail l_objMail = (Mail)p_objParams.objGenericMsgItem;
+                                m_objLogFile.LogError("", "", "source path: " + l_objMail.SourceFilePath + " Folder path : " + l_objMail.FolderPath + " md5 : " + l_objMail.MD5);
                             }
                             else if (itemtype.FullName.Contains("AppointmentItem"))
                             {
-                                AppointmentItem m_appointment_obj = (AppointmentItem)p_objParams.objGenericMsgItem;
-                                m_objLogFile.LogError("", "", "source path: " + ((GenericMessageItem)m_appointment_obj).SourceFilePath + " Folder path : " + m_appointment_obj.FolderPath + " md5 : " + m_appointment_obj.MD5);
+                                AppointmentItem l_objAppt = (AppointmentItem)p_objParams.objGenericMsgItem;
+                                m_objLogFile.LogError("", "", "source path: " + l_objAppt.SourceFilePath + " Folder path : " + l_objAppt.FolderPath + " md5 : " + l_objAppt.MD5);
                             }
                             break;
                     }
@@ -521,7 +521,7 @@ namespace CSVWriter
                 {
                     // Generic entities (chat, call, SMS records) are exported by reflection rather
                     // than through a typed CSV object.
-                    itemCreated = m_item_bool = ExportGenericEntities(p_objParams, ref f_InfoObj);
+                    itemCreated = m_blEntryAdded = ExportGenericEntities(p_objParams, ref f_InfoObj);
                 }
             }
             catch (Exception ex)
@@ -547,26 +547,25 @@ namespace CSVWriter
         private String GetExportedEntryID(GenericEntity pGenericEntity)
         {
             String exported_id = null;
-            Object ob = null;
             try
             {
-                System.Type com_type = pGenericEntity.GetType();
+                System.Type entityType = pGenericEntity.GetType();
 
-                switch (com_type.FullName)
+                switch (entityType.FullName)
                 {
-                    case "FileItems.ChatRecord":
+                    case Message._CHAT:
 
-                        exported_id = Convert.ToString(getUniqueId(pGenericEntity, "ChatID", "GetUniqueId"));
-
-
-                        break;
-                    case "FileItems.CallRecord":
-                        exported_id = Convert.ToString(getUniqueId(pGenericEntity, "CallID", "GetUniqueId"));
+                        exported_id = Convert.ToString(getUniqueId(pGenericEntity, Message._ChatID, Message._MethodName));
 
 
                         break;
-                    case "FileItems.SMSRecord":
-                        exported_id = Convert.ToString(getUniqueId(pGenericEntity, "SMSID", "GetUniqueId"));
+                    case Message._CALL:
+                        exported_id = Convert.ToString(getUniqueId(pGenericEntity, Message._CallID, Message._MethodName));
+
+
+                        break;
+                    case Message._SMS:
+                        exported_id = Convert.ToString(getUniqueId(pGenericEntity, Message._SMSID, Message._MethodName));
 
                         break;
                 }
@@ -585,23 +584,23 @@ namespace CSVWriter
         private object getUniqueId(GenericEntity pGenericEntity, String pPropertyName, String pMethodName)
         {
 
-            Object oph = null;
-            Object return_type_val = null;
+            Object propertyValue = null;
+            Object uniqueId = null;
             try
             {
 
-                Type com_type = pGenericEntity.GetType().GetProperty(pPropertyName).PropertyType;
+                Type propertyType = pGenericEntity.GetType().GetProperty(pPropertyName).PropertyType;
 
                 //for getting the values of the property 
-                oph = pGenericEntity.GetType().GetProperty(pPropertyName).GetValue(pGenericEntity, null);
+                propertyValue = pGenericEntity.GetType().GetProperty(pPropertyName).GetValue(pGenericEntity, null);
 
-                return_type_val = com_type.GetMethod(pMethodName).Invoke(oph, null);
+                uniqueId = propertyType.GetMethod(pMethodName).Invoke(propertyValue, null);
             }
             catch (Exception av)
             {
                 m_objLogFile.LogError("CSVWriter", " getUniqueId : ", "Exception : " + av);
             }
-            return return_type_val;
+            return uniqueId;
         }
 
         /// <summary>
@@ -613,39 +612,39 @@ namespace CSVWriter
         {
             String METHOD_NAME = "ExportGenericEntities";
 
-            Folder fl = new Folder();
-            Dictionary<String, String> emailPropertyList = null;
+            Folder genericFolder = new Folder();
+            Dictionary<String, String> entityPropertyList = null;
             object o_singlePropValue = null;
             Dictionary<String, String> genericPropertyDictionary = new Dictionary<String, String>();
             Boolean result = false;
             try
             {
-                Type com_type = p_objParams.objGenericItem.GetType();
+                Type entityType = p_objParams.objGenericItem.GetType();
 
-                emailPropertyList = m_header_content[com_type.FullName].properties;
+                entityPropertyList = m_header_content[entityType.FullName].properties;
 
                 // Exports are created lazily, one per type name, and reused for every later item
                 // of that type.
-                if (exportInstance.ContainsKey(com_type.FullName))
+                if (exportInstance.ContainsKey(entityType.FullName))
                 {
-                    exportInstance.TryGetValue(com_type.FullName, out m_add_item_csv_export);
+                    exportInstance.TryGetValue(entityType.FullName, out m_add_item_csv_export);
                 }
                 else
                 {
                     // The new Folder passed here decides the file name and subfolder through its
                     // m_folderPath.
-                    createCSVFiles(com_type.FullName, fl);
-                    exportInstance.TryGetValue(com_type.FullName, out m_add_item_csv_export);
+                    createCSVFiles(entityType.FullName, genericFolder);
+                    exportInstance.TryGetValue(entityType.FullName, out m_add_item_csv_export);
                 }
 
                 // Every header key gets a value, so the row always has as many fields as the
                 // header, in the same key order.
-                foreach (String keyValue in emailPropertyList.Keys)
+                foreach (String keyValue in entityPropertyList.Keys)
                 {
                     o_singlePropValue = new object();
                     try
                     {
-                        o_singlePropValue = com_type.GetProperty(keyValue).GetValue(p_objParams.objGenericItem, null);
+                        o_singlePropValue = entityType.GetProperty(keyValue).GetValue(p_objParams.objGenericItem, null);
 
                         if (o_singlePropValue == null)
                         {
@@ -654,7 +653,7 @@ namespace CSVWriter
                             o_singlePropValue = "";
                         }
 
-                        genericPropertyDictionary.Add(keyValue, Convert.ToString(o_singlePropValue.ToString()));
+                        genericPropertyDictionary.Add(keyValue, o_singlePropValue.ToString());
                     }
                     catch (Exception ei)
                     {
@@ -663,7 +662,7 @@ namespace CSVWriter
                         // A property that cannot be read is logged and written as an empty field,
                         // so the row keeps its shape.
                         o_singlePropValue = "";
-                        genericPropertyDictionary.Add(keyValue, Convert.ToString(o_singlePropValue.ToString()));
+                        genericPropertyDictionary.Add(keyValue, o_singlePropValue.ToString());
                     }
                     o_singlePropValue = null;
                 }
@@ -685,7 +684,7 @@ namespace CSVWriter
                 {
                     // An item without a MessengerMD5 property only logs an error. The row has
                     // already been written.
-                    p_InfoObj.MD5 = Convert.ToString(com_type.GetProperty("MessengerMD5").GetValue(p_objParams.objGenericItem, null));
+                    p_InfoObj.MD5 = Convert.ToString(entityType.GetProperty(Message._String_Md5_messanger).GetValue(p_objParams.objGenericItem, null));
                 }
                 catch (Exception ex)
                 {
@@ -697,19 +696,19 @@ namespace CSVWriter
                 try
                 {
                     // Type names other than these three leave p_InfoObj.Type unchanged.
-                    switch (com_type.FullName)
+                    switch (entityType.FullName)
                     {
-                        case "FileItems.ChatRecord":
+                        case Message._CHAT:
                             p_InfoObj.Type = ItemType.Chat;
 
 
                             break;
-                        case "FileItems.CallRecord":
+                        case Message._CALL:
                             p_InfoObj.Type = ItemType.Call;
 
 
                             break;
-                        case "FileItems.SMSRecord":
+                        case Message._SMS:
                             p_InfoObj.Type = ItemType.SMS;
 
                             break;

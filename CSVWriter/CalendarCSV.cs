@@ -32,8 +32,8 @@ namespace CSVWriter
         private CreateWriterParams _object_WriterParams = null;
         private Dictionary<string, CSVExport.CSVExport> exportInstance = new Dictionary<string, CSVExport.CSVExport>();
         private CSVExport.CSVExport m_add_item_csv_export = null;
-        private Dictionary<string, string> f_DicMailProperties = null;
-        private Boolean m_item_bool = false;
+        private Dictionary<string, string> f_DicAppointmentProperties = null;
+        private Boolean m_blEntryAdded = false;
         private long m_CSV_Size = 0;
 
         #endregion
@@ -51,12 +51,12 @@ namespace CSVWriter
         internal Boolean SaveCalendar(CreateParams p_objParams, out string SavedFilePath, bool p_diskFullInfo, Folder p_objFolder, ref ItemInfo f_InfoObj)
         {
 
-            Boolean flag = true;
+            Boolean blnSuccess = true;
             String methodName = "SaveMail";
             SavedFilePath = null;
             object objValue;
-            var genericMsg = p_objParams.objGenericMsgItem.GetType();
-            f_DicMailProperties = new Dictionary<string, string>();
+            var itemType = p_objParams.objGenericMsgItem.GetType();
+            f_DicAppointmentProperties = new Dictionary<string, string>();
             AppointmentItem objAppointment = (AppointmentItem)p_objParams.objGenericMsgItem;
          
 
@@ -68,7 +68,6 @@ namespace CSVWriter
             DestinationFolderPath = p_objParams.DestinationFolderPath;
             if (p_objParams.DestinationFolderPath.Contains(@"\\")) DestinationFolderPath = FoldDoubledBackslashes(p_objParams.DestinationFolderPath);
             if (string.IsNullOrEmpty(Subject)) Subject = "No Subject";
-            AppointmentItem objAppt = (AppointmentItem)p_objParams.objGenericMsgItem;
             // Creates or reopens the "APPOINTMENT" writer for this folder and replaces any earlier
             // entry in exportInstance for that key. This runs before the writer is read back on
             // the next line.
@@ -79,7 +78,6 @@ namespace CSVWriter
             // special case below is read by reflection from the item as a property of that name.
             foreach (String header_column in m_header_content["APPOINTMENT"].properties.Keys)
             {
-                objValue = new object();
                 objValue = "";
                 //get value of property by reflection
                 try
@@ -100,13 +98,13 @@ namespace CSVWriter
                                     if (!string.IsNullOrEmpty(objattachment.FileName))
                                     {
                                         Subject = RemoveInvalidCharsFromFileName(Subject);
-                                        objValue += DestinationFolderPath + "\\" + Subject + "\\" + Convert.ToString(objattachment.FileName);
+                                        objValue += DestinationFolderPath + "\\" + Subject + "\\" + objattachment.FileName;
                                        
                                     }
                                     else if (!string.IsNullOrEmpty(objattachment.DisplayName))
                                     {
                                         Subject = RemoveInvalidCharsFromFileName(Subject);
-                                        objValue += DestinationFolderPath + "\\" + Subject + "\\" + Convert.ToString(objattachment.DisplayName);
+                                        objValue += DestinationFolderPath + "\\" + Subject + "\\" + objattachment.DisplayName;
                                        
                                     }
                                 }
@@ -115,7 +113,7 @@ namespace CSVWriter
                                     if (!string.IsNullOrEmpty(objattachment.FileName))
                                     {
                                         Subject = RemoveInvalidCharsFromFileName(Subject);
-                                        objValue += DestinationFolderPath + "\\" + Subject + "\\" + Convert.ToString(objattachment.FileName) + " , ";
+                                        objValue += DestinationFolderPath + "\\" + Subject + "\\" + objattachment.FileName + " , ";
                                     }
                                     else if (!string.IsNullOrEmpty(objattachment.DisplayName))
                                     {
@@ -129,14 +127,14 @@ namespace CSVWriter
                             // Attachments are written to disk only when the header set has an
                             // AttachmentPath column. An attachment that cannot be written fails
                             // the item.
-                            if (!SaveAllAttachmentsToDestFolder(p_objParams, true)) flag = false;
+                            if (!SaveAllAttachmentsToDestFolder(p_objParams, true)) blnSuccess = false;
                         }
                     }
 
                     else if (header_column == "NetMeetingType")
                     {
                         // Maps codes 0 to 4 to text. Any other code leaves the cell empty.
-                        switch (objAppt.NetMeetingType)
+                        switch (objAppointment.NetMeetingType)
                         {
                             case 0:
                                 objValue = "Appointment";
@@ -158,16 +156,16 @@ namespace CSVWriter
                     else if (header_column == "BusyStatus")
                     {
                         // Only code 1 is shown as "Busy". Every other value is written as "Free".
-                        if (objAppt.BusyStatus == 1)
+                        if (objAppointment.BusyStatus == 1)
                             objValue = "Busy";
                         else objValue = "Free";
                     }
                     else if (header_column == "Importance")
                     {
                         // Code 2 is shown as "High", 1 as "Normal". Every other value is written as "Low".
-                        if (objAppt.Importance == 2)
+                        if (objAppointment.Importance == 2)
                             objValue = "High";
-                        else if (objAppt.Importance == 1)
+                        else if (objAppointment.Importance == 1)
                             objValue = "Normal";
                         else objValue = "Low";
                     }
@@ -190,23 +188,23 @@ namespace CSVWriter
 
                     else if (header_column == "HTMLBody")
                     {
-                        objValue = genericMsg.GetProperty(header_column).GetValue(p_objParams.objGenericMsgItem, null);
+                        objValue = itemType.GetProperty(header_column).GetValue(p_objParams.objGenericMsgItem, null);
 
 
                     }
                     else if (header_column == "RTFBody")
                     {
-                        objValue = genericMsg.GetProperty(header_column).GetValue(p_objParams.objGenericMsgItem, null);
+                        objValue = itemType.GetProperty(header_column).GetValue(p_objParams.objGenericMsgItem, null);
 
 
                     }
                    
                     else if (header_column == "RecurrenceType")
                     {
-                        objValue = genericMsg.GetProperty(header_column).GetValue(p_objParams.objGenericMsgItem, null);
+                        objValue = itemType.GetProperty(header_column).GetValue(p_objParams.objGenericMsgItem, null);
                         // The type is only turned into text when a recurrence string exists. A
                         // non-recurring item gets an empty cell.
-                        if (!string.IsNullOrEmpty(objAppt.RecurrenceString))
+                        if (!string.IsNullOrEmpty(objAppointment.RecurrenceString))
                         {
                             // These are constant patterns against the boxed value, so they only
                             // match when the property is boxed as int. Any other value becomes an
@@ -235,7 +233,7 @@ namespace CSVWriter
                     }
                    
                     else
-                        objValue = genericMsg.GetProperty(header_column).GetValue(p_objParams.objGenericMsgItem, null);
+                        objValue = itemType.GetProperty(header_column).GetValue(p_objParams.objGenericMsgItem, null);
                     #endregion
                     if (objValue == null)
                     {
@@ -243,13 +241,13 @@ namespace CSVWriter
                     }
                     // Add throws if a column name repeats. The catch then marks the item as
                     // failed, while the other columns are still filled in.
-                    f_DicMailProperties.Add(header_column, Convert.ToString(objValue.ToString()));
+                    f_DicAppointmentProperties.Add(header_column, objValue.ToString());
                 }
                 catch (Exception ex)
                 {
                     // One failing column sets the return value to false but does not stop the
                     // remaining columns or the write to the CSV.
-                    flag = false;
+                    blnSuccess = false;
 
 
                     m_objLogFile.LogError(CLASS_NAME, @"->" + methodName + " :: ", ex);
@@ -259,7 +257,7 @@ namespace CSVWriter
                         objValue = "";
                     }
                     // The column is still added so later cells stay under their headers.
-                    f_DicMailProperties.Add(header_column, Convert.ToString(objValue.ToString()));
+                    f_DicAppointmentProperties.Add(header_column, objValue.ToString());
                 }
                 finally
                 {
@@ -275,16 +273,16 @@ namespace CSVWriter
                 // The CSV may be split by size before the row is added, so the saved path is read
                 // from the writer after AddEntry.
                 m_add_item_csv_export.split_csv_ifMaxSize_exceed(m_CSV_Size);
-                m_item_bool = m_add_item_csv_export.AddEntry(f_DicMailProperties);
+                m_blEntryAdded = m_add_item_csv_export.AddEntry(f_DicAppointmentProperties);
                 f_InfoObj.SavedFilePath = m_add_item_csv_export.m_DestinationFilePath;
                 f_InfoObj.OriginalFilePath = m_add_item_csv_export.m_DestinationFilePath;
-                if (f_DicMailProperties != null)
+                if (f_DicAppointmentProperties != null)
                 {
-                    f_DicMailProperties = null;
+                    f_DicAppointmentProperties = null;
                 }
             }
 
-            return flag;
+            return blnSuccess;
         }
     }
     /// <summary>
@@ -313,16 +311,16 @@ namespace CSVWriter
         private int counter;
 
         #endregion
-        public void createCSVFiles(String pString_key, Folder p_objFolder, CreateWriterParams _object_WriterParams, Dictionary<string, CSVExport.CSVExport> exportInstance)
+        public void createCSVFiles(String p_strKey, Folder p_objFolder, CreateWriterParams _object_WriterParams, Dictionary<string, CSVExport.CSVExport> exportInstance)
         {
             CSVExport.CSVExportParams objCSVExportParams = null;
             try
             {
-                string Filename = string.Empty;
+                string strDestinationPath = string.Empty;
                 Int64 tmpSizeLimit = 0;
                 // Nothing happens for a key with no header set. The catch below also swallows
                 // errors silently, so the caller may then get no writer for that key.
-                if (_object_WriterParams.csv_headers.ContainsKey(pString_key))
+                if (_object_WriterParams.csv_headers.ContainsKey(p_strKey))
                 {
                     CSVExport.CSVExport item_csv_export = null;
                     objCSVExportParams = new CSVExport.CSVExportParams();
@@ -331,7 +329,7 @@ namespace CSVWriter
                     // The file is named after the last segment of the folder path, and the key
                     // picks the suffix. A key not listed here keeps the plain ".csv" name.
                     objCSVExportParams.sFileName = folderParts[folderParts.Count() - 1] + ".csv";
-                    switch (pString_key)
+                    switch (p_strKey)
                     {
                         case "NOTE":
                             objCSVExportParams.sFileName = folderParts[folderParts.Count() - 1] + "_Mails.csv";
@@ -350,27 +348,27 @@ namespace CSVWriter
                     tmpSizeLimit = _object_WriterParams.SizeLimit;
                     if (objCSVExportParams != null)
                     {
-                        Filename = objCSVExportParams.sDestinationPath;
+                        strDestinationPath = objCSVExportParams.sDestinationPath;
                     }
-                    objCSVExportParams.sDestinationPath = Filename;
+                    objCSVExportParams.sDestinationPath = strDestinationPath;
                     item_csv_export = new CSVExport.CSVExport(objCSVExportParams);
                     // The header row is only written for a new file. An existing file is opened
                     // for appending, so rows from later runs join the same CSV.
                     if (!File.Exists(objCSVExportParams.sDestinationPath + @"\" + objCSVExportParams.sFileName))
                     {
-                        if (_object_WriterParams.csv_headers[pString_key].properties != null)
+                        if (_object_WriterParams.csv_headers[p_strKey].properties != null)
                         {
-                            item_csv_export.AddCSVHeader(_object_WriterParams.csv_headers[pString_key].properties);
+                            item_csv_export.AddCSVHeader(_object_WriterParams.csv_headers[p_strKey].properties);
                         }
                     }
                     else
                     {
-                        item_csv_export.appendCSVFile(_object_WriterParams.csv_headers[pString_key].properties);
+                        item_csv_export.appendCSVFile(_object_WriterParams.csv_headers[p_strKey].properties);
                     }
                     // Remove and then Add replaces the writer for this key without Add throwing on
                     // a duplicate key.
-                    exportInstance.Remove(pString_key);
-                    exportInstance.Add(pString_key, item_csv_export);
+                    exportInstance.Remove(p_strKey);
+                    exportInstance.Add(p_strKey, item_csv_export);
                 }
 
 
@@ -381,11 +379,11 @@ namespace CSVWriter
 
         public Boolean SaveAllAttachmentsToDestFolder(CreateParams p_Params, MailBee.Mime.Attachment p_attach, bool p_diskFullInfo)
         {
-            bool flag = true;
-            String sFolerPath = null;
+            bool blnSaved = true;
+            String sFolderPath = null;
             String attachfpath = null;
             String folderPath = null;
-            String pString_FolderPath = null;
+            String strAttachFolderPath = null;
             bool isPathExceed = false;
             try
             {
@@ -397,14 +395,14 @@ namespace CSVWriter
                     {
                         try
                         {
-                            sFolerPath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                            pString_FolderPath = sFolerPath + "\\" + p_Params.DestinationFileNameWithoutExtension;
-                            isPathExceed = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref pString_FolderPath);
-                            pString_FolderPath = RemoveInvalidCharsFromFilePath(pString_FolderPath);
+                            sFolderPath = p_Params.DestinationFolderPath.TrimEnd('\\');
+                            strAttachFolderPath = sFolderPath + "\\" + p_Params.DestinationFileNameWithoutExtension;
+                            isPathExceed = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref strAttachFolderPath);
+                            strAttachFolderPath = RemoveInvalidCharsFromFilePath(strAttachFolderPath);
 
-                            if (!Directory.Exists(pString_FolderPath))
+                            if (!Directory.Exists(strAttachFolderPath))
                             {
-                                Directory.CreateDirectory(pString_FolderPath);
+                                Directory.CreateDirectory(strAttachFolderPath);
                             }
                             
                         }
@@ -419,17 +417,17 @@ namespace CSVWriter
                             // If the folder cannot be prepared for a reason other than
                             // IOException, the attachment is saved into an "Attach" folder under
                             // the destination instead.
-                            pString_FolderPath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + "Attach";
-                            if (!Directory.Exists(pString_FolderPath))
-                                Directory.CreateDirectory(pString_FolderPath);
+                            strAttachFolderPath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + "Attach";
+                            if (!Directory.Exists(strAttachFolderPath))
+                                Directory.CreateDirectory(strAttachFolderPath);
                         }
                         if (p_attach != null)
                         {
                             if (!string.IsNullOrEmpty(p_attach.Name))
-                                attachfpath = pString_FolderPath + "\\" + RemoveInvalidCharsFromFileName(p_attach.Name);
+                                attachfpath = strAttachFolderPath + "\\" + RemoveInvalidCharsFromFileName(p_attach.Name);
                             else if (!string.IsNullOrEmpty(p_attach.Filename))
-                                attachfpath = pString_FolderPath + "\\" + RemoveInvalidCharsFromFileName(p_attach.Filename);
-                            else attachfpath = pString_FolderPath + "\\" + "Attachment";
+                                attachfpath = strAttachFolderPath + "\\" + RemoveInvalidCharsFromFileName(p_attach.Filename);
+                            else attachfpath = strAttachFolderPath + "\\" + "Attachment";
                             attachfpath = RemoveInvalidCharsFromFilePath(attachfpath);
                             // Invalid characters are removed before shortening here, which is the
                             // reverse of the folder path above. Shortening also picks a free "(n)"
@@ -460,14 +458,14 @@ namespace CSVWriter
                             }
 
                         }
-                        flag = true;
+                        blnSaved = true;
                         break;
                     }
                     catch (Exception ex)
                     {
                         m_objLogFile.LogError(CLASS_NAME, @"->SaveAllAttachmentsToDestFolder :: ", ex);
                         m_objLogFile.LogError(CLASS_NAME, @"->SaveAllAttachmentsToDestFolder", " StackTrace:: " + ex.StackTrace);
-                        flag = false;
+                        blnSaved = false;
                         break;
                     }
                 }
@@ -475,18 +473,18 @@ namespace CSVWriter
             }
             catch (Exception ex)
             {
-                flag = false;
+                blnSaved = false;
                 m_objLogFile.LogError(CLASS_NAME, @"->SaveAllAttachmentsToDestFolder :: ", ex);
                 m_objLogFile.LogError(CLASS_NAME, @"->SaveAllAttachmentsToDestFolder", " StackTrace:: " + ex.StackTrace);
             }
 
-            return flag;
+            return blnSaved;
         }
 
         public Boolean SaveAllAttachmentsToDestFolder(CreateParams p_Params, bool p_diskFullInfo)
         {
-            bool flag = true;
-            string sFolerPath = null;
+            bool blnSaved = true;
+            string sFolderPath = null;
             FileStream objAttachmentStream = null;
             bool isPathExceed = false;
             try
@@ -499,25 +497,25 @@ namespace CSVWriter
                     {
                         if (p_Params.objGenericMsgItem.Attachments != null && p_Params.objGenericMsgItem.Attachments.Count > 0)
                         {
-                            sFolerPath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                            sFolerPath = sFolerPath + "\\" + p_Params.DestinationFileNameWithoutExtension;
-                            isPathExceed = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref sFolerPath);
-                            sFolerPath = RemoveInvalidCharsFromFilePath(sFolerPath);
+                            sFolderPath = p_Params.DestinationFolderPath.TrimEnd('\\');
+                            sFolderPath = sFolderPath + "\\" + p_Params.DestinationFileNameWithoutExtension;
+                            isPathExceed = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref sFolderPath);
+                            sFolderPath = RemoveInvalidCharsFromFilePath(sFolderPath);
 
                             try
                             {
                                 counter = 1;
-                                String compFileName = sFolerPath;
+                                String compFileName = sFolderPath;
                                 // Each item gets its own attachment folder. If the folder already
                                 // exists, "(1)", "(2)" and so on are tried against the base name
                                 // until an unused name is found, so two items with the same
                                 // subject never share a folder.
-                                while (Directory.Exists(sFolerPath))
+                                while (Directory.Exists(sFolderPath))
                                 {
-                                    sFolerPath = compFileName + "(" + (counter++).ToString() + ")";
+                                    sFolderPath = compFileName + "(" + (counter++).ToString() + ")";
                                 }
-                                if (!Directory.Exists(sFolerPath))
-                                    Directory.CreateDirectory(sFolerPath);
+                                if (!Directory.Exists(sFolderPath))
+                                    Directory.CreateDirectory(sFolderPath);
                             }
                             catch (IOException ioExp)
                             {
@@ -541,15 +539,15 @@ namespace CSVWriter
                                 if (string.IsNullOrEmpty(attachment.FileName))
                                     attachment.FileName = "Untitled.eml";
 
-                                string sExtenList = Path.GetExtension(attachment.FileName);
+                                string sExtension = Path.GetExtension(attachment.FileName);
                                 // This only happens when the name is exactly "ContactPhoto" with
                                 // no extension. Such a name gets ".jpg".
-                                if (string.IsNullOrEmpty(sExtenList) && attachment.FileName=="ContactPhoto")
+                                if (string.IsNullOrEmpty(sExtension) && attachment.FileName=="ContactPhoto")
                                     attachment.FileName += ".jpg";
 
                                   //This is the client code to set extesion for different item types
 
-                                string type = ((Object)attachment).GetType().ToString().ToLower();
+                                string type = attachment.GetType().ToString().ToLower();
 
                                 // Compares the lowercased runtime type name of the attachment
                                 // object. The extension chosen here is only used when the file
@@ -565,10 +563,10 @@ namespace CSVWriter
                                 else if (type.Equals("torteza.sysmessagingitems.noteitem"))
                                     attachment.Extension = ".eml";
 
-                                if (!string.IsNullOrEmpty(sExtenList))
-                                    attchpath = sFolerPath + "\\" + RemoveInvalidCharsFromFileName(attachment.FileName);
+                                if (!string.IsNullOrEmpty(sExtension))
+                                    attchpath = sFolderPath + "\\" + RemoveInvalidCharsFromFileName(attachment.FileName);
                                 else
-                                    attchpath = sFolerPath + "\\" + RemoveInvalidCharsFromFileName(attachment.FileName + attachment.Extension);
+                                    attchpath = sFolderPath + "\\" + RemoveInvalidCharsFromFileName(attachment.FileName + attachment.Extension);
 
                                 attchpath = RemoveInvalidCharsFromFilePath(attchpath);
                                 isPathExceed = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref attchpath);
@@ -608,7 +606,7 @@ namespace CSVWriter
                               
                             }
                         }
-                        flag = true;
+                        blnSaved = true;
                         break;
                     }
 
@@ -619,17 +617,17 @@ namespace CSVWriter
                         m_objLogFile.LogError(CLASS_NAME, @"->SaveAllAttachmentsToDestFolder", " StackTrace:: " + ex.StackTrace);
                         if (ex.Message.Contains("There is not enough space on the disk"))
                         {
-                            flag = false;
+                            blnSaved = false;
                             break;
                         }
-                        flag = false;
+                        blnSaved = false;
                         break;
                     }
                 }
             }
             catch (Exception ex)
             {
-                flag = false;
+                blnSaved = false;
                 m_objLogFile.LogError(CLASS_NAME, @"->SaveAllAttachmentsToDestFolder :: ", ex);
                 m_objLogFile.LogError(CLASS_NAME, @"->SaveAllAttachmentsToDestFolder", " StackTrace:: " + ex.StackTrace);
             }
@@ -642,7 +640,7 @@ namespace CSVWriter
                 }
             }
 
-            return flag;
+            return blnSaved;
         }
 
         /// <summary>

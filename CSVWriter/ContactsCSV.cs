@@ -21,8 +21,8 @@ namespace CSVWriter
         private System.Collections.Generic.Dictionary<string, TORTEZA.Writer.SysWriterCommon.CSVParams> m_header_content;
         private Dictionary<string, CSVExport.CSVExport> exportInstance = new Dictionary<string, CSVExport.CSVExport>();
         private CSVExport.CSVExport m_add_item_csv_export = null;
-        private Dictionary<string, string> f_DicMailProperties = new Dictionary<string, string>();
-        private bool m_item_bool = false;
+        private Dictionary<string, string> f_DicContactProperties = new Dictionary<string, string>();
+        private bool m_blEntryAdded = false;
         private long m_CSV_Size = 0;
         private string DestinationFolderPath = string.Empty;
         private string AttachmentFolder = string.Empty;
@@ -53,7 +53,7 @@ namespace CSVWriter
             SavedFilePath = null;
             // A fresh dictionary for each item stops values from the previous contact from
             // reaching this row.
-            f_DicMailProperties = new Dictionary<string, string>();
+            f_DicContactProperties = new Dictionary<string, string>();
             Type objectType = p_objParams.objGenericMsgItem.GetType();
 
             DestinationFolderPath = p_objParams.DestinationFolderPath;
@@ -78,8 +78,7 @@ namespace CSVWriter
             {
                 // Each property starts from "", so a branch that assigns nothing still writes an
                 // empty cell.
-                object value = new object();
-                value = "";
+                object value = "";
                 try
                 {
                     if (f_stContactProperty == "Attachments")
@@ -96,18 +95,18 @@ namespace CSVWriter
                                 {
                                     if (!string.IsNullOrEmpty(objAttachment.FileName))
                                     {
-                                        value = value + DestinationFolderPath + "\\" + AttachmentFolder + "\\" + Convert.ToString(objAttachment.FileName);
+                                        value = value + DestinationFolderPath + "\\" + AttachmentFolder + "\\" + objAttachment.FileName;
                                     }
                                     else if (!string.IsNullOrEmpty(objAttachment.DisplayName))
                                     {
-                                        value = value + DestinationFolderPath + "\\" + AttachmentFolder + "\\" + Convert.ToString(objAttachment.DisplayName);
+                                        value = value + DestinationFolderPath + "\\" + AttachmentFolder + "\\" + objAttachment.DisplayName;
                                     }
                                 }
                                 else
                                 {
                                     if (!string.IsNullOrEmpty(objAttachment.FileName))
                                     {
-                                        value = value + DestinationFolderPath + "\\" + AttachmentFolder + "\\" + Convert.ToString(objAttachment.FileName) + " , ";
+                                        value = value + DestinationFolderPath + "\\" + AttachmentFolder + "\\" + objAttachment.FileName + " , ";
                                     }
                                     else if (!string.IsNullOrEmpty(objAttachment.DisplayName))
                                     {
@@ -136,15 +135,15 @@ namespace CSVWriter
                     else if (f_stContactProperty == "Body") { 
                         // The Body is only rewritten when one of these sequences is present;
                         // otherwise the property is read like any other field.
-                        if (Body.ToString().Contains("=0D=0A=") || Body.ToString().Contains("=3D") || Body.ToString().Contains("=0D=0A=\n"))
+                        if (Body.Contains("=0D=0A=") || Body.Contains("=3D") || Body.Contains("=0D=0A=\n"))
                         {
                             // Replace the longer sequence ending in "\n" first, or the shorter
                             // match would leave a stray "\n" after each inserted line break.
-                            Body = Body.ToString().Replace("=0D=0A=\n", Environment.NewLine);
-                            Body = Body.ToString().Replace("=0D=0A=", Environment.NewLine);
+                            Body = Body.Replace("=0D=0A=\n", Environment.NewLine);
+                            Body = Body.Replace("=0D=0A=", Environment.NewLine);
                             // "=3D" is decoded last so an "=" it produces cannot join a following
                             // "0D=0A=" and be read as a line break.
-                            Body = Body.ToString().Replace("=3D", "=");
+                            Body = Body.Replace("=3D", "=");
                             value = Body;
                         }
                         else value = objectType.GetProperty(f_stContactProperty).GetValue(p_objParams.objGenericMsgItem, null);
@@ -160,7 +159,7 @@ namespace CSVWriter
                     // kept whole.
                     if (p_objParams.objGenericMsgItem.m_objIPMClassType == TORTEZA.SysMessagingItems.IPMClassType.Contact && value.ToString().Length > 1000)
                         value = value.ToString().Substring(0, 800);
-                    f_DicMailProperties.Add(f_stContactProperty, Convert.ToString(value.ToString()));
+                    f_DicContactProperties.Add(f_stContactProperty, value.ToString());
                 }
                 catch (Exception f_expException)
                 {
@@ -174,7 +173,7 @@ namespace CSVWriter
                     // The property is still added after a failure so the row keeps every
                     // configured column; it holds whatever value had been set before the error,
                     // usually "".
-                    f_DicMailProperties.Add(f_stContactProperty, Convert.ToString(value.ToString()));
+                    f_DicContactProperties.Add(f_stContactProperty, value.ToString());
                 }
                 finally
                 {
@@ -189,16 +188,16 @@ namespace CSVWriter
             {
                 //check the CSV file size; if the max size is exceeded, create a new CSV file and redirect to it
                 m_add_item_csv_export.split_csv_ifMaxSize_exceed(m_CSV_Size);
-                //write data from "f_DicMailProperties" obj to the current CSV file obj.
-                m_item_bool = m_add_item_csv_export.AddEntry(f_DicMailProperties);
+                //write data from "f_DicContactProperties" obj to the current CSV file obj.
+                m_blEntryAdded = m_add_item_csv_export.AddEntry(f_DicContactProperties);
                 //set delivery ref pointer with current CSV obj
                 f_InfoObj.SavedFilePath = m_add_item_csv_export.m_DestinationFilePath;
                 // Both paths point to the CSV file that received this row.
                 f_InfoObj.OriginalFilePath = m_add_item_csv_export.m_DestinationFilePath;
 
-                if (f_DicMailProperties != null)
+                if (f_DicContactProperties != null)
                 {
-                    f_DicMailProperties = null;
+                    f_DicContactProperties = null;
                 }
             }
             return f_IsSucceeded;

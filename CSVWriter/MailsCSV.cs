@@ -31,7 +31,7 @@ namespace CSVWriter
         private long m_CSV_Size = 0;
         private string m_Saved_file_path = string.Empty;
         private string DestinationFolderPath = string.Empty;
-        private bool m_item_bool = false;
+        private bool m_blEntryAdded = false;
 
         string Subject = string.Empty;
 
@@ -149,8 +149,7 @@ namespace CSVWriter
 
                 // Reset per column so a value never carries over; an empty string is written when
                 // no case matches.
-                object obj = new object();
-                obj = "";
+                object obj = "";
 
                 try
                 {
@@ -218,7 +217,7 @@ namespace CSVWriter
                                     cnt = _Attachments.Count;
 
                                 int attachmentIndex = 0;
-                                while (attachmentIndex < (int)cnt)
+                                while (attachmentIndex < cnt)
                                 {
                                     string _AttName = null;
                                     // When the index runs past the MailBee collection, _Attch
@@ -358,35 +357,23 @@ namespace CSVWriter
                         // The item flag means unread, so ReadStatus is its inverse and
                         // UnReadStatus is its value.
                         case "ReadStatus":
-                            if (true)
+                            if (ReadUnRead == true)
                             {
-
-                                if (ReadUnRead == true)
-                                {
-
-                                    obj = "False";
-                                }
-                                else
-                                {
-                                    obj = "True";
-                                }
-
+                                obj = "False";
+                            }
+                            else
+                            {
+                                obj = "True";
                             }
                             break;
                         case "UnReadStatus":
-                            if (true)
+                            if (ReadUnRead == true)
                             {
-
-                                if (ReadUnRead == true)
-                                {
-
-                                    obj = "True";
-                                }
-                                else
-                                {
-                                    obj = "False";
-                                }
-
+                                obj = "True";
+                            }
+                            else
+                            {
+                                obj = "False";
                             }
                             break;
                         case "InternetHeader":
@@ -449,7 +436,7 @@ namespace CSVWriter
 
                     // Add throws on a duplicate key. The catch then adds the same key again and
                     // throws out of SaveMail, so header keys must be unique.
-                    f_DicMailProperties.Add(str, System.Convert.ToString(obj.ToString()));
+                    f_DicMailProperties.Add(str, obj.ToString());
                 }
                 catch (Exception e)
                 {
@@ -457,7 +444,7 @@ namespace CSVWriter
                     obj = "";
                     m_objLogFile.LogError(CLASS_NAME, "->" + strMethodName + " :: ", e);
                     m_objLogFile.LogError(CLASS_NAME, "->" + strMethodName, " StackTrace:: " + e.StackTrace);
-                    f_DicMailProperties.Add(str, System.Convert.ToString(obj.ToString()));
+                    f_DicMailProperties.Add(str, obj.ToString());
 
                 }
 
@@ -470,7 +457,7 @@ namespace CSVWriter
                 // Checked before AddEntry so the row lands in the file reported below, even after
                 // a split.
                 m_add_item_csv_export.split_csv_ifMaxSize_exceed(m_CSV_Size);
-                m_item_bool = m_add_item_csv_export.AddEntry(f_DicMailProperties);
+                m_blEntryAdded = m_add_item_csv_export.AddEntry(f_DicMailProperties);
                 f_InfoObj.SavedFilePath = m_add_item_csv_export.m_DestinationFilePath;
                 f_InfoObj.OriginalFilePath = m_add_item_csv_export.m_DestinationFilePath;
                 // The dictionary is nulled after the row is written; it is recreated at the start

@@ -24,11 +24,11 @@ namespace CSVWriter
 
         CSVExport.CSVExport m_add_item_csv_export = null;//For Entering items in CSV
 
-        private Dictionary<string, string> f_DicMailProperties = new Dictionary<string, string>();
+        private Dictionary<string, string> f_DicTaskProperties = new Dictionary<string, string>();
 
         public static ExceptionLogger m_objLogFile;
       
-        private bool m_item_bool = false;
+        private bool m_blEntryAdded = false;
         private long m_CSV_Size = 0;
         private string DestinationFolderPath = string.Empty;
         private string AttachmentFolder = String.Empty;
@@ -55,11 +55,11 @@ namespace CSVWriter
 
             SavedFilePath = null;
 
-            f_DicMailProperties = new Dictionary<string, string>();
+            f_DicTaskProperties = new Dictionary<string, string>();
 
 
              object objTemp;
-            Type t = p_objParams.objGenericMsgItem.GetType();
+            Type objectType = p_objParams.objGenericMsgItem.GetType();
             TaskItem _object_Task = (TaskItem)p_objParams.objGenericMsgItem;
 
             // The attachments are saved in a folder named after the destination file, so their
@@ -76,8 +76,7 @@ namespace CSVWriter
             AttachmentFolder = p_objParams.DestinationFileNameWithoutExtension;
 
 
-            TaskItem _tempTask = (TaskItem)p_objParams.objGenericMsgItem;
-            Body = _tempTask.Body;
+            Body = _object_Task.Body;
             // Must run before the TASK lookup below, since createCSVFiles fills exportInstance.
             createCSVFiles("TASK", p_objFolder, _object_WriterParams, exportInstance);
 
@@ -91,7 +90,6 @@ namespace CSVWriter
             foreach (string str in m_header_content["TASK"].properties.Keys)
             {
 
-                objTemp = new object();
                 objTemp = "";
 
                 try
@@ -114,12 +112,12 @@ namespace CSVWriter
                                          // The cleaned Subject is kept for later columns too,
                                          // because Subject is a field.
                                          Subject = RemoveInvalidCharsFromFileName(Subject);
-                                         objTemp = objTemp + DestinationFolderPath + @"\" + Subject + @"\" + System.Convert.ToString(_TaskAttachment.FileName);
+                                         objTemp = objTemp + DestinationFolderPath + @"\" + Subject + @"\" + _TaskAttachment.FileName;
                                      }
                                      else if (!string.IsNullOrEmpty(_TaskAttachment.DisplayName))
                                      {
                                          Subject = RemoveInvalidCharsFromFileName(Subject);
-                                         objTemp = objTemp + DestinationFolderPath + @"\" + Subject + @"\" + System.Convert.ToString(_TaskAttachment.DisplayName);
+                                         objTemp = objTemp + DestinationFolderPath + @"\" + Subject + @"\" + _TaskAttachment.DisplayName;
                                      }
                                  }
                                  else
@@ -127,7 +125,7 @@ namespace CSVWriter
                                      if (!string.IsNullOrEmpty(_TaskAttachment.FileName))
                                      {
                                          Subject = RemoveInvalidCharsFromFileName(Subject);
-                                         objTemp = objTemp + DestinationFolderPath + @"\" + Subject + @"\" + System.Convert.ToString(_TaskAttachment.FileName) + " , ";
+                                         objTemp = objTemp + DestinationFolderPath + @"\" + Subject + @"\" + _TaskAttachment.FileName + " , ";
                                      }
                                      else if (!string.IsNullOrEmpty(_TaskAttachment.DisplayName))
                                      {
@@ -150,9 +148,9 @@ namespace CSVWriter
                     else if (str == "Importance")
                     {
                         // 2 is written as "High", 1 as "Normal" and every other value as "Low".
-                        if(_tempTask.Importance==2)
+                        if(_object_Task.Importance==2)
                           objTemp = "High";
-                        else if(_tempTask.Importance==1)
+                        else if(_object_Task.Importance==1)
                           objTemp = "Normal";
                         else
                           objTemp = "Low";
@@ -160,25 +158,25 @@ namespace CSVWriter
 
                     else if (str == "IsRecurring")
                     {
-                          objTemp = _tempTask.IsRecurring;
+                          objTemp = _object_Task.IsRecurring;
                     }
 
                     else if (str == "Reminder Set")
                     {
-                        objTemp = _tempTask.ReminderSet;
+                        objTemp = _object_Task.ReminderSet;
                        
                     }
                     else if (str == "Unread")
                     {
-                        objTemp = _tempTask.UnRead;
+                        objTemp = _object_Task.UnRead;
                     }
                     else if (str == "MailNotificationRecipients")
                     {
-                        objTemp = _tempTask.AlarmSendTo;
+                        objTemp = _object_Task.AlarmSendTo;
                     }
                     else if (str == "Subject")
                     {
-                        objTemp = _tempTask.Subject;
+                        objTemp = _object_Task.Subject;
                     }
                     else if (str == "FolderPath ")
                     {
@@ -197,17 +195,17 @@ namespace CSVWriter
                     {
                         // Strips line breaks and leading and trailing commas. For example,
                         // "a,b,\r\n" becomes "a,b".
-                        objTemp =_tempTask.Categories.Replace("\r\n", "").Replace("\r", "").Trim(',');
+                        objTemp =_object_Task.Categories.Replace("\r\n", "").Replace("\r", "").Trim(',');
                     }
                     else
-                        objTemp = t.GetProperty(str).GetValue(p_objParams.objGenericMsgItem, null);
+                        objTemp = objectType.GetProperty(str).GetValue(p_objParams.objGenericMsgItem, null);
 
                     if (objTemp == null)
                     {
                         objTemp = "";
                     }
 
-                    f_DicMailProperties.Add(str, System.Convert.ToString(objTemp.ToString()));
+                    f_DicTaskProperties.Add(str, objTemp.ToString());
 
                 }
                 catch (Exception e)
@@ -221,7 +219,7 @@ namespace CSVWriter
                         objTemp = "";
                     }
                     // The column is still added so later cells stay under their headers.
-                    f_DicMailProperties.Add(str, System.Convert.ToString(objTemp.ToString()));
+                    f_DicTaskProperties.Add(str, objTemp.ToString());
                 }
             }
 
@@ -230,11 +228,11 @@ namespace CSVWriter
             if (p_diskFullInfo == true)
             {
                 m_add_item_csv_export.split_csv_ifMaxSize_exceed(m_CSV_Size);
-                m_item_bool = m_add_item_csv_export.AddEntry(f_DicMailProperties);
+                m_blEntryAdded = m_add_item_csv_export.AddEntry(f_DicTaskProperties);
                 f_InfoObj.SavedFilePath = m_add_item_csv_export.m_DestinationFilePath;
                 f_InfoObj.OriginalFilePath = m_add_item_csv_export.m_DestinationFilePath;
 
-                if (f_DicMailProperties != null) { f_DicMailProperties = null; }
+                if (f_DicTaskProperties != null) { f_DicTaskProperties = null; }
             }
             return blnSuccess;
         }
