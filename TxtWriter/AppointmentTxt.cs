@@ -73,13 +73,13 @@ namespace TxtWriter
             string strMethodName = "getAppointmentTxt";
             StringBuilder objContent = null;
             string strItem = string.Empty;
-            object strItemValue = null;
+            object objItemValue = null;
             AppointmentItem objAppointment = null;
             PropertyInfo[] arrPropInfo = null;
             bool success = true;
-            string extractTemDestFileName = p_objParams.DestinationFolderPath;
+            string strDestinationFolderPath = p_objParams.DestinationFolderPath;
             if (p_objParams.DestinationFolderPath.Contains(@"\\"))
-                extractTemDestFileName = m_objHelper.FoldDoubledBackslashes(p_objParams.DestinationFolderPath);
+                strDestinationFolderPath = m_objHelper.FoldDoubledBackslashes(p_objParams.DestinationFolderPath);
             try
             {
                 objAppointment = p_objParams.objGenericMsgItem as AppointmentItem;
@@ -93,59 +93,59 @@ namespace TxtWriter
                 foreach (string strPropertyItem in m_objHelper.m_ObjAppointmentList)
                 {
                     strItem = strPropertyItem;
-                    strItemValue = null;
+                    objItemValue = null;
                     try
                     {
                         // A property missing from the item throws here, and the field is skipped
                         // without stopping the export.
-                        strItemValue = objAppointment.GetType().GetProperty(strItem).GetValue(objAppointment, null);
+                        objItemValue = objAppointment.GetType().GetProperty(strItem).GetValue(objAppointment, null);
                     }
                     catch (Exception)
                     {
                     }
                     // Fields read straight from the item; "MarkPrivate" has no property of that name.
-                    if (strItem == "Importance") { strItemValue = objAppointment.Importance; }
-                    if (strItem == "AppointmentType") { strItemValue = objAppointment.NetMeetingType; }
-                    if (strItem == "LastModificationTime") { strItemValue = objAppointment.LastModificationTime; }
-                    if (strItem == "OptionalAttendees") { strItemValue = objAppointment.OptionalAttendees; }
-                    if (strItem == "MarkAvailable") { strItemValue = objAppointment.MarkAvailable; }
-                    if (strItem == "NotifyMe") { strItemValue = objAppointment.NotifyMe; }
-                    if (strItem == "MarkPrivate") { strItemValue = objAppointment.IsPrivate; }
-                    if (strItem == "Sign") { strItemValue = objAppointment.Sign; }
-                    if (strItem == "ReturnReceipt") { strItemValue = objAppointment.ReturnReceipt; }
-                    if (strItem == "Encrypt") { strItemValue = objAppointment.Encrypt; }
-                    if (strItem == "DeliveryReport") { strItemValue = objAppointment.DeliveryReport; }
-                    if (strItem == "DeliveryPriority") { strItemValue = objAppointment.DeliveryPriority; }
-                    if (strItem == "PreventCounter") { strItemValue = objAppointment.PreventCounter; }
-                    if (strItem == "PreventDelegate") { strItemValue = objAppointment.PreventDelegate; }
-                    if (strItem == "MeetingRoomName") { strItemValue = objAppointment.MeetingRoomName; }
-                    if (strItem == "MeetingPassword") { strItemValue = objAppointment.MeetingPassword; }
-                    if (strItem == "ConferenceURL") { strItemValue = objAppointment.ConferenceURL; }
-                    if (strItem == "CallInInformation") { strItemValue = objAppointment.CallInInformation; }
-                    if (strItem == "RoomToReserve") { strItemValue = objAppointment.RoomToReserve; }
-                    if (strItem == "Resources") { strItemValue = objAppointment.Resources; }
+                    if (strItem == "Importance") { objItemValue = objAppointment.Importance; }
+                    if (strItem == "AppointmentType") { objItemValue = objAppointment.NetMeetingType; }
+                    if (strItem == "LastModificationTime") { objItemValue = objAppointment.LastModificationTime; }
+                    if (strItem == "OptionalAttendees") { objItemValue = objAppointment.OptionalAttendees; }
+                    if (strItem == "MarkAvailable") { objItemValue = objAppointment.MarkAvailable; }
+                    if (strItem == "NotifyMe") { objItemValue = objAppointment.NotifyMe; }
+                    if (strItem == "MarkPrivate") { objItemValue = objAppointment.IsPrivate; }
+                    if (strItem == "Sign") { objItemValue = objAppointment.Sign; }
+                    if (strItem == "ReturnReceipt") { objItemValue = objAppointment.ReturnReceipt; }
+                    if (strItem == "Encrypt") { objItemValue = objAppointment.Encrypt; }
+                    if (strItem == "DeliveryReport") { objItemValue = objAppointment.DeliveryReport; }
+                    if (strItem == "DeliveryPriority") { objItemValue = objAppointment.DeliveryPriority; }
+                    if (strItem == "PreventCounter") { objItemValue = objAppointment.PreventCounter; }
+                    if (strItem == "PreventDelegate") { objItemValue = objAppointment.PreventDelegate; }
+                    if (strItem == "MeetingRoomName") { objItemValue = objAppointment.MeetingRoomName; }
+                    if (strItem == "MeetingPassword") { objItemValue = objAppointment.MeetingPassword; }
+                    if (strItem == "ConferenceURL") { objItemValue = objAppointment.ConferenceURL; }
+                    if (strItem == "CallInInformation") { objItemValue = objAppointment.CallInInformation; }
+                    if (strItem == "RoomToReserve") { objItemValue = objAppointment.RoomToReserve; }
+                    if (strItem == "Resources") { objItemValue = objAppointment.Resources; }
 
                     // Recurrence is turned into a word only when the item has a recurrence string;
                     // any value outside 0 to 3 gives an empty text.
                     if (strItem == "RecurrenceType" && !string.IsNullOrEmpty(objAppointment.RecurrenceString))
                     {
-                        switch (strItemValue)
+                        switch (objItemValue)
                         {
                             case 0:
-                                strItemValue = "Daily";
+                                objItemValue = "Daily";
                                 break;
                             case 1:
-                                strItemValue = "Weekly";
+                                objItemValue = "Weekly";
                                 break;
                             case 2:
-                                strItemValue = "Monthly";
+                                objItemValue = "Monthly";
                                 break;
 
                             case 3:
-                                strItemValue = "Yearly";
+                                objItemValue = "Yearly";
                                 break;
                             default:
-                                strItemValue = "";
+                                objItemValue = "";
                                 break;
                         }
                     }
@@ -156,19 +156,19 @@ namespace TxtWriter
                         switch (objAppointment.NetMeetingType)
                         {
                             case 0:
-                                strItemValue = "Appointment";
+                                objItemValue = "Appointment";
                                 break;
                             case 1:
-                                strItemValue = "Anniversary";
+                                objItemValue = "Anniversary";
                                 break;
                             case 2:
-                                strItemValue = "All Day Event";
+                                objItemValue = "All Day Event";
                                 break;
                             case 3:
-                                strItemValue = "Meeting Invitation";
+                                objItemValue = "Meeting Invitation";
                                 break;
                             case 4:
-                                strItemValue = "Reminder";
+                                objItemValue = "Reminder";
                                 break;
                         }
                     }
@@ -177,36 +177,36 @@ namespace TxtWriter
                         // Only 2 gives "High"; every other value, including normal, is written as
                         // "Low".
                         if (objAppointment.Importance == 2)
-                            strItemValue = "High";
+                            objItemValue = "High";
                         else
-                            strItemValue = "Low";
+                            objItemValue = "Low";
                     }
 
                     if (strItem == "RequiredAttendees")
                     {
-                        strItemValue = objAppointment.RequiredAttendees;
+                        objItemValue = objAppointment.RequiredAttendees;
                     }
                     // The success flag lets only the first of HTMLBody, RTFBody and Body that has
                     // a value be written, in list order.
-                    if ((strItem == "HTMLBody") && strItemValue != null && success == true)
+                    if ((strItem == "HTMLBody") && objItemValue != null && success == true)
                     {
                         objContent.AppendLine();
                         // HTML and RTF bodies go through the temporary storage folder to be turned
                         // into plain text.
-                        objContent.AppendFormat("{0,-12}", m_objHelper.getHtmlBodyToTxtFormat(strItemValue.ToString(), p_objParams.TempStorageFolderPath, Message.HtmlFileExtension)).AppendLine();
+                        objContent.AppendFormat("{0,-12}", m_objHelper.getHtmlBodyToTxtFormat(objItemValue.ToString(), p_objParams.TempStorageFolderPath, Message.HtmlFileExtension)).AppendLine();
                         success = false;
                     }
 
-                    if ((strItem == "RTFBody") && strItemValue != null && success == true)
+                    if ((strItem == "RTFBody") && objItemValue != null && success == true)
                     {
                         objContent.AppendLine();
-                        objContent.AppendFormat("{0,-12}", m_objHelper.getHtmlBodyToTxtFormat(strItemValue.ToString(), p_objParams.TempStorageFolderPath, Message.RtfFileExtension)).AppendLine();
+                        objContent.AppendFormat("{0,-12}", m_objHelper.getHtmlBodyToTxtFormat(objItemValue.ToString(), p_objParams.TempStorageFolderPath, Message.RtfFileExtension)).AppendLine();
                         success = false;
                     }
-                    if ((strItem == "Body") && strItemValue != null && success == true)
+                    if ((strItem == "Body") && objItemValue != null && success == true)
                     {
                         objContent.AppendLine();
-                        objContent.AppendFormat("{0,-12}", strItemValue.ToString()).AppendLine();
+                        objContent.AppendFormat("{0,-12}", objItemValue.ToString()).AppendLine();
                         success = false;
                     }
 
@@ -218,23 +218,23 @@ namespace TxtWriter
 
                     // Body fields and attachments were handled above, so they are left out of the
                     // general label and value lines.
-                    if (strItemValue != null && strItem != "HTMLBody" && strItem != "RTFBody" && strItem != "Body" && strItem != "Attachments")
+                    if (objItemValue != null && strItem != "HTMLBody" && strItem != "RTFBody" && strItem != "Body" && strItem != "Attachments")
                     {
                         // The sender address is labelled "From:" instead of by its property name.
                         if (strItem == "SenderEmailAddress")
-                            objContent.AppendFormat(getFormattedValue(), "From:", strItemValue.ToString()).AppendLine();
+                            objContent.AppendFormat(getFormattedValue(), "From:", objItemValue.ToString()).AppendLine();
                         else
-                            objContent.AppendFormat(getFormattedValue(), strItem + ConcatenateColon(), strItemValue.ToString()).AppendLine();
+                            objContent.AppendFormat(getFormattedValue(), strItem + ConcatenateColon(), objItemValue.ToString()).AppendLine();
 
                     }
                 }
                 if (p_objParams.objGenericMsgItem.Attachments != null && p_objParams.objGenericMsgItem.Attachments.Count > 0)
                 {
-                    foreach (Attachment p_objAttchment in p_objParams.objGenericMsgItem.Attachments)
+                    foreach (Attachment objAttachment in p_objParams.objGenericMsgItem.Attachments)
                     {
                         // Uses the destination folder with doubled backslashes collapsed, so the
                         // listed path can differ from the shortened path the file was saved to.
-                        objContent.AppendLine("Attachment Path :" + extractTemDestFileName + "\\" + p_objParams.DestinationFileNameWithoutExtension.TrimEnd(new char[] { '\\' }) + "\\" + p_objAttchment.DisplayName);
+                        objContent.AppendLine("Attachment Path :" + strDestinationFolderPath + "\\" + p_objParams.DestinationFileNameWithoutExtension.TrimEnd(new char[] { '\\' }) + "\\" + objAttachment.DisplayName);
                     }
                 }
 
@@ -307,7 +307,7 @@ namespace TxtWriter
         private bool SaveAllAttachmentsToDestFolder(CreateParams p_Params, List<string> AttchList, string SavedFilePath, bool p_diskFullInfo)
         {
             bool success = true;
-            string DestinationFilePath = null;
+            string AttachmentFolderPath = null;
             FileStream objInputStream = null;
             bool isIssueFile = false;
             try
@@ -322,22 +322,22 @@ namespace TxtWriter
                             // Attachments go into a folder named after the text file, beside it in
                             // the destination folder.
                             m_isRaiseLongFilePath = false;
-                            DestinationFilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' });
-                            DestinationFilePath = DestinationFilePath + "\\" + m_objHelper.RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
+                            AttachmentFolderPath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' });
+                            AttachmentFolderPath = AttachmentFolderPath + "\\" + m_objHelper.RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                             // The attachment folder is shortened before invalid characters are
                             // replaced, and each attachment path is checked again below.
-                            isIssueFile = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref DestinationFilePath);
-                            DestinationFilePath = RemoveInvalidCharsFromFilePath(DestinationFilePath);
+                            isIssueFile = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref AttachmentFolderPath);
+                            AttachmentFolderPath = RemoveInvalidCharsFromFilePath(AttachmentFolderPath);
                             try
                             {
-                                if (!Directory.Exists(DestinationFilePath))
-                                    Directory.CreateDirectory(DestinationFilePath);
+                                if (!Directory.Exists(AttachmentFolderPath))
+                                    Directory.CreateDirectory(AttachmentFolderPath);
                             }
                             catch (IOException exp)
                             {
                                 // Only the low 16 bits of the HRESULT are kept, so the Win32 error
                                 // code is compared, e.g. 0x80070070 & 0xFFFF gives 112.
-                                var hr = System.Runtime.InteropServices.Marshal.GetHRForException(exp) & ((1 << 16) - 1);
+                                var hr = System.Runtime.InteropServices.Marshal.GetHRForException(exp) & 0xFFFF;
 
                                 // Codes 39 and 112 raise the drive-full event, and the attachment
                                 // loop below still runs.
@@ -376,9 +376,9 @@ namespace TxtWriter
                                     objAttchment.Extension = ".eml";
 
                                 if (!string.IsNullOrEmpty(strExtension))
-                                    AttachmentPath = DestinationFilePath + "\\" + GetAttachmentFileName(objAttchment.FileName);
+                                    AttachmentPath = AttachmentFolderPath + "\\" + GetAttachmentFileName(objAttchment.FileName);
                                 else
-                                    AttachmentPath = DestinationFilePath + "\\" + GetAttachmentFileName(objAttchment.FileName + objAttchment.Extension);
+                                    AttachmentPath = AttachmentFolderPath + "\\" + GetAttachmentFileName(objAttchment.FileName + objAttchment.Extension);
                                 AttachmentPath = RemoveInvalidCharsFromFilePath(AttachmentPath);
                                 isIssueFile = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref AttachmentPath);
                                 // An embedded mail is turned into EML or MSG by its extension; an

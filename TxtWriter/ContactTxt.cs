@@ -101,11 +101,11 @@ namespace TxtWriter
             // paths shown in the text look like normal single-separator paths.
             if (p_objParams.DestinationFolderPath.Contains(@"\\"))
                 AbsolutePathFormat = m_objHelper.FoldDoubledBackslashes(p_objParams.DestinationFolderPath);
-            string strColumnValue;
-            object typValue = null;
+            string strColumnName;
+            object objColumnValue = null;
             TORTEZA.SysMessagingItems.ContactItem contactItem = null;
             System.Reflection.PropertyInfo[] propinfo = null;
-            bool isFirstEntyForMail = true;
+            bool isFirstBody = true;
             try
             {
 
@@ -116,15 +116,15 @@ namespace TxtWriter
                 // "Body : " is added in front of the item's own Body, so a second call on the same
                 // item would add the label twice.
                 contactItem.Body = contactItem.Body.Insert(0, "Body : ");
-                foreach (string columns in m_objHelper.m_ObjContactList)
+                foreach (string column in m_objHelper.m_ObjContactList)
                 {
-                    strColumnValue = columns;
+                    strColumnName = column;
                     try
                     {
-                        // A column with no matching property throws here and is ignored. typValue
+                        // A column with no matching property throws here and is ignored. objColumnValue
                         // then keeps the value from the previous column, unless a branch below
                         // sets it.
-                        typValue = contactItem.GetType().GetProperty(strColumnValue).GetValue(contactItem, null);
+                        objColumnValue = contactItem.GetType().GetProperty(strColumnName).GetValue(contactItem, null);
                     }
                     catch (Exception)
                     {
@@ -132,164 +132,164 @@ namespace TxtWriter
 
                     // Only the first body found among HTMLBody, RTFBody and Body is written. The
                     // order of the column list decides which one wins.
-                    if ((strColumnValue == "HTMLBody" && typValue != null) && isFirstEntyForMail)
+                    if ((strColumnName == "HTMLBody" && objColumnValue != null) && isFirstBody)
                     {
                         sbf.AppendLine();
-                        sbf.AppendFormat("{0,-12}", (m_objHelper.getHtmlBodyToTxtFormat(typValue.ToString(), p_objParams.TempStorageFolderPath, Message.HtmlFileExtension))).AppendLine();
-                        isFirstEntyForMail = false;
+                        sbf.AppendFormat("{0,-12}", (m_objHelper.getHtmlBodyToTxtFormat(objColumnValue.ToString(), p_objParams.TempStorageFolderPath, Message.HtmlFileExtension))).AppendLine();
+                        isFirstBody = false;
                     }
                     contactItem.Email2Address = contactItem.Email2Address.Replace("\r\n", "");//different System format issue.
                     contactItem.Email5Address = contactItem.Email5Address.Replace("\r\n", "");//different System format issue.
-                    if (strColumnValue == "Size(bytes)")
-                    { typValue = contactItem.Size; }
-                    if (strColumnValue == "PhoneNumber1")
+                    if (strColumnName == "Size(bytes)")
+                    { objColumnValue = contactItem.Size; }
+                    if (strColumnName == "PhoneNumber1")
                     {
-                        strColumnValue = strColumnValue.Replace("PhoneNumber1", contactItem.Phone1LabelName + " Number");
+                        strColumnName = strColumnName.Replace("PhoneNumber1", contactItem.Phone1LabelName + " Number");
                         // When both the label and the number are empty, the line is still written,
                         // with an empty value. The header then shows as " Number".
                         if (string.IsNullOrEmpty(contactItem.Phone1LabelName) && string.IsNullOrEmpty(contactItem.Phone1Number))
-                        { typValue = ""; }
+                        { objColumnValue = ""; }
                         else
-                            typValue = contactItem.Phone1Number;
+                            objColumnValue = contactItem.Phone1Number;
                     }
-                    if (strColumnValue == "PhoneNumber2")
+                    if (strColumnName == "PhoneNumber2")
                     {
-                        strColumnValue = strColumnValue.Replace("PhoneNumber2", contactItem.Phone2LabelName + " Number");
+                        strColumnName = strColumnName.Replace("PhoneNumber2", contactItem.Phone2LabelName + " Number");
                         if (string.IsNullOrEmpty(contactItem.Phone2LabelName) && string.IsNullOrEmpty(contactItem.Phone2Number))
-                        { typValue = ""; }
+                        { objColumnValue = ""; }
                         else
-                            typValue = contactItem.Phone2Number;
+                            objColumnValue = contactItem.Phone2Number;
                     }
-                    if (strColumnValue == "PhoneNumber3")
+                    if (strColumnName == "PhoneNumber3")
                     {
-                        strColumnValue = strColumnValue.Replace("PhoneNumber3", contactItem.Phone3LabelName + " Number");
+                        strColumnName = strColumnName.Replace("PhoneNumber3", contactItem.Phone3LabelName + " Number");
                         if (string.IsNullOrEmpty(contactItem.Phone3LabelName) && string.IsNullOrEmpty(contactItem.Phone3Number))
-                        { typValue = ""; }
+                        { objColumnValue = ""; }
                         else
-                            typValue = contactItem.Phone3Number;
+                            objColumnValue = contactItem.Phone3Number;
                     }
-                    if (strColumnValue == "PhoneNumber4")
+                    if (strColumnName == "PhoneNumber4")
                     {
-                        strColumnValue = strColumnValue.Replace("PhoneNumber4", contactItem.Phone4LabelName + " Number");
+                        strColumnName = strColumnName.Replace("PhoneNumber4", contactItem.Phone4LabelName + " Number");
                         if (string.IsNullOrEmpty(contactItem.Phone4LabelName) && string.IsNullOrEmpty(contactItem.Phone4Number))
-                        { typValue = ""; }
+                        { objColumnValue = ""; }
                         else
-                            typValue = contactItem.Phone4Number;
+                            objColumnValue = contactItem.Phone4Number;
                     }
-                    if (strColumnValue == "PhoneNumber5")
+                    if (strColumnName == "PhoneNumber5")
                     {
-                        strColumnValue = strColumnValue.Replace("PhoneNumber5", contactItem.Phone5LabelName + " Number");
+                        strColumnName = strColumnName.Replace("PhoneNumber5", contactItem.Phone5LabelName + " Number");
                         if (string.IsNullOrEmpty(contactItem.Phone5LabelName) && string.IsNullOrEmpty(contactItem.Phone5Number))
-                        { typValue = ""; }
+                        { objColumnValue = ""; }
                         else
-                            typValue = contactItem.Phone5Number;
+                            objColumnValue = contactItem.Phone5Number;
                     }
-                    if (strColumnValue == "PhoneNumber6")
+                    if (strColumnName == "PhoneNumber6")
                     {
-                        strColumnValue = strColumnValue.Replace("PhoneNumber6", contactItem.Phone6LabelName + " Number");
+                        strColumnName = strColumnName.Replace("PhoneNumber6", contactItem.Phone6LabelName + " Number");
                         if (string.IsNullOrEmpty(contactItem.Phone6LabelName) && string.IsNullOrEmpty(contactItem.Phone6Number))
-                        { typValue = ""; }
+                        { objColumnValue = ""; }
                         else
-                            typValue = contactItem.Phone6Number;
+                            objColumnValue = contactItem.Phone6Number;
                     }
-                    if (strColumnValue == "PhoneNumber7")
+                    if (strColumnName == "PhoneNumber7")
                     {
-                        strColumnValue = strColumnValue.Replace("PhoneNumber7", contactItem.Phone7LabelName + " Number");
+                        strColumnName = strColumnName.Replace("PhoneNumber7", contactItem.Phone7LabelName + " Number");
                         if (string.IsNullOrEmpty(contactItem.Phone7LabelName) && string.IsNullOrEmpty(contactItem.Phone7Number))
-                        { typValue = ""; }
+                        { objColumnValue = ""; }
                         else
-                            typValue = contactItem.Phone7Number;
+                            objColumnValue = contactItem.Phone7Number;
                     }
-                    if (strColumnValue == "PhoneNumber8")
+                    if (strColumnName == "PhoneNumber8")
                     {
-                        strColumnValue = strColumnValue.Replace("PhoneNumber8", contactItem.Phone8LabelName + " Number");
+                        strColumnName = strColumnName.Replace("PhoneNumber8", contactItem.Phone8LabelName + " Number");
                         if (string.IsNullOrEmpty(contactItem.Phone8LabelName) && string.IsNullOrEmpty(contactItem.Phone8Number))
-                        { typValue = ""; }
+                        { objColumnValue = ""; }
                         else
-                            typValue = contactItem.Phone8Number;
+                            objColumnValue = contactItem.Phone8Number;
                     }
-                    if (strColumnValue == "PhoneNumber9")
+                    if (strColumnName == "PhoneNumber9")
                     {
-                        strColumnValue = strColumnValue.Replace("PhoneNumber9", contactItem.Phone9LabelName + " Number");
+                        strColumnName = strColumnName.Replace("PhoneNumber9", contactItem.Phone9LabelName + " Number");
                         if (string.IsNullOrEmpty(contactItem.Phone9LabelName) && string.IsNullOrEmpty(contactItem.Phone9Number))
-                        { typValue = ""; }
+                        { objColumnValue = ""; }
                         else
-                            typValue = contactItem.Phone9Number;
+                            objColumnValue = contactItem.Phone9Number;
                     }
-                    if (strColumnValue == "PhoneNumber10")
+                    if (strColumnName == "PhoneNumber10")
                     {
-                        strColumnValue = strColumnValue.Replace("PhoneNumber10", contactItem.Phone10LabelName + " Number");
+                        strColumnName = strColumnName.Replace("PhoneNumber10", contactItem.Phone10LabelName + " Number");
                         if (string.IsNullOrEmpty(contactItem.Phone10LabelName) && string.IsNullOrEmpty(contactItem.Phone10Number))
-                        { typValue = ""; }
+                        { objColumnValue = ""; }
                         else
-                            typValue = contactItem.Phone10Number;
+                            objColumnValue = contactItem.Phone10Number;
                     }
-                    if (strColumnValue == "EmailAddress1")
+                    if (strColumnName == "EmailAddress1")
                     {
-                        strColumnValue = strColumnValue.Replace("EmailAddress1", contactItem.Email1LabelName + " EmailAddress");
-                        typValue = contactItem.Email1Address;
+                        strColumnName = strColumnName.Replace("EmailAddress1", contactItem.Email1LabelName + " EmailAddress");
+                        objColumnValue = contactItem.Email1Address;
                     }
-                    if (strColumnValue == "EmailAddress2")
+                    if (strColumnName == "EmailAddress2")
                     {
-                        strColumnValue = strColumnValue.Replace("EmailAddress2", contactItem.Email2LabelName + " EmailAddress");
-                        typValue = contactItem.Email2Address;
+                        strColumnName = strColumnName.Replace("EmailAddress2", contactItem.Email2LabelName + " EmailAddress");
+                        objColumnValue = contactItem.Email2Address;
                     }
-                    if (strColumnValue == "EmailAddress3")
+                    if (strColumnName == "EmailAddress3")
                     {
-                        strColumnValue = strColumnValue.Replace("EmailAddress3", contactItem.Email3LabelName + " EmailAddress");
-                        typValue = contactItem.Email3Address;
+                        strColumnName = strColumnName.Replace("EmailAddress3", contactItem.Email3LabelName + " EmailAddress");
+                        objColumnValue = contactItem.Email3Address;
                     }
-                    if (strColumnValue == "EmailAddress4")
+                    if (strColumnName == "EmailAddress4")
                     {
-                        strColumnValue = strColumnValue.Replace("EmailAddress4", contactItem.Email4LabelName + " EmailAddress");
-                        typValue = contactItem.Email4Address;
+                        strColumnName = strColumnName.Replace("EmailAddress4", contactItem.Email4LabelName + " EmailAddress");
+                        objColumnValue = contactItem.Email4Address;
                     }
-                    if (strColumnValue == "EmailAddress5")
+                    if (strColumnName == "EmailAddress5")
                     {
-                        strColumnValue = strColumnValue.Replace("EmailAddress5", contactItem.Email5LabelName + " EmailAddress");
-                        typValue = contactItem.Email5Address;
+                        strColumnName = strColumnName.Replace("EmailAddress5", contactItem.Email5LabelName + " EmailAddress");
+                        objColumnValue = contactItem.Email5Address;
                     }
-                    if (strColumnValue == "Custom1")
+                    if (strColumnName == "Custom1")
                     {
                         // With a label set, the value shows as "label: value". Without one, only
                         // the raw value is shown.
                         if (string.IsNullOrEmpty(contactItem.Custom1label))
-                        { typValue = contactItem.Custom1; }
+                        { objColumnValue = contactItem.Custom1; }
                         else
-                            typValue = contactItem.Custom1label + ": " + contactItem.Custom1;
+                            objColumnValue = contactItem.Custom1label + ": " + contactItem.Custom1;
                     }
-                    if (strColumnValue == "Custom2")
+                    if (strColumnName == "Custom2")
                     {
 
                         if (string.IsNullOrEmpty(contactItem.Custom2label))
-                        { typValue = contactItem.Custom2; }
+                        { objColumnValue = contactItem.Custom2; }
                         else
-                            typValue = contactItem.Custom2label + ": " + contactItem.Custom2;
+                            objColumnValue = contactItem.Custom2label + ": " + contactItem.Custom2;
                     }
-                    if (strColumnValue == "Custom3")
+                    if (strColumnName == "Custom3")
                     {
                         if (string.IsNullOrEmpty(contactItem.Custom3label))
-                        { typValue = contactItem.Custom3; }
+                        { objColumnValue = contactItem.Custom3; }
                         else
-                            typValue = contactItem.Custom3label + ": " + contactItem.Custom3;
+                            objColumnValue = contactItem.Custom3label + ": " + contactItem.Custom3;
                     }
-                    if (strColumnValue == "Internetfreebusyaddress")
-                    { if (strColumnValue == "Internetfreebusyaddress") { typValue = contactItem.InternetFreeBusyAddress; } else { typValue = ""; } }
+                    if (strColumnName == "Internetfreebusyaddress")
+                    { if (strColumnName == "Internetfreebusyaddress") { objColumnValue = contactItem.InternetFreeBusyAddress; } else { objColumnValue = ""; } }
 
-                    if (strColumnValue == "Confidential")
+                    if (strColumnName == "Confidential")
                     {
                         if (string.IsNullOrEmpty(contactItem.Confidential))
-                        { typValue = ""; }
+                        { objColumnValue = ""; }
                         else
-                            typValue = contactItem.Confidential;
+                            objColumnValue = contactItem.Confidential;
                     }
-                    if (strColumnValue == "AttachmentPath")
+                    if (strColumnName == "AttachmentPath")
                     {
-                        if (strColumnValue == "AttachmentPath")
+                        if (strColumnName == "AttachmentPath")
                         {
                             if (p_objParams.objGenericMsgItem.Attachments != null && p_objParams.objGenericMsgItem.Attachments.Count > 0)
                             {
-                                // Each attachment overwrites typValue, so only the last
+                                // Each attachment overwrites objColumnValue, so only the last
                                 // attachment's path is shown. A ContactPhoto with no extension is
                                 // renamed in place to .jpg before it is saved.
                                 foreach (TORTEZA.SysMessagingItems.Attachment attc in p_objParams.objGenericMsgItem.Attachments)
@@ -297,145 +297,145 @@ namespace TxtWriter
                                     string ext = System.IO.Path.GetExtension(attc.FileName);
                                     if (string.IsNullOrEmpty(ext) && attc.FileName == "ContactPhoto")
                                         attc.FileName = attc.FileName + ".jpg";
-                                    typValue = AbsolutePathFormat + @"\" + p_objParams.DestinationFileNameWithoutExtension + @"\" + attc.FileName;
+                                    objColumnValue = AbsolutePathFormat + @"\" + p_objParams.DestinationFileNameWithoutExtension + @"\" + attc.FileName;
                                 }
                             } 
-                            else typValue = "".Replace("Contact is private", "");
+                            else objColumnValue = "";
                         }
                     }
-                    if (strColumnValue == "AbsoluteFilePath")
+                    if (strColumnName == "AbsoluteFilePath")
                     {
                         
                         if (!string.IsNullOrEmpty(p_objParams.DestinationFolderPath))
-                            typValue = p_objParams.DestinationFolderPath + "\\" + p_objParams.DestinationFileNameWithoutExtension + ".txt";
+                            objColumnValue = p_objParams.DestinationFolderPath + "\\" + p_objParams.DestinationFileNameWithoutExtension + ".txt";
                         // Example: "D:\\out\\x.txt" becomes "D:\out\x.txt". When the destination
-                        // folder is empty, typValue is left from an earlier column, and it throws
+                        // folder is empty, objColumnValue is left from an earlier column, and it throws
                         // if that is null.
-                        if (typValue.ToString().Contains(@"\\"))
-                            typValue = typValue.ToString().Replace(@"\\", @"\");
+                        if (objColumnValue.ToString().Contains(@"\\"))
+                            objColumnValue = objColumnValue.ToString().Replace(@"\\", @"\");
                     }
-                    if (strColumnValue == "PrimaryAddress")
+                    if (strColumnName == "PrimaryAddress")
                     {
-                        typValue = contactItem.primaryAddress;
+                        objColumnValue = contactItem.primaryAddress;
                     }
-                    if (strColumnValue == "OtherAddress")
+                    if (strColumnName == "OtherAddress")
                     {
-                        typValue = "";
+                        objColumnValue = "";
                     }
-                    if (strColumnValue == "Address1")
+                    if (strColumnName == "Address1")
                     {
-                        typValue = contactItem.PersonalLabel;
+                        objColumnValue = contactItem.PersonalLabel;
                     }
-                    if (strColumnValue == "Address2")
+                    if (strColumnName == "Address2")
                     {
-                        typValue = contactItem.OtherLabel;
+                        objColumnValue = contactItem.OtherLabel;
                     }
-                    if (strColumnValue == "Address3")
+                    if (strColumnName == "Address3")
                     {
-                        typValue = contactItem.BusinessLabel;
+                        objColumnValue = contactItem.BusinessLabel;
                     }
-                    if (strColumnValue == "Address1City")
+                    if (strColumnName == "Address1City")
                     {
-                        typValue = contactItem.HomeAddressCity;
+                        objColumnValue = contactItem.HomeAddressCity;
                     }
-                    if (strColumnValue == "Address1Country")
+                    if (strColumnName == "Address1Country")
                     {
-                        typValue = contactItem.HomeAddressCountry;
+                        objColumnValue = contactItem.HomeAddressCountry;
                     }
-                    if (strColumnValue == "Address1PostalCode")
+                    if (strColumnName == "Address1PostalCode")
                     {
-                        typValue = contactItem.HomeAddressPostalCode;
+                        objColumnValue = contactItem.HomeAddressPostalCode;
                     }
-                    if (strColumnValue == "Address1PostOfficeBox")
+                    if (strColumnName == "Address1PostOfficeBox")
                     {
-                        typValue = contactItem.HomeAddressPostOfficeBox;
+                        objColumnValue = contactItem.HomeAddressPostOfficeBox;
                     }
-                    if (strColumnValue == "Address1State")
+                    if (strColumnName == "Address1State")
                     {
-                        typValue = contactItem.HomeAddressState;
+                        objColumnValue = contactItem.HomeAddressState;
                     }
-                    if (strColumnValue == "Address1Street")
+                    if (strColumnName == "Address1Street")
                     {
-                        typValue = contactItem.HomeAddressStreet;
+                        objColumnValue = contactItem.HomeAddressStreet;
                     }
-                    if (strColumnValue == "Address2City")
+                    if (strColumnName == "Address2City")
                     {
-                        typValue = contactItem.OtherAddressCity;
+                        objColumnValue = contactItem.OtherAddressCity;
                     }
-                    if (strColumnValue == "Address2Country")
+                    if (strColumnName == "Address2Country")
                     {
-                        typValue = contactItem.OtherAddressCountry;
+                        objColumnValue = contactItem.OtherAddressCountry;
                     }
-                    if (strColumnValue == "Address2PostalCode")
+                    if (strColumnName == "Address2PostalCode")
                     {
-                        typValue = contactItem.OtherAddressPostalCode;
+                        objColumnValue = contactItem.OtherAddressPostalCode;
                     }
-                    if (strColumnValue == "Address2PostOfficeBox")
+                    if (strColumnName == "Address2PostOfficeBox")
                     {
-                        typValue = contactItem.OtherAddressPostOfficeBox;
+                        objColumnValue = contactItem.OtherAddressPostOfficeBox;
                     }
-                    if (strColumnValue == "Address2State")
+                    if (strColumnName == "Address2State")
                     {
-                        typValue = contactItem.OtherAddressState;
+                        objColumnValue = contactItem.OtherAddressState;
                     }
-                    if (strColumnValue == "Address2Street")
+                    if (strColumnName == "Address2Street")
                     {
-                        typValue = contactItem.OtherAddressStreet;
+                        objColumnValue = contactItem.OtherAddressStreet;
                     }
-                    if (strColumnValue == "Address3City")
+                    if (strColumnName == "Address3City")
                     {
-                        typValue = contactItem.BusinessAddressCity;
+                        objColumnValue = contactItem.BusinessAddressCity;
                     }
-                    if (strColumnValue == "Address3Country")
+                    if (strColumnName == "Address3Country")
                     {
-                        typValue = contactItem.BusinessAddressCountry;
+                        objColumnValue = contactItem.BusinessAddressCountry;
                     }
-                    if (strColumnValue == "Address3PostalCode")
+                    if (strColumnName == "Address3PostalCode")
                     {
-                        typValue = contactItem.BusinessAddressPostalCode;
+                        objColumnValue = contactItem.BusinessAddressPostalCode;
                     }
-                    if (strColumnValue == "Address3PostOfficeBox")
+                    if (strColumnName == "Address3PostOfficeBox")
                     {
-                        typValue = contactItem.BusinessAddressPostOfficeBox;
+                        objColumnValue = contactItem.BusinessAddressPostOfficeBox;
                     }
-                    if (strColumnValue == "Address3State")
+                    if (strColumnName == "Address3State")
                     {
-                        typValue = contactItem.BusinessAddressState;
+                        objColumnValue = contactItem.BusinessAddressState;
                     }
-                    if (strColumnValue == "Address3Street")
+                    if (strColumnName == "Address3Street")
                     {
-                        typValue = contactItem.BusinessAddressStreet;
+                        objColumnValue = contactItem.BusinessAddressStreet;
                     }
-                    if ((strColumnValue == "RTFBody" && typValue != null) && isFirstEntyForMail)
+                    if ((strColumnName == "RTFBody" && objColumnValue != null) && isFirstBody)
                     {
                         sbf.AppendLine();
-                        sbf.AppendFormat("{0,-12}", m_objHelper.getHtmlBodyToTxtFormat(typValue.ToString(), p_objParams.TempStorageFolderPath, Message.RtfFileExtension)).AppendLine();
-                        isFirstEntyForMail = false;
+                        sbf.AppendFormat("{0,-12}", m_objHelper.getHtmlBodyToTxtFormat(objColumnValue.ToString(), p_objParams.TempStorageFolderPath, Message.RtfFileExtension)).AppendLine();
+                        isFirstBody = false;
                     }
-                    if ((strColumnValue == "Body" && typValue != null) && isFirstEntyForMail)
+                    if ((strColumnName == "Body" && objColumnValue != null) && isFirstBody)
                     {
                         // This partly decodes quoted-printable soft breaks to CRLF and "=3D" to "=".
-                        if (typValue.ToString().Contains("=0D=0A=") || typValue.ToString().Contains("=3D") || typValue.ToString().Contains("=0D=0A=\n"))
+                        if (objColumnValue.ToString().Contains("=0D=0A=") || objColumnValue.ToString().Contains("=3D") || objColumnValue.ToString().Contains("=0D=0A=\n"))
                         {
-                            typValue = typValue.ToString().Replace("=0D=0A=\n", "\r\n");
-                            typValue = typValue.ToString().Replace("=0D=0A=", "\r\n");
-                            typValue = typValue.ToString().Replace("=3D", "=");
+                            objColumnValue = objColumnValue.ToString().Replace("=0D=0A=\n", "\r\n");
+                            objColumnValue = objColumnValue.ToString().Replace("=0D=0A=", "\r\n");
+                            objColumnValue = objColumnValue.ToString().Replace("=3D", "=");
                         }
                         sbf.AppendLine();
-                        sbf.AppendFormat("{0,-12}", typValue.ToString()).AppendLine();
-                        isFirstEntyForMail = false;
+                        sbf.AppendFormat("{0,-12}", objColumnValue.ToString()).AppendLine();
+                        isFirstBody = false;
                     }
-                    if (strColumnValue == "Attachments" && p_objParams.objGenericMsgItem.Attachments != null && p_objParams.objGenericMsgItem.Attachments.Count > 0)
+                    if (strColumnName == "Attachments" && p_objParams.objGenericMsgItem.Attachments != null && p_objParams.objGenericMsgItem.Attachments.Count > 0)
                         sbf.AppendFormat(getFormattedValue(), "Attachments:", m_objHelper.getAttchmentName(p_objParams.objGenericMsgItem)).AppendLine().AppendLine().AppendLine();
 
                     // Body columns and Attachments are printed by their own blocks above, so they
                     // are left out of the generic "label: value" line.
-                    if (typValue != null && strColumnValue != "HTMLBody" && strColumnValue != "RTFBody" && strColumnValue != "Body" && strColumnValue != "Attachments")
+                    if (objColumnValue != null && strColumnName != "HTMLBody" && strColumnName != "RTFBody" && strColumnName != "Body" && strColumnName != "Attachments")
                     {
-                        if (strColumnValue == "SenderEmailAddress")
-                            sbf.AppendFormat(getFormattedValue(), "From:", typValue.ToString()).AppendLine();
+                        if (strColumnName == "SenderEmailAddress")
+                            sbf.AppendFormat(getFormattedValue(), "From:", objColumnValue.ToString()).AppendLine();
                         else
-                            sbf.AppendFormat(getFormattedValue(), strColumnValue + ConcatenateColon(), typValue.ToString()).AppendLine();
+                            sbf.AppendFormat(getFormattedValue(), strColumnName + ConcatenateColon(), objColumnValue.ToString()).AppendLine();
                     }
                 }
 

@@ -61,13 +61,12 @@ namespace TxtWriter
             FileNameChanged = false;
 
             string emlFilePath = string.Empty;
-            List<string> m_ListAttachments = new List<string>();
 
             string DestinationFilePath = string.Empty;
             string newFileName = string.Empty;
             bool ShortPathChanged = false;
 
-            string p_MailContent = string.Empty;
+            string strMailContent = string.Empty;
             TORTEZA.SysMessagingItems.Mail mailObject = null;            
             Random random = null;
             string TempFolderPath = string.Empty;
@@ -102,12 +101,12 @@ namespace TxtWriter
                 // If the item has no EML file, or the file is missing, the content stays empty and
                 // an empty text file is still written.
                 if (!string.IsNullOrEmpty(emlFilePath) && File.Exists(emlFilePath))
-                    p_MailContent = generateEmailTxtWithMailObject(out strTxtFilePath, p_objParams, f_diskFullInfo, emlFilePath, p_objParams.TempStorageFolderPath, true);
+                    strMailContent = generateEmailTxtWithMailObject(out strTxtFilePath, p_objParams, f_diskFullInfo, emlFilePath, p_objParams.TempStorageFolderPath, true);
 
                 //Change the destination file path if length of file path is > MAXPATH
                 ShortPathChanged = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref DestinationFilePath);
                 //save the content to destination folder
-                isSaved = writeFileToDisk(DestinationFilePath, f_diskFullInfo, p_MailContent);
+                isSaved = writeFileToDisk(DestinationFilePath, f_diskFullInfo, strMailContent);
                 SavedFilePath = DestinationFilePath;
                 FileNameChanged = ShortPathChanged;
 
@@ -181,8 +180,8 @@ namespace TxtWriter
                             // Only the low 16 bits of the HRESULT are compared (mask 0xFFFF).
                             // Codes 39 and 112 raise the drive-full event. Other IO errors keep
                             // the computed folder and go on to save the attachment.
-                            int HR = Marshal.GetHRForException(ioExc) & ((1 << 16) - 1);
-                            if (HR == 39 || HR == 112)
+                            int errorCode = Marshal.GetHRForException(ioExc) & 0xFFFF;
+                            if (errorCode == 39 || errorCode == 112)
                             {
                                 raiseEvent();
                             }
@@ -531,7 +530,7 @@ namespace TxtWriter
             char[] delimiterChars = { ';' };
 
             MailBee.Mime.MailMessage objMessage = new MailBee.Mime.MailMessage();
-            StringBuilder m_HtmlEncode = new StringBuilder();
+            StringBuilder sbAttachmentLinks = new StringBuilder();
             TORTEZA.SysMessagingItems.Mail emailMessageItem = (TORTEZA.SysMessagingItems.Mail)p_CreateParam.objGenericMsgItem;
             p_CreateParam.AttachmentsName = new ArrayList();
             MailBee.Mime.Attachment attach = null;
@@ -581,14 +580,14 @@ namespace TxtWriter
 
                 ArrayList Attachments = new ArrayList();
 
-                Attachments.Add(((TORTEZA.SysMessagingItems.GenericMessageItem)emailMessageItem).Attachments);
-                ArrayList m_msgCollection = (ArrayList)Attachments[0];
+                Attachments.Add(emailMessageItem.Attachments);
+                ArrayList itemAttachments = (ArrayList)Attachments[0];
                 int attachments_count = 0;
 
                 MailBee.Mime.AttachmentCollection attachmentCollection = objMessage.Attachments;
 
-                if (m_msgCollection != null && m_msgCollection.Count > 0)
-                    attachments_count = m_msgCollection.Count;
+                if (itemAttachments != null && itemAttachments.Count > 0)
+                    attachments_count = itemAttachments.Count;
 
                 // When MailBee has attachments, its count overrides the count from the item's own
                 // list.
@@ -642,13 +641,13 @@ namespace TxtWriter
                         // Names longer than 104 characters are cut to 96 characters plus their
                         // extension. For example, a 120-character "x...x.pdf" becomes its first 96
                         // characters followed by ".pdf".
-                        if ((fileName).Length - 4 > 100)
+                        if (fileName.Length - 4 > 100)
                         {
-                            string temp = fileName;
+                            string longFileName = fileName;
                             string extensions = string.Empty;
-                            if (temp.Contains("."))
-                                extensions = temp.Substring(temp.LastIndexOf("."));
-                            fileName = (fileName).Substring(0, 96) + extensions;
+                            if (longFileName.Contains("."))
+                                extensions = longFileName.Substring(longFileName.LastIndexOf("."));
+                            fileName = fileName.Substring(0, 96) + extensions;
                         }
                         attachmentPath = string.Format("{0}\\{1}", tempFolder, fileName);
                         if (ExportType == "TXT")
@@ -660,9 +659,9 @@ namespace TxtWriter
                             saveAttachmentToDisk(p_CreateParam, out attachmentPath, attach, p_DiskFullInfo);
 
                             if (attachs == attachments_count - 1)
-                                m_HtmlEncode.Append("<a href='" + attachmentPath + "'>" + "<font color='blue'><u>" + Path.DirectorySeparatorChar + Path.GetFileName(attachmentPath) + "</u></font></a>");
+                                sbAttachmentLinks.Append("<a href='" + attachmentPath + "'>" + "<font color='blue'><u>" + Path.DirectorySeparatorChar + Path.GetFileName(attachmentPath) + "</u></font></a>");
                             else
-                                m_HtmlEncode.Append("<a href='" + attachmentPath + "'>" + "<font color='blue'><u>" + Path.DirectorySeparatorChar + Path.GetFileName(attachmentPath) + "</u></font></a>");
+                                sbAttachmentLinks.Append("<a href='" + attachmentPath + "'>" + "<font color='blue'><u>" + Path.DirectorySeparatorChar + Path.GetFileName(attachmentPath) + "</u></font></a>");
                         }
 
                         else
@@ -675,9 +674,9 @@ namespace TxtWriter
                             p_CreateParam.AttachmentsName.Add(attachmentPath);
 
                             if (attachs == attachments_count - 1)
-                                m_HtmlEncode.Append("<font color='blue'><u>" + fileName + "\n</u></font>");
+                                sbAttachmentLinks.Append("<font color='blue'><u>" + fileName + "\n</u></font>");
                             else
-                                m_HtmlEncode.Append("<font color='blue'><u>" + fileName + "\n</u></font>,");
+                                sbAttachmentLinks.Append("<font color='blue'><u>" + fileName + "\n</u></font>,");
                         }
 
                         if (attach != null && !string.IsNullOrEmpty(attach.ContentID) && attach.ContentID.Length > 0)
@@ -846,8 +845,8 @@ namespace TxtWriter
         {
             bool fileNameChanged = false;
             string actualPath = DestinationFilePath;
-            string temp1 = null;
-            string temp2 = null;
+            string fileNameWithoutExt = null;
+            string fileExt = null;
 
             try
             {
@@ -859,13 +858,13 @@ namespace TxtWriter
                         actualPath = DestinationFilePath;
                     }
 
-                    temp1 = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('\\') + 1);
+                    fileNameWithoutExt = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('\\') + 1);
                     try
                     {
-                        // A name without '.' leaves temp1 as the whole name and temp2 as null, so
+                        // A name without '.' leaves fileNameWithoutExt as the whole name and fileExt as null, so
                         // no extension is added back.
-                        temp1 = temp1.Substring(0, temp1.LastIndexOf('.'));
-                        temp2 = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('.'));
+                        fileNameWithoutExt = fileNameWithoutExt.Substring(0, fileNameWithoutExt.LastIndexOf('.'));
+                        fileExt = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('.'));
                     }
                     catch (Exception E)
                     {
@@ -895,17 +894,17 @@ namespace TxtWriter
                             {
                                 ShortFolderPath = ShortFolderPath.TrimEnd('\\') + "\\" + Message.IssueFileFolderName;
 
-                                ExportFileInfo objFileInfo1 = new ExportFileInfo();
-                                objFileInfo1.OriginalFileName = actualPath;
-                                objFileInfo1.ChangedFileName = ShortFolderPath;
+                                ExportFileInfo objFileInfo = new ExportFileInfo();
+                                objFileInfo.OriginalFileName = actualPath;
+                                objFileInfo.ChangedFileName = ShortFolderPath;
                                 if (eExportFileNameChanged != null)
-                                    eExportFileNameChanged(objFileInfo1);
+                                    eExportFileNameChanged(objFileInfo);
 
                             }
                         }
 
-                        actualPath = ShortFolderPath.TrimEnd('\\') + "\\" + temp1;
-                        int length = temp1.Length;
+                        actualPath = ShortFolderPath.TrimEnd('\\') + "\\" + fileNameWithoutExt;
+                        int length = fileNameWithoutExt.Length;
                         if (actualPath.Length > 242)
                         {
                             // When one character is still too long, the loop stops and the path is
@@ -918,16 +917,16 @@ namespace TxtWriter
                                 }
                                 else
                                 {
-                                    actualPath = ShortFolderPath.TrimEnd('\\') + "\\" + temp1.Substring(0, (length - 1));
+                                    actualPath = ShortFolderPath.TrimEnd('\\') + "\\" + fileNameWithoutExt.Substring(0, (length - 1));
                                     length = length - 1;
                                 }
                             }
                         }
                         else
-                            DestinationFilePath = (actualPath + temp2);
+                            DestinationFilePath = (actualPath + fileExt);
 
 
-                        string newDestFilePath = actualPath + temp2;
+                        string newDestFilePath = actualPath + fileExt;
 
                         if (File.Exists(newDestFilePath))
                         {
@@ -936,7 +935,7 @@ namespace TxtWriter
                         }
                         else
                         {
-                            actualPath = (actualPath + temp2);
+                            actualPath = (actualPath + fileExt);
                         }
 
                     }

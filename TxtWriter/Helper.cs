@@ -441,11 +441,11 @@ namespace TxtWriter
         /// <summary>
         /// This function will extract the HTML or RTF Body to text.
         /// </summary>
-        /// <param name="p_HtmlBody"></param>
+        /// <param name="p_strBody"></param>
         /// <param name="p_strTempPath"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public string getHtmlBodyToTxtFormat(string p_HtmlBody, string p_strTempPath, string p_strInputFileExt)
+        public string getHtmlBodyToTxtFormat(string p_strBody, string p_strTempPath, string p_strInputFileExt)
         {
             // Returns an empty string when the extension is neither the HTML nor the RTF constant.
             // Comparison is exact and case-sensitive.
@@ -457,7 +457,7 @@ namespace TxtWriter
             {
                 if (p_strInputFileExt == Message.HtmlFileExtension)
                 {
-                    strMessageTxt = convertHTMLtoText(p_HtmlBody);
+                    strMessageTxt = convertHTMLtoText(p_strBody);
                 }
                 else if (p_strInputFileExt == Message.RtfFileExtension)
                 {
@@ -465,7 +465,7 @@ namespace TxtWriter
                     // the Rtf setter throw, and the catch then leaves the result empty.
                     using (RichTextBox rtxtBody = new RichTextBox())
                     {
-                        rtxtBody.Rtf = p_HtmlBody;
+                        rtxtBody.Rtf = p_strBody;
                         strMessageTxt = rtxtBody.Text;
                     }
                 }

@@ -101,21 +101,21 @@ namespace TxtWriter
             string key = string.Empty;
             object value = null;
             TaskItem objTask = null;
-            System.Reflection.PropertyInfo[] p;
-            bool b = true;
+            System.Reflection.PropertyInfo[] arrPropInfo;
+            bool isFirstBody = true;
             try
             {
                 // The item is assumed to be a TaskItem. Anything else makes objTask null, the next
                 // line throws, and the exception is logged.
                 objTask = p_objParams.objGenericMsgItem as TaskItem;
-                p = objTask.GetType().GetProperties();
+                arrPropInfo = objTask.GetType().GetProperties();
                 sbTxtFormat = new StringBuilder();
                 // This changes the item itself, so every later reader of Body sees the "Body :"
                 // prefix.
                 objTask.Body = objTask.Body.Insert(0, "Body :");
-                foreach (string strTemp in m_objHelper.m_ObjTaskList)
+                foreach (string strKey in m_objHelper.m_ObjTaskList)
                 {
-                    key = strTemp;
+                    key = strKey;
                     try
                     {
                         // Keys containing spaces, or named differently from a property, fail here
@@ -123,38 +123,34 @@ namespace TxtWriter
                         value = objTask.GetType().GetProperty(key).GetValue(objTask);
                     }
                     catch (Exception) { }
-                    // The b flag lets only one body form be written: whichever of HTMLBody,
+                    // The isFirstBody flag lets only one body form be written: whichever of HTMLBody,
                     // RTFBody or Body comes first in the key list with a non-null value.
-                    if (key == "HTMLBody" && value != null && b)
+                    if (key == "HTMLBody" && value != null && isFirstBody)
                     {
                         sbTxtFormat.AppendLine().AppendLine();
                         // HTML is converted to text through a file in the temp storage folder,
                         // using the HTML extension.
                         sbTxtFormat.AppendFormat("{0,-12}", m_objHelper.getHtmlBodyToTxtFormat(value.ToString(), p_objParams.TempStorageFolderPath, Message.HtmlFileExtension)).AppendLine();
-                        b = false;
+                        isFirstBody = false;
                     }
                     // Line breaks are removed and stray leading or trailing commas are trimmed, so
                     // categories print on one line, e.g. ",A,B," becomes "A,B".
                     objTask.Categories = objTask.Categories.Replace("\r\n", "").Replace("\r", "").Trim(',');
-                    if (key == "RTFBody" && value != null && b)
+                    if (key == "RTFBody" && value != null && isFirstBody)
                     {
                         sbTxtFormat.AppendLine().AppendLine();
                         sbTxtFormat.AppendFormat("{0,-12}", m_objHelper.getHtmlBodyToTxtFormat(value.ToString(), p_objParams.TempStorageFolderPath, Message.RtfFileExtension)).AppendLine();
-                        b = false;
+                        isFirstBody = false;
                     }
-                    if (key == "Body" && value != null && b)
+                    if (key == "Body" && value != null && isFirstBody)
                     {
                         sbTxtFormat.AppendLine().AppendLine();
                         sbTxtFormat.AppendFormat("{0,-12}", value.ToString()).AppendLine();
-                        b = false;
+                        isFirstBody = false;
                     }
                     if (key == "Encrypt")
                     {
                         value = objTask.Encrypt;
-                    }
-                    if (key == "MarkPrivate")
-                    {
-                        value = objTask.Private;
                     }
                     if (key == "MarkPrivate")
                     {
@@ -191,14 +187,6 @@ namespace TxtWriter
                     if (key == "Delivery Priority")
                     {
                         value = objTask.DeliveryPriority;
-                    }
-                    if (key == "PreventCounter")
-                    {
-                        value = objTask.PreventCounter;
-                    }
-                    if (key == "PreventDelegate")
-                    {
-                        value = objTask.PreventDelegate;
                     }
                     if (key == "IsRecurring")
                     {
@@ -284,7 +272,7 @@ namespace TxtWriter
             }
             finally
             {
-                p = null;
+                arrPropInfo = null;
             }
             // If the item was not a TaskItem, sbTxtFormat is still null here and this line throws
             // to the caller.
@@ -427,7 +415,7 @@ namespace TxtWriter
                                 // Embedded mail is converted rather than copied as raw bytes. A
                                 // null or ".eml" extension gives EML, ".msg" gives MSG, and any
                                 // other extension writes nothing.
-                                if (itemAttch.IsEmbeded && ((object)itemAttch.EmbeddedMessage).GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
+                                if (itemAttch.IsEmbeded && itemAttch.EmbeddedMessage.GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
                                 {
                                     MailManipulator objMailManipulator = new MailManipulator();
                                     if (string.IsNullOrEmpty(itemAttch.Extension) || itemAttch.Extension.ToLower() == ".eml")
@@ -502,30 +490,30 @@ namespace TxtWriter
         public string RemoveInvalidCharsFromFilePath(string p_strFilePath)
         {
             string newFilePath = p_strFilePath;
-            string strDrive = null; ;
-            string strAFP = null;
+            string strDrive = null;
+            string strPath = null;
             try
             {
                 strDrive = p_strFilePath.Substring(0, p_strFilePath.IndexOf(@"\", 0));
-                strAFP = p_strFilePath.Substring(p_strFilePath.IndexOf(@"\", 0));
+                strPath = p_strFilePath.Substring(p_strFilePath.IndexOf(@"\", 0));
                 foreach (char invalidChar in System.IO.Path.GetInvalidPathChars())
                 {
-                    strAFP = strAFP.Replace(invalidChar, '_');
+                    strPath = strPath.Replace(invalidChar, '_');
                 }
-                strAFP = strAFP.Replace("*", "_");
-                strAFP = strAFP.Replace("\"", "_");
-                strAFP = strAFP.Replace("?", "_");
-                strAFP = strAFP.Replace("/", "_");
-                strAFP = strAFP.Replace(">", "_");
-                strAFP = strAFP.Replace("<", "_");
-                strAFP = strAFP.Replace(":", "_");
+                strPath = strPath.Replace("*", "_");
+                strPath = strPath.Replace("\"", "_");
+                strPath = strPath.Replace("?", "_");
+                strPath = strPath.Replace("/", "_");
+                strPath = strPath.Replace(">", "_");
+                strPath = strPath.Replace("<", "_");
+                strPath = strPath.Replace(":", "_");
             }
             catch (Exception ex)
             {
                 Message.m_objLogger.Error(CLASS_NAME + "->RemoveInvalidCharsFromFilePath :: " + ex.Message);
                 Message.m_objLogger.Error("StackTrace ::" + ex.StackTrace);
             }
-            return strDrive + strAFP;
+            return strDrive + strPath;
         }
        #region GetShortFilePathIfExist
         /// <summary>
@@ -554,7 +542,7 @@ namespace TxtWriter
                         FilePathToCreate = DestinationFilePath;
                     }
 
-                    fileName = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('\\') + 1); ;
+                    fileName = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('\\') + 1);
                     try
                     {
                         // A name without a dot throws here; the exception is swallowed, so the
