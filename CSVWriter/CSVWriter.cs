@@ -105,7 +105,7 @@ namespace CSVWriter
                 CSVParams mailCSVParams = new CSVParams();
                 CSVParams calendarCSVParams = new CSVParams();
                 CSVParams contactCSVParams = new CSVParams();
-                CSVParams ContactCSVParamsForGoogle = new CSVParams();
+                CSVParams contactCSVParamsForGoogle = new CSVParams();
                 CSVParams taskCSVParams = new CSVParams();
                 // This replaces any csv_headers the caller passed in. The same dictionary instance
                 // is then shared by this writer and by every typed CSV object.
@@ -114,7 +114,7 @@ namespace CSVWriter
                 mailCSVParams.properties = new Dictionary<string, string>();
                 calendarCSVParams.properties = new Dictionary<string, string>();
                 contactCSVParams.properties = new Dictionary<string, string>();
-                ContactCSVParamsForGoogle.properties = new Dictionary<string, string>();
+                contactCSVParamsForGoogle.properties = new Dictionary<string, string>();
                 taskCSVParams.properties = new Dictionary<string, string>();
 
                 FileProtection file_protection = new FileProtection();
@@ -197,12 +197,12 @@ namespace CSVWriter
                 foreach (XmlNode node in list)
                 {
                     if (Convert.ToBoolean(node.Attributes["ShowInPDF"].Value))
-                        ContactCSVParamsForGoogle.properties.Add(node.Attributes["Name"].Value, node.Attributes["DisplayName"].Value);
+                        contactCSVParamsForGoogle.properties.Add(node.Attributes["Name"].Value, node.Attributes["DisplayName"].Value);
                 }
                 // The Google contact columns are stored under the literal key "GoogleCSV"; the
                 // other lists under the keys the typed CSV classes read ("NOTE", "APPOINTMENT",
                 // "CONTACT", "TASK").
-                p_objCreateParam.csv_headers.Add("GoogleCSV", ContactCSVParamsForGoogle);
+                p_objCreateParam.csv_headers.Add("GoogleCSV", contactCSVParamsForGoogle);
 
                 #endregion
 
@@ -739,13 +739,13 @@ namespace CSVWriter
         /// </summary>
         public String RemoveInvalidCharsFromFileName(String filename)
         {
-            String stringOfInvalidChars = filename;
+            String strValidFileName = filename;
             try
             {
-                char[] filenameArrayOfInvalidChars = Path.GetInvalidFileNameChars();
-                foreach (char oneChar in filenameArrayOfInvalidChars)
+                char[] invalidChars = Path.GetInvalidFileNameChars();
+                foreach (char oneChar in invalidChars)
                 {
-                    stringOfInvalidChars = stringOfInvalidChars.Replace(oneChar, '_');
+                    strValidFileName = strValidFileName.Replace(oneChar, '_');
                 }
             }
             catch (Exception ex)
@@ -753,7 +753,7 @@ namespace CSVWriter
                 m_objLogFile.LogError("CSVWriter->", "RemoveInvalidCharsFromFileName :: ", ex);
                 m_objLogFile.LogError("CSVWriter->", "RemoveInvalidCharsFromFileName", "StackTrace :: " + ex.StackTrace);
             }
-            return stringOfInvalidChars;
+            return strValidFileName;
         }
 
         /// <summary>
@@ -809,7 +809,7 @@ namespace CSVWriter
             String METHOD_NAME = "AddFolder";
             Boolean result = false;
             String[] arrFolderPathItems = null;
-            String pFolderPath = null;
+            String strFolderPath = null;
 
             try
             {
@@ -826,19 +826,19 @@ namespace CSVWriter
                             // Leading and trailing backslashes are trimmed so Split yields no
                             // empty first or last segment. For example, "\Inbox\Sub\" becomes
                             // ["Inbox", "Sub"].
-                            pFolderPath = p_objFolder.m_folderPath.Trim('\\');
+                            strFolderPath = p_objFolder.m_folderPath.Trim('\\');
                             //Split the fulpath on backslash 
-                            arrFolderPathItems = pFolderPath.Split('\\');
+                            arrFolderPathItems = strFolderPath.Split('\\');
 
                             String PathToFolder = m_DestinationFolderPath;
                             PathToFolder = PathToFolder.TrimEnd('\\');
-                            String[] Destination = m_DestinationFolderPath.Split('\\');
+                            String[] destinationParts = m_DestinationFolderPath.Split('\\');
 
 
                             // A destination with no backslash, such as "D:", gets a separator so
                             // that the folders below are rooted at the drive rather than relative
                             // to its current directory.
-                            if (Destination.Length == 1)
+                            if (destinationParts.Length == 1)
                             { PathToFolder += System.IO.Path.DirectorySeparatorChar; }
                             for (int f = 0; f < arrFolderPathItems.Length; f++)
                             {
@@ -876,7 +876,7 @@ namespace CSVWriter
             {
                 p_objFolder = null;
                 arrFolderPathItems = null;
-                pFolderPath = null;
+                strFolderPath = null;
             }
             return result;
         }

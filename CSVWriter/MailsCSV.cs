@@ -197,8 +197,7 @@ namespace CSVWriter
                                 #region Save attachments
                                 ArrayList _Attchs = new ArrayList();
                                 p_objParams.AttachmentsName = new ArrayList();
-                                MailBee.Mime.MailMessage obj_Msg = null;
-                                obj_Msg = new MailBee.Mime.MailMessage();
+                                MailBee.Mime.MailMessage obj_Msg = new MailBee.Mime.MailMessage();
                                 obj_Msg.LoadMessage(EMLFilePath);
 
                                 // The item's own attachment list is wrapped and unwrapped here
