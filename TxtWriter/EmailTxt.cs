@@ -94,7 +94,6 @@ namespace TxtWriter
                     ExportType = "TXT";
                     random = new Random();
                     TempFolderPath = p_objParams.TempStorageFolderPath + "(" + random.Next().ToString() + ")";
-                    p_objParams.TempStorageFolderPath = null;
                     p_objParams.TempStorageFolderPath = TempFolderPath;
                 }
 
