@@ -382,10 +382,6 @@ namespace TORTEZA.ADExchangeManager
                                     }
                                 }
                             }
-                            else
-                            {
-                                continue;
-                            }
                         }
                         catch (Exception _Exp)
                         {
@@ -639,13 +635,13 @@ namespace TORTEZA.ADExchangeManager
                     newUserEntry.Properties["mail"].Value = strSamAccountName + "@" + f_objUser.domainName;
 
                     newUserEntry.CommitChanges();
-                    f_bIsDone = true;
-                    f_bIsDone = SetUserPassword(p_exchUserCredentials.UserAdmin.UserName, p_exchUserCredentials.UserAdmin.Password, f_objUser.SamAccountName, p_exchUserCredentials.UserObj.passWord);
+                    bool bPasswordSet = SetUserPassword(p_exchUserCredentials.UserAdmin.UserName, p_exchUserCredentials.UserAdmin.Password, f_objUser.SamAccountName, p_exchUserCredentials.UserObj.passWord);
 
                     int val = (int)newUserEntry.Properties["userAccountControl"].Value;
                     newUserEntry.Properties["userAccountControl"].Value = val & ~0x2; // ADS_UF_ACCOUNTDISABLE;
 
                     newUserEntry.CommitChanges();
+                    f_bIsDone = bPasswordSet;
                 }
                 else
                 {
@@ -838,45 +834,8 @@ namespace TORTEZA.ADExchangeManager
 
         public bool ValidateOffice365EmailID(string p_samAccountName, string p_AdminEmailID, string p_AdminCredentials)
         {
-            Service _Service = null;
-            IList<UserSettingName> oUserSettings = new List<UserSettingName>();
-            oUserSettings.Add(UserSettingName.ExternalEwsUrl);
-            string f_strAdminEmailID = p_AdminEmailID;
-            string f_strEncAdminPassword = p_AdminCredentials;
-            string f_strSamAccountName = p_samAccountName;
-            GetUserSettingsResponse _objGetUserSettingsResponse = null;
-            NetworkCredential f_objNetCred = new NetworkCredential(f_strAdminEmailID, f_strEncAdminPassword);
-            AutodiscoverService _objAutodiscoverService = new AutodiscoverService(("https://autodiscover-s.outlook.com/Autodiscover/Autodiscover.xml"), f_objNetCred);
-            bool f_bIsValidated = false;
-            try
-            {
-                // Get the user setting.
-                _objGetUserSettingsResponse = _objAutodiscoverService.GetUserSettings(f_strAdminEmailID, oUserSettings);
-                if (_objGetUserSettingsResponse.UserResponses.Count > 0)
-                {
-                    UserResponse _objUserResponse = _objGetUserSettingsResponse.UserResponses[0];
-
-                    UserSetting _objUserSetting = _objUserResponse.UserSettings[UserSettingName.ExternalEwsUrl];
-                    if (_objUserSetting != null)
-                    {
-                        _Service = new Service("https://outlook.office365.com/EWS/Exchange.asmx", f_objNetCred);
-                        _Service.ExchangeImpersonation = new Identity(f_strSamAccountName);
-                        _Service.FindFolder(StandardFolder.MsgFolderRoot);
-                        f_bIsValidated = true;
-                    }
-                }
-            }
-            catch (Exception _Exp)
-            {
-                m_objLogFile.LogError("ADOperations", "ValidateOffice365EmailID", _Exp.Message);
-            }
-            finally
-            {
-                _Service = null;
-                _objGetUserSettingsResponse = null;
-                f_objNetCred = null;
-            }
-            return f_bIsValidated;
+            // Without the flag the check probes the impersonated user's mailbox.
+            return ValidateOffice365EmailID(p_samAccountName, p_AdminEmailID, p_AdminCredentials, true);
         }
 
         public bool ValidateOffice365EmailID(string p_samAccountName, string p_AdminEmailID, string p_AdminCredentials, bool f_useImpersonation)
