@@ -422,8 +422,7 @@ namespace DocxWriter
             /// Delare function name.
             /// </summary>
             string FunctionName = "DequeMails";
-            bool l_enque = true;
-            while (l_enque && !m_iscompleted)
+            while (!m_iscompleted)
             {
                 try
                 {
@@ -583,7 +582,6 @@ namespace DocxWriter
                     try
                     {
                         l_objItemInfoMSG = new ItemInfo();
-                        l_blnIsItemCreated = false;
                         // Items without a message are skipped; the finally block below reports
                         // them as failed.
                         if (p_Params[itemcount].objGenericMsgItem != null)
@@ -602,15 +600,8 @@ namespace DocxWriter
                         // item is reported here. The info sent here has only ErrorMsg set.
                         if (p_Params[itemcount] == null || p_Params[itemcount].objGenericMsgItem == null)
                         {
-                            if (l_blnIsItemCreated)
-                            {
-                                RaiseOnExportSuccess(l_objItemInfoMSG);
-                            }
-                            else
-                            {
-                                l_objItemInfoMSG.ErrorMsg = "Fail To Export";
-                                RaiseOnExportFailure(l_objItemInfoMSG);
-                            }
+                            l_objItemInfoMSG.ErrorMsg = "Fail To Export";
+                            RaiseOnExportFailure(l_objItemInfoMSG);
                         }
                     }
                 }
