@@ -317,8 +317,9 @@ namespace NSFReader
         private Mail GetMail(NotesDocument p_objDoc)
         {
             string strFrom = Values(p_objDoc, "From").FirstOrDefault() ?? "";
-            NotesMIMEEntity objMime = Readable(p_objDoc, "Body") ? p_objDoc.GetMIMEEntity() : null;
+            NotesMIMEEntity objMime = (m_objFilter.bIsHTML || m_objFilter.bInternetHeader) && Readable(p_objDoc, "Body") ? p_objDoc.GetMIMEEntity() : null;
             string strHtml = null;
+            string strImportance = Text(p_objDoc, "Importance");
             if (m_objFilter.bIsHTML && objMime != null)
                 for (NotesMIMEEntity objPart = objMime.GetFirstChildEntity(); objPart != null; objPart = objPart.GetNextSibling())
                     if (objPart.ContentType == "text" && objPart.ContentSubType == "html")
@@ -340,7 +341,7 @@ namespace NSFReader
                 Body = Text(p_objDoc, "Body") + DocLinks(p_objDoc),
                 HTMLBody = strHtml,
                 BodyFormat = strHtml == null ? _BodyFormat.TEXT : _BodyFormat.HTML,
-                Importance = (int)(Text(p_objDoc, "Importance") == "1" ? MailImportance.High : Text(p_objDoc, "Importance") == "3" ? MailImportance.Low : MailImportance.Normal),
+                Importance = (int)(strImportance == "1" ? MailImportance.High : strImportance == "3" ? MailImportance.Low : MailImportance.Normal),
                 FolderPath = m_strFolderPath,
                 Attachments = GetAttachments(p_objDoc),
                 SourceFilePath = m_objCreateParam.m_strSourcePath
@@ -446,14 +447,17 @@ namespace NSFReader
                 Attachments = GetAttachments(p_objDoc),
                 SourceFilePath = m_objCreateParam.m_strSourcePath
             };
-            // The numbers read also fill the Phone1..Phone10 slots, one each with its label.
-            string[][] arrPhones = { new[] { "Business", objContact.BusinessTelephoneNumber }, new[] { "Mobile", objContact.MobileTelephoneNumber } };
-            int iSlot = 0;
-            foreach (string[] arrPhone in arrPhones.Where(p => p[1].Length > 0))
+            // The numbers read also fill the first Phone1..Phone10 slots, one each with its label.
+            string[][] arrPhones = new[] { new[] { "Business", objContact.BusinessTelephoneNumber }, new[] { "Mobile", objContact.MobileTelephoneNumber } }.Where(p => p[1].Length > 0).ToArray();
+            if (arrPhones.Length > 0)
             {
-                iSlot++;
-                typeof(ContactItem).GetProperty("Phone" + iSlot + "LabelName").SetValue(objContact, arrPhone[0], null);
-                typeof(ContactItem).GetProperty("Phone" + iSlot + "Number").SetValue(objContact, arrPhone[1], null);
+                objContact.Phone1LabelName = arrPhones[0][0];
+                objContact.Phone1Number = arrPhones[0][1];
+            }
+            if (arrPhones.Length > 1)
+            {
+                objContact.Phone2LabelName = arrPhones[1][0];
+                objContact.Phone2Number = arrPhones[1][1];
             }
             return objContact;
         }
@@ -520,7 +524,7 @@ namespace NSFReader
             if (p_objGetParams.m_IsNamesFileAdded && !string.IsNullOrEmpty(p_objGetParams.m_NamesFilePath))
             {
                 foreach (NotesView objView in p_objSession.GetDatabase("", p_objGetParams.m_NamesFilePath, false).Views)
-                    for (NotesDocument objDoc = objView.GetFirstDocument(); objDoc != null; objDoc = objView.GetNextDocument(objDoc))
+                    foreach (NotesDocument objDoc in Documents(objView))
                         if (Text(objDoc, "Form").Equals("Person", StringComparison.OrdinalIgnoreCase) && Text(objDoc, "InternetAddress").Length > 0)
                             foreach (string strName in Values(objDoc, "FullName"))
                                 objTable[strName] = Text(objDoc, "InternetAddress");
