@@ -6,7 +6,6 @@ using Microsoft.Win32.SafeHandles;
 
 using Chilkat;
 using TORTEZA.SysMessagingItems;
-using System.Runtime.InteropServices;
 using TORTEZA.MessagingHelper;
 using TORTEZA.Writer;
 using TORTEZA.Writer.SysWriterCommon;

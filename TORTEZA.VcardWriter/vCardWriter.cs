@@ -1604,32 +1604,20 @@ namespace TORTEZA.VcardWriter
                         Directory.CreateDirectory(strDirectroyName);
                     }
                     // Data is appended to the named file if the directory already holds it.
-                    string[] files = Directory.GetFiles(strDirectroyName, Path.GetFileName(p_DestinationbPath));
-                    if (files.Length > 0)
+                    if (!File.Exists(p_DestinationbPath))
                     {
-                        string strfileFullPath = files[0];
-                        using (System.IO.StreamWriter file = System.IO.File.AppendText(strfileFullPath))
-                        {
-                            file.WriteLine(f_strVCardData);
-                        }
+                        objOutFile = File.Create(p_DestinationbPath);
+                        objBinaryWriter = new BinaryWriter(objOutFile);
+                        // A new file gets a UTF-8 BOM. Appended text goes through
+                        // StreamWriter, which writes UTF-8 without a BOM and adds a trailing
+                        // newline.
+                        objBinaryWriter.Write(new UTF8Encoding(true).GetBytes(f_strVCardData));
                     }
                     else
                     {
-                        if (!File.Exists(p_DestinationbPath))
+                        using (System.IO.StreamWriter file = System.IO.File.AppendText(p_DestinationbPath))
                         {
-                            objOutFile = File.Create(p_DestinationbPath);
-                            objBinaryWriter = new BinaryWriter(objOutFile);
-                            // A new file gets a UTF-8 BOM. Appended text goes through
-                            // StreamWriter, which writes UTF-8 without a BOM and adds a trailing
-                            // newline.
-                            objBinaryWriter.Write(new UTF8Encoding(true).GetBytes(f_strVCardData));
-                        }
-                        else
-                        {
-                            using (System.IO.StreamWriter file = System.IO.File.AppendText(p_DestinationbPath))
-                            {
-                                file.WriteLine(f_strVCardData);
-                            }
+                            file.WriteLine(f_strVCardData);
                         }
                     }
                 }
