@@ -219,9 +219,7 @@ namespace CSVExport
                 // The writer and stream are closed after every entry, whether it succeeded or not.
                 // The next AddEntry reopens them through appendCSVFile.
                 sbEntryData = null;
-                m_common_stream_writer?.Flush();
-                m_common_stream_writer?.Close();
-                m_file_stream?.Close();
+                saveCSVFile();
                 m_common_stream_writer = null;
                 m_file_stream = null;
                 
@@ -243,22 +241,12 @@ namespace CSVExport
                 string temp = p_temp.ToString();
                 temp = Regex.Replace(temp, @"\s+", " ");
                 temp = Regex.Replace(temp, @"\n+", " ");
-                // When a value has both a quote and a comma, its quotes are doubled and it is
-                // wrapped in quotes.
-                if (temp.Contains("\"") && temp.Contains(","))
-                {
+                // Quotes are doubled, and the value is wrapped in quotes when it contains a comma
+                // or a quote.
+                if (temp.Contains("\""))
                     temp = temp.Replace("\"", "\"\"");
+                if (temp.Contains(",") || temp.Contains("\""))
                     temp = "\"" + temp + "\"";
-                }
-                else
-                {
-                    // Otherwise quotes are doubled, and the value is wrapped in quotes when it
-                    // contains a comma or a quote.
-                    if (temp.Contains("\""))
-                        temp = temp.Replace("\"", "\"\"");
-                    if (temp.Contains(",") || temp.Contains("\""))
-                        temp = "\"" + temp + "\"";
-                }
                 // Percent sequences are turned back into characters after quoting. %25 is decoded
                 // after %2F, so "%252F" becomes "%2F" rather than "/".
                 temp = temp.Replace("%2F", "/");

@@ -2,7 +2,7 @@ namespace CSVWriter
 {
     using System;
     using System.Collections.Generic;
-        using Logger;
+    using Logger;
     using TORTEZA.Writer;
     using TORTEZA.SysMessagingItems;
     using TORTEZA.Writer.SysWriterCommon;

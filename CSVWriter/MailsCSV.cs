@@ -195,37 +195,20 @@ namespace CSVWriter
                                 }
                                 obj = obj.ToString().Substring(0, obj.ToString().Length - 6);
                                 #region Save attachments
-                                ArrayList _Attchs = new ArrayList();
                                 p_objParams.AttachmentsName = new ArrayList();
                                 MailBee.Mime.MailMessage obj_Msg = new MailBee.Mime.MailMessage();
                                 obj_Msg.LoadMessage(EMLFilePath);
 
-                                // The item's own attachment list is wrapped and unwrapped here
-                                // only to read its count; when MailBee finds attachments, that
-                                // count replaces it.
-                                _Attchs.Add(_object_Mail.Attachments);
-                                ArrayList _MessageAtch = (ArrayList)_Attchs[0];
-                                int cnt = 0;
-
+                                // The attachments saved are the ones MailBee lists in the EML.
                                 MailBee.Mime.AttachmentCollection _Attachments = obj_Msg.Attachments;
+                                int cnt = _Attachments != null ? _Attachments.Count : 0;
                                 MailBee.Mime.Attachment _Attch = null;
-                                if (_MessageAtch != null && _MessageAtch.Count > 0)
-                                    cnt = _MessageAtch.Count;
-
-                                if (_Attachments != null && _Attachments.Count > 0)
-                                    cnt = _Attachments.Count;
 
                                 int attachmentIndex = 0;
                                 while (attachmentIndex < cnt)
                                 {
                                     string _AttName = null;
-                                    // When the index runs past the MailBee collection, _Attch
-                                    // keeps the previous attachment; with none at all, nothing is
-                                    // left to save.
-                                    if (_Attachments.Count > 0 && _Attachments.Count > attachmentIndex)
-                                        _Attch = _Attachments[attachmentIndex];
-                                    if (_Attch == null)
-                                        break;
+                                    _Attch = _Attachments[attachmentIndex];
 
                                     string extention = System.IO.Path.GetExtension(_Attch.Filename);
 

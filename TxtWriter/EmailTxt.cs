@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
@@ -547,7 +546,6 @@ namespace TxtWriter
                 objAsposeMessage = Aspose.Email.MailMessage.Load(emlFile);
                 objChilkatMessage.LoadEml(emlFile);
                 mailObject = p_CreateParam.objGenericMsgItem as TORTEZA.SysMessagingItems.Mail;
-                EmailData = new StringBuilder();
                 int i = 0;
                 string toemaillist = string.Empty;
                 // Chilkat returns null past the last index, which ends each recipient loop. Each
