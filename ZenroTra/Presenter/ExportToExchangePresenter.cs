@@ -88,20 +88,19 @@ namespace ZenroTra.Presenter
                         m_objExchView.m_StrDomainName = "";
                     }
 
+                    // The mappings of an earlier file are dropped; a chosen file then gives its own, and within the
+                    // file a repeated key keeps its first address.
+                    m_objExchView.CSVDictionary.Clear();
                     if (!string.IsNullOrEmpty(objAdvSetting.txtBoxCSVFilePath.Text))
                     {
                         m_objExchView.m_StrCSVFilePath = objAdvSetting.txtBoxCSVFilePath.Text;
                         m_objExchView.m_ISAddCSV = true;
-                        // The chosen file replaces the mappings of an earlier one; within the file
-                        // a repeated key keeps its first address.
-                        m_objExchView.CSVDictionary.Clear();
                         ReadCSVFile(m_objExchView.m_StrCSVFilePath);
                     }
                     else
                     {
                         m_objExchView.m_ISAddCSV = false;
                         m_objExchView.m_StrCSVFilePath = null;
-                        m_objExchView.CSVDictionary.Clear();
                     }
 
                     if (objAdvSetting.chkBoxFolderMapping.Checked)

@@ -69,21 +69,18 @@ namespace ZenroTra.Presenter
                         m_objExpToOffice365.m_StrDomainName = "";
                     }
 
+                    // The mappings of an earlier file are dropped; a chosen file then gives its own.
+                    m_objExpToOffice365.CSVDictionary.Clear();
                     if (!string.IsNullOrEmpty(objAdvSetting.txtBoxCSVFilePath.Text))
                     {
                         m_objExpToOffice365.m_StrCSVFilePath = objAdvSetting.txtBoxCSVFilePath.Text;
                         m_objExpToOffice365.m_ISAddCSV = true;
-                        // This uses the simple one-row-per-name parser: no "CN=" groups and no
-                        // extra local-part keys from '@'. Keys keep any surrounding quotes. The
-                        // chosen file replaces the mappings of an earlier one.
-                        m_objExpToOffice365.CSVDictionary.Clear();
                         ReadCSVFile(m_objExpToOffice365.m_StrCSVFilePath);
                     }
                     else
                     {
                         m_objExpToOffice365.m_ISAddCSV = false;
                         m_objExpToOffice365.m_StrCSVFilePath = null;
-                        m_objExpToOffice365.CSVDictionary.Clear();
                     }
 
                     if (objAdvSetting.chkBoxFolderMapping.Checked)

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -61,19 +60,18 @@ namespace ZenroTra.Presenter
 						m_objExportToPST.m_StrSMTPFormat = "";
 						m_objExportToPST.m_StrDomainName = "";
 					}
+					// The mappings of an earlier file are dropped; a chosen file then gives its own.
+					m_objExportToPST.CSVDictionary.Clear();
 					if (!string.IsNullOrEmpty(advanceSettings.txtBoxCSVFilePath.Text))
 					{
 						m_objExportToPST.m_StrCSVFilePath = advanceSettings.txtBoxCSVFilePath.Text;
 						m_objExportToPST.m_ISAddCSV = true;
-						// The chosen file replaces the mappings of an earlier one.
-						m_objExportToPST.CSVDictionary.Clear();
 						ReadCSVFile(m_objExportToPST.m_StrCSVFilePath);
 					}
 					else
 					{
 						m_objExportToPST.m_ISAddCSV = false;
 						m_objExportToPST.m_StrCSVFilePath = null;
-						m_objExportToPST.CSVDictionary.Clear();
 					}
 					if (advanceSettings.chkBoxFolderMapping.Checked)
 					{
@@ -259,8 +257,7 @@ namespace ZenroTra.Presenter
 					{
 						try
 						{
-							// Only leading and trailing double quotes are removed. Commas inside
-							// quoted fields are not handled, because the split is on every comma.
+							// Only leading and trailing double quotes are removed.
 							values[0] = values[0].TrimStart('"');
 							values[0] = values[0].TrimEnd('"');
 							if (!m_objExportToPST.CSVDictionary.ContainsKey(values[0]))

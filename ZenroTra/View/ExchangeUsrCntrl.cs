@@ -389,7 +389,6 @@ namespace ZenroTra.View
                     strUserNameFromMail = m_objExchUsrCredentials.UserSMTPAdd;
                     strAdminUserName = m_objExchUsrCredentials.UserAdmin.UserName;
                     strAdminPassword = m_objExchUsrCredentials.UserAdmin.Password;               
-                    strExchangeServer = null;
                     strExchangeServer = m_objExchUsrCredentials.ExchangeServerIP;
                     _sVersion = m_objExchUsrCredentials.ExchangeVersion.ToString();
                 }

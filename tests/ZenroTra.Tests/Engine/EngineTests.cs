@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text;
 using Xunit;
 using ZenroTra.Classes;
@@ -185,7 +184,7 @@ namespace ZenroTra.Tests.Engine
         [InlineData(Target.MBOX, "*.ics", "TZID:W. Europe\r\nBEGIN:STANDARD\r\nDTSTART:16010101T000000\r\nTZOFFSETFROM:+0100\r\nTZOFFSETTO:+0100")]
         public void ReadValuesReachTheExport(Target p_objTarget, string p_strPattern, string p_strExpected)
         {
-            string strSample = File.ReadAllText(Path.Combine(SourceFolder(), "..", "Reader", "options.nsf"));
+            string strSample = File.ReadAllText(Path.Combine(ZenroTra.Tests.Exchange.LdapDirectory.RepoRoot(), "tests", "ZenroTra.Tests", "Reader", "options.nsf"));
             Run(p_objTarget, true, 0, null, strSample.Substring(strSample.IndexOf("Document:")));
 
             string strOutput = string.Join("\n", Output(p_strPattern).Select(File.ReadAllText));
@@ -193,8 +192,6 @@ namespace ZenroTra.Tests.Engine
                 Assert.Contains(strExpected, strOutput);
             Assert.DoesNotContain("TZID:\r\n", strOutput);
         }
-
-        private static string SourceFolder([CallerFilePath] string p_strSource = "") { return Path.GetDirectoryName(p_strSource); }
 
         [Theory]
         [InlineData(Target.EMLX, "*.emlx")]
