@@ -308,11 +308,11 @@ namespace TxtWriter
                         
                         if (!string.IsNullOrEmpty(p_objParams.DestinationFolderPath))
                             objColumnValue = p_objParams.DestinationFolderPath + "\\" + p_objParams.DestinationFileNameWithoutExtension + ".txt";
-                        // Example: "D:\\out\\x.txt" becomes "D:\out\x.txt". When the destination
-                        // folder is empty, objColumnValue is left from an earlier column, and it throws
-                        // if that is null.
+                        // Example: "D:\\out\\x.txt" becomes "D:\out\x.txt"; a share path keeps its
+                        // leading "\\". When the destination folder is empty, objColumnValue is left
+                        // from an earlier column, and it throws if that is null.
                         if (objColumnValue.ToString().Contains(@"\\"))
-                            objColumnValue = objColumnValue.ToString().Replace(@"\\", @"\");
+                            objColumnValue = m_objHelper.FoldDoubledBackslashes(objColumnValue.ToString());
                     }
                     if (strColumnName == "PrimaryAddress")
                     {

@@ -303,6 +303,17 @@ namespace ZenroTra.Tests.Writers
             Assert.True(File.Exists(Path.Combine(strRun, "Inbox", "__", "card.txt")));
         }
 
+        /// <summary>A contact's file path printed on a network share keeps the share's leading backslashes.</summary>
+        [Fact]
+        public void Txt_ContactFilePathOnANetworkShareKeepsItsLeadingBackslashes()
+        {
+            string strRun = Path.Combine(m_strDir, "txtshare");
+            // A "\\host\share" path; Mono maps it onto this test's folder.
+            string strShare = @"\" + strRun.Replace('/', '\\');
+            Assert.True(GetWriter("TXT", strRun).AddItem(m_objFolder, Params(strShare, NewContact("Jane", IPMClassType.CONTACT), "Jane Doe")));
+            Assert.Contains(strShare + @"\Inbox\Jane Doe.txt", Read(Path.Combine(strRun, "Inbox", "Jane Doe.txt")));
+        }
+
         /// <summary>An attachment that cannot be written (a folder holds its name) fails the item.</summary>
         [Fact]
         public void Txt_AttachmentThatCannotBeWrittenFailsTheItem()
